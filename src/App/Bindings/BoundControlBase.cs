@@ -1,0 +1,85 @@
+/*
+ * Base for input fields that bind a WinForms control property to a member of a model object. The
+ * model comes from the parent's data source provider at construction. Arrange binds the control
+ * property named through SetOptional to the member named by Caption. TryApply then tells notifying
+ * models that the member changed.
+ */
+using App.Codegen;
+using App.Controls2;
+using Native;
+using Utilities;
+using System;
+
+namespace App.Bindings
+{
+    public abstract class BoundControlBase : WizardPage
+    {
+        private object _boundValue;
+
+        private string _propertyName;
+
+        public new object CurrentHost()
+        {
+            return _boundValue;
+        }
+
+        public void SetBoundValue(object value)
+        {
+            _boundValue = value;
+        }
+
+        public new string LayoutData()
+        {
+            return _propertyName;
+        }
+
+        protected new void SetOptional(string value)
+        {
+            _propertyName = value;
+        }
+
+        public BoundControlBase()
+        {
+            // The null-conditional calls leave the host null when there is no parent or no
+            // provider.
+            SetBoundValue(((ControlBase)this).GetParent()?.DataSourceProvider?.Invoke());
+        }
+
+        protected override void Arrange()
+        {
+            base.Arrange();
+            try
+            {
+                // Formatting is enabled so Format and Parse handlers can convert values; a failed
+                // binding is only logged, which also skips the next call.
+                Control.DataBindings.Add(LayoutData(), CurrentHost(), Caption, formattingEnabled: true);
+                // In the shown subclasses this makes the control read-only, or disables it.
+                LayoutData(true);
+            }
+            catch (Exception ex)
+            {
+                ConsoleLog.Error(ex);
+            }
+        }
+
+        public override bool TryApply()
+        {
+            if (!base.LayoutData())
+            {
+                return false;
+            }
+            // Only NotifyingObject hosts get the PropertyChanged call for Caption; other hosts are
+            // left as they are.
+            if (CurrentHost() is NotifyingObject notifyingObject)
+            {
+                notifyingObject.RaisePropertyChanged(Caption);
+            }
+            return true;
+        }
+
+        public override bool TryCancel()
+        {
+            return true;
+        }
+    }
+}

@@ -1,0 +1,47 @@
+/*
+ * Drop-down filter field. The combo box lists the given values, and Reset copies the selection
+ * into a PropertyFilter that starts in the Initial stage with emptyValue.
+ */
+using System;
+using System.Collections.Generic;
+using System.Windows.Forms;
+using Annotations;
+using App.Controls2;
+using Mapping;
+using Resources;
+
+namespace App.Bindings;
+
+public class ChoiceField : LabeledField
+{
+    private readonly ComboBox comboBox;
+
+    public ChoiceField(Type f, string g, object values, string label = null, object emptyValue = null) 
+        : base(new PropertyFilter(f, g, Stage.Initial, emptyValue, emptyValue, false), label) 
+    {
+        comboBox = new ComboBox { DataSource = new BindingSource { DataSource= values }, DropDownStyle = ComboBoxStyle.DropDownList };
+        // For ObjectEntry lists, the value and display members come from the string table, so
+        // SelectedValue is the entry's member rather than the entry; other lists yield the item
+        // itself.
+        if (values is IList<ObjectEntry>) {
+            GetDescriptor().ValueMember = StringTable.GetString25();
+            GetDescriptor().DisplayMember = StringTable.GetString24();
+        }
+    }
+        
+    public new ComboBox GetDescriptor() => comboBox;
+
+    public override void Apply(LayoutContainer f)
+    {
+        RenderLabel(f);
+        f.AddControl(GetDescriptor());
+    }
+
+    public override void Reset()
+    {
+        // Choosing the first entry sets the inverted flag to true and any other entry sets it to
+        // false; the selected value is stored in both cases.
+        base.GetDescriptor().SetInverted(GetDescriptor().SelectedIndex == 0);
+        base.GetDescriptor().SetValue(GetDescriptor().SelectedValue);
+    }
+}

@@ -1,0 +1,37 @@
+/*
+ * A choice editor that scrolls a DataGridView so that the row at the chosen entry's position in
+ * Choices is shown first, and then selects that row. Nothing happens when no grid is set.
+ */
+using System;
+using System.Windows.Forms;
+using Mapping;
+
+namespace App.Bindings;
+
+public class GridViewChoiceEditor : ChoiceEditor
+{
+	private DataGridView gridView;
+
+	public new DataGridView Items => gridView;
+
+	public void SetGridView(DataGridView value)
+	{
+		gridView = value;
+	}
+
+	public GridViewChoiceEditor(string[] choices = null, DataGridView gridView = null)
+		: base(choices)
+	{
+		SetGridView(gridView);
+	}
+
+	protected override void OnChoiceChanged(object? sender, EventArgs e)
+	{
+		if (Items != null)
+		{
+			int rowIndex = CurrentSize;
+			Items.FirstDisplayedScrollingRowIndex = rowIndex;
+			Items.Rows[rowIndex].Selected = true;
+		}
+	}
+}

@@ -1,0 +1,25 @@
+/*
+ * Nested panel that lays out its children in a new horizontal flow row added to the parent panel's
+ * layout. The cast to WidgetBase reaches the context panel, because WidgetPanel hides
+ * GetContextTarget with its layout getter; without a context panel, the constructor throws.
+ */
+using System;
+using System.Drawing;
+using Annotations;
+using App.Controls2;
+using Mapping;
+using Resources;
+
+namespace App.Bindings;
+
+public class LayoutPanel : WidgetPanel
+{
+    public LayoutPanel(BoundObject f = null, LayoutContainer g = null, bool h = false, Size i = default) : base(f, g, h, i)
+    {
+        WidgetPanel r = ((WidgetBase)this).GetContextTarget();
+        if (r == null)
+            throw new NullReferenceException(string.Format(StringTable.GetString361(), GetType()));
+        SetLayout(new FlowLayout(AppResources.Horizontal));
+        r.GetContextTarget()?.AddContainer(GetContextTarget(), 0);
+    }
+}

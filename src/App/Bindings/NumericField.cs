@@ -1,0 +1,30 @@
+/*
+ * Numeric up-down bound to a property of the panel's bound object, built with no margin only when
+ * the panel has a binding and placed in a caption row by AssignControl.
+ */
+using System.Windows.Forms;
+using Mapping;
+using Resources;
+
+namespace App.Bindings;
+
+public class NumericField : DataField
+{
+    public NumericUpDown NumericUpDown => Control as NumericUpDown;
+
+    public NumericField(string f, string g)
+        : base(f, g) 
+    {
+    }
+
+    internal override void SetContext(WidgetPanel f)
+    {
+        base.SetContext(f);
+        if (Binding == null)
+            return;
+
+        var g = new NumericUpDown { Margin = Padding.Empty };
+        g.DataBindings.Add(StringTable.GetString25(), Binding.GetBoundObject(), base.GetFieldName());
+        AssignControl(g);
+    }
+}

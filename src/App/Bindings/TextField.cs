@@ -1,0 +1,37 @@
+/*
+ * Free-text filter field: a text box whose text becomes the value of a PropertyFilter created in
+ * the Stopped stage.
+ */
+using System;
+using System.Windows.Forms;
+using Annotations;
+using App.Controls2;
+using Mapping;
+using Resources;
+
+namespace App.Bindings;
+
+public class TextField : LabeledField
+{
+    private readonly TextBox textBox;
+
+    public TextField(Type f, string g, string label = null) 
+        : base(new PropertyFilter(f, g, Stage.Stopped, StringTable.GetString12(), StringTable.GetString12(), false), label) 
+    {
+        textBox = new TextBox();
+    }
+
+    public new TextBox GetDescriptor() => textBox;
+
+    public override void Apply(LayoutContainer f)
+    {
+        RenderLabel(f);
+        f.AddControl(GetDescriptor());
+    }
+
+    /// <summary>
+    /// base.GetDescriptor is the PropertyFilter and GetDescriptor is the text box; an empty box
+    /// still writes an empty string into the filter.
+    /// </summary>
+    public override void Reset() => base.GetDescriptor().SetValue(GetDescriptor().Text);
+}

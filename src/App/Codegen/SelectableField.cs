@@ -1,0 +1,166 @@
+/*
+ * Base for combo-box entries whose choice list comes from subclasses. After the normal build, it
+ * hooks key handling. When browsing is allowed and there are more than ten choices, it also
+ * inserts a browse button right after the combo box, and that button opens a shared
+ * ListSearchDialog. AllowBrowse is read by GetAutoLayout() and set by IsCompact. UsesBindingSource
+ * is read by Caption() and set by SetOptional.
+ */
+using Annotations;
+using App.Bindings;
+using App.Controls;
+using Native;
+using Resources;
+using System;
+using System.Windows.Forms;
+
+namespace App.Codegen
+{
+	/// <summary>
+	/// Implements <see cref="T:App.Controls.ReadWriteBinding`1" /> for a <see cref="T:System.Windows.Forms.ComboBox" />.
+	/// </summary>
+	/// <typeparam name="T">The type of the object that is being represented.</typeparam>
+	/// <seealso cref="T:App.Controls.ReadWriteBinding`1" />
+	public abstract class SelectableField<T> : ReadWriteBinding<T>
+	{
+		/// <summary>
+		/// The choices to show up in the combo box.
+		/// </summary>
+		public abstract string[] Choices { get; set; }
+
+		public ComboBox ComboBox
+		{
+			get
+			{
+				return (ComboBox)Control();
+			}
+		}
+
+		public bool GetAutoLayout()
+		{
+			return AllowBrowse;
+		}
+
+		public new void IsCompact(bool value)
+		{
+			AllowBrowse = value;
+		}
+
+		public new bool Caption()
+		{
+			return UsesBindingSource;
+		}
+
+		public new void SetOptional(bool value)
+		{
+			UsesBindingSource = value;
+		}
+
+		/// <summary>
+		/// This static member hides the inherited instance DefaultText(). Inside this class,
+		/// base.DefaultText() is needed to reach the entry's own text.
+		/// </summary>
+		public static new ListSearchDialog DefaultText()
+		{
+			return BrowseDialog;
+		}
+
+		public static void LayoutData(ListSearchDialog value)
+		{
+			BrowseDialog = value;
+		}
+
+		/// <summary>
+		/// Initializes a new instance of the <see cref="T:App.Codegen.SelectableField`1" /> class.
+		/// </summary>
+		/// <param name="name">The name.</param>
+		/// <param name="tooltip">The tooltip.</param>
+		public SelectableField(string name = null, string tooltip = null)
+		{
+			// Both options start true. AllowBrowse is read only in Build, so changing it after
+			// Build adds or removes no button.
+			AllowBrowse = true;
+			UsesBindingSource = true;
+			SetTexts(name, tooltip);
+		}
+
+		/// <inheritdoc />
+		protected override void Build()
+		{
+			base.Build();
+			Control().KeyDown += OnKeyDown;
+			bool flag = GetAutoLayout();
+			if (flag)
+			{
+				string[] nq = Choices;
+				// A null list compares as false. Only a list of 11 or more entries gets the
+				// button; exactly 10 does not.
+				bool flag2 = nq?.Length > 10;
+				if (flag2)
+				{
+					// If the combo box is not found in the host layout, no button is added.
+					int num = CurrentHost().IndexOfControl(Control());
+					bool flag3 = num != -1;
+					if (flag3)
+					{
+						Button button = new Button
+						{
+							Text = StringTable.GetString30(),
+							Margin = Padding.Empty,
+							Size = WizardPage.ButtonSize
+						};
+						button.Click += OnBrowseClick;
+						// The button is inserted at num + 1 so that it sits directly after the
+						// combo box.
+						CurrentHost().InsertControl(num + 1, button, 0, LabelAlignment.Right);
+					}
+				}
+			}
+		}
+
+		/// <summary>
+		/// Called when the browse <see cref="T:System.Windows.Forms.Button" /> is clicked.
+		/// </summary>
+		/// <param name="sender">The sender.</param>
+		/// <param name="e">The <see cref="T:System.EventArgs" /> instance containing the event data.</param>
+		private void OnBrowseClick(object sender, EventArgs e)
+		{
+			bool flag = Choices == null;
+			if (!flag)
+			{
+				// The dialog is created on first use and then reused. Because it is a static field
+				// of a generic class, one dialog exists per closed type, so SelectableField<int>
+				// and SelectableField<object> each get their own.
+				bool flag2 = SelectableField<T>.DefaultText() == null;
+				if (flag2)
+				{
+					SelectableField<T>.LayoutData(new ListSearchDialog());
+				}
+				// The shared dialog takes this entry's own default text before it is shown for
+				// this combo box.
+				SelectableField<T>.DefaultText().Text = base.DefaultText();
+				SelectableField<T>.DefaultText().ChooseItem(ComboBox, Choices);
+			}
+		}
+
+		/// <summary>
+		/// Gets or sets a value indicating whether [allow browse].
+		/// </summary>
+		/// <value>
+		/// <c>true</c> if [allow browse]; otherwise, <c>false</c>.
+		/// </value>
+		private bool AllowBrowse;
+
+		/// <summary>
+		/// Gets or sets a value indicating whether [uses binding source].
+		/// </summary>
+		/// <value>
+		/// <c>true</c> if [uses binding source]; otherwise, <c>false</c>.
+		/// </value>
+		private bool UsesBindingSource;
+
+		/// <summary>
+		/// Browse dialog.
+		/// </summary>
+		private static ListSearchDialog BrowseDialog;
+	}
+}

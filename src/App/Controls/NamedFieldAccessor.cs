@@ -1,0 +1,61 @@
+/*
+ * Reads and writes a named field of one fixed object through reflection, casting reads to T0;
+ * ObjectFieldAccessor is the untyped form.
+ */
+using System;
+using System.Reflection;
+using Resources;
+
+namespace App.Controls
+{
+	public class NamedFieldAccessor<T0> : IValueAccessor<T0>
+	{
+		private readonly object instance;
+		private readonly string fieldName;
+		private readonly FieldInfo field;
+
+		public object GetInstance()
+		{
+			return instance;
+		}
+
+		public string GetFieldName()
+		{
+			return fieldName;
+		}
+
+		public FieldInfo GetField2()
+		{
+			return field;
+		}
+
+		public NamedFieldAccessor(object @base, string fieldName)
+		{
+			// Type.GetField(string) finds only public fields, instance or static, so a non-public
+			// field name throws MissingMemberException here.
+			var field = @base.GetType().GetField(fieldName);
+			instance = @base;
+			this.fieldName = fieldName;
+			this.field = field ?? throw new MissingMemberException(string.Format(StringTable.GetString200(), @base, fieldName));
+		}
+
+		public T0 Read()
+		{
+			// A value that is not a T0 throws InvalidCastException, and a null value throws when
+			// T0 is a non-nullable value type.
+			return (T0)GetField2().GetValue(GetInstance());
+		}
+
+		public void Write(T0 value)
+		{
+			GetField2().SetValue(GetInstance(), value);
+		}
+	}
+
+	public class ObjectFieldAccessor : NamedFieldAccessor<object>
+	{
+		public ObjectFieldAccessor(object @base, string fieldName) : base(@base, fieldName)
+		{
+		}
+	}
+}

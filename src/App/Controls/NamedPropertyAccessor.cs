@@ -1,0 +1,54 @@
+/*
+ * Reads and writes a property of one fixed object, found by name through
+ * ReflectionExtensions.FindProperty on its runtime type. Construction fails with
+ * MissingMemberException when the lookup returns null. ObjectPropertyAccessor is the untyped form.
+ */
+using System;
+using System.Reflection;
+using Resources;
+using Utilities;
+
+namespace App.Controls
+{
+	public class NamedPropertyAccessor<T0> : IValueAccessor<T0>
+	{
+		private readonly object instance;
+		private readonly PropertyInfo property;
+
+		public object GetInstance()
+		{
+			return instance;
+		}
+
+		public PropertyInfo GetProperty()
+		{
+			return property;
+		}
+
+		public NamedPropertyAccessor(object @base, string propertyName)
+		{
+			var property = ReflectionExtensions.FindProperty(@base.GetType(), propertyName, null);
+			instance = @base;
+			this.property = property ?? throw new MissingMemberException(string.Format(StringTable.GetString195(), @base,
+				propertyName));
+		}
+
+		public T0 Read()
+		{
+			// The result is cast to T0, so a mismatched value throws InvalidCastException.
+			return (T0)GetProperty().GetValue(GetInstance());
+		}
+
+		public void Write(T0 value)
+		{
+			GetProperty().SetValue(GetInstance(), value);
+		}
+	}
+
+	public class ObjectPropertyAccessor : NamedPropertyAccessor<object>
+	{
+		public ObjectPropertyAccessor(object @base, string propertyName) : base(@base, propertyName)
+		{
+		}
+	}
+}

@@ -1,0 +1,62 @@
+/*
+ * Wraps another field and transforms values on the way out with the projection and on the way in
+ * with Preset; when either is null, the value passes unchanged.
+ */
+using System;
+using Mapping;
+using Native;
+
+namespace App.Controls;
+
+public class ProjectionAccessor<T0> : TypedField<T0>
+{
+	private readonly IResolver<T0> source;
+
+	private readonly Func<T0, T0> projection;
+
+	private readonly Func<T0, T0> preset;
+
+	public Func<T0, T0> Preset
+	{
+		get
+		{
+			return preset;
+		}
+	}
+
+	public ProjectionAccessor(IResolver<T0> source, Func<T0, T0> projection, Func<T0, T0> preset = null)
+	{
+		this.source = source;
+		this.projection = projection;
+		this.preset = preset;
+		// Takes its name from the source field.
+		SetName(source.GetName());
+	}
+
+	public IResolver<T0> GetTag()
+	{
+		return source;
+	}
+
+	public Func<T0, T0> GetProjection()
+	{
+		return projection;
+	}
+
+	public override T0 Resolve(NativeObject instance)
+	{
+		T0 value = GetTag().Resolve(instance);
+		if (GetProjection() == null)
+		{
+			return value;
+		}
+		return GetProjection()(value);
+	}
+
+	public override bool TryResolve(NativeObject instance, T0 value)
+	{
+		// Preset runs before the write, so pairing it with the inverse of the projection makes a
+		// written value read back as written.
+		return GetTag().TryResolve(instance, (Preset != null) ? Preset(value) : value);
+	}
+}

@@ -1,0 +1,19 @@
+/*
+ * Settings object holding the interface language key. SetLanguage assigns through
+ * NotifyingObject.SetProperty and passes a property-name string.
+ */
+namespace App.Controls2
+{
+    using Resources;
+
+    /// <summary>
+    /// 設定データ
+    /// </summary>
+    public class AppSettings : NotifyingObject
+    {
+        private string language = StringTable.GetString83();
+        
+        public string Language() => language;
+        public void SetLanguage(string f) => SetProperty(ref language, f, StringTable.GetString312());
+    }
+}

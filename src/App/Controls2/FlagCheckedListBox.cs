@@ -1,0 +1,79 @@
+/*
+ * Check-box list that reads and writes a flags value as a bit mask. Each item maps to a value
+ * through GetValueAt. GetMask ORs together the values of ticked items, and SetMask ticks every
+ * item whose value shares a bit with the mask.
+ */
+using System;
+using System.Windows.Forms;
+
+namespace App.Controls2
+{
+    public class FlagCheckedListBox<T0> : CheckedListBox where T0 : struct, IConvertible
+    {
+        public T0 GetValueAt(int index)
+        {
+            object item = Items[index];
+            if (item is Mapping.FlagItem<T0> flagItem)
+            {
+                return flagItem.B();
+            }
+
+            if (item is string)
+            {
+                // Plain string items are numbered by position, so item i stands for 1 << i; index
+                // 3 gives 8.
+                return Accessors.BitUtility.B<long, T0>(1 << index);
+            }
+
+            return default(T0);
+        }
+
+        public FlagCheckedListBox(string[] items) => DataSource = items;
+
+        public FlagCheckedListBox(Mapping.FlagItem<T0>[] dataSource = null)
+        {
+            DataSource = dataSource;
+            DisplayMember = Resources.StringTable.GetString24();
+            ValueMember = Resources.StringTable.GetString25();
+        }
+
+        public T0? GetValue()
+        {
+            var mask = GetMask();
+            var result = Accessors.BitUtility.B<long, T0>(mask);
+            return result;
+        }
+
+        public void SetValue(T0? value)
+        {
+            SetMask(value.Value.ToInt64(null));
+        }
+
+        public long GetMask()
+        {
+            long num = 0L;
+
+            for (int i = 0; i < Items.Count; i++)
+            {
+                if (GetItemChecked(i))
+                {
+                    num = num | GetValueAt(i).ToInt64(null);
+                }
+            }
+
+            return num;
+        }
+
+        public void SetMask(long num)
+        {
+            long lNewValue = num;
+
+            for (int i = 0; i < Items.Count; i++)
+            {
+                // An item whose value is 0 is never ticked. An item that shares only some of its
+                // bits with the mask is still ticked.
+                SetItemChecked(i, (lNewValue & GetValueAt(i).ToInt64(null)) != 0L);
+            }
+        }
+    }
+}

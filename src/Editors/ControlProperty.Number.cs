@@ -1,0 +1,59 @@
+/*
+ * Number field binding: a NumericUpDown that passes values as decimal, with ReadOnly as the locked
+ * state.
+ */
+using App.Bindings;
+using Resources;
+using System;
+using System.Windows.Forms;
+
+namespace Editors
+{
+    public class NumericBinding : BoundControlBase
+    {
+        public NumericUpDown NumericBox
+        {
+            get
+            {
+                return (NumericUpDown)Control;
+            }
+        }
+
+        public NumericBinding(string label = null, string labelText = null)
+        {
+            SetTexts(label, labelText);
+            SetOptional(StringTable.GetString25());
+            LayoutData(new NumericUpDown
+            {
+                AutoSize = false,
+                Margin = Padding.Empty,
+                Minimum = int.MinValue,
+                Maximum = int.MaxValue
+            });
+            Control.KeyDown += new KeyEventHandler(OnKeyDown);
+        }
+
+        public override bool ShowsButtons()
+        {
+            return NumericBox.ReadOnly;
+        }
+
+        public override void LayoutData(bool value)
+        {
+            NumericBox.ReadOnly = value;
+        }
+
+        public override object GetValue()
+        {
+            // Always a decimal, whatever numeric type the model member has.
+            return NumericBox.Value;
+        }
+
+        public override void LayoutData(object data)
+        {
+            // Convert.ChangeType accepts any convertible value, so a byte 5 becomes 5m and a
+            // string "12" becomes 12m.
+            NumericBox.Value = (decimal)Convert.ChangeType(data, typeof(decimal));
+        }
+    }
+}

@@ -1,0 +1,10 @@
+/*
+ * A popup form with no caption or title and the show-content flag turned off.
+ */
+namespace Editors {
+    public class DefaultPopupForm : PopupForm {
+        public DefaultPopupForm() : base(null, null) {
+            this.SetShowContent(false);
+        }
+    }
+}

@@ -1,0 +1,20 @@
+/*
+ * Makes a freshly created layout its host control, then places its own container in a labelled row
+ * of the parent.
+ */
+#nullable enable
+using Annotations;
+using App.Bindings;
+using Native;
+
+namespace Editors {
+    public class FillerPanel : LayoutPanelBase {
+        protected override void CreateControl() {
+            this.SetHostControl(CreateLayout());
+
+            var p = this.AddRow(null, LabelAlignment.Default);
+
+            p.AddContainer(GetContainer());
+        }
+    }
+}

@@ -1,0 +1,93 @@
+/*
+ * Creates its host control as a tab page inside the parent's tab control, then lays the page out
+ * through LayoutPanelBase.ArrangeLayout. The constructor stores options through the flag setters.
+ * The value setters are declared again to return TabPageDialog so that calls chain.
+ */
+using System;
+using System.Windows.Forms;
+using Annotations;
+using App.Bindings;
+using App.Codegen;
+using App.Controls2;
+using Native;
+using Resources;
+
+namespace Editors
+{
+    /// <summary>
+    /// A dialog shown as a page of the parent's tab control.
+    /// </summary>
+    public class TabPageDialog : LayoutPanelBase, IDisplayable
+    {
+        public TabPage? GetTabPage()
+        {
+            // The cast reaches DialogBase's GetHostControl, which LayoutPanelBase hides with a
+            // version that returns the autoScroll flag.
+            return ((DialogBase)this).GetHostControl() as TabPage;
+        }
+
+        public TabPageDialog()
+        {
+        }
+
+        public TabPageDialog(string key, string text, int rowCount = 1, bool autoScroll = false, bool hasHeader = false, bool hasFooter = true, bool hasSidebar = false, bool showContent = true)
+        {
+            LayoutData(key);
+            DefaultText(text);
+            SetRowCount(rowCount);
+            // IsCompact and SetIsCaching set autoScroll and hasHeader here.
+            IsCompact(autoScroll);
+            SetIsCaching(hasHeader);
+            SetHasFooter(hasFooter);
+            SetHasSidebar(hasSidebar);
+            SetShowContent(showContent);
+        }
+
+        protected override void CreateControl()
+        {
+            // The parent must host a tab control.
+            if (((ControlBase)this).GetParent() is ITabHost host)
+            {
+                // AutoScroll comes from GetHostControl(), which is the autoScroll flag, and the
+                // page takes the tab control's size.
+                PageTab page = new(AppResources.Vertical)
+                {
+                    Text = DefaultText(),
+                    AutoScroll = GetHostControl(),
+                    Size = host.Tabs.Size,
+                };
+
+                // The page becomes the host control before layout, and it joins the tab control
+                // only after it has been filled.
+                SetHostControl(page);
+                ArrangeLayout(page.GetPage());
+                host.Tabs.Controls.Add(page);
+                return;
+            }
+
+            throw new Exception(string.Format(StringTable.GetString450(), ((ControlBase)this).GetParent()));
+        }
+
+        /// <summary>
+        /// Unlike DialogBase's protected member of the same name, this sets a fixed getter through
+        /// WithValue rather than setting the cache.
+        /// </summary>
+        public new TabPageDialog SetCachedValue(object value)
+        {
+            WithValue(value);
+            return this;
+        }
+
+        public new TabPageDialog WithTypedFactory<T>(Func<T> getter) where T : class
+        {
+            base.WithTypedFactory(getter);
+            return this;
+        }
+
+        public new TabPageDialog WithFactoryAndType(Func<object?> getter, Type type)
+        {
+            base.WithFactoryAndType(getter, type);
+            return this;
+        }
+    }
+}

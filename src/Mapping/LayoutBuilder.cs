@@ -1,0 +1,90 @@
+/*
+ * Builds settings pages of checkbox items. AddItems registers each NamedItem with the ItemManager,
+ * gives every non-required item a ButtonCheckBox, and recurses into a DataItem's children depth
+ * first. By default it puts everything into a new GridLayout built from p and added to the
+ * container. With p = 0, items go straight into the given container; AddSeparator and AddItem use
+ * this to place single items.
+ */
+using System.Windows.Forms;
+using Annotations;
+using App.Bindings;
+using App.Codegen;
+using App.Controls;
+using App.Controls2;
+using Native;
+
+namespace Mapping
+{
+    /// <summary>
+    /// 欲しいデータを詰める。
+    /// </summary>
+    public abstract class LayoutBuilder : ConfigForm
+    {
+        /// <summary>
+        /// Returns null when the primary sizer is not an ItemManager.
+        /// </summary>
+        public ItemManager IsRunning() => PrimarySizer() as ItemManager;
+        protected override MemoryAccessor CreateHost() => new ItemManager();
+
+        public void AddItems(NamedItem[] o, int p = 4,
+            LayoutContainer parentSizer = null)
+        {
+            // Without a parent container, the current host's container is used.
+            if (parentSizer == null) parentSizer = ControlBase.CurrentHost().GetContainer();
+            var target = parentSizer;
+            if (p != 0)
+            {
+                LayoutContainer sizer = new GridLayout(p, 10, 10);
+                sizer.Padding = new Padding(10);
+                target = sizer;
+                parentSizer.AddContainer(target, 0);
+            }
+            foreach (var i in o)
+                AddEntry(i);
+
+            void AddEntry(NamedItem item)
+            {
+                IsRunning().AddItem(item);
+                // Required items get no checkbox, but they are still registered with the manager
+                // above.
+                if (!item.GetIsRequired())
+                {
+                    var c = new ButtonCheckBox
+                    {
+                        Text = item.GetCaption(),
+                        Tag = item.Name,
+                        Margin = Padding.Empty
+                    };
+                    // Each click is routed to the manager's OnCheckChanged.
+                    c.Click += IsRunning().OnCheckChanged;
+                    if (!string.IsNullOrEmpty(item.GetHint()))
+                        WinFormsExtensions.SetTooltip(c, item.GetHint());
+                    target.AddControl(c);
+                    // The item keeps a reference to its checkbox.
+                    item.SetCheckBox(c);
+                }
+                // Only DataItem nodes have children. The foreach casts each child to LinkedItem,
+                // so a child of any other type throws InvalidCastException.
+                if (!(item is DataItem r) || r.Children == null) return;
+                foreach (LinkedItem i in r.Children)
+                    AddEntry(i);
+            }
+        }
+
+        public void AddSeparator(DialogBase o, NamedItem p)
+        {
+            LayoutContainer f = o.GetContainer();
+            // A light-grey label 2 pixels high acts as a divider line above the item.
+            var label = new System.Windows.Forms.Label
+            {
+                MinimumSize = new System.Drawing.Size(2, 2),
+                MaximumSize = new System.Drawing.Size(200, 2),
+                BackColor = System.Drawing.Color.LightGray
+            };
+            f.AddControl(label, 1, LabelAlignment.Expand | LabelAlignment.Center);
+            AddItems(new NamedItem[] { p }, 0, f);
+        }
+
+        public void AddItem(LayoutContainer o, NamedItem p) => AddItems(new NamedItem[] { p }, 0, o);
+    }
+}

@@ -1,0 +1,211 @@
+/*
+ * A FilterRule that tests one public property of each row against a stored value. The constructor
+ * finds the property by reflection and chooses the predicate from the Stage value. Values below 5
+ * compare through CompareTo or Equals, Stopped searches for a substring, and Closed matches a
+ * regular expression. Every predicate passes all rows while the ignore flag is set. The value, the
+ * empty value and the ignore flag can change after construction without rebuilding the predicate.
+ */
+using App.Controls2;
+using Mapping;
+using System;
+using System.ComponentModel;
+using System.Reflection;
+using System.Text.RegularExpressions;
+
+namespace Mapping
+{
+    public class PropertyFilter : FilterRule
+    {
+        private readonly string propertyName = null;
+        private readonly PropertyInfo property;
+        private readonly Stage filterOperator;
+        /// <summary>
+        /// Read on each match, so SetValue takes effect at the next ApplyFilters without building a
+        /// new filter.
+        /// </summary>
+        private object filterValue;
+        /// <summary>
+        /// When the filter value equals this, MatchesEqual lets every row through; for example,
+        /// both are null while no value is set.
+        /// </summary>
+        private object emptyValue;
+        private bool ignoreValue;
+
+        public string PropertyName => propertyName;
+
+        public PropertyInfo Property => property;
+
+        public Stage GetOperator()
+        {
+            return filterOperator;
+        }
+
+        public object GetValue()
+        {
+            return filterValue;
+        }
+
+        public void SetValue(object value)
+        {
+            filterValue = value;
+        }
+
+        public object GetEmptyValue()
+        {
+            return emptyValue;
+        }
+
+        public void SetEmptyValue(object value)
+        {
+            emptyValue = value;
+        }
+
+        public bool IsIgnoreValue()
+        {
+            return ignoreValue;
+        }
+
+        /// <summary>
+        /// Hides the base method. Through a PropertyFilter reference it sets the ignore flag. The
+        /// constructor's isNot, and calls through a FilterRule reference, set the inversion that
+        /// IsInverted reads.
+        /// </summary>
+        public new void SetInverted(bool value)
+        {
+            ignoreValue = value;
+        }
+
+        public bool IsComparison()
+        {
+            return (int)GetOperator() < 5;
+        }
+
+        public PropertyFilter(Type type, string propertyName, Stage stage, object argument, object emptyValue = null, bool isNot = false)
+        {
+            this.propertyName = propertyName;
+            filterOperator = stage;
+            SetValue(argument);
+            SetEmptyValue(emptyValue);
+            base.SetInverted(isNot);
+
+            // Only public instance properties are found.
+            property = type.GetProperty(propertyName, BindingFlags.Public | BindingFlags.Instance);
+            if (Property == null)
+            {
+                throw new MissingMemberException(type.Name, propertyName);
+            }
+
+            if (IsComparison())
+            {
+                // Comparison operators require the property type to implement the interface named
+                // by this resource string.
+                if (Property.PropertyType.GetInterface(Resources.StringTable.GetString253()) == null)
+                {
+                    throw new InvalidOperationException(Resources.StringTable.GetString364() + propertyName + Resources.StringTable.GetString365());
+                }
+
+                switch (GetOperator())
+                {
+                    case Stage.Initial:
+                        SetPredicate(new Predicate<object>(MatchesEqual));
+                        break;
+                    case Stage.Ready:
+                        SetPredicate(new Predicate<object>(MatchesLessOrEqual));
+                        break;
+                    case Stage.Paused:
+                        SetPredicate(new Predicate<object>(MatchesGreaterOrEqual));
+                        break;
+                    case Stage.Loading:
+                        SetPredicate(new Predicate<object>(MatchesLess));
+                        break;
+                    case Stage.Running:
+                        SetPredicate(new Predicate<object>(MatchesGreater));
+                        break;
+                    default:
+                        throw new InvalidOperationException(string.Format(Resources.StringTable.GetString366(), GetOperator()));
+                }
+                return;
+            }
+
+            // Non-comparison stages other than Stopped and Closed leave the predicate null, which
+            // ApplyFilters treats as a failed match.
+            if (stage == Stage.Stopped)
+            {
+                if (!(argument is string))
+                {
+                    throw new ArgumentException(Resources.StringTable.GetString367(), Resources.StringTable.GetString368());
+                }
+
+                SetPredicate(new Predicate<object>(MatchesText));
+                return;
+            }
+
+            if (stage == Stage.Closed)
+            {
+                if (!(argument is string))
+                {
+                    throw new ArgumentException(Resources.StringTable.GetString367(), Resources.StringTable.GetString368());
+                }
+
+                SetPredicate(new Predicate<object>(MatchesPattern));
+            }
+        }
+
+        private bool MatchesEqual(object item)
+        {
+            // A null property value never matches. Equals is called on the row's value, with the
+            // filter value as its argument.
+            return IsIgnoreValue() || object.Equals(GetValue(), GetEmptyValue()) || (Property.GetValue(item)?.Equals(GetValue()) ?? false);
+        }
+
+        private bool MatchesGreater(object item)
+        {
+            // A row value that is null or not IComparable fails. CompareTo gets the stored filter
+            // value, so 7 against 5 passes here.
+            return IsIgnoreValue() || (Property.GetValue(item) is IComparable comparable && comparable.CompareTo(GetValue()) > 0);
+        }
+
+        private bool MatchesGreaterOrEqual(object item)
+        {
+            return IsIgnoreValue() || (Property.GetValue(item) is IComparable comparable && comparable.CompareTo(GetValue()) >= 0);
+        }
+
+        private bool MatchesLess(object item)
+        {
+            return IsIgnoreValue() || (Property.GetValue(item) is IComparable comparable && comparable.CompareTo(GetValue()) < 0);
+        }
+
+        private bool MatchesLessOrEqual(object item)
+        {
+            return IsIgnoreValue() || (Property.GetValue(item) is IComparable comparable && comparable.CompareTo(GetValue()) <= 0);
+        }
+
+        private bool MatchesText(object item)
+        {
+            var text = GetValue() as string;
+            if (IsIgnoreValue() || string.IsNullOrEmpty(text))
+            {
+                return true;
+            }
+
+            var text2 = Property.GetValue(item)?.ToString();
+            // Case-sensitive search of the value's string form, so filter "ab" matches "cab". An
+            // empty filter passes every row, and an empty row value fails.
+            return !string.IsNullOrEmpty(text2) && (text2.IndexOf(text) != -1);
+        }
+
+        private bool MatchesPattern(object item)
+        {
+            var input = GetValue() as string;
+            if (IsIgnoreValue() || string.IsNullOrEmpty(input))
+            {
+                return true;
+            }
+
+            var input2 = Property.GetValue(item)?.ToString();
+            // The filter text is the pattern. An invalid pattern throws from Regex.IsMatch during
+            // filtering, not at construction.
+            return !string.IsNullOrEmpty(input2) && Regex.IsMatch(input2, input);
+        }
+    }
+}

@@ -1,0 +1,82 @@
+/*
+ * Wraps one ProcessAttacher, created in the constructor and never replaced. Its Attached and
+ * Detaching notifications are raised again as ValueChanged and ValueUpdated, and the same
+ * ProcessAttacher instance is passed to listeners. GetDocument hands that instance out to callers.
+ */
+using System;
+using App.Controls;
+
+namespace Native
+{
+    /// <summary>
+    /// Dolphin用の処理
+    /// </summary>
+    public class DolphinHost : ByteOrderReverser<ProcessAttacher>, IDocumentSource
+    {
+        public const string DolphinTitle = "Dolphin";
+
+        #region メンバー変数
+        /// <summary>
+        /// ProcessはWindowHandleを持っていないので
+        /// ハンドルの補完要員。
+        /// </summary>
+        private IntPtr _processWindowHandle;
+        #endregion
+
+        public new IntPtr Inner
+        {
+            get => _processWindowHandle;
+            private set => _processWindowHandle = value;
+        }
+
+        /// <summary>
+        /// Attach時のイベント
+        /// </summary>
+        public event DocumentHandler ValueChanged;
+
+        /// <summary>
+        /// Detach時のイベント
+        /// </summary>
+        public event DocumentHandler ValueUpdated;
+
+        /// <summary>
+        /// 常に実態にしておく。
+        /// Processが置き換わるパターンは存在しない。
+        /// </summary>
+        public DolphinHost()
+        {
+            // The attacher is set before the handlers are subscribed. Because it is never
+            // replaced, subscribing once here stays valid for the object's lifetime.
+            base.SetInner(new ProcessAttacher());
+            base.Inner.Attached += new DocumentHandler(this.AttachSearchWindowHandle);
+            base.Inner.Detaching += new DocumentHandler(this.MissingWindowHandle);
+        }
+
+
+        /// <exclude />
+        public ProcessAttacher GetDocument()
+        {
+            return base.Inner;
+        }
+
+        /// <exclude />
+        /// <summary>
+        /// Attachしたときにハンドルが取得したらイベントハンドルで呼び出される。
+        /// </summary>
+        private void AttachSearchWindowHandle(ProcessAttacher process)
+        {
+            // With no subscribers, the null-conditional call makes this a no-op.
+            ValueChanged?.Invoke(process);
+        }
+        /// <exclude />
+        /// <summary>
+        /// Attachしたときにハンドルが消えたらイベントハンドルで呼び出される。
+        /// </summary>
+        private void MissingWindowHandle(ProcessAttacher process)
+        {
+            // Detaching maps to ValueUpdated with the same attacher, again skipped when nobody is
+            // subscribed.
+            ValueUpdated?.Invoke(process);
+        }
+    }
+}

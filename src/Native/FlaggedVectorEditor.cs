@@ -1,0 +1,85 @@
+/*
+ * Places the editor's three number inputs in one line after its label. They go either directly
+ * into the host container or, when the nested flag is set, into an extra flow layout added to that
+ * host.
+ */
+using Annotations;
+using App.Controls;
+using App.Controls2;
+
+using System.Windows.Forms;
+
+namespace Native
+{
+    public class FlaggedVectorEditor : VectorEditor
+    {
+        #region 字段和属性
+
+        /// <summary>
+        /// Set from the constructor's nested argument and read by Build to choose where the inputs
+        /// go.
+        /// </summary>
+        private bool nestedLayout;
+
+        [System.Runtime.CompilerServices.SpecialName]
+        public new bool Control()
+        {
+            return nestedLayout;
+        }
+
+        [System.Runtime.CompilerServices.SpecialName]
+        public new void IsCompact(bool value)
+        {
+            nestedLayout = value;
+        }
+        #endregion
+
+        public FlaggedVectorEditor(string caption = null, string description = null, bool nested = false)
+        {
+            SetTexts(caption, description);
+            IsCompact(nested);
+        }
+
+        protected override void Build()
+        {
+            LayoutContainer row = AddRow(null, LabelAlignment.aI, false);
+            LayoutData(new FlowLayout(AppResources.I));
+            row.AddContainer(this.CurrentHost(), 0);
+
+            LayoutContainer target;
+            if (Control())
+            {
+                target = new FlowLayout(AppResources.i);
+                this.CurrentHost().AddContainer(target);
+            }
+            else
+            {
+                target = this.CurrentHost();
+            }
+
+            for (int index = 0; index < 3; index++)
+            {
+                // Each input accepts the whole int range with six decimal places. A vector
+                // component outside that range makes the Value setter in LayoutData throw.
+                NumericUpDown input = new NumericUpDown
+                {
+                    Minimum = int.MinValue,
+                    Maximum = int.MaxValue,
+                    Margin = Padding.Empty,
+                    AutoSize = false,
+                    DecimalPlaces = 6
+                };
+                input.KeyDown += OnKeyDown;
+                target.AddControl(input);
+                // Storing the input here is what lets ReadValue and LayoutData reach it.
+                this.TryApply()[index] = input;
+            }
+            AddButtons(this.CurrentHost(), 2);
+
+            LayoutData(this.TryApply()[0]);
+            // Only the middle input gets side margins, which leaves a 5 pixel gap on each side of
+            // Y.
+            this.TryApply()[1].Margin = new Padding { Left = 5, Right = 5 };  // 坐标数字之间的间距
+        }
+    }
+}

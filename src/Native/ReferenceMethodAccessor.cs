@@ -1,0 +1,93 @@
+/*
+ * Reaches a value of a NativeObject through a fixed IDataContainer, taking the instance from a
+ * delegate on each access. The value type is found once, in the constructor, from the IResolver<>
+ * interface the container implements. Fetch reports the value's pointer and, where possible, a
+ * resolved base address.
+ */
+using System;
+using System.Linq;
+using Accessors;
+using App.Codegen;
+using App.Controls;
+using Mapping;
+using Resources;
+
+namespace Native
+{
+	/// <summary>
+	/// Provides an interface to read and modify a value in memory through an <see cref="IDataContainer"/>
+	/// whose instance is obtained through the provided <see cref="Func{TResult}"/>.
+	/// </summary>
+	public class ReferenceMethodAccessor : MemberAccessorBase, IValueAccessor<object>, IRecordSource
+	{
+		private readonly Func<object> baseResolver;
+		private readonly IDataContainer typeBase;
+		private readonly Type valType;
+
+		public Func<object> GetInstanceGetter()
+		{
+			return baseResolver;
+		}
+
+		public IDataContainer GetAccessor()
+		{
+			return typeBase;
+		}
+
+		public Type GetValueType()
+		{
+			return valType;
+		}
+
+		public ReferenceMethodAccessor(Func<object> baseResolver, IDataContainer target)
+		{
+			this.baseResolver = baseResolver;
+			typeBase = target;
+			var type = target.GetType();
+			try {
+				// First throws when no implemented generic interface matches IResolver<>, and that
+				// is turned into the message below; for example, a container implementing
+				// IResolver<int> gives int.
+				var resolverInterface = type.GetInterfaces().First(t => t.IsGenericType && GeneralExtensions.IsSubtypeOf(t.GetGenericTypeDefinition(), typeof(IResolver<>)));
+				valType = resolverInterface.GenericTypeArguments[0];
+			}
+			catch (InvalidOperationException) {
+				throw new InvalidOperationException(string.Format(StringTable.GetString320(), target,
+					typeof(IResolver<>)));
+			}
+		}
+
+		public object GetInstance()
+		{
+			return GetInstanceGetter().Invoke() ?? throw new InvalidOperationException(ErrorMessages.NoInstance());
+		}
+
+		public object Value
+		{
+			// The instance must be a NativeObject, otherwise the cast throws.
+			get => GetAccessor().Read((NativeObject)GetInstance());
+			set => GetAccessor().Write((NativeObject)GetInstance(), value);
+		}
+
+		public PointerPair Fetch()
+		{
+			PointerPair ret = default;
+			var instance = (NativeObject)GetInstance();
+			// Only containers that also implement IFieldTarget supply a pointer; for any other
+			// container, both addresses stay zero.
+			if (GetAccessor() is IFieldTarget conformable) {
+				ret.SetAddress(conformable.GetPointer(instance));
+			}
+
+			// The base address is resolved only for a non-zero pointer, and only when the
+			// instance's reader is an IMemoryAccessor.
+			if (ret.GetAddress() != IntPtr.Zero) {
+				if (instance.MemoryReader is IMemoryAccessor com) {
+					ret.SetBaseAddress(ChainExtensions.ResolveAddress(com, ret.GetAddress()));
+				}
+			}
+
+			return ret;
+		}
+	}
+}

@@ -1,0 +1,59 @@
+/*
+ * Typed counterpart of OffsetMemberAccessor: it reads and writes a struct of type T0 at the
+ * address the delegate returns on each call. The stored offset is exposed through GetIndex, and
+ * the optional offset array through Offsets.
+ */
+using System;
+using App.Controls;
+
+namespace Native
+{
+	/// <summary>
+	/// Provides an interface to read and modify a value of type <typeparamref name="T0"/> in memory whose address is
+	/// obtained through a getter, together with an offset and optional offsets.
+	/// </summary>
+	public class TypedOffsetAccessor<T0> : IValueAccessor<T0>, IRecordSource
+		where T0 : struct
+	{
+		private readonly MemoryAccessor mng;
+		private readonly Func<IntPtr> ptrGetter;
+		private readonly int myOffset;
+		private readonly int[] offsets;
+
+		public TypedOffsetAccessor(MemoryAccessor memory, Func<IntPtr> pointer, int offset = 0, int[] offsets = null)
+		{
+			mng = memory;
+			ptrGetter = pointer;
+			myOffset = offset;
+			// Offsets stays null when none are given, so callers of Offsets must allow for null.
+			this.offsets = offsets;
+		}
+
+		public MemoryAccessor MemoryReader
+		{
+			get => mng;
+		}
+
+		public Func<IntPtr> AddressGetter
+		{
+			get => ptrGetter;
+		}
+
+		public int GetIndex()
+		{
+			return myOffset;
+		}
+
+		public int[] Offsets => offsets;
+
+		public T0 Read()
+		{
+			return MemoryReader.ReadAs<T0>(AddressGetter.Invoke());
+		}
+
+		public void Write(T0 value)
+		{
+			MemoryReader.WriteAs<T0>(AddressGetter.Invoke(), value);
+		}
+	}
+}

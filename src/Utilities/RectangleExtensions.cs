@@ -1,0 +1,17 @@
+/*
+ * Gives the centre and bottom-centre points of a rectangle. Integer halving rounds down, so width
+ * 5 gives an offset of 2.
+ */
+using System.Drawing;
+
+namespace Utilities
+{
+    public static class RectangleExtensions
+    {
+        public static Point CenterPoint(this Rectangle f) => new Point(
+            f.X + f.Width / 2, f.Y + f.Height / 2);
+
+        public static Point BottomCenter(this Rectangle f)
+            => new Point(f.X + f.Width / 2, f.Y + f.Height);
+    }
+}
