@@ -42,14 +42,14 @@ namespace Native
 
         protected override void Build()
         {
-            LayoutContainer row = AddRow(null, LabelAlignment.aI, false);
-            LayoutData(new FlowLayout(AppResources.I));
+            LayoutContainer row = AddRow(null, LabelAlignment.Expand, false);
+            LayoutData(new FlowLayout(AppResources.Horizontal));
             row.AddContainer(this.CurrentHost(), 0);
 
             LayoutContainer target;
             if (Control())
             {
-                target = new FlowLayout(AppResources.i);
+                target = new FlowLayout(AppResources.Vertical);
                 this.CurrentHost().AddContainer(target);
             }
             else

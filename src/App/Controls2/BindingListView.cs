@@ -124,7 +124,7 @@ namespace App.Controls2
 
         public void ReloadItems()
         {
-            base.A();
+            base.RemoveSortCore();
             RebuildItems();
         }
 

@@ -96,12 +96,12 @@ namespace App.Controls2
             base.HostForm.SuspendLayout();
 
             FlowLayout fl1 = base.PrimarySizer;
-            FlowLayout fl2 = new FlowLayout(AppResources.I);
+            FlowLayout fl2 = new FlowLayout(AppResources.Horizontal);
             fl1.AddContainer(fl2, 0);
 
             Button Suspend = new Button() { Text = ErrorMessages.e() };
             Suspend.Click += (s, e) => CreateExtraMenus();
-            fl2.AddControl(Suspend, 0, LabelAlignment.ae);
+            fl2.AddControl(Suspend, 0, LabelAlignment.CenterVertical);
             StatusLabel = new Label
             {
                 TextAlign = ContentAlignment.MiddleLeft,
@@ -122,8 +122,8 @@ namespace App.Controls2
 
             if (SettingsFileName)
             {
-                FlowLayout main = new FlowLayout(AppResources.I);
-                ShowWindow = new FlowLayout(AppResources.I);
+                FlowLayout main = new FlowLayout(AppResources.Horizontal);
+                ShowWindow = new FlowLayout(AppResources.Horizontal);
                 ShowWindow.MinimumSize = Suspend.Size;
                 main.AddContainer(ShowWindow, 0);
                 main.AddControl(HostForm);
@@ -428,7 +428,7 @@ namespace App.Controls2
                 SelectedObject = base.SettingsBinding.a()
             };
             container.AddControl(grid);
-            FlowLayout flow = new FlowLayout(AppResources.I);
+            FlowLayout flow = new FlowLayout(AppResources.Horizontal);
             container.AddContainer(flow, 0);
             WinFormsExtensions.CreateButton(flow, ErrorMessages.I(), WinFormsExtensions.ToCheckedEventHandler(new Action(Refresh)), 0, StringTable.GetString12(), false);
         }
@@ -447,8 +447,8 @@ namespace App.Controls2
 
             foreach (U entry in Entries)
             {
-                container.AddControl(new Label { Text = entry.a() }, 0, LabelAlignment.aI);
-                container.AddControl(new Label { Text = WinFormsExtensions.FormatKeyShared(entry.D()) }, 0, LabelAlignment.ae);
+                container.AddControl(new Label { Text = entry.a() }, 0, LabelAlignment.Expand);
+                container.AddControl(new Label { Text = WinFormsExtensions.FormatKeyShared(entry.D()) }, 0, LabelAlignment.CenterVertical);
             }
         }
 

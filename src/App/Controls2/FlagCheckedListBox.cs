@@ -15,14 +15,14 @@ namespace App.Controls2
             object item = Items[index];
             if (item is Mapping.FlagItem<T0> flagItem)
             {
-                return flagItem.B();
+                return flagItem.GetValue();
             }
 
             if (item is string)
             {
                 // Plain string items are numbered by position, so item i stands for 1 << i; index
                 // 3 gives 8.
-                return Accessors.BitUtility.B<long, T0>(1 << index);
+                return Accessors.BitUtility.Cast<long, T0>(1L << index);
             }
 
             return default(T0);
@@ -40,7 +40,7 @@ namespace App.Controls2
         public T0? GetValue()
         {
             var mask = GetMask();
-            var result = Accessors.BitUtility.B<long, T0>(mask);
+            var result = Accessors.BitUtility.Cast<long, T0>(mask);
             return result;
         }
 

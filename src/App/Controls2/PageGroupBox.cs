@@ -61,7 +61,7 @@ public class PageGroupBox : GroupBox, ContainerBinding
 				if (layoutEngine == null)
 				{
 					FlowLayout wrapper = new FlowLayout(AppResources.Horizontal);
-					wrapper.AddItem(ContainerItem.Create(page));
+					wrapper.AddItem(new ContainerItem(page, 1, LabelAlignment.Expand));
 					SetContent(wrapper);
 					layoutEngine = new AutoSizeLayoutEngine(GetContent());
 				}

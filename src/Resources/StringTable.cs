@@ -1,0 +1,134 @@
+/*
+ * The product's hidden string table. Its store is not part of this repository, so each member
+ * returns a placeholder made from its own number ("#92" for GetString92), except where the calling
+ * code uses the string as a form (a separator, a format string, a member name, ...): there the
+ * member returns the plainest value of that form, with a comment naming the caller.
+ */
+namespace Resources
+{
+    public static class StringTable
+    {
+        public static string GetString0() => "#0";
+        public static string GetString1() => "#1";
+        public static string GetString2() => "#2";
+        public static string GetString3() => "#3";
+        public static string GetString4() => "#4";
+        public static string GetString5() => "#5";
+        // LinkLabelBuilder.BuildFromText: a regex whose group 1 is the shown text and group 2 the link target
+        public static string GetString6() => @"\[(.+?)\]\((.+?)\)";
+        public static string GetString7() => "#7";
+        public static string GetString8() => "#8";
+        public static string GetString9() => "#9";
+        public static string GetString10() => "#10";
+        public static string GetString11() => "#11";
+        // WinFormsExtensions.CreateButton compares it with the empty default tooltip; Helpers.HexToBytes replaces with it
+        public static string GetString12() => "";
+        // WinFormsExtensions.OpenLink: the shell verb
+        public static string GetString13() => "open";
+        public static string GetString14() => "#14";
+        public static string GetString15() => "#15";
+        // WinFormsExtensions.LoadFromFile/TrySaveToFile: a file-dialog filter for the JSON files written
+        public static string GetString16() => "#16 (*.json)|*.json";
+        public static string GetString17() => "#17";
+        public static string GetString18() => "#18";
+        public static string GetString19() => "#19";
+        public static string GetString20() => "#20";
+        public static string GetString21() => "#21";
+        public static string GetString22() => "#22";
+        public static string GetString23() => "#23";
+        // DisplayMember of combo boxes over ValueItem<T> and FlagItem<T>: their text property
+        public static string GetString24() => "Description";
+        // ValueMember of combo boxes over ValueItem<T> and FlagItem<T>: their value property
+        public static string GetString25() => "Value";
+        // WinFormsExtensions.AddComboBoxes: the ComboBox property bound for string lists
+        public static string GetString26() => "SelectedItem";
+        // WinFormsExtensions.AddComboBoxes: the ComboBox property bound for item lists
+        public static string GetString27() => "SelectedValue";
+        // SubtitleComboBox.InvokeRefresh: the non-public ComboBox method it calls
+        public static string GetString28() => "RefreshItems";
+        // ListViewExtensions: a format string with two arguments
+        public static string GetString29() => "#29 {0} {1}";
+        public static string GetString30() => "#30";
+        public static string GetString31() => "#31";
+        // AutoSizeLayoutEngine: the LayoutEventArgs.AffectedProperty that a resize raises
+        public static string GetString32() => "Bounds";
+        public static string GetString33() => "#33";
+        public static string GetString34() => "#34";
+        // LayoutContainer: a format string with one argument
+        public static string GetString35() => "#35 {0}";
+        // Helpers.ToFormattedString: an IFormattable format string
+        public static string GetString55() => "G";
+        // Helpers.ParseHex: a format string with one argument
+        public static string GetString56() => "#56 {0}";
+        // Helpers.HexToBytes: the separator removed from hex text, and the pad HexDigitValue reads as 0
+        public static string GetString57() => " ";
+        // Helpers.BytesToHex: the separator BitConverter.ToString puts between bytes
+        public static string GetString58() => "-";
+        // Helpers.HexToBytesWildcard: the wildcard pair in hex text
+        public static string GetString59() => "**";
+        // Helpers.HexToBytesWildcard: hex of PatternSearcher.WildcardByte (42)
+        public static string GetString60() => "2A";
+        // Helpers.ValidateRange: a format string with two arguments
+        public static string GetString61() => "#61 {0} {1}";
+        public static string GetString62() => "#62";
+        // Helpers.ValidateRange: a format string with two arguments
+        public static string GetString63() => "#63 {0} {1}";
+        public static string GetString64() => "#64";
+        // Helpers.GetTextEncoding: an encoding name the framework has
+        public static string GetString65() => "utf-8";
+        public static string GetString66() => "#66";
+        public static string GetString67() => "#67";
+        public static string GetString68() => "#68";
+        public static string GetString69() => "#69";
+        public static string GetString70() => "#70";
+        public static string GetString71() => "#71";
+        public static string GetString72() => "#72";
+        // StepTimer.ReportElapsed: a format string with two arguments
+        public static string GetString73() => "#73 {0} {1}";
+        public static string GetString74() => "#74";
+        public static string GetString75() => "#75";
+        public static string GetString78() => "#78";
+        // BaseForm: a culture name (the invariant culture)
+        public static string GetString79() => "";
+        public static string GetString80() => "#80";
+        // BaseForm.AssemblyName: the separator in an assembly's full name
+        public static string GetString81() => ",";
+        // BaseForm.SettingsFileName: the settings file's suffix
+        public static string GetString82() => ".json";
+        public static string GetString83() => "#83";
+        // MainForm.SetTitle: a format string with three arguments
+        public static string GetString84() => "#84 {0} {1}.{2}";
+        public static string GetString85() => "#85";
+        public static string GetString86() => "#86";
+        public static string GetString87() => "#87";
+        public static string GetString88() => "#88";
+        public static string GetString93() => "#93";
+        public static string GetString159() => "#159";
+        public static string GetString224() => "#224";
+        public static string GetString247() => "#247";
+        public static string GetString248() => "#248";
+        public static string GetString249() => "#249";
+        // EnumHelper: a format string with one argument
+        public static string GetString250() => "#250 {0}";
+        // ResourceDisplayNameAttribute: the static lookup method reflection calls on the given type
+        public static string GetString251() => "GetString";
+        public static string GetString252() => "#252";
+        public static string GetString259() => "#259";
+        public static string GetString260() => "#260";
+        public static string GetString261() => "#261";
+        public static string GetString262() => "#262";
+        // GridLayout: a format string with three arguments
+        public static string GetString263() => "#263 {0} {1} {2}";
+        public static string GetString264() => "#264";
+        public static string GetString265() => "#265";
+        public static string GetString266() => "#266";
+        public static string GetString267() => "#267";
+        public static string GetString268() => "#268";
+        public static string GetString269() => "#269";
+        public static string GetString270() => "#270";
+        public static string GetString271() => "#271";
+        public static string GetString299() => "#299";
+        public static string GetString311() => "#311";
+        public static string GetString312() => "#312";
+    }
+}
