@@ -28,6 +28,11 @@ namespace Annotations
 			this.Write(base.NewLine);
 		}
 
+		public override void Write(char value)
+		{
+			this.Write(value.ToString());
+		}
+
 		public override void Write(string value)
 		{
 			// BeginInvoke queues the call and returns at once, so the text appears later; the

@@ -91,8 +91,8 @@ namespace Utilities
              this ArraySegment<T> segment,
             int f, int g)
         {
-            // f is used as an index into segment.Array itself.
-            return new ArraySegment<T>(segment.Array, f, g);
+            // f counts from the segment's own start.
+            return new ArraySegment<T>(segment.Array, segment.Offset + f, g);
         }
 
         /// <summary>

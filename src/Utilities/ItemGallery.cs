@@ -200,8 +200,8 @@ namespace Utilities
         }
 
 		/// <summary>
-		/// Requires group names to be set. For each name, end is the next value from the offset
-		/// enumerator, or the item count once that enumerator is exhausted. The range from the
+		/// Requires group names to be set. The first offset is the first group's start; for each
+		/// name, end is the next group's offset, or the item count for the last group. The range from the
 		/// running offset up to end is yielded as a lazy sequence over GetItem, so Items is read at
 		/// enumeration time.
 		/// </summary>
@@ -212,7 +212,7 @@ namespace Utilities
 				throw new InvalidOperationException(Resources.StringTable.GetString299());
 			}
 			var offsets = ((IEnumerable<int>)this.GetItemOffsets()).GetEnumerator();
-			var offset = 0;
+			var offset = offsets.MoveNext() ? offsets.Current : 0;
 			foreach(var kv in this.GroupNames)
 			{
 				var end = offsets.MoveNext() ? offsets.Current : this.GetItemCount();

@@ -77,7 +77,7 @@ namespace Utilities
                     i = length - k;
                     j = 0;
                     length = i + pattern.Length;
-                    if (length >= f.Length) break;
+                    if (length > f.Length) break;
                 }
             }
             return -1;

@@ -11,6 +11,7 @@ namespace App.Controls2
     /// </summary>
     public class AppSettings : NotifyingObject
     {
+        [System.Text.Json.Serialization.JsonInclude]
         private string language = StringTable.GetString83();
         
         public string Language() => language;

@@ -137,7 +137,7 @@ namespace App.Controls2
             ClearItems();
             foreach (var item in GetSourceItems())
             {
-                Items.Add(item);
+                Add(item);
             }
 
             // Reapply sort

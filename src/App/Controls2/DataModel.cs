@@ -81,7 +81,7 @@ public class DataModel
 
         // Only a value that differs from the stored one is written; g set to false stores it and
         // marks the model dirty without raising ValueChanged.
-        if (GetValue(f) != value)
+        if (!Equals(GetValue(f), value))
         {
             GetValues()[f] = value;
             SetIsDirty(true);

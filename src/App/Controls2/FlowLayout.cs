@@ -408,11 +408,11 @@ namespace App.Controls2
                     }
 
                     // In a horizontal flow under a right-to-left host, x is mirrored within the
-                    // container width. Example: width 300, an item at x 0 with extent 80 is placed
-                    // at 220.
+                    // container's bounds. Example: origin 0, width 300, an item at x 0 with extent
+                    // 80 is placed at 220.
                     if (!IsVertical && Host != null && Host.RightToLeft == RightToLeft.Yes)
                     {
-                        location.X = CurrentSize.Width - location.X - extent;
+                        location.X = 2 * Origin.X + CurrentSize.Width - location.X - extent;
                     }
 
                     item.Arrange(location, ToSize(extent, secondaryExtent));
