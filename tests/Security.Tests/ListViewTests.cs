@@ -1,0 +1,105 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using Annotations;
+using App.Controls2;
+using Xunit;
+
+namespace Security.Tests
+{
+    public class ListViewTests
+    {
+        private static ListView Filled()
+        {
+            var list = new ListView { View = View.Details, CheckBoxes = true };
+            list.Columns.Add("Item");
+            list.Columns.Add("Count");
+            list.FillFromTable(new[,] { { "0", "Herb", "3" }, { "1", "Ammo", "40" }, { "2", "Key", "1" } }, 1);
+            return list;
+        }
+
+        // Answers the next open file dialog with the given path, as a user typing it and pressing
+        // Open would; the dialog is the open form that has an editable combo box.
+        private static Timer AnswerFileDialog(string path)
+        {
+            var timer = new Timer { Interval = 100 };
+            timer.Tick += (s, e) =>
+            {
+                foreach (Form dialog in Application.OpenForms.Cast<Form>().ToArray())
+                {
+                    var name = Descendants(dialog).OfType<ComboBox>().FirstOrDefault(c => c.DropDownStyle == ComboBoxStyle.DropDown && c.Visible);
+                    if (name == null || !(dialog.AcceptButton is Button open)) continue;
+                    timer.Stop();
+                    name.Text = path;
+                    open.PerformClick();
+                }
+            };
+            timer.Start();
+            return timer;
+        }
+
+        private static System.Collections.Generic.IEnumerable<Control> Descendants(Control c) =>
+            c.Controls.Cast<Control>().SelectMany(x => new[] { x }.Concat(Descendants(x)));
+
+        [Fact]
+        public void FillFromTableMakesRowsWithSubitemsFromTheFirstColumnOn()
+        {
+            using var list = Filled();
+            Assert.Equal(new[] { "Herb", "Ammo", "Key" }, list.Items.Cast<ListViewItem>().Select(i => i.Text));
+            Assert.Equal("40", list.Items[1].SubItems[1].Text);
+            list.Columns.RemoveAt(1);
+            Assert.Throws<InvalidOperationException>(() => list.FillFromTable(new[,] { { "a", "b" } }));
+            Assert.Equal(3, list.Items.Count);
+        }
+
+        [Fact]
+        public void CheckAllNoneAndToggleSelected()
+        {
+            using var form = new Form();
+            var list = Filled();
+            form.Controls.Add(list);
+            form.Show();
+            list.CheckAllItems();
+            Assert.Equal(3, list.CheckedItems.Count);
+            list.CheckAllItems(false);
+            Assert.Empty(list.CheckedItems);
+            list.Items[0].Checked = true;
+            list.Items[0].Selected = true;
+            list.SelectItem(2);
+            list.ToggleSelectedChecks();
+            Assert.Equal(new[] { 2 }, list.CheckedIndices.Cast<int>());
+            // Without toggling, every selected item is checked whatever its state.
+            list.ToggleSelectedChecks(false);
+            Assert.Equal(new[] { 0, 2 }, list.CheckedIndices.Cast<int>());
+        }
+
+        [Fact]
+        public void CommandButtonsSaveAndRestoreChecksThroughTheFileDialog()
+        {
+            string path = Path.Combine(Path.GetTempPath(), "checks-" + Guid.NewGuid().ToString("N") + ".json");
+            var flow = new FlowLayout(AppResources.Vertical);
+            var list = Filled();
+            flow.AddControl(list, 1);
+            flow.BindListViewCommands(list);
+            using var form = new PageForm(flow);
+            form.Show();
+            var buttons = form.Controls.OfType<Button>().ToArray();
+            Assert.Equal(5, buttons.Length);
+            try
+            {
+                list.CheckItemsAt(new[] { 0, 2 });
+                using (AnswerFileDialog(path)) buttons[3].PerformClick();
+                Assert.True(File.Exists(path));
+                buttons[0].PerformClick();
+                Assert.Equal(3, list.CheckedItems.Count);
+                using (AnswerFileDialog(path)) buttons[4].PerformClick();
+                Assert.Equal(new[] { 0, 2 }, list.CheckedIndices.Cast<int>());
+            }
+            finally
+            {
+                File.Delete(path);
+            }
+        }
+    }
+}
