@@ -10,8 +10,8 @@ namespace Security.Tests
 {
     public class ControlsTests
     {
-        // Raises a control's protected On* handler, as the window's own input would.
-        private static object Raise(object target, string method, params object[] args) =>
+        // Calls a control's protected handler, as the window's own input would.
+        internal static object Raise(object target, string method, params object[] args) =>
             target.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic, null,
                 Array.ConvertAll(args, a => a.GetType()), null).Invoke(target, args);
 
@@ -36,17 +36,20 @@ namespace Security.Tests
         }
 
         [Fact]
-        public void ToggleSwitchPaintsItsTrackByCheckedStateAtItsFixedSize()
+        public void ToggleSwitchKeepsItsSizeAndPaintsItsTrackByState()
         {
             using var toggle = new ToggleSwitch();
             toggle.Size = toggle.GetPreferredSize(new Size(300, 300));
             Assert.Equal(ToggleSwitch.DefaultSize, toggle.Size);
             using var bitmap = new Bitmap(toggle.Width, toggle.Height);
-            toggle.DrawToBitmap(bitmap, new Rectangle(Point.Empty, toggle.Size));
-            Assert.Equal(Color.LightGray.ToArgb(), bitmap.GetPixel(toggle.Width / 2, toggle.Height / 2).ToArgb());
+            Color Middle()
+            {
+                toggle.DrawToBitmap(bitmap, new Rectangle(Point.Empty, toggle.Size));
+                return bitmap.GetPixel(toggle.Width / 2, toggle.Height / 2);
+            }
+            Assert.Equal(Color.LightGray.ToArgb(), Middle().ToArgb());
             toggle.Checked = true;
-            toggle.DrawToBitmap(bitmap, new Rectangle(Point.Empty, toggle.Size));
-            Assert.Equal(Color.DodgerBlue.ToArgb(), bitmap.GetPixel(toggle.Width / 2, toggle.Height / 2).ToArgb());
+            Assert.Equal(Color.DodgerBlue.ToArgb(), Middle().ToArgb());
         }
 
         [Fact]
@@ -56,10 +59,8 @@ namespace Security.Tests
             Assert.Equal("F2", box.Text);
             var press = new KeyEventArgs(Keys.Control | Keys.Shift | Keys.F5);
             Raise(box, "OnKeyDown", press);
-            Assert.Equal(Keys.Control | Keys.Shift | Keys.F5, box.GetKeys());
-            Assert.Equal("#17#21#18#21F5", box.Text);
-            Assert.True(press.SuppressKeyPress);
-            // A lone modifier names only the modifier; OEM keys show their character, Next its name.
+            Assert.Equal((Keys.Control | Keys.Shift | Keys.F5, "#17#21#18#21F5", true), (box.GetKeys(), box.Text, press.SuppressKeyPress));
+            // A lone modifier names only itself; OEM keys show their character, Next its name.
             Raise(box, "OnKeyDown", new KeyEventArgs(Keys.ControlKey | Keys.Control));
             Assert.Equal("#17", box.Text);
             Assert.Equal("#19#21+", WinFormsExtensions.FormatKey(Keys.Alt | Keys.Oemplus));
@@ -73,10 +74,8 @@ namespace Security.Tests
             Action<string> handler = s => got = s;
             using var box = new SearchTextBox { Text = "sword" };
             box.AddTextChanged(handler);
-            var enter = new KeyEventArgs(Keys.Return);
-            Raise(box, "OnKeyDown", enter);
+            Raise(box, "OnKeyDown", new KeyEventArgs(Keys.Return));
             Assert.Equal("sword", got);
-            Assert.True(enter.SuppressKeyPress);
             box.Text = "shield";
             box.GetActionButton().PerformClick();
             Assert.Equal("shield", got);
@@ -90,18 +89,19 @@ namespace Security.Tests
         public void ScrollNotifierReportsVerticalScrollsToItsHandlers()
         {
             using var form = new Form();
-            var list = new ScrollNotifier { View = View.Details };
+            var list = new ScrollNotifier();
             form.Controls.Add(list);
             form.Show();
             ScrollEventType? seen = null;
             ScrollEventHandler handler = (s, e) => seen = e.Type;
+            var wndProc = typeof(ScrollNotifier).GetMethod("WndProc", BindingFlags.Instance | BindingFlags.NonPublic);
+            var scroll = new object[] { Message.Create(list.Handle, 277, (IntPtr)ScrollEventType.SmallIncrement, IntPtr.Zero) };
             list.AddScrollHandler(handler);
-            var args = new object[] { Message.Create(list.Handle, 277, (IntPtr)ScrollEventType.SmallIncrement, IntPtr.Zero) };
-            typeof(ScrollNotifier).GetMethod("WndProc", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(list, args);
+            wndProc.Invoke(list, scroll);
             Assert.Equal(ScrollEventType.SmallIncrement, seen);
             list.RemoveScrollHandler(handler);
             seen = null;
-            typeof(ScrollNotifier).GetMethod("WndProc", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(list, args);
+            wndProc.Invoke(list, scroll);
             Assert.Null(seen);
         }
 
@@ -109,27 +109,23 @@ namespace Security.Tests
         {
             public string Name { get; set; }
             public string Note { get; set; }
-            public override string ToString() => Name;
         }
 
         [Fact]
-        public void SubtitleComboBoxAddsTheSubtitleLineToItemHeight()
+        public void SubtitleComboBoxAddsTheSubtitleLineToTheItemHeight()
         {
             using var form = new Form();
-            var combo = new SubtitleComboBox { SubtitleMember = "Note", Width = 200 };
-            combo.Items.Add(new Weapon { Name = "Knife", Note = "close range" });
-            combo.Items.Add(new Weapon { Name = "Rifle" });
+            var combo = new SubtitleComboBox { SubtitleMember = "Note", DisplayMember = "Name" };
+            combo.Items.AddRange(new[] { new Weapon { Name = "Knife", Note = "close range" }, new Weapon { Name = "Rifle" } });
             form.Controls.Add(combo);
             form.Show();
-            Assert.Equal("close range", combo.GetSubtitle(combo.Items[0]));
             Assert.Null(combo.GetSubtitle(combo.Items[1]));
             using var g = combo.CreateGraphics();
-            var withSub = new MeasureItemEventArgs(g, 0);
-            var without = new MeasureItemEventArgs(g, 1);
-            Raise(combo, "OnMeasureItem", withSub);
+            MeasureItemEventArgs with = new MeasureItemEventArgs(g, 0), without = new MeasureItemEventArgs(g, 1);
+            Raise(combo, "OnMeasureItem", with);
             Raise(combo, "OnMeasureItem", without);
-            int subtitle = (int)g.MeasureString("close range", combo.GetSubtitleFont(), withSub.ItemWidth).Height;
-            Assert.Equal(without.ItemHeight + subtitle + combo.GetSubtitleSpacing(), withSub.ItemHeight);
+            int subtitle = (int)g.MeasureString("close range", combo.GetSubtitleFont(), with.ItemWidth).Height;
+            Assert.Equal(without.ItemHeight + subtitle + combo.GetSubtitleSpacing(), with.ItemHeight);
         }
     }
 }

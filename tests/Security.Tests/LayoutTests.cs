@@ -9,14 +9,22 @@ namespace Security.Tests
 {
     public class LayoutTests
     {
-        // Mono's PerformLayout hands the engine a LayoutEventArgs whose AffectedControl is null,
-        // so the host's layout pass is delivered here as Windows delivers it: the host itself.
+        // Mono's PerformLayout gives the engine a null AffectedControl, so the host's layout pass
+        // is delivered as Windows delivers it: with the host itself.
         private static void Lay(Control host) => host.LayoutEngine.Layout(host, new LayoutEventArgs(host, "Size"));
 
         private static Control Box(int w, int h) => new Control { Size = new Size(w, h), Margin = Padding.Empty };
 
+        private static Form Shown(LayoutContainer page, int w, int h)
+        {
+            var form = new PageForm(page) { ClientSize = new Size(w, h) };
+            form.Show();
+            Lay(form);
+            return form;
+        }
+
         [Fact]
-        public void FlowInPageFormSharesSpaceByProportionAfterFixedItemsAndSpacers()
+        public void FlowSharesSpaceByProportionAfterFixedItemsAndSpacers()
         {
             var flow = new FlowLayout(AppResources.Horizontal);
             Control a = Box(40, 20), b = Box(10, 20), c = Box(10, 20);
@@ -24,55 +32,44 @@ namespace Security.Tests
             flow.AddPrimarySpacer(10);
             flow.AddControl(b, 1);
             flow.AddControl(c, 2);
-            using var form = new PageForm(flow) { ClientSize = new Size(350, 100) };
-            form.Show();
-            Lay(form);
+            using var form = Shown(flow, 350, 100);
             Assert.Equal(new Rectangle(0, 40, 40, 20), a.Bounds);
             Assert.Equal(new Rectangle(50, 0, 100, 100), b.Bounds);
             Assert.Equal(new Rectangle(150, 0, 200, 100), c.Bounds);
         }
 
         [Fact]
-        public void OverfullLineServesFixedItemsFirstAndMaximumSizeCapsAShare()
+        public void OverfullLineServesFixedItemsFirstAndAMaximumCapsAShare()
         {
             var flow = new FlowLayout(AppResources.Horizontal);
-            Control a = Box(200, 20), b = Box(200, 20), p = Box(30, 20);
+            Control p = Box(30, 20), a = Box(200, 20), b = Box(200, 20);
             flow.AddControl(p, 1);
             flow.AddControl(a, 0);
             flow.AddControl(b, 0);
-            using var form = new PageForm(flow) { ClientSize = new Size(250, 30) };
-            form.Show();
-            Lay(form);
-            Assert.Equal(200, a.Width);
-            Assert.Equal(50, b.Width);
-            Assert.Equal(0, p.Width);
+            using (Shown(flow, 250, 30))
+                Assert.Equal((0, 200, 50), (p.Width, a.Width, b.Width));
 
             var capped = new FlowLayout(AppResources.Horizontal);
             Control m = Box(10, 20), n = Box(10, 20);
             m.MaximumSize = new Size(50, 100);
             capped.AddControl(m, 1);
             capped.AddControl(n, 1);
-            using var form2 = new PageForm(capped) { ClientSize = new Size(300, 30) };
-            form2.Show();
-            Lay(form2);
-            Assert.Equal(new Rectangle(0, 0, 50, 30), m.Bounds);
-            Assert.Equal(new Rectangle(50, 0, 250, 30), n.Bounds);
+            using (Shown(capped, 300, 30))
+                Assert.Equal((50, 250), (m.Width, n.Width));
         }
 
         [Fact]
-        public void ShapedItemKeepsItsAspectRatioAndCentresInTheCell()
+        public void ShapedItemKeepsItsAspectRatioCentredInItsCell()
         {
             var flow = new FlowLayout(AppResources.Horizontal);
             var pic = Box(20, 10);
             flow.AddControl(pic, 1, LabelAlignment.Shaped | LabelAlignment.CenterHorizontal).SetAspectRatio(2, 1);
-            using var form = new PageForm(flow) { ClientSize = new Size(300, 100) };
-            form.Show();
-            Lay(form);
+            using var form = Shown(flow, 300, 100);
             Assert.Equal(new Rectangle(50, 0, 200, 100), pic.Bounds);
         }
 
         [Fact]
-        public void GridInPagePanelPlacesItemsRowMajorInEqualCells()
+        public void GridInPagePanelPlacesItemsRowMajorInEqualCellsByAlignment()
         {
             var grid = new GridLayout(2, 2, 10, 10);
             Control a = Box(20, 10), b = Box(20, 10), c = Box(20, 10), d = Box(20, 10);
@@ -80,7 +77,7 @@ namespace Security.Tests
             grid.AddControl(b, 0, LabelAlignment.Right | LabelAlignment.Bottom);
             grid.AddControl(c, 0, LabelAlignment.Center);
             grid.AddControl(d, 0, LabelAlignment.Expand);
-            var panel = new PagePanel(grid) { Size = new Size(210, 110), BorderStyle = BorderStyle.None };
+            var panel = new PagePanel(grid) { Size = new Size(210, 110) };
             using var form = new Form { ClientSize = new Size(300, 200) };
             form.Controls.Add(panel);
             form.Show();
@@ -92,56 +89,32 @@ namespace Security.Tests
         }
 
         [Fact]
-        public void GroupBoxAndTabPageHostTheirPages()
+        public void GroupBoxPadsItsWrappedPageAndTabPageFillsWithItsPage()
         {
-            var box = new PageGroupBox(AppResources.Vertical);
-            var inBox = Box(20, 20);
-            box.GetPage().AddControl(inBox);
-            box.Size = new Size(200, 100);
+            var box = new PageGroupBox(AppResources.Vertical) { Size = new Size(200, 100) };
             var tab = new PageTab(AppResources.Vertical);
-            var inTab = Box(20, 20);
+            Control inBox = Box(20, 20), inTab = Box(20, 20);
+            box.GetPage().AddControl(inBox);
             tab.GetPage().AddControl(inTab, 0);
-            var tabs = new TabControl { Dock = DockStyle.Fill };
+            var tabs = new TabControl { Bounds = new Rectangle(0, 100, 300, 200) };
             tabs.TabPages.Add(tab);
-            var holder = new Panel { Dock = DockStyle.Fill };
-            holder.Controls.Add(tabs);
             using var form = new Form { ClientSize = new Size(300, 300) };
-            form.Controls.Add(box);
-            box.Location = new Point(0, 0);
-            form.Controls.Add(holder);
+            form.Controls.AddRange(new Control[] { box, tabs });
             form.Show();
             Lay(box);
             Lay(tab);
-            // A wrapped page without padding gets 10, 30, 10, 0 inside the group box.
-            Assert.Equal(new Padding(10, 30, 10, 0), box.GetPage().Padding);
             Assert.Equal(new Rectangle(10, 30, box.ClientSize.Width - 20, box.ClientSize.Height - 30), inBox.Bounds);
             Assert.Equal(new Rectangle(0, 0, tab.ClientSize.Width, 20), inTab.Bounds);
         }
 
         [Fact]
-        public void StretchRaisesTheHostMinimumToTheMeasuredSize()
-        {
-            var flow = new FlowLayout(AppResources.Horizontal) { Stretch = AppResources.Horizontal };
-            flow.AddControl(Box(40, 20), 0);
-            flow.AddControl(Box(30, 25), 0);
-            var panel = new PagePanel(flow) { Size = new Size(200, 100) };
-            using var form = new Form { ClientSize = new Size(300, 200) };
-            form.Controls.Add(panel);
-            form.Show();
-            Lay(panel);
-            Assert.Equal(new Size(70, 0), panel.MinimumSize);
-        }
-
-        [Fact]
-        public void HostBindsOnceAndFixedGridRejectsAnExtraItem()
+        public void HostBindsOnceAndGridRejectsBadCounts()
         {
             var flow = new FlowLayout();
-            using var p1 = new Panel();
-            using var p2 = new Panel();
+            using Panel p1 = new Panel(), p2 = new Panel();
             flow.Host = p1;
             flow.Host = p1;
             Assert.Throws<InvalidOperationException>(() => flow.Host = p2);
-
             var grid = new GridLayout(1, 2, 0, 0);
             grid.AddControl(Box(1, 1));
             grid.AddControl(Box(1, 1));

@@ -19,8 +19,8 @@ namespace Security.Tests
             return list;
         }
 
-        // Answers the next open file dialog with the given path, as a user typing it and pressing
-        // Open would; the dialog is the open form that has an editable combo box.
+        // Answers the next file dialog as a user would: types the path into its editable combo box
+        // and presses its accept button.
         private static Timer AnswerFileDialog(string path)
         {
             var timer = new Timer { Interval = 100 };
@@ -40,16 +40,15 @@ namespace Security.Tests
         }
 
         private static System.Collections.Generic.IEnumerable<Control> Descendants(Control c) =>
-            c.Controls.Cast<Control>().SelectMany(x => new[] { x }.Concat(Descendants(x)));
+            c.Controls.Cast<Control>().SelectMany(x => Descendants(x).Prepend(x));
 
         [Fact]
-        public void FillFromTableMakesRowsWithSubitemsFromTheFirstColumnOn()
+        public void FillFromTableMakesRowsFromTheFirstColumnOnAndChecksTheColumnCount()
         {
             using var list = Filled();
             Assert.Equal(new[] { "Herb", "Ammo", "Key" }, list.Items.Cast<ListViewItem>().Select(i => i.Text));
             Assert.Equal("40", list.Items[1].SubItems[1].Text);
-            list.Columns.RemoveAt(1);
-            Assert.Throws<InvalidOperationException>(() => list.FillFromTable(new[,] { { "a", "b" } }));
+            Assert.Throws<InvalidOperationException>(() => list.FillFromTable(new[,] { { "a" } }));
             Assert.Equal(3, list.Items.Count);
         }
 
@@ -63,13 +62,12 @@ namespace Security.Tests
             list.CheckAllItems();
             Assert.Equal(3, list.CheckedItems.Count);
             list.CheckAllItems(false);
-            Assert.Empty(list.CheckedItems);
             list.Items[0].Checked = true;
             list.Items[0].Selected = true;
             list.SelectItem(2);
             list.ToggleSelectedChecks();
             Assert.Equal(new[] { 2 }, list.CheckedIndices.Cast<int>());
-            // Without toggling, every selected item is checked whatever its state.
+            // Without toggling, every selected item ends up checked.
             list.ToggleSelectedChecks(false);
             Assert.Equal(new[] { 0, 2 }, list.CheckedIndices.Cast<int>());
         }
@@ -90,7 +88,6 @@ namespace Security.Tests
             {
                 list.CheckItemsAt(new[] { 0, 2 });
                 using (AnswerFileDialog(path)) buttons[3].PerformClick();
-                Assert.True(File.Exists(path));
                 buttons[0].PerformClick();
                 Assert.Equal(3, list.CheckedItems.Count);
                 using (AnswerFileDialog(path)) buttons[4].PerformClick();

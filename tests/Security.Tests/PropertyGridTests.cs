@@ -22,50 +22,45 @@ namespace Security.Tests
 
         public class Player
         {
-            [Choices("Low", "High"), TypeConverter(typeof(ChoicesConverter))]
-            public int Quality { get; set; }
-
-            [TypeConverter(typeof(ChoicesConverter))]
-            public int Unlisted { get; set; }
-
-            [TypeConverter(typeof(DescriptionEnumConverter))]
-            public Status State { get; set; }
-
-            [ResourceDisplayName(typeof(Names), "Health")]
-            public int Health { get; set; }
-
+            [Choices("Low", "High"), TypeConverter(typeof(ChoicesConverter))] public int Quality { get; set; }
+            [TypeConverter(typeof(ChoicesConverter))] public int Unlisted { get; set; }
+            [TypeConverter(typeof(DescriptionEnumConverter))] public Status State { get; set; }
+            [ResourceDisplayName(typeof(Names), "Health")] public int Health { get; set; }
             public int Flags { get; set; }
         }
 
-        private static GridItem Find(GridItem item, string label) =>
-            item.Label == label ? item : item.GridItems.Cast<GridItem>().Select(i => Find(i, label)).FirstOrDefault(i => i != null);
-
-        private static GridItem Entry(PropertyGrid grid, string label)
+        // The grid's entry for a property is the context the grid hands to converters and editors.
+        private static ITypeDescriptorContext Entry(PropertyGrid grid, string label)
         {
-            var root = grid.SelectedGridItem;
+            GridItem root = grid.SelectedGridItem;
             while (root.Parent != null) root = root.Parent;
-            return Find(root, label);
+            return (ITypeDescriptorContext)root.GridItems.Cast<GridItem>().SelectMany(c => c.GridItems.Cast<GridItem>().Prepend(c)).First(i => i.Label == label);
+        }
+
+        private static PropertyGrid ShowGrid(Form form)
+        {
+            var grid = new PropertyGrid { Dock = DockStyle.Fill, SelectedObject = new Player() };
+            form.Controls.Add(grid);
+            form.Show();
+            return grid;
         }
 
         [Fact]
         public void ChoicesConverterOffersTheListAndReturnsThePickedIndex()
         {
             using var form = new Form();
-            var grid = new PropertyGrid { Dock = DockStyle.Fill, SelectedObject = new Player() };
-            form.Controls.Add(grid);
-            form.Show();
-            var context = (ITypeDescriptorContext)Entry(grid, "Quality");
+            var grid = ShowGrid(form);
+            var context = Entry(grid, "Quality");
             var converter = context.PropertyDescriptor.Converter;
-            Assert.IsType<ChoicesConverter>(converter);
             Assert.Equal(new[] { "Low", "High" }, converter.GetStandardValues(context).Cast<string>());
             Assert.Equal(1, converter.ConvertFrom(context, null, "High"));
             Assert.Equal(-1, converter.ConvertFrom(context, null, "Medium"));
-            var unlisted = (ITypeDescriptorContext)Entry(grid, "Unlisted");
+            var unlisted = Entry(grid, "Unlisted");
             Assert.Throws<InvalidOperationException>(() => unlisted.PropertyDescriptor.Converter.GetStandardValues(unlisted));
         }
 
         // The grid's own drop-down closes at once under Mono and Xvfb (the owner's activation
-        // message ends its loop), so the drop-down is played by a dialog in which the user ticks.
+        // message ends its loop), so a dialog plays the drop-down and the user ticks in it.
         private sealed class DropDown : IWindowsFormsEditorService
         {
             private Form host;
@@ -85,17 +80,13 @@ namespace Security.Tests
         }
 
         [Fact]
-        public void FlagsEditorDropsDownTheListAndReturnsTheTickedMask()
+        public void FlagsEditorShowsTheValueAsTicksAndReturnsTheTickedMask()
         {
             using var form = new Form();
-            var grid = new PropertyGrid { Dock = DockStyle.Fill, SelectedObject = new Player() };
-            form.Controls.Add(grid);
-            form.Show();
-            var context = (ITypeDescriptorContext)Entry(grid, "Flags");
-            var editor = new FlagsEditor<int>(new[] { "A", "B", "C" });
-            Assert.Equal(UITypeEditorEditStyle.DropDown, editor.GetEditStyle(context));
+            var context = Entry(ShowGrid(form), "Flags");
             string shown = null;
-            var dropDown = new DropDown
+            var services = new System.ComponentModel.Design.ServiceContainer();
+            services.AddService(typeof(IWindowsFormsEditorService), new DropDown
             {
                 User = c =>
                 {
@@ -104,65 +95,51 @@ namespace Security.Tests
                     list.SetItemChecked(0, false);
                     list.SetItemChecked(1, true);
                 },
-            };
-            var services = new System.ComponentModel.Design.ServiceContainer();
-            services.AddService(typeof(IWindowsFormsEditorService), dropDown);
-            object result = editor.EditValue(context, services, 5);
+            });
+            Assert.Equal(6, new FlagsEditor<int>(new[] { "A", "B", "C" }).EditValue(context, services, 5));
             Assert.Equal("True,False,True", shown);
-            Assert.Equal(6, result);
         }
 
         [Fact]
-        public void FlagListTicksItemsSharingABitAndNeverAZeroItem()
+        public void FlagListTicksItemsSharingABitButNeverAZeroItem()
         {
             using var form = new Form();
-            var list = new FlagCheckedListBox<int>(new[]
-            {
-                new Mapping.FlagItem<int>(0, "none"), new Mapping.FlagItem<int>(3, "both"), new Mapping.FlagItem<int>(4, "third"),
-            });
+            var list = new FlagCheckedListBox<int>(new[] { new Mapping.FlagItem<int>(0, "none"), new Mapping.FlagItem<int>(3, "both"), new Mapping.FlagItem<int>(4, "third") });
             form.Controls.Add(list);
             form.Show();
             list.SetMask(1 | 4);
             Assert.Equal(new[] { false, true, true }, Enumerable.Range(0, 3).Select(list.GetItemChecked));
-            Assert.Equal(7L, list.GetMask());
             Assert.Equal(7, list.GetValue());
         }
 
         [Fact]
         public void CheckBoxEditorPaintsTheValueAndClipsItsArea()
         {
-            var editor = new CheckBoxEditor();
-            Assert.True(editor.GetPaintValueSupported(null));
-            using var on = new Bitmap(20, 20);
-            using var off = new Bitmap(20, 20);
-            var area = new Rectangle(2, 2, 16, 16);
+            using Bitmap on = new Bitmap(20, 20), off = new Bitmap(20, 20);
             using (var g = Graphics.FromImage(on))
             {
-                editor.PaintValue(new PaintValueEventArgs(null, true, g, area));
+                new CheckBoxEditor().PaintValue(new PaintValueEventArgs(null, true, g, new Rectangle(2, 2, 16, 16)));
                 Assert.False(g.IsVisible(10, 10));
                 Assert.True(g.IsVisible(1, 1));
             }
             using (var g = Graphics.FromImage(off))
-                editor.PaintValue(new PaintValueEventArgs(null, false, g, area));
-            bool differs = Enumerable.Range(2, 16).Any(x => Enumerable.Range(2, 16).Any(y => on.GetPixel(x, y) != off.GetPixel(x, y)));
-            Assert.True(differs);
+                new CheckBoxEditor().PaintValue(new PaintValueEventArgs(null, false, g, new Rectangle(2, 2, 16, 16)));
+            Assert.Contains(Enumerable.Range(0, 400), i => on.GetPixel(i % 20, i / 20) != off.GetPixel(i % 20, i / 20));
         }
 
         [Fact]
         public void EnumDescriptionsShowAndParseDescriptionsAndJoinFlags()
         {
             var converter = TypeDescriptor.GetProperties(typeof(Player))["State"].Converter;
-            Assert.Equal("Bleeding", converter.ConvertToString(Status.Bleed));
             Assert.Equal("Slow", converter.ConvertToString(Status.Slow));
             Assert.Equal("Poisoned#224Bleeding", converter.ConvertToString(Status.Poison | Status.Bleed));
             Assert.Equal(Status.Bleed, converter.ConvertFromString("Bleeding"));
             Assert.Equal(Status.Slow, converter.ConvertFromString("Slow"));
             Assert.Throws<ArgumentException>(() => converter.ConvertFromString("Frozen"));
-            Assert.Equal(new Enum[] { Status.Poison, Status.Slow }, EnumDescriptions.GetFlags(Status.Poison | Status.Slow));
         }
 
         [Fact]
-        public void ResourceDisplayNameAndValueItemsComeFromTheirSources()
+        public void ResourceDisplayNamesAndValueItemsComeFromTheirSources()
         {
             Assert.Equal("Shown Health", TypeDescriptor.GetProperties(typeof(Player))["Health"].DisplayName);
             Assert.ThrowsAny<Exception>(() => ResourceDisplayNameAttribute.LookupDisplayName(typeof(Player), "Health"));

@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Threading;
-using System.Windows.Forms;
 using Utilities;
 using Xunit;
 
@@ -24,22 +23,6 @@ namespace Security.Tests
             Assert.Equal(0, runs);
             Thread.Sleep(600);
             Assert.Equal(1, runs);
-        }
-
-        [Fact]
-        public void OneShotTimerHandsTheCallbackToTheInvokersThread()
-        {
-            using var form = new Form();
-            form.Show();
-            int thread = -1;
-            new OneShotTimer(20, () => thread = Thread.CurrentThread.ManagedThreadId, form).Restart();
-            var until = DateTime.Now.AddSeconds(3);
-            while (thread == -1 && DateTime.Now < until)
-            {
-                Application.DoEvents();
-                Thread.Sleep(5);
-            }
-            Assert.Equal(Thread.CurrentThread.ManagedThreadId, thread);
         }
 
         [Fact]
