@@ -5,6 +5,10 @@ using Annotations;
 using App.Controls2;
 using Xunit;
 
+// Mono's WinForms is not safe with windows created on several threads at once, and test classes
+// run in parallel by default; run the tests one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace Security.Tests
 {
     public class LayoutTests
