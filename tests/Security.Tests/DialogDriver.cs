@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
 
@@ -21,8 +22,27 @@ namespace Security.Tests
             timer.Start();
         }
 
-        public static T Find<T>(Control root, Func<T, bool> match = null) where T : Control
-            => root.Controls.Cast<Control>().Select(c => c as T != null && (match == null || match((T)c)) ? (T)c : Find(c, match))
-                .FirstOrDefault(c => c != null);
+        // Answers the next file dialog: types the path into its editable combo box and presses its
+        // accept button.
+        public static Timer AnswerFileDialog(string path)
+        {
+            var timer = new Timer { Interval = 100 };
+            timer.Tick += (s, e) =>
+            {
+                foreach (Form dialog in Application.OpenForms.Cast<Form>().ToArray())
+                {
+                    var name = Descendants(dialog).OfType<ComboBox>().FirstOrDefault(c => c.DropDownStyle == ComboBoxStyle.DropDown && c.Visible);
+                    if (name == null || !(dialog.AcceptButton is Button open)) continue;
+                    timer.Stop();
+                    name.Text = path;
+                    open.PerformClick();
+                }
+            };
+            timer.Start();
+            return timer;
+        }
+
+        public static IEnumerable<Control> Descendants(Control c) =>
+            c.Controls.Cast<Control>().SelectMany(x => Descendants(x).Prepend(x));
     }
 }

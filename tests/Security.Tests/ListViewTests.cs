@@ -19,29 +19,6 @@ namespace Security.Tests
             return list;
         }
 
-        // Answers the next file dialog as a user would: types the path into its editable combo box
-        // and presses its accept button.
-        private static Timer AnswerFileDialog(string path)
-        {
-            var timer = new Timer { Interval = 100 };
-            timer.Tick += (s, e) =>
-            {
-                foreach (Form dialog in Application.OpenForms.Cast<Form>().ToArray())
-                {
-                    var name = Descendants(dialog).OfType<ComboBox>().FirstOrDefault(c => c.DropDownStyle == ComboBoxStyle.DropDown && c.Visible);
-                    if (name == null || !(dialog.AcceptButton is Button open)) continue;
-                    timer.Stop();
-                    name.Text = path;
-                    open.PerformClick();
-                }
-            };
-            timer.Start();
-            return timer;
-        }
-
-        private static System.Collections.Generic.IEnumerable<Control> Descendants(Control c) =>
-            c.Controls.Cast<Control>().SelectMany(x => Descendants(x).Prepend(x));
-
         [Fact]
         public void FillFromTableMakesRowsFromTheFirstColumnOnAndChecksTheColumnCount()
         {
@@ -87,10 +64,10 @@ namespace Security.Tests
             try
             {
                 list.CheckItemsAt(new[] { 0, 2 });
-                using (AnswerFileDialog(path)) buttons[3].PerformClick();
+                using (DialogDriver.AnswerFileDialog(path)) buttons[3].PerformClick();
                 buttons[0].PerformClick();
                 Assert.Equal(3, list.CheckedItems.Count);
-                using (AnswerFileDialog(path)) buttons[4].PerformClick();
+                using (DialogDriver.AnswerFileDialog(path)) buttons[4].PerformClick();
                 Assert.Equal(new[] { 0, 2 }, list.CheckedIndices.Cast<int>());
             }
             finally

@@ -106,17 +106,12 @@ namespace Security.Tests
         public void JsonRoundTripsThroughFileDialog()
         {
             string file = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".json");
-            void Choose(Form dialog)
-            {
-                DialogDriver.Find<ComboBox>(dialog).Text = file;
-                DialogDriver.Find<Button>(dialog, b => b.Text.Contains("Open")).PerformClick();
-            }
             try
             {
-                DialogDriver.Answer(Choose);
-                Assert.True(WinFormsExtensions.TrySaveToFile(new[] { 1, 2, 3 }));
-                DialogDriver.Answer(Choose);
-                Assert.Equal(new[] { 1, 2, 3 }, WinFormsExtensions.LoadFromFile<int[]>());
+                using (DialogDriver.AnswerFileDialog(file))
+                    Assert.True(WinFormsExtensions.TrySaveToFile(new[] { 1, 2, 3 }));
+                using (DialogDriver.AnswerFileDialog(file))
+                    Assert.Equal(new[] { 1, 2, 3 }, WinFormsExtensions.LoadFromFile<int[]>());
                 DialogDriver.Answer(d => d.DialogResult = DialogResult.Cancel);
                 Assert.False(WinFormsExtensions.TrySaveToFile(new[] { 4 }));
             }
