@@ -326,7 +326,7 @@ namespace Annotations {
             // hidden, has no top-level control or has an empty client area. It also falls back
             // when the client size equals the size already recorded, which stops repeated passes
             // at one size from re-running the layout.
-            if (layoutEvent.AffectedControl != container || !control.Visible || control.TopLevelControl == null || control.ClientSize == default(Size) || Container.CurrentSize == control.ClientSize) {
+            if (layoutEvent.AffectedComponent != container || !control.Visible || control.TopLevelControl == null || control.ClientSize == default(Size) || Container.CurrentSize == control.ClientSize) {
                 return base.Layout(container, layoutEvent);
             }
             AffectedProperty = layoutEvent.AffectedProperty;
@@ -574,7 +574,6 @@ namespace App.Controls2 {
                 cellWidth = cellHeight = 0;
                 foreach (LayoutItem item in Items)
                 {
-                    changed |= item.TryChangeSize(AppResources.Horizontal, cellWidth, -1);
                     Size sizeHint = item.PaddedSizeHint;
                     cellWidth = Math.Max(cellWidth, sizeHint.Width);
                     cellHeight = Math.Max(cellHeight, sizeHint.Height);

@@ -19,9 +19,9 @@ namespace Annotations
 			LinkLabel linkLabel = new LinkLabel();
 			StringBuilder stringBuilder = new StringBuilder();
 			int position = 0;
-			// AppendLine adds the two-character Windows line ending, so position must skip it to
-			// stay aligned with the text.
-			int newLineLength = 2;
+			// AppendLine adds the platform's line ending, so position must skip it to stay aligned
+			// with the text.
+			int newLineLength = Environment.NewLine.Length;
 			foreach (LinkEntry entry in items)
 			{
 				// An annotation, when set, follows the display text and is the link; otherwise the

@@ -13,9 +13,16 @@ namespace Security.Tests
 {
     public class LayoutTests
     {
-        // Mono's PerformLayout gives the engine a null AffectedControl, so the host's layout pass
-        // is delivered as Windows delivers it: with the host itself.
-        private static void Lay(Control host) => host.LayoutEngine.Layout(host, new LayoutEventArgs(host, "Size"));
+        // Lays the host out, then lets the debounced pass that a resize queues run.
+        private static void Lay(Control host)
+        {
+            host.PerformLayout(host, "Size");
+            for (int i = 0; i < 10; i++)
+            {
+                Application.DoEvents();
+                System.Threading.Thread.Sleep(10);
+            }
+        }
 
         private static Control Box(int w, int h) => new Control { Size = new Size(w, h), Margin = Padding.Empty };
 

@@ -78,13 +78,13 @@ namespace App.Controls2
             get
             {
                 Size maximum = this.Control.MaximumSize;
-                // Windows Forms uses Size.Empty for no maximum; it is translated to the layout's
-                // unset sentinel so containers apply no limit.
+                // Windows Forms uses 0 for no maximum on an axis; it is translated to the layout's
+                // unset sentinel so containers apply no limit there.
                 if (maximum == Size.Empty)
                 {
                     return SentinelValues.UnsetSize;
                 }
-                return maximum;
+                return new Size(maximum.Width == 0 ? -1 : maximum.Width, maximum.Height == 0 ? -1 : maximum.Height);
             }
         }
 
