@@ -15,6 +15,7 @@ namespace Accessors
         public static string GetLanguageMenu() => "GetLanguageMenu";
         public static string GetRestartCaption() => "GetRestartCaption";
         public static string GetRestartMessage() => "GetRestartMessage";
+        public static string NoInstance() => "NoInstance";
         public static string RestoreCheckedText() => "RestoreCheckedText";
         public static string SaveCheckedText() => "SaveCheckedText";
         public static string ToggleSelectedText() => "ToggleSelectedText";

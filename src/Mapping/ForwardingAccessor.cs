@@ -43,4 +43,9 @@ public class ForwardingAccessor<T> : ProjectionAccessor<T>, IIndexedCollection<T
 			GetTag().Offsets = value;
 		}
 	}
+
+	public IntPtr GetPointer(NativeObject instance)
+	{
+		return ((IFieldTarget)GetTag()).GetPointer(instance);
+	}
 }

@@ -60,7 +60,7 @@ namespace Native
 				StringTable.GetString227()));
 		}
 
-		public object Value
+		public override object Value
 		{
 			get
 			{

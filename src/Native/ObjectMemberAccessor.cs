@@ -39,13 +39,19 @@ namespace Native
 			return valType;
 		}
 
-		public object Value
+		public override object Value
 		{
 			// The address delegate runs on every access, so the value follows the address. Writes
 			// hand the value, null included, straight to WriteObject, and the stored type is used
 			// only for reads.
 			get => GetReader().ReadObject(GetAddressGetter().Invoke(), GetValueType());
 			set => GetReader().WriteObject(GetAddressGetter().Invoke(), value);
+		}
+
+		public PointerPair Fetch()
+		{
+			IntPtr address = GetAddressGetter().Invoke();
+			return new PointerPair(address, GetReader() is IMemoryAccessor com ? ChainExtensions.ResolveAddress(com, address) : IntPtr.Zero);
 		}
 	}
 }

@@ -51,7 +51,7 @@ namespace Native
 			return valType;
 		}
 
-		public object Value
+		public override object Value
 		{
 			get => GetReader().ReadObject(GetAddressGetter().Invoke(), GetValueType());
 			set
@@ -62,6 +62,12 @@ namespace Native
 					GetReader().WriteObject(GetAddressGetter().Invoke(), value);
 				}
 			}
+		}
+
+		public PointerPair Fetch()
+		{
+			IntPtr address = GetAddressGetter().Invoke();
+			return new PointerPair(address, GetReader() is IMemoryAccessor com ? ChainExtensions.ResolveAddress(com, address) : IntPtr.Zero);
 		}
 	}
 }

@@ -62,7 +62,7 @@ namespace Native
 			return GetInstanceGetter().Invoke() ?? throw new InvalidOperationException(ErrorMessages.NoInstance());
 		}
 
-		public object Value
+		public override object Value
 		{
 			// The instance must be a NativeObject, otherwise the cast throws.
 			get => GetAccessor().Read((NativeObject)GetInstance());

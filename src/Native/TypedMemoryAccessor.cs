@@ -42,5 +42,11 @@ namespace Native
 		{
 			MemoryReader.WriteAs<T0>(AddressGetter.Invoke(), value);
 		}
+
+		public PointerPair Fetch()
+		{
+			IntPtr address = AddressGetter.Invoke();
+			return new PointerPair(address, MemoryReader is IMemoryAccessor com ? ChainExtensions.ResolveAddress(com, address) : IntPtr.Zero);
+		}
 	}
 }

@@ -103,8 +103,25 @@ namespace Resources
         public static string GetString87() => "#87";
         public static string GetString88() => "#88";
         public static string GetString93() => "#93";
+        // MemoryAccessor.WriteString / EncodedStringAccessor.WriteString: the terminator appended before encoding, which Helpers.TrimAtNull cuts at on reading
+        public static string GetString155() => "\0";
         public static string GetString159() => "#159";
+        public static string GetString194() => "#194";
+        // PropertyAccessor / NamedPropertyAccessor: a format string with two arguments
+        public static string GetString195() => "#195 {0} {1}";
+        public static string GetString196() => "#196";
+        public static string GetString197() => "#197";
+        public static string GetString198() => "#198";
+        public static string GetString199() => "#199";
+        // NamedFieldAccessor: a format string with two arguments
+        public static string GetString200() => "#200 {0} {1}";
+        public static string GetString201() => "#201";
+        public static string GetString202() => "#202";
+        public static string GetString204() => "#204";
+        public static string GetString205() => "#205";
+        public static string GetString206() => "#206";
         public static string GetString224() => "#224";
+        public static string GetString227() => "#227";
         public static string GetString247() => "#247";
         public static string GetString248() => "#248";
         public static string GetString249() => "#249";
@@ -130,5 +147,12 @@ namespace Resources
         public static string GetString299() => "#299";
         public static string GetString311() => "#311";
         public static string GetString312() => "#312";
+        // NativeObject.WriteBytes: a format string with two arguments
+        public static string GetString319() => "#319 {0} {1}";
+        // ReferenceMethodAccessor / FieldInfoAccessor: a format string with two arguments
+        public static string GetString320() => "#320 {0} {1}";
+        // GenericFieldAccessor: a format string with three arguments
+        public static string GetString321() => "#321 {0} {1} {2}";
+        public static string GetString322() => "#322";
     }
 }

@@ -21,7 +21,7 @@ namespace App.Controls
 {
     /// <summary>
     /// Adapts a getter and setter delegate pair to IValueAccessor; neither delegate is checked for
-    /// null, so a missing one fails only when GetValue or SetValue invokes it.
+    /// null, so a missing one fails only when Read or Write invokes it.
     /// </summary>
     public class DelegateAccessor2<T> : IValueAccessor<T>
     {
@@ -37,9 +37,9 @@ namespace App.Controls
         public Func<T> GetterFunc => _getter;
         public Action<T> SetterAction => _setter;
 
-        public T GetValue() => GetterFunc();
+        public T Read() => GetterFunc();
 
-        public void SetValue(T v) => SetterAction(v);
+        public void Write(T v) => SetterAction(v);
     }
     
     public class ObjectDelegateAccessor : DelegateAccessor2<object>
@@ -53,13 +53,13 @@ namespace App.Controls
         /// </summary>
         public static ObjectDelegateAccessor Create<T>(IValueAccessor<T> accessor)
         {
-            return new ObjectDelegateAccessor(() => accessor.GetValue(), o =>
+            return new ObjectDelegateAccessor(() => accessor.Read(), o =>
             {
                 if (o != null)
                 {
                     // For a value type T this unboxes, so a boxed value of any other type, even a
                     // convertible one such as a boxed int for T long, throws InvalidCastException.
-                    accessor.SetValue((T) o);
+                    accessor.Write((T) o);
                 }
             });
         }
@@ -67,7 +67,7 @@ namespace App.Controls
     
     /// <summary>
     /// Each getter and setter call receives the stored name as its key, so one delegate pair can
-    /// serve many named values; SetName redirects all later GetValue and SetValue calls to the new
+    /// serve many named values; SetName redirects all later Read and Write calls to the new
     /// key.
     /// </summary>
     public class NamedAccessor<T> : IValueAccessor<T>
@@ -91,9 +91,9 @@ namespace App.Controls
 
         public void SetName(string value) => _name = value;
 
-        public T GetValue() => ValueGetterFunc(GetName());
+        public T Read() => ValueGetterFunc(GetName());
 
-        public void SetValue(T v) => ValueSetterAction(GetName(), v);
+        public void Write(T v) => ValueSetterAction(GetName(), v);
     }
 
 

@@ -9,12 +9,13 @@ using System.Collections.Generic;
 using System.IO;
 using System.Threading;
 using App.Codegen;
+using App.Controls;
 using Resources;
 using Utilities;
 
 namespace App.Controls2;
 
-public class DataModel 
+public class DataModel : IKeyValueStore
 {
     private Dictionary<string, object> _values;
     public Dictionary<string, object> GetValues() => _values;

@@ -1,0 +1,25 @@
+/*
+ * A MemoryAccessor over an inner one: raw reads and writes, the pointer size, the read-only state
+ * and Reset go to Inner, so a subclass can change how values are laid out (PrimitiveMarshaller,
+ * ByteOrderReverser) over any backend.
+ */
+using System;
+
+namespace App.Controls;
+
+public class RemoteMemoryWrapper<T> : MemoryAccessor where T : MemoryAccessor
+{
+	public T Inner { get; private set; }
+
+	public void SetInner(T inner) => Inner = inner;
+
+	public override bool ReadRaw(IntPtr p, ref byte bits, int offset) => Inner.ReadRaw(p, ref bits, offset);
+
+	public override bool WriteRaw(IntPtr p, ref byte bits, int offset) => Inner.WriteRaw(p, ref bits, offset);
+
+	public override int GetPointerSize() => Inner.GetPointerSize();
+
+	public override bool IsReadOnly() => Inner.IsReadOnly();
+
+	public override void Reset() => Inner.Reset();
+}
