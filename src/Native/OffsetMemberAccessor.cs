@@ -1,10 +1,11 @@
 /*
  * Holds a reader, an address delegate, a value type, an offset and an optional offset array. Value
- * reads and writes an untyped value at the address the delegate returns, while GetIndex and
- * Offsets expose the offsets to callers.
+ * reads and writes an untyped value at the address the delegate returns, moved as a field is:
+ * through the pointer path (Offsets), then by the offset (GetIndex).
  */
 using System;
 using App.Controls;
+using Utilities;
 
 namespace Native
 {
@@ -51,22 +52,24 @@ namespace Native
 			return valType;
 		}
 
+		private IntPtr Target() => offsets == null ? GetAddressGetter().Invoke() + myOffset : GetReader().ResolvePointerPath(GetAddressGetter().Invoke(), offsets.AppendArray(new[] { myOffset }));
+
 		public override object Value
 		{
-			get => GetReader().ReadObject(GetAddressGetter().Invoke(), GetValueType());
+			get => GetReader().ReadObject(Target(), GetValueType());
 			set
 			{
 				// A null assignment is ignored rather than written, unlike ObjectMemberAccessor,
 				// which passes null on.
 				if (value != null) {
-					GetReader().WriteObject(GetAddressGetter().Invoke(), value);
+					GetReader().WriteObject(Target(), value);
 				}
 			}
 		}
 
 		public PointerPair Fetch()
 		{
-			IntPtr address = GetAddressGetter().Invoke();
+			IntPtr address = Target();
 			return new PointerPair(address, GetReader() is IMemoryAccessor com ? ChainExtensions.ResolveAddress(com, address) : IntPtr.Zero);
 		}
 	}

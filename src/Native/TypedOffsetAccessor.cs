@@ -1,10 +1,11 @@
 /*
  * Typed counterpart of OffsetMemberAccessor: it reads and writes a struct of type T0 at the
- * address the delegate returns on each call. The stored offset is exposed through GetIndex, and
- * the optional offset array through Offsets.
+ * address the delegate returns on each call, moved as a field is: through the optional pointer
+ * path (Offsets), then by the offset (GetIndex).
  */
 using System;
 using App.Controls;
+using Utilities;
 
 namespace Native
 {
@@ -46,19 +47,21 @@ namespace Native
 
 		public int[] Offsets => offsets;
 
+		private IntPtr Target() => offsets == null ? AddressGetter.Invoke() + myOffset : MemoryReader.ResolvePointerPath(AddressGetter.Invoke(), offsets.AppendArray(new[] { myOffset }));
+
 		public T0 Read()
 		{
-			return MemoryReader.ReadAs<T0>(AddressGetter.Invoke());
+			return MemoryReader.ReadAs<T0>(Target());
 		}
 
 		public void Write(T0 value)
 		{
-			MemoryReader.WriteAs<T0>(AddressGetter.Invoke(), value);
+			MemoryReader.WriteAs<T0>(Target(), value);
 		}
 
 		public PointerPair Fetch()
 		{
-			IntPtr address = AddressGetter.Invoke();
+			IntPtr address = Target();
 			return new PointerPair(address, MemoryReader is IMemoryAccessor com ? ChainExtensions.ResolveAddress(com, address) : IntPtr.Zero);
 		}
 	}

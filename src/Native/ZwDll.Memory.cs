@@ -44,14 +44,14 @@ public class KernelMemoryAccessor : MemoryAccessor
 	
     /// <summary>
     /// Reads the pointer at addr and adds offset pointer-sized slots, e.g. offset 3 adds 24 on
-    /// 64-bit; that address itself becomes the delegate target.
+    /// 64-bit; the function pointer stored in that slot becomes the delegate target.
     /// </summary>
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
     public TDelegate ReadULong<TDelegate>(IntPtr addr, int offset) where TDelegate : Delegate
     {
 		IntPtr num = ReadPointer(addr);
 		int d = offset * IntPtr.Size;
-		return Marshal.GetDelegateForFunctionPointer<TDelegate>(num + d);
+		return Marshal.GetDelegateForFunctionPointer<TDelegate>(ReadPointer(num + d));
     }
     #endregion
 }

@@ -43,7 +43,7 @@ public class BitFieldAccessor<T0> : ValueField<T0> where T0 : struct, IConvertib
 	{
 		this.shift = shift;
 		this.width = width;
-		byteCount = BitUtility.a(width) >> 3;
+		byteCount = BitUtility.a(shift + width) >> 3;
 		// Sets the low width bits: width 3 gives 0b111 = 7.
 		mask = (1UL << width) - 1;
 	}
@@ -60,6 +60,6 @@ public class BitFieldAccessor<T0> : ValueField<T0> where T0 : struct, IConvertib
 		// Clears the field's bits, then ORs in the new value masked to width. With shift 4 and
 		// width 3, stored value 0xA5 and new value 5 give (0xA5 & ~0x70) | 0x50 = 0xD5.
 		ulong bits = (instance.MemoryReader.ReadULong(address, GetTag()) & ~(GetMask() << Length())) | ((value.ToUInt64(null) & GetMask()) << Length());
-		return instance.MemoryReader.WriteAs<T0>(address, BitUtility.Cast<ulong, T0>(bits));
+		return instance.MemoryReader.WriteULong(address, bits, GetTag());
 	}
 }
