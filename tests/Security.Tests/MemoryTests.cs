@@ -99,10 +99,10 @@ namespace Security.Tests
             Assert.False(other.IsProcessRunning);
             Assert.Equal("AD", events);
 
-            var again = StandInProcess.Start(cls, "restarted", true).Map(S, 8);
+            var again = StandInProcess.Start(cls, "restarted", true).Map(S, new byte[] { 0x78, 0x56, 0x34, 0x12, 0xFF, 0xFF, 0xFF, 0xFF });
             Assert.True(other.Attach(cls, null));
             Assert.True(other.Is32Bit);
-            Assert.Equal(4, other.GetPointerSize());
+            Assert.Equal((IntPtr)0x12345678, other.ReadPointer((IntPtr)S)); // 4-byte pointers
             Assert.Equal("ADA", events);
             again.Exit();
         }

@@ -47,7 +47,7 @@ public interface IMemoryAccessor
 public static class ChainExtensions
 {
 	/// <summary>The address relative to the main module's base, as a trainer notes it down.</summary>
-	public static IntPtr ResolveAddress(IMemoryAccessor memory, IntPtr address) => address - (int)(long)memory.ModuleHandle;
+	public static IntPtr ResolveAddress(IMemoryAccessor memory, IntPtr address) => (IntPtr)((long)address - (long)memory.ModuleHandle);
 }
 
 public interface IKeyValueStore
