@@ -1,5 +1,5 @@
 /*
- * Makes a freshly created layout its host control, then places its own container in a labelled row
+ * Makes a freshly created layout its container, then places its own container in a labelled row
  * of the parent.
  */
 #nullable enable
@@ -10,7 +10,7 @@ using Native;
 namespace Editors {
     public class FillerPanel : LayoutPanelBase {
         protected override void CreateControl() {
-            this.SetHostControl(CreateLayout());
+            this.SetContainer(CreateLayout());
 
             var p = this.AddRow(null, LabelAlignment.Default);
 

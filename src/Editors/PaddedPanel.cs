@@ -35,7 +35,7 @@ namespace Editors {
 
             this.SetHostControl(g);
 
-            var t = CurrentHost() ?? GetParent()?.GetContainer();
+            var t = CurrentHost() ?? ((ControlBase)this).GetParent()?.GetContainer();
 
             // Unlike ScrollablePanel, a missing target does not end the method, so the layout is
             // still arranged inside the unplaced box.

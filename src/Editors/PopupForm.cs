@@ -43,7 +43,7 @@ namespace Editors {
                 this.CurrentHost().AddControl(g, 0);
             }
 
-            var h = GetParent();
+            var h = ((ControlBase)this).GetParent();
 
             var i = h != null ? h.GetHostControl().TopLevelControl : Application.OpenForms[Application.OpenForms.Count - 1];
 

@@ -54,14 +54,14 @@ namespace Editors
                 {
                     Text = DefaultText(),
                     AutoScroll = GetHostControl(),
-                    Size = host.Tabs.Size,
+                    Size = host.TabControl().Size,
                 };
 
                 // The page becomes the host control before layout, and it joins the tab control
                 // only after it has been filled.
                 SetHostControl(page);
                 ArrangeLayout(page.GetPage());
-                host.Tabs.Controls.Add(page);
+                host.TabControl().Controls.Add(page);
                 return;
             }
 

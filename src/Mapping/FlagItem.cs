@@ -4,7 +4,7 @@
  */
 namespace Mapping
 {
-    public class FlagItem<T>
+    public class FlagItem<T> : App.Codegen.LabeledItem
     {
         public FlagItem(T value, string description)
         {

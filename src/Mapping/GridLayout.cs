@@ -197,11 +197,11 @@ namespace Mapping
                     SizeMode == GridSizeMode.Specified ? ColumnWeights : null);
 
                 bool changed = false;
-                int columnCount = EffectiveColumnCount;
+                int columnCount = GetColumnCount();
                 int column = 0;
                 foreach (LayoutItem item in Items)
                 {
-                    // The column counter wraps at EffectiveColumnCount, so item i reflows to the
+                    // The column counter wraps at GetColumnCount(), so item i reflows to the
                     // width of column i modulo that count, hidden items included.
                     changed |= item.TryChangeSize(AppResources.Horizontal, ColumnWidths[column], available.Height - required.Height);
                     if (++column == columnCount)

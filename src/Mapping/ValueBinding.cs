@@ -94,7 +94,7 @@ namespace Mapping
 		{
 			// The target getter is taken from the parent, so this overload needs the entry to have
 			// a parent already.
-			return BindSource(((ControlBase)this).GetParent().TargetGetter, bind);
+			return BindSource(((ControlBase)this).GetParent().ValueFactory, bind);
 		}
 
 		/// <summary>
@@ -128,7 +128,7 @@ namespace Mapping
 		{
 			// Same parent requirement as the resolver overload above. The getter is the parent's
 			// TargetGetter.
-			return BindDelegate(((ControlBase)this).GetParent().TargetGetter, bind);
+			return BindDelegate(((ControlBase)this).GetParent().ValueFactory, bind);
 		}
 
 		/// <summary>
@@ -178,12 +178,12 @@ namespace Mapping
 			bool flag = getter == null;
 			if (flag)
 			{
-				getter = ((ControlBase)this).GetParent().TargetGetter;
+				getter = ((ControlBase)this).GetParent().ValueFactory;
 			}
 			bool flag2 = type == null;
 			if (flag2)
 			{
-				type = ((ControlBase)this).GetParent().GetTargetType();
+				type = ((ControlBase)this).GetParent().GetValueType();
 			}
 			bool flag3 = name == null;
 			if (flag3)
@@ -278,12 +278,12 @@ namespace Mapping
 			bool flag = getter == null;
 			if (flag)
 			{
-				getter = ((ControlBase)this).GetParent().TargetGetter;
+				getter = ((ControlBase)this).GetParent().ValueFactory;
 			}
 			bool flag2 = type == null;
 			if (flag2)
 			{
-				type = ((ControlBase)this).GetParent().GetTargetType();
+				type = ((ControlBase)this).GetParent().GetValueType();
 			}
 			bool flag3 = name == null;
 			if (flag3)
@@ -349,7 +349,7 @@ namespace Mapping
 			bool flag = type == null;
 			if (flag)
 			{
-				type = ((ControlBase)this).GetParent().GetTargetType();
+				type = ((ControlBase)this).GetParent().GetValueType();
 			}
 			bool flag2 = name == null;
 			if (flag2)
@@ -415,7 +415,7 @@ namespace Mapping
 			bool flag = getter == null;
 			if (flag)
 			{
-				getter = ((ControlBase)this).GetParent().TargetGetter;
+				getter = ((ControlBase)this).GetParent().ValueFactory;
 			}
 			// A dynamic index hands IndexGetter over instead of a number. Otherwise GetIndex() is
 			// evaluated once, at bind time, and that fixed number (for example 3) is what ToField
@@ -435,11 +435,11 @@ namespace Mapping
 			bool flag = getter == null;
 			if (flag)
 			{
-				getter = ((ControlBase)this).GetParent().TargetGetter;
+				getter = ((ControlBase)this).GetParent().ValueFactory;
 			}
 			// Uses the same dynamic-or-fixed split as BindIndexedField, but the resolver's result
 			// goes to BindDelegate as a data container.
-			return BindDelegate(getter, index.IsDynamic() ? bind.ResolveDynamic(index.IndexGetter) : bind.Resolve(index.GetIndex()));
+			return BindDelegate(getter, index.IsDynamic() ? bind.CreateView(index.IndexGetter) : bind.CreateElementView(index.GetIndex()));
 		}
 
 		/// <summary>

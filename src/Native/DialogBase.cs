@@ -264,7 +264,7 @@ namespace Native {
         public void AttachStandardButtons(LayoutContainer container, bool addFileButtons, bool addValueButton) {
             // The casts select ControlBase's HandleApply and HandleCancel, because the versions
             // declared in this class hide them with new and load or save files instead.
-            WinFormsExtensions.AttachButtons(container, new (string, EventHandler)[] {
+            WinFormsExtensions.CreateButtons(container, new (string, EventHandler)[] {
                 (ErrorMessages.ApplyText(), new EventHandler(((ControlBase)this).HandleApply)),
                 (ErrorMessages.CancelText(), new EventHandler(((ControlBase)this).HandleCancel)),
             }, 0, false);
@@ -272,7 +272,7 @@ namespace Native {
             if (addFileButtons) {
                 // Save is wired to this class's HandleCancel, which writes the values to a file,
                 // and Load to HandleApply, which reads them back.
-                WinFormsExtensions.AttachButtons(container, new (string, EventHandler)[] {
+                WinFormsExtensions.CreateButtons(container, new (string, EventHandler)[] {
                     (ErrorMessages.SaveText(), new EventHandler(HandleCancel)),
                     (ErrorMessages.LoadText(), new EventHandler(HandleApply)),
                 }, 0, false);
@@ -302,7 +302,7 @@ namespace Native {
                 return null;
             }
 
-            return WinFormsExtensions.AttachButtons(container, buttons, weight, isDelay);
+            return WinFormsExtensions.CreateButtons(container, buttons, weight, isDelay);
         }
 
         public List<ButtonBase>? AttachButtons((string Key, Action Action)[] buttons, int weight = 0, bool isDelay = false) {
@@ -312,7 +312,7 @@ namespace Native {
                 return null;
             }
 
-            return WinFormsExtensions.AttachButtons(container, buttons, weight, isDelay);
+            return WinFormsExtensions.CreateButtons(container, buttons, weight, isDelay);
         }
 
         public void AttachToggles((string Key, Action<bool> Action)[] toggles, int weight = 0) {
@@ -322,7 +322,7 @@ namespace Native {
                 return;
             }
 
-            WinFormsExtensions.AttachToggles(container, toggles, weight);
+            WinFormsExtensions.CreateButtons(container, toggles, weight);
         }
 
         public void ShowMessage(string text) {

@@ -244,7 +244,7 @@ namespace Native
 
             // Each tuple is a button caption and the click handler wired to it; HandleApply and
             // HandleCancel are inherited.
-            WinFormsExtensions.A(section, new (string, EventHandler)[]
+            WinFormsExtensions.CreateButtons(section, new (string, EventHandler)[]
             {
                     (ErrorMessages.y(), HandleApply),
                     (ErrorMessages.aF(), HandleCancel),
@@ -263,7 +263,7 @@ namespace Native
             // These two buttons exist only when a file path was passed before Build runs.
             if (GetFilePath() != null)
             {
-                WinFormsExtensions.A(section, new (string, EventHandler)[]
+                WinFormsExtensions.CreateButtons(section, new (string, EventHandler)[]
                 {
                         (ErrorMessages.f(), OnSelectPresetClick),  // 下拉选择
                         (ErrorMessages.z(), OnSavePresetClick)  // 保存为配置文件

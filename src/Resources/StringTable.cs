@@ -120,8 +120,23 @@ namespace Resources
         public static string GetString204() => "#204";
         public static string GetString205() => "#205";
         public static string GetString206() => "#206";
+        public static string GetString207() => "#207";
+        public static string GetString208() => "#208";
+        // BoundObjectComboBox / ArrayComboBinding: ValueMember of combo boxes over ObjectEntry, its value property
+        public static string GetString209() => "Value";
+        public static string GetString210() => "#210";
+        // ValueBinding.BindMember / BindIndexed: a format string with two arguments
+        public static string GetString212() => "#212 {0} {1}";
+        public static string GetString213() => "#213";
+        // ValueBinding.BindMember / BindIndexed: a format string with two arguments
+        public static string GetString214() => "#214 {0} {1}";
+        public static string GetString223() => "#223";
         public static string GetString224() => "#224";
+        public static string GetString225() => "#225";
         public static string GetString227() => "#227";
+        // ValueBinding.BindMember / BindIndexed: a format string with three arguments
+        public static string GetString228() => "#228 {0} {1} {2}";
+        public static string GetString229() => "#229";
         public static string GetString247() => "#247";
         public static string GetString248() => "#248";
         public static string GetString249() => "#249";
@@ -154,5 +169,21 @@ namespace Resources
         // GenericFieldAccessor: a format string with three arguments
         public static string GetString321() => "#321 {0} {1} {2}";
         public static string GetString322() => "#322";
+        public static string GetString344() => "#344";
+        // DialogBase number dialog: the marker searched for in the text that selects base 16; Convert.ToInt32(text, 16) accepts it as a prefix
+        public static string GetString345() => "0x";
+        public static string GetString370() => "#370";
+        public static string GetString371() => "#371";
+        public static string GetString372() => "#372";
+        public static string GetString373() => "#373";
+        public static string GetString374() => "#374";
+        public static string GetString375() => "#375";
+        public static string GetString376() => "#376";
+        // ValueBinding.BindMember / BindIndexed: a format string with four arguments
+        public static string GetString397() => "#397 {0} {1} {2} {3}";
+        public static string GetString398() => "#398";
+        public static string GetString399() => "#399";
+        // TabPageDialog.CreateControl: a format string with one argument
+        public static string GetString450() => "#450 {0}";
     }
 }

@@ -121,7 +121,7 @@ namespace App.Bindings
 		{
 			// Returns null without adding anything when the current host is not IDisplayable or
 			// has no layout.
-			LayoutContainer panel = (ControlBase.CurrentHost() as IDisplayable)?.GetLayout();
+			LayoutContainer panel = (ControlBase.CurrentHost() as IDisplayable)?.GetContainer();
 			if (panel == null)
 			{
 				return null;

@@ -203,7 +203,7 @@ namespace App.Bindings
                 // stretch horizontally.
                 if (container.Host is ContainerBinding binding)
                 {
-                    binding.SetContainer(null);
+                    binding.SetPage(null);
                     container.Host.Controls.Add(GetInputDialog());
                     GetInputDialog().Size = container.Host.Size;
                     GetInputDialog().Anchor = AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right;
@@ -214,7 +214,7 @@ namespace App.Bindings
                 }
 
                 content = GetInputDialog().GetPage();
-                content.FlowDirection(AppResources.Vertical);
+                ((FlowLayout)content).FlowDirection = AppResources.Vertical;
             }
             else
             {

@@ -19,7 +19,7 @@ namespace App.Bindings
         /// <summary>
         /// The tab control that holds all of the tabs.
         /// </summary>
-        public TabControl? Tabs => GetHostControl() as TabControl;
+        public TabControl? TabControl() => GetHostControl() as TabControl;
 
         public TabControlHost(TabControl tabControl, MemoryAccessor? handler)
         {

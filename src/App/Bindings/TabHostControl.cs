@@ -67,7 +67,7 @@ namespace App.Bindings {
         /// Returns the host control only when it is a TabPage; when the bare tab control is the
         /// host, the result is null.
         /// </summary>
-        public TabPage? SelectedPage() => base.GetHostControl() as TabPage;
+        public TabPage? GetTabPage() => base.GetHostControl() as TabPage;
 
         public event Action<TabPage>? SelectedTabChanged;
 

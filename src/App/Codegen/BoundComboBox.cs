@@ -73,16 +73,16 @@ namespace App.Codegen
 				base.ComboBox.DataSource = source;
 				// The cache is queried with the array as key; on a miss, one GetText() per entry
 				// fills it, so a 3-item array yields a 3-string Choices.
-				string[] strings = ComboDefaults.ItemTextCache.Get(value) as string[];
+				string[] strings = ComboDefaults.DefaultItemLimit.Lookup(value) as string[];
 				if (strings == null)
 				{
 					strings = new string[value.Length];
 					for (int i = 0; i < strings.Length; i++)
 					{
-						strings[i] = value[i].GetText();
+						strings[i] = value[i].Description;
 					}
 
-					ComboDefaults.ItemTextCache.Set(value, strings);
+					ComboDefaults.DefaultItemLimit.Set(value, strings);
 				}
 
 				Choices = strings;
@@ -109,7 +109,7 @@ namespace App.Codegen
 			return (T0) base.ComboBox.SelectedValue;
 		}
 
-		public override void LayoutData(T0 t)
+		public override void WriteValue(T0 t)
 		{
 			// The ComboBox selects the entry whose value member equals t.
 			base.ComboBox.SelectedValue = t;

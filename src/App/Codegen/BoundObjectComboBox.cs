@@ -79,16 +79,16 @@ namespace App.Codegen
 					};
 				}
 				base.ComboBox.DataSource = source;
-				string[] strings = ComboDefaults.ItemTextCache.Get(value) as string[];
+				string[] strings = ComboDefaults.DefaultItemLimit.Lookup(value) as string[];
 				if (strings == null)
 				{
 					strings = new string[value.Length];
 					for (int i = 0; i < strings.Length; i++)
 					{
-						strings[i] = value[i].GetText();
+						strings[i] = value[i].Description;
 					}
 
-					ComboDefaults.ItemTextCache.Set(value, strings);
+					ComboDefaults.DefaultItemLimit.Set(value, strings);
 				}
 
 				Choices = strings;
@@ -118,7 +118,7 @@ namespace App.Codegen
 			return base.ComboBox.SelectedValue;
 		}
 
-		public override void LayoutData(object obj)
+		public override void WriteValue(object obj)
 		{
 			// Conversion runs only when an element type is known and the value's type differs. For
 			// example, int 5 against long entries becomes 5L, since a boxed int never equals a

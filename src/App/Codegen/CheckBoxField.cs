@@ -87,7 +87,7 @@ namespace App.Codegen
 			Arrange();
 			GetCheckBox().Text = DefaultText();
 			GetCheckBox().Margin = new Padding(5, 0, 5, 0);
-			((ControlBase)this).GetParent().GetLayout().AddControl(GetCheckBox(), 0, LabelAlignment.Left);
+			((ControlBase)this).GetParent().GetContainer().AddControl(GetCheckBox(), 0, LabelAlignment.Left);
 		}
 
 		/// <inheritdoc />

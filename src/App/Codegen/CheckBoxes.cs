@@ -104,7 +104,7 @@ namespace App.Codegen
 			}
 			if (FlagItems != null)
 			{
-				return FlagItems[i].GetText();
+				return FlagItems[i].Description;
 			}
 			return null;
 		}
@@ -236,7 +236,7 @@ namespace App.Codegen
 			return BitUtility.Cast<long, T0>(result);
 		}
 
-		public override void LayoutData(T0 obj)
+		public override void WriteValue(T0 obj)
 		{
 			long value = obj.ToInt64(null);
 			for (int i = 0; i < CheckBoxes.Length; i++)
@@ -301,7 +301,7 @@ namespace App.Codegen
 			return result;
 		}
 
-		public override void LayoutData(object obj)
+		public override void WriteValue(object obj)
 		{
 			long value = ((IConvertible)obj).ToInt64(null);
 			for (int i = 0; i < CheckBoxes.Length; i++)

@@ -110,7 +110,7 @@ namespace App.Codegen {
                 // In a grid the row is the grid itself, and the label only gains the Expand flag.
                 if (j is global::App.Controls2.GridLayout) {
                     g |= LabelAlignment.Expand;
-                } else if (j is FlowLayout p && p.CurrentSize) {
+                } else if (j is FlowLayout p && p.IsVertical) {
                     var s = new FlowLayout(AppResources.Horizontal);
 
                     s.Padding = new Padding {

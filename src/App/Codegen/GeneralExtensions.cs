@@ -1,5 +1,5 @@
 /*
- * Type tests shared by the binding code.
+ * Type and text tests shared by the binding code.
  */
 using System;
 
@@ -12,5 +12,11 @@ namespace App.Codegen
         /// </summary>
         public static bool IsSubtypeOf(Type type, Type baseType)
             => baseType.IsAssignableFrom(type);
+
+        /// <summary>
+        /// True when text starts with the character.
+        /// </summary>
+        public static bool StartsWithChar(string text, char character)
+            => text.Length > 0 && text[0] == character;
     }
 }

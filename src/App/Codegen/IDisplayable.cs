@@ -1,9 +1,15 @@
 /*
  * A page that a trainer window shows in a tab: a TabPageDialog or a TabHostControl.
  */
+using System.Windows.Forms;
+using Annotations;
+
 namespace App.Codegen
 {
     public interface IDisplayable
     {
+        TabPage GetTabPage();
+
+        LayoutContainer GetContainer();
     }
 }

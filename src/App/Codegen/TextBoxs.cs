@@ -65,7 +65,7 @@ namespace App.Codegen
 			}
 		}
 
-		public override void LayoutData(T0 obj)
+		public override void WriteValue(T0 obj)
 		{
 			// The value is turned into an int index, so value 2 shows Choices[2]. With Choices
 			// null the text becomes null, and a value that isn't IConvertible throws
@@ -129,23 +129,23 @@ namespace App.Codegen
 				}
 
 				items = value;
-				string[] strings = ComboDefaults.ItemTextCache.Get(value) as string[];
+				string[] strings = ComboDefaults.DefaultItemLimit.Lookup(value) as string[];
 				if (strings == null)
 				{
 					strings = new string[value.Length];
 					for (int i = 0; i < strings.Length; i++)
 					{
-						strings[i] = value[i].GetText();
+						strings[i] = value[i].Description;
 					}
 
-					ComboDefaults.ItemTextCache.Set(value, strings);
+					ComboDefaults.DefaultItemLimit.Set(value, strings);
 				}
 
 				DisplayTexts = strings;
 			}
 		}
 
-		public override void LayoutData(T0 item)
+		public override void WriteValue(T0 item)
 		{
 			if (Items == null)
 			{
@@ -175,7 +175,7 @@ namespace App.Codegen
 			// With no match the previous text stays on screen.
 			if (match != null)
 			{
-				Control().Text = match.GetText();
+				Control().Text = match.Description;
 			}
 		}
 	}
@@ -236,23 +236,23 @@ namespace App.Codegen
 					// its value.
 					SetElementType(items[0].GetValue()?.GetType());
 				}
-				string[] strings = ComboDefaults.ItemTextCache.Get(value) as string[];
+				string[] strings = ComboDefaults.DefaultItemLimit.Lookup(value) as string[];
 				if (strings == null)
 				{
 					strings = new string[value.Length];
 					for (int i = 0; i < strings.Length; i++)
 					{
-						strings[i] = value[i].GetText();
+						strings[i] = value[i].Description;
 					}
 
-					ComboDefaults.ItemTextCache.Set(value, strings);
+					ComboDefaults.DefaultItemLimit.Set(value, strings);
 				}
 
 				DisplayTexts = strings;
 			}
 		}
 
-		public override void LayoutData(object item)
+		public override void WriteValue(object item)
 		{
 			if (Items == null)
 			{
@@ -284,7 +284,7 @@ namespace App.Codegen
 			}
 			if (match != null)
 			{
-				Control().Text = match.GetText();
+				Control().Text = match.Description;
 			}
 		}
 	}

@@ -1,7 +1,7 @@
 /*
  * Base for entries that only push values into their control. Reading back always gives null and
  * cancelling always returns false. Applying copies the store's current value into the control
- * through the abstract LayoutData(T).
+ * through the abstract WriteValue(T).
  */
 using Mapping;
 using Utilities;
@@ -27,14 +27,14 @@ namespace App.Controls
 		{
 			// Convert.ChangeType turns, for example, the string "12" into 12 when T is int. A
 			// value it cannot convert throws.
-			LayoutData((T)Convert.ChangeType(value, typeof(T)));
+			WriteValue((T)Convert.ChangeType(value, typeof(T)));
 		}
 
 		/// <summary>
 		/// Sets the value of this entry.
 		/// </summary>
 		/// <param name="value">The value.</param>
-		public abstract void LayoutData(T value);
+		public abstract void WriteValue(T value);
 
 		/// <inheritdoc />
 		public override bool TryApply()
@@ -54,7 +54,7 @@ namespace App.Controls
 					bool flag = Store != null;
 					if (flag)
 					{
-						LayoutData(Store.Read());
+						WriteValue(Store.Read());
 						result2 = true;
 						return result2;
 					}

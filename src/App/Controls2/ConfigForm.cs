@@ -145,7 +145,7 @@ namespace App.Controls2
             SelectCurrentPage();
 
             Pages = new IDisplayable[HostForm.TabCount];
-            foreach (IDisplayable tab in SecondarySizer.Children.OfType<IDisplayable>()) Pages[tab.g().TabIndex] = tab;
+            foreach (IDisplayable tab in SecondarySizer.Children.OfType<IDisplayable>()) Pages[tab.GetTabPage().TabIndex] = tab;
 
             base.ResetScale();
             base.HostForm.ResumeLayout(false);
@@ -326,7 +326,7 @@ namespace App.Controls2
         {
             target.Reset();
             PageAction r = new PageAction(target, action, depend);
-            target.g().Tag = r;
+            target.GetTabPage().Tag = r;
             return r;
         }
 
@@ -341,7 +341,7 @@ namespace App.Controls2
 
             try
             {
-                Control.ControlCollection children = handler.g().Controls;
+                Control.ControlCollection children = handler.GetTabPage().Controls;
 
                 // scrollableかつ要素数１（Controlがアタッチされたフレームである）であれば中身を操作する
                 if (children.Count == 1 && children[0] is PagePanel) children = children[0].Controls;
@@ -361,7 +361,7 @@ namespace App.Controls2
                 ConsoleLog.Error(e);
             }
 
-            handler.g().Tag = null;
+            handler.GetTabPage().Tag = null;
             handler.EndScope();
         }
 
@@ -420,7 +420,7 @@ namespace App.Controls2
 
         protected void ShowPropertyGrid()
         {
-            LayoutContainer container = ControlBase.CurrentHost.GetContainer();
+            LayoutContainer container = ControlBase.CurrentHost().GetContainer();
             PropertyGrid grid = new PropertyGrid
             {
                 CommandsVisibleIfAvailable = true,
@@ -459,7 +459,7 @@ namespace App.Controls2
                 Text = label,
                 TextAlign = ContentAlignment.TopCenter
             };
-            ActivePage.h().AddControl(l);
+            ActivePage.GetContainer().AddControl(l);
             return l;
         }
 
