@@ -1,0 +1,117 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using App.Bindings;
+using App.Codegen;
+using App.Controls;
+using App.Controls2;
+using Editors;
+using Lib.PInvoke;
+using Mapping;
+using Native;
+using Xunit;
+
+namespace Security.Tests
+{
+    /// <summary>
+    /// Trainer pages built the way a trainer builds them: a TabControlHost over a TabControl, a
+    /// TabPageDialog in its scope, entries made in that scope and bound to a stand-in game.
+    /// </summary>
+    public class PagesTests : IDisposable
+    {
+        const long S = 0x10000;
+        readonly string title = "Game " + Guid.NewGuid(), cls = "Wnd " + Guid.NewGuid();
+        readonly StandInProcess game;
+        readonly ProcessAttacher attacher = new ProcessAttacher();
+        readonly Form form = new Form();
+        readonly TabControlHost host;
+
+        public PagesTests()
+        {
+            var bytes = new byte[0x40];
+            BitConverter.GetBytes(100).CopyTo(bytes, 0);
+            bytes[4] = 1;
+            BitConverter.GetBytes(2).CopyTo(bytes, 8);
+            BitConverter.GetBytes(5).CopyTo(bytes, 12);
+            game = StandInProcess.Start(cls, title, false, 0x400000).Map(S, bytes);
+            Assert.True(attacher.Attach(cls, title));
+            var tabs = new TabControl { Dock = DockStyle.Fill };
+            form.Controls.Add(tabs);
+            host = new TabControlHost(tabs, attacher);
+            form.Show();
+        }
+
+        public void Dispose()
+        {
+            form.Dispose();
+            game.Exit();
+            attacher.Reset();
+        }
+
+        int Peek(int offset) => attacher.ReadAs<int>((IntPtr)(S + offset));
+
+        [Fact]
+        public void C1_C2_page_shows_memory_writes_on_cancel_and_reads_back_on_apply()
+        {
+            TabPageDialog page;
+            TextBinding<int> text;
+            CheckBoxField check;
+            ChoiceField<int> choice;
+            FlagsCheckBoxGroup<int> flags;
+            using (host.Scope)
+            {
+                page = new TabPageDialog("p", "Page");
+                using (page.Scope)
+                {
+                    text = new TextBinding<int>("Health");
+                    text.BindPointer((IntPtr)S);
+                    check = new CheckBoxField("Alive");
+                    ((ValueBinding<bool>)check).BindPointer((IntPtr)S, 4);
+                    choice = new ChoiceField<int>("Class", null, new[] { "a", "b", "c" });
+                    choice.BindPointer((IntPtr)S, 8);
+                    flags = new FlagsCheckBoxGroup<int>("Flags", null, new[] { "x", "y", "z" });
+                    flags.BindPointer((IntPtr)S, 12);
+                }
+            }
+
+            Assert.Same(page.GetTabPage(), host.TabControl().TabPages[0]);
+            Assert.Equal("100", text.TextInput.Text);
+            Assert.True(check.GetCheckBox().Checked);
+            Assert.Equal(2, choice.ComboBox.SelectedIndex);
+            Assert.Equal(new[] { true, false, true }, flags.CheckBoxes.Select(c => c.Checked));
+
+            text.TextInput.Text = "250";
+            choice.ComboBox.SelectedIndex = 1;
+            flags.CheckBoxes[1].Checked = true;
+            Assert.True(host.TryCancel());
+            Assert.Equal(250, Peek(0));
+            Assert.Equal(1, Peek(8));
+            Assert.Equal(7, Peek(12));
+
+            text.Store.Write(42);
+            Assert.True(host.TryApply());
+            Assert.Equal("42", text.TextInput.Text);
+        }
+
+        [Fact]
+        public void C6_builders_add_to_the_current_dialog()
+        {
+            using (host.Scope)
+            {
+                var page = new TabPageDialog("p", "Page");
+                using (page.Scope)
+                {
+                    var label = FormBuilder.SetOptional("label");
+                    var button = FormBuilder.AddButton("go", null);
+                    var list = FormBuilder.AddListBox(new[] { "a", "b" });
+                    var stepper = FormBuilder.AddPanel(page.GetContainer(), 9, 3);
+                    Assert.All(new Control[] { label, button, list }, c => Assert.Same(page.GetTabPage(), c.Parent));
+                    Assert.Equal(3, stepper.Items);
+                    stepper.StepUp();
+                    Assert.Equal(4, stepper.Items);
+                }
+            }
+        }
+    }
+}
