@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
+using Annotations;
 using App.Bindings;
 using App.Codegen;
 using App.Controls;
@@ -112,6 +113,45 @@ namespace Security.Tests
                     Assert.Equal(4, stepper.Items);
                 }
             }
+        }
+
+        [Fact]
+        public void A_closing_handler_that_vetoes_keeps_the_page_values()
+        {
+            TextBinding<int> text;
+            using (host.Scope)
+            {
+                var page = new TabPageDialog("p", "Page");
+                using (page.Scope)
+                {
+                    text = new TextBinding<int>("Health");
+                    text.BindPointer((IntPtr)S);
+                }
+            }
+            host.Closing += e => e.Visible(true);
+            text.Store.Write(42);
+            Assert.False(host.TryApply());
+            Assert.Equal("100", text.TextInput.Text);
+        }
+
+        [Fact]
+        public void Check_box_group_hints_go_to_their_boxes_and_an_empty_group_builds()
+        {
+            FlagsCheckBoxGroup<int> flags, empty;
+            using (host.Scope)
+            {
+                var page = new TabPageDialog("p", "Page");
+                using (page.Scope)
+                {
+                    flags = new FlagsCheckBoxGroup<int>("Flags", null, new[] { "x", "y" }) { Hints = new[] { "hx", "hy" } };
+                    flags.BindPointer((IntPtr)S, 12);
+                    empty = new FlagsCheckBoxGroup<int>("None", null, new string[0]);
+                    empty.BindPointer((IntPtr)S, 12);
+                }
+            }
+            var tips = WinFormsExtensions.GetDefaultToolTip();
+            Assert.Equal("hy", tips.GetToolTip(flags.CheckBoxes[1]));
+            Assert.Empty(empty.CheckBoxes);
         }
     }
 }

@@ -130,7 +130,7 @@ namespace App.Codegen
 				};
 				CheckBoxes[i] = checkBox;
 				h2.AddControl(checkBox, 0, LabelAlignment.Default);
-				if(!string.IsNullOrEmpty(Hints?.ElementAt(i))) WinFormsExtensions.SetTooltip(Control(), Hints[i]);
+				if(!string.IsNullOrEmpty(Hints?.ElementAt(i))) WinFormsExtensions.SetTooltip(checkBox, Hints[i]);
 			}
 			FlowLayout buttons = new FlowLayout(AppResources.Horizontal);
 			CurrentHost().AddContainer(buttons, 0, LabelAlignment.Default);
@@ -154,7 +154,7 @@ namespace App.Codegen
 				buttons.AddControl(selectNone, 0);
 			}
 			AddButtons(buttons, 2);
-			((WizardPage)this).LayoutData(CheckBoxes[0]);
+			((WizardPage)this).LayoutData(CheckBoxes.FirstOrDefault());
 		}
 
 		private void SelectAll(object sender, EventArgs e)
