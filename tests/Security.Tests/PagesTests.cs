@@ -35,6 +35,9 @@ namespace Security.Tests
             bytes[4] = 1;
             BitConverter.GetBytes(2).CopyTo(bytes, 8);
             BitConverter.GetBytes(5).CopyTo(bytes, 12);
+            bytes[20] = 0xFF;
+            bytes[24] = 9;
+            bytes[28] = 5;
             game = StandInProcess.Start(cls, title, false, 0x400000).Map(S, bytes);
             Assert.True(attacher.Attach(cls, title));
             var tabs = new TabControl { Dock = DockStyle.Fill };
@@ -60,6 +63,11 @@ namespace Security.Tests
             CheckBoxField check;
             ChoiceField<int> choice;
             FlagsCheckBoxGroup<int> flags;
+            HexTextBinding<int> hex;
+            NumericBinding<int> number;
+            BoundComboBox<int> named;
+            LookupLabel<int> label;
+            ButtonField button;
             using (host.Scope)
             {
                 page = new TabPageDialog("p", "Page");
@@ -73,8 +81,24 @@ namespace Security.Tests
                     choice.BindPointer((IntPtr)S, 8);
                     flags = new FlagsCheckBoxGroup<int>("Flags", null, new[] { "x", "y", "z" });
                     flags.BindPointer((IntPtr)S, 12);
+                    hex = new HexTextBinding<int>("Hex");
+                    hex.BindPointer((IntPtr)S, 20);
+                    number = new NumericBinding<int>("Number");
+                    number.BindPointer((IntPtr)S, 24);
+                    named = new BoundComboBox<int>("Named", null, new[] { new FlagItem<int>(2, "two"), new FlagItem<int>(5, "five") });
+                    named.BindPointer((IntPtr)S, 28);
+                    label = new LookupLabel<int>("Label", null, new[] { new FlagItem<int>(5, "five") });
+                    label.BindPointer((IntPtr)S, 12);
+                    button = new ButtonField("Go");
+                    ((ValueBinding<bool>)button).BindPointer((IntPtr)S, 16);
                 }
             }
+            Assert.Equal("ff", hex.TextInput.Text);
+            Assert.Equal("9", number.NumericInput.Text);
+            Assert.Equal("five", named.ComboBox.Text);
+            Assert.Equal("five", label.Control().Text);
+            button.GetButton().PerformClick();
+            Assert.Equal(1, Peek(16));
 
             Assert.Same(page.GetTabPage(), host.TabControl().TabPages[0]);
             Assert.Equal("100", text.TextInput.Text);
