@@ -332,9 +332,9 @@ namespace Native {
         public void LoadValues(Dictionary<string, object?> dictionary) {
             foreach (ControlBase widget in Children) {
                 if (widget is DialogBase dialog) {
-                    // A named child reads its own nested dictionary when there is one; otherwise
-                    // the whole dictionary is passed down.
-                    if (!string.IsNullOrEmpty(widget.Caption()) && dictionary.TryGetValue(widget.Caption(), out object? nested) && nested is Dictionary<string, object?> nestedDictionary) {
+                    // A named child reads its own nested dictionary when there is one (read from a
+                    // file, it is still a JsonElement); otherwise the whole dictionary is passed down.
+                    if (!string.IsNullOrEmpty(widget.Caption()) && dictionary.TryGetValue(widget.Caption(), out object? nested) && (nested is JsonElement nestedElement ? JsonHelper.ToObject(nestedElement) : nested) is Dictionary<string, object?> nestedDictionary) {
                         dialog.LoadValues(nestedDictionary);
                     } else {
                         dialog.LoadValues(dictionary);

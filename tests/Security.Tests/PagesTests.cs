@@ -177,5 +177,54 @@ namespace Security.Tests
             Assert.Equal("hy", tips.GetToolTip(flags.CheckBoxes[1]));
             Assert.Empty(empty.CheckBoxes);
         }
+
+        TextBinding<int> HealthPage(out TabPageDialog page)
+        {
+            TextBinding<int> text;
+            using (host.Scope)
+            {
+                page = new TabPageDialog("p", "Page");
+                using (page.Scope)
+                {
+                    text = new TextBinding<int>("Health");
+                    text.BindPointer((IntPtr)S);
+                }
+            }
+            return text;
+        }
+
+        [Fact]
+        public void Save_and_load_round_trip_the_values_through_a_json_file()
+        {
+            string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".json");
+            var text = HealthPage(out _);
+            try
+            {
+                using (DialogDriver.AnswerFileDialog(path)) host.HandleCancel(null, EventArgs.Empty);
+                text.TextInput.Text = "7";
+                using (DialogDriver.AnswerFileDialog(path)) host.HandleApply(null, EventArgs.Empty);
+                Assert.Equal("100", text.TextInput.Text);
+            }
+            finally
+            {
+                File.Delete(path);
+            }
+        }
+
+        [Fact]
+        public void The_number_dialog_adds_a_signed_number_to_every_entry()
+        {
+            var text = HealthPage(out var page);
+            page.AttachStandardButtons(page.GetContainer(), false, true);
+            var value = DialogDriver.Descendants(page.GetTabPage()).OfType<Button>().Single(b => b.Text == "ValueText");
+            DialogDriver.Answer(dialog =>
+            {
+                DialogDriver.Descendants(dialog).OfType<TextBox>().Single().Text = "+16";
+                DialogDriver.Descendants(dialog).OfType<CheckBox>().Single().Checked = true;
+                dialog.DialogResult = DialogResult.OK;
+            });
+            value.PerformClick();
+            Assert.Equal("116", text.TextInput.Text);
+        }
     }
 }
