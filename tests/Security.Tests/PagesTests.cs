@@ -226,5 +226,52 @@ namespace Security.Tests
             value.PerformClick();
             Assert.Equal("116", text.TextInput.Text);
         }
+
+        [Fact]
+        public void A_long_choice_list_offers_the_search_dialog()
+        {
+            ChoiceField<int> choice;
+            using (host.Scope)
+            {
+                var page = new TabPageDialog("p", "Page");
+                using (page.Scope)
+                {
+                    choice = new ChoiceField<int>("Class", null, Enumerable.Range(0, 12).Select(i => "c" + i).ToArray());
+                    choice.BindPointer((IntPtr)S, 8);
+                }
+            }
+            var browse = choice.CurrentHost().OfType<ControlItem>().Select(i => i.Control).OfType<Button>().Single();
+            DialogDriver.Answer(dialog =>
+            {
+                DialogDriver.Descendants(dialog).OfType<TextBox>().Single().Text = "c11";
+                DialogDriver.Descendants(dialog).OfType<ListBox>().Single().SelectedIndex = 0;
+                dialog.DialogResult = DialogResult.OK;
+            });
+            browse.PerformClick();
+            Assert.Equal(11, choice.ComboBox.SelectedIndex);
+        }
+
+        [Fact]
+        public void A_nested_tab_group_shows_its_pages()
+        {
+            TabHostControl group;
+            TabPageDialog inner;
+            TextBinding<int> text;
+            using (host.Scope)
+            {
+                group = new TabHostControl("g", "Group");
+                using (group.Scope)
+                {
+                    inner = new TabPageDialog("i", "Inner");
+                    using (inner.Scope)
+                    {
+                        text = new TextBinding<int>("Health");
+                        text.BindPointer((IntPtr)S);
+                    }
+                }
+            }
+            Assert.Same(group.TabControl(), inner.GetTabPage().Parent);
+            Assert.Equal("100", text.TextInput.Text);
+        }
     }
 }
