@@ -72,9 +72,9 @@ public abstract class ChoiceEditor : FlowLayout
 	/// <summary>
 	/// For example, with Choices {"ab","cd","abc"} and a search for "ab", the matches are
 	/// {"ab","abc"} and MatchedIndices is {0,2}, so picking the second match gives 2. Before the
-	/// first search MatchedIndices is null.
+	/// first search MatchedIndices is null. With no match selected it is -1.
 	/// </summary>
-	public new int CurrentSize => MatchedIndices[Origin.SelectedIndex];
+	public new int CurrentSize => Origin.SelectedIndex < 0 ? -1 : MatchedIndices[Origin.SelectedIndex];
 
 	protected abstract void OnChoiceChanged(object? sender, EventArgs e);
 

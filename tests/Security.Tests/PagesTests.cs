@@ -275,3 +275,26 @@ namespace Security.Tests
         }
     }
 }
+
+namespace Security.Tests
+{
+    public class ChoiceEditorTests
+    {
+        class Picker : ChoiceEditor
+        {
+            public Picker(string[] choices) : base(choices) { }
+            protected override void OnChoiceChanged(object sender, EventArgs e) { }
+        }
+
+        [Fact]
+        public void A_search_that_matches_nothing_picks_no_choice()
+        {
+            var picker = new Picker(new[] { "ab", "cd", "abc" });
+            using var form = new PageForm(picker);
+            form.Show();
+            picker.Origin.Text = "zz";
+            picker.OfType<ControlItem>().Select(i => i.Control).OfType<Button>().Single().PerformClick();
+            Assert.Equal(-1, picker.CurrentSize);
+        }
+    }
+}
