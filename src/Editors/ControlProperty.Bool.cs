@@ -38,7 +38,7 @@ namespace Editors
         {
             get
             {
-                return (CheckBox)Control;
+                return (CheckBox)Control();
             }
         }
 
@@ -65,9 +65,10 @@ namespace Editors
             catch (Exception)
             {
                 // Flips the box back to its previous state before rethrowing; the guard is still
-                // set, so this change does not reach TryCancel.
+                // set, so this change does not reach TryCancel. It is cleared afterwards.
                 CheckBox checkBox = CheckBox;
                 checkBox.Checked = !checkBox.Checked;
+                _updating = false;
                 throw;
             }
             _updating = false;

@@ -298,3 +298,26 @@ namespace Security.Tests
         }
     }
 }
+
+namespace Security.Tests
+{
+    public class CheckBoxBindingTests
+    {
+        class Failing : CheckBoxBinding
+        {
+            public int Writes;
+            public override bool TryCancel() { if (++Writes == 1) throw new InvalidOperationException(); return true; }
+        }
+
+        [Fact]
+        public void A_failed_write_flips_the_box_back_and_the_next_change_still_writes()
+        {
+            var box = new Failing();
+            box.IsCompact(true);
+            Assert.Throws<InvalidOperationException>(() => box.CheckBox.Checked = true);
+            Assert.False(box.CheckBox.Checked);
+            box.CheckBox.Checked = true;
+            Assert.Equal(2, box.Writes);
+        }
+    }
+}

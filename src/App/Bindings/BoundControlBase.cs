@@ -42,7 +42,7 @@ namespace App.Bindings
         {
             // The null-conditional calls leave the host null when there is no parent or no
             // provider.
-            SetBoundValue(((ControlBase)this).GetParent()?.DataSourceProvider?.Invoke());
+            SetBoundValue(((ControlBase)this).GetParent()?.ValueFactory?.Invoke());
         }
 
         protected override void Arrange()
@@ -52,7 +52,7 @@ namespace App.Bindings
             {
                 // Formatting is enabled so Format and Parse handlers can convert values; a failed
                 // binding is only logged, which also skips the next call.
-                Control.DataBindings.Add(LayoutData(), CurrentHost(), Caption, formattingEnabled: true);
+                Control().DataBindings.Add(LayoutData(), CurrentHost(), Caption(), formattingEnabled: true);
                 // In the shown subclasses this makes the control read-only, or disables it.
                 LayoutData(true);
             }
@@ -72,7 +72,7 @@ namespace App.Bindings
             // left as they are.
             if (CurrentHost() is NotifyingObject notifyingObject)
             {
-                notifyingObject.RaisePropertyChanged(Caption);
+                notifyingObject.RaisePropertyChanged(Caption());
             }
             return true;
         }
