@@ -273,6 +273,43 @@ namespace Security.Tests
             Assert.Same(group.TabControl(), inner.GetTabPage().Parent);
             Assert.Equal("100", text.TextInput.Text);
         }
+
+        [Fact]
+        public void Group_boxes_labelled_rows_and_pop_up_windows_show_their_entries()
+        {
+            TextBinding<int> inBox, inRow, inPopup;
+            PaddedPanel box;
+            PopupForm popup;
+            using (host.Scope)
+            {
+                var page = new TabPageDialog("p", "Page");
+                using (page.Scope)
+                {
+                    box = new PaddedPanel("b", "Box");
+                    using (box.Scope)
+                    {
+                        inBox = new TextBinding<int>("Health");
+                        inBox.BindPointer((IntPtr)S);
+                    }
+                    using (new LabeledContainer("r", "Row").Scope)
+                    {
+                        inRow = new TextBinding<int>("Class");
+                        inRow.BindPointer((IntPtr)S, 8);
+                    }
+                    popup = new PopupForm("w", "Window");
+                    using (popup.Scope)
+                    {
+                        inPopup = new TextBinding<int>("Flags");
+                        inPopup.BindPointer((IntPtr)S, 12);
+                    }
+                }
+            }
+            Assert.Equal("100", inBox.TextInput.Text);
+            Assert.IsType<PageGroupBox>(((DialogBase)box).GetHostControl());
+            Assert.Equal("2", inRow.TextInput.Text);
+            Assert.Equal("5", inPopup.TextInput.Text);
+            Assert.Same(popup.LayoutData(), inPopup.TextInput.FindForm());
+        }
     }
 }
 
