@@ -330,5 +330,27 @@ namespace Security.Tests
             across.TryResolve(hero, 0);
             Assert.Equal(0, attacher.ReadAs<ushort>((IntPtr)(S + 0x16)));
         }
-    }
+    
+
+        [Fact]
+        public void PositionToolsSaveSwapUndoAndStepTheTargetsPosition()
+        {
+            var source = new Native.Vector3Accessor(() => Hero.Position.Resolve(hero), v => Hero.Position.TryResolve(hero, v));
+            var tools = new PositionController(source, null, 1f, 2f);
+            tools.SwapWithRestorePoint();
+            Assert.Equal(new Vector3(1, 2, 3), tools.GetPosition());
+            tools.SaveRestorePoint();
+            tools.SetPosition(new Vector3(4, 5, 6));
+            tools.SwapWithRestorePoint();
+            Assert.Equal(new Vector3(1, 2, 3), attacher.ReadMarshalled<Vector3>((IntPtr)(S + 8)));
+            tools.ApplyNextPosition();
+            Assert.Equal(new Vector3(4, 5, 6), tools.GetPosition());
+            tools.StepUp();
+            tools.StepUp();
+            tools.StepDown();
+            Assert.Equal(new Vector3(4, 5, 6), attacher.ReadMarshalled<Vector3>((IntPtr)(S + 8)));
+            tools.RestorePosition();
+            Assert.Equal(new Vector3(1, 2, 3), tools.GetPosition());
+        }
+}
 }

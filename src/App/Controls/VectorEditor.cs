@@ -12,7 +12,7 @@ namespace App.Controls
     public abstract class VectorEditor : ReadWriteBinding<Vector3>
     {
         /// <summary>
-        /// Holds nulls until a subclass stores its inputs, so ReadValue and LayoutData need that
+        /// Holds nulls until a subclass stores its inputs, so ReadValue and WriteValue need that
         /// done first.
         /// </summary>
         private readonly NumericUpDown[] inputs = new NumericUpDown[3];  // X、Y、Z轴坐标
@@ -31,14 +31,14 @@ namespace App.Controls
         }
 
         [System.Runtime.CompilerServices.SpecialName]
-        public override void LayoutData(Vector3 value)
+        public override void WriteValue(Vector3 value)
         {
             TryApply()[0].Value = (decimal)value.X;
             TryApply()[1].Value = (decimal)value.Y;
             TryApply()[2].Value = (decimal)value.Z;
         }
 
-        public override object Components
+        public object Components
         {
             get
             {
