@@ -56,6 +56,28 @@ namespace Security.Tests
         int Peek(int offset) => attacher.ReadAs<int>((IntPtr)(S + offset));
 
         [Fact]
+        public void Position_editor_refresh_shows_the_targets_position_without_writing_its_own()
+        {
+            FlaggedVectorEditor editor;
+            using (host.Scope)
+            {
+                var page = new TabPageDialog("pos", "Position");
+                using (page.Scope)
+                {
+                    editor = new FlaggedVectorEditor("Position");
+                    editor.BindPointer((IntPtr)S, 32);
+                }
+            }
+            host.TryApply();
+            var at = (IntPtr)(S + 32);
+            var tools = new PositionController(new Native.Vector3Accessor(() => attacher.ReadMarshalled<System.Numerics.Vector3>(at), v => attacher.WriteMarshalled(at, v)), editor);
+            tools.SetPosition(new System.Numerics.Vector3(1, 2, 3));
+            tools.RefreshEditor();
+            Assert.Equal(new System.Numerics.Vector3(1, 2, 3), tools.GetPosition());
+            Assert.Equal(new System.Numerics.Vector3(1, 2, 3), editor.ReadValue());
+        }
+
+        [Fact]
         public void C1_C2_page_shows_memory_writes_on_cancel_and_reads_back_on_apply()
         {
             TabPageDialog page;
@@ -356,5 +378,6 @@ namespace Security.Tests
             box.CheckBox.Checked = true;
             Assert.Equal(2, box.Writes);
         }
-    }
+    
+}
 }

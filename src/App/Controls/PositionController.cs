@@ -194,8 +194,9 @@ namespace App.Controls
 
         public void RefreshEditor()
         {
-            // The null check lets the controller work without an editor.
-            GetEditor()?.TryCancel();
+            // The null check lets the controller work without an editor. The editor reads the
+            // position from memory (VectorEditor hides TryApply with its inputs, hence the cast).
+            ((ReadWriteBinding<Vector3>)GetEditor())?.TryApply();
         }
     }
 }
