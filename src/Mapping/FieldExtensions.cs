@@ -3,7 +3,6 @@
  * index a delegate gives on each access.
  */
 using System;
-using Native;
 
 namespace Mapping
 {
@@ -11,30 +10,12 @@ namespace Mapping
 	{
 		public static IResolver<T> ToField<T>(IField<T> field, int index)
 		{
-			return new ElementField<T>(field, () => index);
+			return new IndexedField<T>(field, index);
 		}
 
 		public static IResolver<T> ToDynamicField<T>(IField<T> field, Func<int> index)
 		{
-			return new ElementField<T>(field, index);
-		}
-
-		private sealed class ElementField<T> : IResolver<T>
-		{
-			private readonly IField<T> field;
-			private readonly Func<int> index;
-
-			public ElementField(IField<T> field, Func<int> index)
-			{
-				this.field = field;
-				this.index = index;
-			}
-
-			public string GetName() => field.GetName();
-
-			public T Resolve(NativeObject instance) => field.GetElement(instance, index());
-
-			public bool TryResolve(NativeObject instance, T value) => field.SetElement(instance, index(), value);
+			return new DynamicField<T>(field, index);
 		}
 	}
 }

@@ -107,7 +107,7 @@ public interface IAddressResolver
 }
 
 /// <summary>The element of an array field at the index a delegate gives on each access.</summary>
-public class DynamicField<T> : IDataContainer
+public class DynamicField<T> : IDataContainer, IResolver<T>
 {
 	private readonly IField<T> source;
 	private readonly Func<int> index;
@@ -123,6 +123,10 @@ public class DynamicField<T> : IDataContainer
 	public object Read(NativeObject instance) => source.GetElement(instance, index());
 
 	public bool Write(NativeObject instance, object value) => source.SetElement(instance, index(), (T)value);
+
+	public T Resolve(NativeObject instance) => source.GetElement(instance, index());
+
+	public bool TryResolve(NativeObject instance, T value) => source.SetElement(instance, index(), value);
 }
 
 /// <summary>The element of an array field at a fixed index.</summary>
