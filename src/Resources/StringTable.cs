@@ -102,6 +102,10 @@ namespace Resources
         public static string GetString86() => "#86";
         public static string GetString87() => "#87";
         public static string GetString88() => "#88";
+        public static string GetString89() => "#89";
+        public static string GetString90() => "#90";
+        public static string GetString91() => "#91";
+        public static string GetString92() => "#92";
         public static string GetString93() => "#93";
         // MemoryAccessor.WriteString / EncodedStringAccessor.WriteString: the terminator appended before encoding, which Helpers.TrimAtNull cuts at on reading
         public static string GetString155() => "\0";
@@ -162,6 +166,9 @@ namespace Resources
         public static string GetString299() => "#299";
         public static string GetString311() => "#311";
         public static string GetString312() => "#312";
+        public static string GetString313() => "#313";
+        public static string GetString314() => "#314";
+        public static string GetString315() => "#315";
         // NativeObject.WriteBytes: a format string with two arguments
         public static string GetString319() => "#319 {0} {1}";
         // ReferenceMethodAccessor / FieldInfoAccessor: a format string with two arguments
@@ -169,6 +176,14 @@ namespace Resources
         // GenericFieldAccessor: a format string with three arguments
         public static string GetString321() => "#321 {0} {1} {2}";
         public static string GetString322() => "#322";
+        public static string GetString336() => "#336";
+        public static string GetString337() => "#337";
+        public static string GetString338() => "#338";
+        public static string GetString339() => "#339";
+        public static string GetString340() => "#340";
+        public static string GetString341() => "#341";
+        public static string GetString342() => "#342";
+        public static string GetString343() => "#343";
         public static string GetString344() => "#344";
         // DialogBase number dialog: the marker searched for in the text that selects base 16; Convert.ToInt32(text, 16) accepts it as a prefix
         public static string GetString345() => "0x";
@@ -179,6 +194,8 @@ namespace Resources
         public static string GetString374() => "#374";
         public static string GetString375() => "#375";
         public static string GetString376() => "#376";
+        public static string GetString381() => "#381";
+        public static string GetString382() => "#382";
         // ValueBinding.BindMember / BindIndexed: a format string with four arguments
         public static string GetString397() => "#397 {0} {1} {2} {3}";
         public static string GetString398() => "#398";

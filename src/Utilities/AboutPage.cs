@@ -10,7 +10,7 @@ namespace Utilities
     {
         public static void BuildPage()
         {
-            LayoutContainer flow = ControlBase.CurrentHost.GetContainer();
+            LayoutContainer flow = ControlBase.CurrentHost().GetContainer();
             LinkLabel link = LinkLabelBuilder.BuildFromItems(new[] {new LinkEntry(StringTable.GetString89(), StringTable.GetString90(), StringTable.GetString91())}, false);
             link.TextAlign = ContentAlignment.TopCenter;
             

@@ -3,6 +3,7 @@
  */
 using System.Windows.Forms;
 using Annotations;
+using Native;
 
 namespace App.Codegen
 {
@@ -11,5 +12,13 @@ namespace App.Codegen
         TabPage GetTabPage();
 
         LayoutContainer GetContainer();
+
+        void Reset();
+
+        bool TryApply();
+
+        DialogBase BeginScope();
+
+        void EndScope();
     }
 }

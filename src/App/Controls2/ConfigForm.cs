@@ -74,7 +74,7 @@ namespace App.Controls2
                 data.AddDetaching(new DocumentHandler(OnHostReady));
             }
 
-            base.HostForm.Shown += OnShown;
+            base.HostForm().Shown += OnShown;
         }
 
         public new ProcessAttacher CreateSettings
@@ -93,9 +93,9 @@ namespace App.Controls2
         public override void Initialize()
         {
             base.Initialize();
-            base.HostForm.SuspendLayout();
+            base.HostForm().SuspendLayout();
 
-            FlowLayout fl1 = base.PrimarySizer;
+            FlowLayout fl1 = base.PrimarySizer();
             FlowLayout fl2 = new FlowLayout(AppResources.Horizontal);
             fl1.AddContainer(fl2, 0);
 
@@ -116,7 +116,7 @@ namespace App.Controls2
 
             HostForm = new TabControl()
             {
-                Width = base.HostForm.Width,
+                Width = base.HostForm().Width,
             };
             HostForm.Selected += (s, e) => SelectCurrentPage();
 
@@ -148,7 +148,7 @@ namespace App.Controls2
             foreach (IDisplayable tab in SecondarySizer.Children.OfType<IDisplayable>()) Pages[tab.GetTabPage().TabIndex] = tab;
 
             base.ResetScale();
-            base.HostForm.ResumeLayout(false);
+            base.HostForm().ResumeLayout(false);
         }
 
         protected virtual void OnShown(object sender, EventArgs o) => CreateExtraMenus();
@@ -171,12 +171,12 @@ namespace App.Controls2
         public virtual void ApplyWindowTitle(string name)
         {
             Version v = Assembly.GetEntryAssembly()?.GetName().Version;
-            base.HostForm.Text = string.Format(StringTable.GetString313(), name, v.Major, v.Minor, v.Build);
+            base.HostForm().Text = string.Format(StringTable.GetString313(), name, v.Major, v.Minor, v.Build);
         }
 
         protected virtual bool ValidateSettings()
         {
-            if(PrimarySizer?.IsReadOnly ?? false) return true;
+            if(PrimarySizer?.IsReadOnly() ?? false) return true;
             return CreateSettings?.Attach(GetTitle(), GetSubtitle()) ?? false;
         }
 
@@ -241,28 +241,28 @@ namespace App.Controls2
             {
                 case Level.Medium:
                 {
-                    t owner = new t { Owner = (Form)base.HostForm };
+                    t owner = new t { Owner = base.HostForm() };
                     DefaultSize = new HotkeyRegistry(owner, true);
                     break;
                 }
                 case Level.High:
                 {
                     HotkeyFilter handler = new HotkeyFilter(true);
-                    base.HostForm.FormClosed += handler.A;
+                    base.HostForm().FormClosed += handler.A;
                     DefaultSize = handler;
                     break;
                 }
                 case Level.Critical:
                 {
                     HotkeyFilter handler = new HotkeyFilter(false);
-                    base.HostForm.FormClosed += handler.A;
+                    base.HostForm().FormClosed += handler.A;
                     DefaultSize = handler;
                     break;
                 }
                 case Level.Maximum:
                 {
                     LowLevelKeyboardHook hook = new LowLevelKeyboardHook();
-                    base.HostForm.FormClosed += hook.A;
+                    base.HostForm().FormClosed += hook.A;
                     DefaultSize = hook;
                     hook.Register();
                     break;
@@ -286,7 +286,7 @@ namespace App.Controls2
         /// <summary>自分自身が最前面かどうかを切り替える</summary>
         private void OnTopMostChanged(object sender, EventArgs o)
         {
-            (base.IsRunning ? base.HostForm.ParentForm : base.HostForm).TopMost = (sender as CheckBox).Checked;
+            (base.IsRunning() ? base.HostForm().ParentForm : base.HostForm()).TopMost = (sender as CheckBox).Checked;
         }
 
         #region ページ切り換え
@@ -371,12 +371,12 @@ namespace App.Controls2
 
         public void Refresh()
         {
-            base.SettingsBinding?.C();
+            base.SettingsBinding?.Save();
         }
 
         public static void AddButtons(IEnumerable<(string, Action)> buttons, int columns = 4)
         {
-            DialogBase host = ControlBase.CurrentHost;
+            DialogBase host = ControlBase.CurrentHost();
             GridLayout grid = new GridLayout(columns, 10, 10);
             foreach ((string text, Action action) in buttons)
             {
@@ -389,7 +389,7 @@ namespace App.Controls2
 
         public static void AddButtons(IEnumerable<(string, Delegate)> buttons, int columns = 4)
         {
-            DialogBase host = ControlBase.CurrentHost;
+            DialogBase host = ControlBase.CurrentHost();
             GridLayout grid = new GridLayout(columns, 10, 10);
             foreach ((string text, Delegate action) in buttons)
             {
@@ -425,7 +425,7 @@ namespace App.Controls2
             {
                 CommandsVisibleIfAvailable = true,
                 PropertySort = PropertySort.Categorized,
-                SelectedObject = base.SettingsBinding.a()
+                SelectedObject = base.SettingsBinding.GetBoundObject()
             };
             container.AddControl(grid);
             FlowLayout flow = new FlowLayout(AppResources.Horizontal);
@@ -472,17 +472,17 @@ namespace App.Controls2
         /// <summary>
         /// 容器としての<see cref="IDisplayable"/>
         /// </summary>
-        public static IDisplayable ActivePage => ControlBase.CurrentHost as IDisplayable;
+        public static IDisplayable ActivePage => ControlBase.CurrentHost() as IDisplayable;
 
         /// <summary>
         /// 容器としての<see cref="TabPageDialog"/>
         /// </summary>
-        public static TabPageDialog ActiveEditor => ControlBase.CurrentHost as TabPageDialog;
+        public static TabPageDialog ActiveEditor => ControlBase.CurrentHost() as TabPageDialog;
 
         /// <summary>
         /// 容器としての<see cref="TabHostControl"/>
         /// </summary>
-        public static TabHostControl ActiveDialog => ControlBase.CurrentHost as TabHostControl;
+        public static TabHostControl ActiveDialog => ControlBase.CurrentHost() as TabHostControl;
 
         #endregion
 

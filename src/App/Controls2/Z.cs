@@ -1,0 +1,14 @@
+/*
+ * A hotkey manager of ConfigForm.SetupHotkeys: HotkeyRegistry, HotkeyFilter or LowLevelKeyboardHook.
+ */
+using System;
+using System.Windows.Forms;
+
+namespace App.Controls2
+{
+    public interface Z
+    {
+        /// <summary>Runs action when key is pressed with modifiers</summary>
+        void A(Keys modifiers, Keys key, Action action);
+    }
+}
