@@ -166,9 +166,12 @@ namespace Resources
         public static string GetString299() => "#299";
         public static string GetString311() => "#311";
         public static string GetString312() => "#312";
-        public static string GetString313() => "#313";
-        public static string GetString314() => "#314";
-        public static string GetString315() => "#315";
+        // ConfigForm.ApplyWindowTitle: a format string with four arguments (name, major, minor, build)
+        public static string GetString313() => "#313 {0} {1} {2} {3}";
+        // ConfigForm.UpdateCaption: a format string with two arguments (target, status)
+        public static string GetString314() => "#314 {0} {1}";
+        // ConfigForm.AddButtons: a format string with one argument
+        public static string GetString315() => "#315 {0}";
         // NativeObject.WriteBytes: a format string with two arguments
         public static string GetString319() => "#319 {0} {1}";
         // ReferenceMethodAccessor / FieldInfoAccessor: a format string with two arguments

@@ -171,7 +171,7 @@ namespace App.Controls2
         public virtual void ApplyWindowTitle(string name)
         {
             Version v = Assembly.GetEntryAssembly()?.GetName().Version;
-            base.HostForm().Text = string.Format(StringTable.GetString313(), name, v.Major, v.Minor, v.Build);
+            base.HostForm().Text = string.Format(StringTable.GetString313(), name, v?.Major, v?.Minor, v?.Build);
         }
 
         protected virtual bool ValidateSettings()
