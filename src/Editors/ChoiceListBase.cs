@@ -3,16 +3,17 @@
  * numbered from one.
  */
 using App.Bindings;
+using Native;
 using Resources;
 
 namespace Editors
 {
-    public abstract class ChoiceListBase<T> : FormBuilder
+    public abstract class ChoiceListBase<T> : FormBuilder where T : struct
     {
-        private StridedArray<T> _source;
+        private NativeArray<T> _source;
 
         private string[] _labels;
-        public StridedArray<T> Source
+        public NativeArray<T> Source
         {
             get
             {
@@ -42,7 +43,7 @@ namespace Editors
             {
                 // Labels set before Build are kept; otherwise Source must already be set, because
                 // its length sizes the array.
-                Labels = new string[Source.GetLength()];
+                Labels = new string[Source.GetCount()];
                 for (int i = 0; i < Labels.Length; i++)
                 {
                     // Numbering is one-based, so element 0 gets 1, and each number is combined

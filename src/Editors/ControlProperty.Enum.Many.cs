@@ -55,7 +55,7 @@ namespace Editors
                     array = new string[value.Length];
                     for (int i = 0; i < array.Length; i++)
                     {
-                        array[i] = value[i].GetLabel();
+                        array[i] = value[i].Description;
                     }
                     ComboDefaults.DefaultItemLimit.Set(value, array);
                 }

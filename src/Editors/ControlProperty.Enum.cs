@@ -30,7 +30,7 @@ namespace Editors
         {
             get
             {
-                return (ComboBox)Control;
+                return (ComboBox)Control();
             }
         }
 
@@ -88,7 +88,7 @@ namespace Editors
         protected override void Build()
         {
             base.Build();
-            Control.KeyDown += new KeyEventHandler(OnKeyDown);
+            Control().KeyDown += new KeyEventHandler(OnKeyDown);
             if (LayoutData())
             {
                 Button button = new Button
@@ -96,7 +96,7 @@ namespace Editors
                     Text = StringTable.GetString30()
                 };
                 button.Click += new EventHandler(Show);
-                ((WizardPage)this).CurrentHost.AddControl(1, button, 0, LabelAlignment.Right);
+                ((WizardPage)this).CurrentHost().InsertControl(1, button, 0, LabelAlignment.Right);
             }
         }
 
@@ -109,7 +109,7 @@ namespace Editors
             }
             // Retitled and given this combo and its Items on every click, because the other fields
             // reuse the same dialog.
-            BuildControls().Text = DefaultText;
+            BuildControls().Text = DefaultText();
             BuildControls().ChooseItem(ComboBox, Items);
         }
 

@@ -98,7 +98,7 @@ namespace Editors
                     array = new string[value.Length];
                     for (int i = 0; i < array.Length; i++)
                     {
-                        array[i] = value[i].GetLabel();
+                        array[i] = value[i].Description;
                     }
                     ItemCache.Set(value, array);
                 }

@@ -14,7 +14,7 @@ namespace Editors
         {
             get
             {
-                return (TextBox)Control;
+                return (TextBox)Control();
             }
         }
 
@@ -29,7 +29,7 @@ namespace Editors
                 AutoSize = false
             });
             // Key presses go to the base's OnKeyDown handler.
-            Control.KeyDown += new KeyEventHandler(OnKeyDown);
+            Control().KeyDown += new KeyEventHandler(OnKeyDown);
         }
 
         public override bool ShowsButtons()

@@ -15,7 +15,7 @@ namespace Editors
         {
             get
             {
-                return (NumericUpDown)Control;
+                return (NumericUpDown)Control();
             }
         }
 
@@ -30,7 +30,7 @@ namespace Editors
                 Minimum = int.MinValue,
                 Maximum = int.MaxValue
             });
-            Control.KeyDown += new KeyEventHandler(OnKeyDown);
+            Control().KeyDown += new KeyEventHandler(OnKeyDown);
         }
 
         public override bool ShowsButtons()

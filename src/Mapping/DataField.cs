@@ -59,7 +59,7 @@ public abstract class DataField : WidgetBase
         if (h == null)
             throw new NullReferenceException(StringTable.GetString362());
 
-        // A grid adds the Right flag to the alignment; a flow layout whose CurrentSize is true
+        // A grid adds the Right flag to the alignment; a vertical flow layout
         // gets a new horizontal row with 5 pixels of bottom padding, and the caption and control
         // go into that row instead.
         LayoutContainer i = h;
@@ -67,7 +67,7 @@ public abstract class DataField : WidgetBase
         {
             f |= LabelAlignment.Right;
         }
-        else if (h is FlowLayout j && j.CurrentSize)
+        else if (h is FlowLayout j && j.IsVertical)
         {
             LayoutContainer m = new FlowLayout(AppResources.Horizontal);
             m.Padding = new Padding { Bottom = 5 };

@@ -145,6 +145,8 @@ namespace Resources
         // ResourceDisplayNameAttribute: the static lookup method reflection calls on the given type
         public static string GetString251() => "GetString";
         public static string GetString252() => "#252";
+        // PropertyFilter: the interface a comparison filter's property type must have, looked up by name with Type.GetInterface
+        public static string GetString253() => "IComparable";
         public static string GetString259() => "#259";
         public static string GetString260() => "#260";
         public static string GetString261() => "#261";
@@ -172,6 +174,26 @@ namespace Resources
         public static string GetString344() => "#344";
         // DialogBase number dialog: the marker searched for in the text that selects base 16; Convert.ToInt32(text, 16) accepts it as a prefix
         public static string GetString345() => "0x";
+        // ChoiceWidget.BuildValue: DataView row-filter text between a text column's name and the chosen value
+        public static string GetString356() => " = '";
+        // ChoiceWidget.BuildValue: DataView row-filter text after a text column's value (closing quote)
+        public static string GetString357() => "'";
+        // ChoiceWidget.BuildValue: DataView row-filter text between a text column's name and the chosen value (empty-allowed form)
+        public static string GetString358() => " = '";
+        // ChoiceWidget.BuildValue: DataView row-filter text after a text column's value (empty-allowed form, closing quote)
+        public static string GetString359() => "'";
+        // ChoiceWidget.BuildValue: DataView row-filter text between a non-text column's name and the chosen value
+        public static string GetString360() => " = ";
+        // DataField.BuildRow / LayoutPanel: a format string with one argument
+        public static string GetString361() => "#361 {0}";
+        public static string GetString362() => "#362";
+        public static string GetString363() => "#363";
+        public static string GetString364() => "#364";
+        public static string GetString365() => "#365";
+        // PropertyFilter: a format string with one argument
+        public static string GetString366() => "#366 {0}";
+        public static string GetString367() => "#367";
+        public static string GetString368() => "#368";
         public static string GetString370() => "#370";
         public static string GetString371() => "#371";
         public static string GetString372() => "#372";
@@ -183,6 +205,14 @@ namespace Resources
         public static string GetString397() => "#397 {0} {1} {2} {3}";
         public static string GetString398() => "#398";
         public static string GetString399() => "#399";
+        // CheckBoxField: the CheckBox property bound to the settings member
+        public static string GetString433() => "Checked";
+        // TextBoxField / TextBoxBinding: the TextBox property bound to the model member
+        public static string GetString434() => "Text";
+        // ComboBoxField / ComboBoxBinding: the ComboBox property bound to the model member (the binding's value is the selected index)
+        public static string GetString435() => "SelectedIndex";
+        // ChoiceListBase.Build: a format string with two arguments
+        public static string GetString449() => "#449 {0} {1}";
         // TabPageDialog.CreateControl: a format string with one argument
         public static string GetString450() => "#450 {0}";
     }

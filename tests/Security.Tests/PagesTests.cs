@@ -12,6 +12,7 @@ using Lib.PInvoke;
 using Mapping;
 using Native;
 using Xunit;
+using CheckBoxField = App.Codegen.CheckBoxField;
 
 namespace Security.Tests
 {

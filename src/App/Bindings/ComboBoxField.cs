@@ -34,7 +34,9 @@ public class ComboBoxField : DataField
         // through DataField's own GetContextTarget; the default ComboBox style also accepts typed
         // text.
         var g = new ComboBox { DataSource = GetContextTarget(), Margin = Padding.Empty };
-        g.DataBindings.Add(StringTable.GetString435(), Binding.GetBoundObject(), base.GetFieldName());
+        // Placed before it is bound: Mono pushes a binding when the control joins its parent,
+        // before the combo has read its data source, and an index then fails as out of range.
         AssignControl(g);
+        g.DataBindings.Add(StringTable.GetString435(), Binding.GetBoundObject(), base.GetFieldName());
     }
 }

@@ -1,7 +1,7 @@
 /*
  * Nested panel that lays out its children in a new horizontal flow row added to the parent panel's
  * layout. The cast to WidgetBase reaches the context panel, because WidgetPanel hides
- * GetContextTarget with its layout getter; without a context panel, the constructor throws.
+ * GetContextTarget with its layout getter. The row is made when the panel is added to its parent.
  */
 using System;
 using System.Drawing;
@@ -16,6 +16,11 @@ public class LayoutPanel : WidgetPanel
 {
     public LayoutPanel(BoundObject f = null, LayoutContainer g = null, bool h = false, Size i = default) : base(f, g, h, i)
     {
+    }
+
+    internal override void SetContext(WidgetPanel p)
+    {
+        base.SetContext(p);
         WidgetPanel r = ((WidgetBase)this).GetContextTarget();
         if (r == null)
             throw new NullReferenceException(string.Format(StringTable.GetString361(), GetType()));
