@@ -131,4 +131,198 @@ namespace Security.Tests
             Assert.Equal(new[] { "Name" }, changed);
         }
     }
+
+    /// <summary>D3: a filterable, sortable list under its filter fields, and a DataTable row filter.</summary>
+    public class FilteredListTests
+    {
+        static Row[] Rows() => new[]
+        {
+            new Row { Name = "herb", Level = 4, Kind = "a" },
+            new Row { Name = "ammo", Level = 5, Kind = "b" },
+            new Row { Name = "herb2", Level = 6, Kind = "b" },
+        };
+
+        static string[] Names(System.Collections.Generic.IEnumerable<Row> rows) => rows.Select(r => r.Name).ToArray();
+
+        [Fact]
+        public void D3_text_and_drop_down_fields_filter_the_list_which_sorts_and_clears()
+        {
+            var list = new FilterableBindingList<Row>(Rows());
+            var text = new TextField(typeof(Row), "Name");
+            var kind = new ChoiceField(typeof(Row), "Kind", new[] { "(any)", "a", "b" });
+            var fields = new IStateMachine[] { text, kind };
+            var page = new PagePanel(AppResources.Vertical);
+            var grid = new DataGridView { DataSource = list };
+            page.GetPage().AddControl(grid, 1);
+            using var form = new Form();
+            form.Controls.Add(page);
+            form.Show();
+            fields.RenderWithEnterKey(page.GetPage(), (s, e) => { fields.InitializeAll(); list.Filters = fields.ToValueArray(); });
+
+            text.GetDescriptor().Text = "herb";
+            Press(text.GetDescriptor(), Keys.Return);
+            Assert.Equal(new[] { "herb", "herb2" }, Names(list));
+            kind.GetDescriptor().SelectedIndex = 2;
+            Press(text.GetDescriptor(), Keys.Return);
+            Assert.Equal(new[] { "herb2" }, Names(list));
+            Assert.Equal(1, grid.RowCount - (grid.AllowUserToAddRows ? 1 : 0));
+
+            text.GetDescriptor().Text = "";
+            Press(text.GetDescriptor(), Keys.Return);
+            ((System.ComponentModel.IBindingList)list).ApplySort(System.ComponentModel.TypeDescriptor.GetProperties(typeof(Row))["Level"], System.ComponentModel.ListSortDirection.Descending);
+            Assert.Equal(new[] { "herb2", "ammo" }, Names(list));
+            list.ClearFilters();
+            Assert.Equal(new[] { "herb2", "ammo", "herb" }, Names(list));
+        }
+
+        static void Press(Control c, Keys key)
+            => typeof(Control).GetMethod("OnKeyDown", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(c, new object[] { new KeyEventArgs(key) });
+
+        [Fact]
+        public void The_ignore_entry_of_a_drop_down_filter_lets_every_row_through()
+        {
+            var list = new FilterableBindingList<Row>(Rows());
+            var kind = new ChoiceField(typeof(Row), "Kind", new[] { "(any)", "a", "b" });
+            var page = new PagePanel(AppResources.Vertical);
+            using var form = new Form();
+            form.Controls.Add(page);
+            form.Show();
+            kind.Apply(page.GetPage());
+            var fields = new IStateMachine[] { kind };
+            kind.GetDescriptor().SelectedIndex = 1;
+            fields.InitializeAll();
+            list.Filters = fields.ToValueArray();
+            Assert.Equal(new[] { "herb" }, Names(list));
+            kind.GetDescriptor().SelectedIndex = 0;
+            fields.InitializeAll();
+            list.Filters = fields.ToValueArray();
+            Assert.Equal(3, list.Count);
+            Assert.False(list.IsFiltered());
+        }
+
+        [Theory]
+        [InlineData(Stage.Initial, new[] { "ammo" })]
+        [InlineData(Stage.Ready, new[] { "herb", "ammo" })]
+        [InlineData(Stage.Paused, new[] { "ammo", "herb2" })]
+        [InlineData(Stage.Loading, new[] { "herb" })]
+        [InlineData(Stage.Running, new[] { "herb2" })]
+        public void Each_Stage_comparison_lets_through_the_rows_it_names(Stage stage, string[] expected)
+        {
+            var list = new FilterableBindingList<Row>(Rows());
+            list.Filters = new FilterRule[] { new PropertyFilter(typeof(Row), "Level", stage, 5) };
+            Assert.Equal(expected, Names(list));
+        }
+
+        [Fact]
+        public void Substring_and_pattern_stages_match_text_and_reject_what_they_cannot_test()
+        {
+            var list = new FilterableBindingList<Row>(Rows());
+            list.Filters = new FilterRule[] { new PropertyFilter(typeof(Row), "Name", Stage.Stopped, "mm") };
+            Assert.Equal(new[] { "ammo" }, Names(list));
+            list.Filters = new FilterRule[] { new PropertyFilter(typeof(Row), "Name", Stage.Closed, "^h.*\\d$") };
+            Assert.Equal(new[] { "herb2" }, Names(list));
+            // An inverted rule keeps the rows the test rejects.
+            list.Filters = new FilterRule[] { new PropertyFilter(typeof(Row), "Name", Stage.Stopped, "herb", null, true) };
+            Assert.Equal(new[] { "ammo" }, Names(list));
+            Assert.Throws<ArgumentException>(() => new PropertyFilter(typeof(Row), "Name", Stage.Stopped, 5));
+            Assert.Throws<MissingMemberException>(() => new PropertyFilter(typeof(Row), "Missing", Stage.Initial, 5));
+            Assert.Throws<InvalidOperationException>(() => new PropertyFilter(typeof(Form), "Controls", Stage.Initial, null));
+        }
+
+        [Fact]
+        public void D3_a_column_drop_down_builds_the_tables_row_filter()
+        {
+            var table = new DataTable();
+            table.Columns.Add("Name", typeof(string));
+            table.Columns.Add("Level", typeof(int));
+            table.Rows.Add("herb", 4);
+            table.Rows.Add("ammo", 5);
+            var byName = new ChoiceWidget(table, "Name", new[] { "(any)", "herb", "ammo" });
+            var byLevel = new ChoiceWidget(table, "Level", new[] { "(any)", "4", "5" });
+            var page = new PagePanel(AppResources.Vertical);
+            using var form = new Form();
+            form.Controls.Add(page);
+            form.Show();
+            byName.Render(page.GetPage());
+            byLevel.Render(page.GetPage());
+            Assert.Null(byName.BuildValue());
+            byName.GetTable().SelectedIndex = 2;
+            table.DefaultView.RowFilter = byName.BuildValue();
+            Assert.Equal("ammo", table.DefaultView[0]["Name"]);
+            Assert.Equal(1, table.DefaultView.Count);
+            byLevel.GetTable().SelectedIndex = 1;
+            table.DefaultView.RowFilter = byLevel.BuildValue();
+            Assert.Equal("herb", table.DefaultView[0]["Name"]);
+            Assert.Equal(1, table.DefaultView.Count);
+        }
+    }
+
+    /// <summary>D4: a search box that selects the match in a list box, list view, grid, tree or callback.</summary>
+    public class SearchBoxTests
+    {
+        static readonly string[] Choices = { "herb", "ammo", "key", "red herb" };
+
+        static Form Show(params LayoutContainer[] editors)
+        {
+            var form = new Form();
+            foreach (var e in editors)
+                form.Controls.Add(new PagePanel(e) { Dock = DockStyle.Top });
+            form.Show();
+            return form;
+        }
+
+        static void Search(ChoiceEditor editor, string text, int pick = 0)
+        {
+            editor.Origin.Text = text;
+            editor.Origin.Parent.Controls.OfType<Button>().Single(b => b.Text == Resources.StringTable.GetString30()).PerformClick();
+            if (pick >= 0)
+                editor.Origin.SelectedIndex = pick;
+        }
+
+        [Fact]
+        public void D4_a_search_selects_the_matching_entry_in_each_kind_of_list()
+        {
+            var listBox = new ListBoxEditor(Choices);
+            var listView = new ListView { View = View.List };
+            listView.Items.AddRange(Choices.Select(c => new ListViewItem(c)).ToArray());
+            var grid = new DataGridView { AllowUserToAddRows = false };
+            grid.Columns.Add("c", "c");
+            foreach (var c in Choices) grid.Rows.Add(c);
+            var tree = new TreeView();
+            var nodes = Choices.Select(c => new TreeNode(c)).ToArray();
+            tree.Nodes.AddRange(nodes);
+            int called = -1;
+            var onList = new ListViewChoiceEditor(Choices, listView);
+            var onGrid = new GridViewChoiceEditor(Choices, grid);
+            var onTree = new TreeViewChoiceEditor(Choices, tree) { Nodes = nodes };
+            var onCall = new CallbackChoiceEditor(Choices, i => called = i);
+            using var form = Show(listBox, onList, onGrid, onTree, onCall);
+            form.Controls.AddRange(new Control[] { listView, grid, tree });
+
+            Search(listBox.Padding, "herb", 1);
+            Assert.Equal(3, listBox.Items.SelectedIndex);
+            Search(onList, "mm");
+            Assert.Equal(new[] { 1 }, listView.SelectedIndices.Cast<int>());
+            Search(onGrid, "ey");
+            Assert.Equal(new[] { 2 }, grid.SelectedRows.Cast<DataGridViewRow>().Select(r => r.Index));
+            Search(onTree, "red");
+            Assert.Same(nodes[3], tree.SelectedNode);
+            Search(onCall, "herb", 1);
+            Assert.Equal(3, called);
+        }
+
+        [Fact]
+        public void A_search_with_no_match_offers_nothing_and_maps_to_no_entry()
+        {
+            var listBox = new ListBoxEditor(Choices);
+            using var form = Show(listBox);
+            var editor = listBox.Padding;
+            Search(editor, "herb", 1);
+            Assert.Equal(3, editor.CurrentSize);
+            Search(editor, "zzz", -1);
+            Assert.Empty(editor.MatchedIndices);
+            Assert.Equal(0, editor.Origin.Items.Count);
+            Assert.Equal(-1, editor.CurrentSize);
+        }
+    }
 }
