@@ -325,4 +325,67 @@ namespace Security.Tests
             Assert.Equal(-1, editor.CurrentSize);
         }
     }
+
+    /// <summary>D5: an item gallery with zipped thumbnails picked through each selector.</summary>
+    public class GalleryTests
+    {
+        static ItemGallery Gallery()
+        {
+            var zip = new MemoryStream();
+            using (var archive = new ZipArchive(zip, ZipArchiveMode.Create, true))
+                for (int i = 1; i <= 5; i++)
+                    using (var entry = archive.CreateEntry(i + ".png").Open())
+                    using (var image = new Bitmap(4, 4))
+                        image.Save(entry, System.Drawing.Imaging.ImageFormat.Png);
+            var gallery = new ItemGallery();
+            gallery.SetGroups(new[]
+            {
+                ("Weapons", new[] { (1, "knife"), (2, "gun") }),
+                ("Items", new[] { (3, "herb"), (4, "ammo"), (5, "key") }),
+            });
+            gallery.SetRawData(zip.ToArray());
+            return gallery;
+        }
+
+        [Fact]
+        public void D5_a_gallery_is_picked_through_each_selector_with_wrapping_steps()
+        {
+            var gallery = Gallery();
+            Assert.Equal(new[] { "1", "2", "3", "4", "5" }, gallery.Thumbnails.Images.Keys.Cast<string>());
+            var combo = new ComboSelector();
+            var listBox = new ListBoxSelector();
+            var picker = new ListViewPicker();
+            var tree = new TreeViewPicker();
+            using var form = new Form();
+            foreach (GallerySelector s in new GallerySelector[] { combo, listBox, picker, tree })
+            {
+                s.GetPanel().Dock = DockStyle.Top;
+                form.Controls.Add(s.GetPanel());
+            }
+            form.Show();
+            foreach (ListViewSelector s in new ListViewSelector[] { combo, listBox, picker })
+            {
+                s.AttachGallery(gallery);
+                // Choosing a group selects its first item; selecting an item shows its group.
+                s.SetControlIndex(1);
+                Assert.Equal("herb", ((GallerySelector)s).GetSelectedItem().GetName());
+                s.SetSelectedIndex(1);
+                Assert.Equal(0, s.GetControlIndex());
+                Steps(s);
+            }
+            tree.AttachGallery(gallery);
+            tree.GetTreeView().SelectedNode = tree.GetTreeView().Nodes[1];
+            Assert.Equal("herb", tree.GetSelectedItem().GetName());
+            Steps(tree);
+        }
+
+        static void Steps(GallerySelector s)
+        {
+            s.SetSelectedIndex(4);
+            s.SelectNext();
+            Assert.Equal("knife", s.GetSelectedItem().GetName());
+            s.SelectPrevious();
+            Assert.Equal("key", s.GetSelectedItem().GetName());
+        }
+    }
 }
