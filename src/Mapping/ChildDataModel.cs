@@ -5,7 +5,9 @@
  * parent model.
  */
 using System.Collections.Generic;
+using System.Text.Json;
 using App.Controls2;
+using Utilities;
 
 namespace Mapping;
 
@@ -19,8 +21,9 @@ public class ChildDataModel : DataModel
     {
         SetParent(f);
         var w = (f?.GetValue(g) as Dictionary<string, object>) ;
+        // A dictionary loaded from the parent's file is a JsonElement until it is read here.
         if (w == null)
-            GetValues().GetValues()[g] = w = new Dictionary<string, object>();
+            GetValues().GetValues()[g] = w = (f?.GetValue(g) is JsonElement e ? JsonHelper.ToDictionary(e) : null) ?? new Dictionary<string, object>();
 
         SetValues(w);
     }

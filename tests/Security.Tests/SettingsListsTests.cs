@@ -388,4 +388,21 @@ namespace Security.Tests
             Assert.Equal("key", s.GetSelectedItem().GetName());
         }
     }
+
+    /// <summary>A14: a child model under one key of a model and its file.</summary>
+    public class ChildModelTests
+    {
+        [Fact]
+        public void A14_a_child_models_values_are_saved_in_the_parents_file_and_read_back()
+        {
+            string file = Path.Combine(Path.GetTempPath(), "model-" + Guid.NewGuid().ToString("N") + ".json");
+            var parent = new DataModel(null, file);
+            new ChildDataModel(parent, "window").SetValue("left", "10");
+            Assert.True(parent.GetIsDirty());
+            parent.Save();
+            var child = new ChildDataModel(new DataModel(null, file), "window");
+            Assert.Equal("10", child.GetValue("left")?.ToString());
+            File.Delete(file);
+        }
+    }
 }
