@@ -205,7 +205,7 @@ namespace Resources
         public static string GetString397() => "#397 {0} {1} {2} {3}";
         public static string GetString398() => "#398";
         public static string GetString399() => "#399";
-        // CheckBoxField: the CheckBox property bound to the settings member
+        // CheckBoxField / CheckBoxBinding: the CheckBox property bound to the settings or model member
         public static string GetString433() => "Checked";
         // TextBoxField / TextBoxBinding: the TextBox property bound to the model member
         public static string GetString434() => "Text";
