@@ -85,7 +85,7 @@ namespace Security.Tests
             var page = (DialogBase)trainer.Pages[0];
             var health = page.Children.OfType<NumericBinding<int>>().Single();
             Assert.Equal("80", health.NumericInput.Text);
-            Assert.True(page.Children.OfType<CheckBoxField>().Single().GetCheckBox().Checked);
+            Assert.True(page.Children.OfType<App.Codegen.CheckBoxField>().Single().GetCheckBox().Checked);
             Assert.Equal("Mage", page.Children.OfType<ChoiceField<int>>().Single().ComboBox.Text);
 
             health.NumericInput.Text = "120";
