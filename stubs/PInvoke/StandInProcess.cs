@@ -66,6 +66,11 @@ namespace Lib.PInvoke
             lock (Running) return Running.FirstOrDefault(p => p.Pid == pid);
         }
 
+        internal static StandInProcess ByThread(int threadId)
+        {
+            lock (Running) return Running.FirstOrDefault(p => p.ThreadId == threadId);
+        }
+
         internal static StandInProcess ByWindow(IntPtr hWnd)
         {
             lock (Running) return Running.FirstOrDefault(p => p.Window == hWnd);

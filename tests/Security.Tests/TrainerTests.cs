@@ -122,6 +122,13 @@ namespace Security.Tests
         }
 
         [Fact]
+        public void C4_the_examples_hotkey_heals_through_its_registered_hotkey()
+        {
+            Keyboard.Press(Keys.F1);
+            Assert.Equal(100, trainer.PrimarySizer.ReadAs<int>((IntPtr)ExampleTrainer.Game));
+        }
+
+        [Fact]
         public void A5_the_about_tab_shows_its_link_text_and_image()
         {
             Select("About");
@@ -215,6 +222,51 @@ namespace Security.Tests
             finally
             {
                 Directory.Delete(dir, true);
+            }
+        }
+    }
+
+    /// <summary>A trainer window listening for its hotkeys at each level over the example's game.</summary>
+    public class HotkeyLevelTests
+    {
+        class Keyed : Mapping.SettingsFormBase
+        {
+            public readonly List<Keys> Pressed = new List<Keys>();
+            readonly Level level;
+
+            public Keyed(Level level) => this.level = level;
+
+            protected override void BuildContent() => SetupHotkeys(level);
+
+            protected override IEnumerable<U> DragEnabled() => new[] { Keys.F1, Keys.Control | Keys.F2 }.Select(k => new U(k.ToString(), k, () => Pressed.Add(k)));
+        }
+
+        [Theory]
+        [InlineData(Level.Low, false)]
+        [InlineData(Level.Medium, false)]
+        [InlineData(Level.High, true)]
+        [InlineData(Level.Critical, true)]
+        [InlineData(Level.Maximum, false)]
+        public void Each_level_runs_the_entry_of_the_keys_pressed(Level level, bool onlyWhileTheTargetRuns)
+        {
+            var game = ExampleTrainer.StartGame();
+            var trainer = new Keyed(level);
+            var form = trainer.Open();
+            form.Show();
+            Application.DoEvents();
+            try
+            {
+                foreach (var keys in new[] { Keys.F1, Keys.Control | Keys.F1, Keys.F2, Keys.Control | Keys.F2, Keys.Shift | Keys.Control | Keys.F2 }) Keyboard.Press(keys);
+                Assert.Equal(level == Level.Low ? new Keys[0] : new[] { Keys.F1, Keys.Control | Keys.F2 }, trainer.Pressed.ToArray());
+                game.Exit();
+                Keyboard.Press(Keys.F1);
+                Assert.Equal(level == Level.Low ? 0 : onlyWhileTheTargetRuns ? 2 : 3, trainer.Pressed.Count);
+            }
+            finally
+            {
+                form.Close();
+                form.Dispose();
+                game.Exit();
             }
         }
     }

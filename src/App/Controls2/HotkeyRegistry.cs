@@ -1,18 +1,45 @@
 /*
- * Hotkeys registered with the system (RegisterHotKey) on the window t.
- * TODO(step 4): written by the hotkey work.
+ * Hotkeys registered with the system (RegisterHotKey) on the window t: the system sends t
+ * WM_HOTKEY when one is pressed, whichever program has the focus. noRepeat keeps a held key from
+ * repeating the action. The hotkeys are let go when the form that owns t closes.
  */
 using System;
+using System.Collections.Generic;
 using System.Windows.Forms;
+using Lib.PInvoke;
 
 namespace App.Controls2
 {
     public class HotkeyRegistry : Z
     {
-        public HotkeyRegistry(t owner, bool global)
+        private const uint MOD_ALT = 1, MOD_CONTROL = 2, MOD_SHIFT = 4, MOD_NOREPEAT = 0x4000;
+
+        private readonly t owner;
+
+        private readonly bool noRepeat;
+
+        private readonly List<Action> actions = new List<Action>();
+
+        private IntPtr window;
+
+        public HotkeyRegistry(t owner, bool noRepeat)
         {
+            this.owner = owner;
+            this.noRepeat = noRepeat;
+            owner.HotkeyPressed += id => actions[id]();
+            owner.Owner.FormClosed += (s, e) =>
+            {
+                for (int id = 0; id < actions.Count; id++) User32.UnregisterHotKey(window, id);
+            };
         }
 
-        public void A(Keys modifiers, Keys key, Action action) => throw new NotImplementedException();
+        public void A(Keys modifiers, Keys key, Action action)
+        {
+            uint mods = ((modifiers & Keys.Alt) != 0 ? MOD_ALT : 0) | ((modifiers & Keys.Control) != 0 ? MOD_CONTROL : 0)
+                | ((modifiers & Keys.Shift) != 0 ? MOD_SHIFT : 0) | (noRepeat ? MOD_NOREPEAT : 0);
+            window = owner.Handle;
+            actions.Add(action);
+            User32.RegisterHotKey(window, actions.Count - 1, mods, (uint)key);
+        }
     }
 }
