@@ -30,6 +30,7 @@ namespace Accessors
         public static string SaveCheckedText() => "SaveCheckedText";
         public static string SaveText() => "SaveText";
         public static string ToggleSelectedText() => "ToggleSelectedText";
+        public static string TooManyEntries() => "TooManyEntries";
         public static string U() => "U";
         public static string UncheckAllText() => "UncheckAllText";
         public static string V() => "V";
@@ -38,6 +39,7 @@ namespace Accessors
         public static string X() => "X";
         public static string Y() => "Y";
         public static string Z() => "Z";
+        public static string aD() => "aD";
         public static string aF() => "aF";
         public static string aa() => "aa";
         public static string ad() => "ad";

@@ -25,9 +25,9 @@ namespace Mapping
             typeof(VisualBoyAdvanceHost), typeof(VisualBoyAdvanceMHost), typeof(NoGbaDebuggerHost)
         };
 
-        public HostContainer<EmulatorProcess> IsRunning() => PrimarySizer() as HostContainer<EmulatorProcess>;
+        public RemoteMemoryWrapper<HostEmulator> IsRunning() => PrimarySizer as RemoteMemoryWrapper<HostEmulator>;
 
-        protected override MemoryAccessor CreateHost() => new HostContainer<EmulatorProcess>();
+        protected override MemoryAccessor CreateHost() => new RemoteMemoryWrapper<HostEmulator>();
 
         /// <summary>
         /// Every title gets a fixed prefix from the string table.
@@ -40,17 +40,17 @@ namespace Mapping
             var f = IsRunning();
             // The argument array is built once from the original inner object, so every candidate
             // receives that value even after SetInner(null).
-            var v = new object[] { f.Inner() };
+            var v = new object[] { f.Inner };
             foreach (var i in emulatorTypes)
             {
                 var gL = System.Activator.CreateInstance(i, v)
-                    as EmulatorProcess;
+                    as HostEmulator;
                 if (gL != null)
                 {
                     f.SetInner(gL);
                     if (gL.IsReadOnly())
                     {
-                        SetTitle(gL.EmulatorName());
+                        SetTitle(gL.EmulatorName);
                         return true;
                     }
                     else f.SetInner(null);

@@ -11,28 +11,28 @@ namespace Mapping
 {
     public abstract class PluginFormBase : ConfigForm
     {
-        public new HostContainer<MemoryMappedProcess> IsRunning => PrimarySizer as HostContainer<MemoryMappedProcess>;
-        protected override MemoryAccessor CreateHost() => new HostContainer<MemoryMappedProcess>();
+        public new RemoteMemoryWrapper<HostEmulator> IsRunning => PrimarySizer as RemoteMemoryWrapper<HostEmulator>;
+        protected override MemoryAccessor CreateHost() => new RemoteMemoryWrapper<HostEmulator>();
         public override void ApplyWindowTitle(string name) => base.ApplyWindowTitle(StringTable.GetString383() + name);
 
         private static readonly Type[] hostTypes = { typeof(DeSmuMEHost) };
         
         protected override bool ValidateSettings()
         {
-            HostContainer<MemoryMappedProcess> host = IsRunning;
+            RemoteMemoryWrapper<HostEmulator> host = IsRunning;
             object[] args = { host.Inner };
 
             foreach (Type type in hostTypes)
             {
-                if (Activator.CreateInstance(type, args) is MemoryMappedProcess process)
+                if (Activator.CreateInstance(type, args) is HostEmulator process)
                 {
                     host.SetInner(process);
-                    if (process.IsReadOnly)
+                    if (process.IsReadOnly())
                     {
                         SetTitle(process.EmulatorName);
                         return true;
                     }
-                    host.SetInner((MemoryMappedProcess)null);
+                    host.SetInner((HostEmulator)null);
                 }
             }
             

@@ -219,12 +219,27 @@ namespace Resources
         public static string GetString374() => "#374";
         public static string GetString375() => "#375";
         public static string GetString376() => "#376";
+        public static string GetString379() => "#379";
+        public static string GetString380() => "#380";
         public static string GetString381() => "#381";
         public static string GetString382() => "#382";
+        public static string GetString383() => "#383";
+        public static string GetString384() => "#384";
+        public static string GetString385() => "#385";
+        public static string GetString386() => "#386";
         // ValueBinding.BindMember / BindIndexed: a format string with four arguments
         public static string GetString397() => "#397 {0} {1} {2} {3}";
         public static string GetString398() => "#398";
         public static string GetString399() => "#399";
+        public static string GetString405() => "#405";
+        public static string GetString406() => "#406";
+        public static string GetString407() => "#407";
+        public static string GetString408() => "#408";
+        public static string GetString409() => "#409";
+        public static string GetString410() => "#410";
+        public static string GetString411() => "#411";
+        public static string GetString412() => "#412";
+        public static string GetString413() => "#413";
         // CheckBoxField / CheckBoxBinding: the CheckBox property bound to the settings or model member
         public static string GetString433() => "Checked";
         // TextBoxField / TextBoxBinding: the TextBox property bound to the model member

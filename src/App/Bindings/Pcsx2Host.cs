@@ -18,8 +18,8 @@ namespace App.Bindings
 
         public const string Pcsx2Title = "PCSX2  1.4.0";
         private readonly IntPtr _baseMemoryAllocAdr = new IntPtr(0x20000000);
-        private IntPtr _baseModuleAdr = IntPtr.Zero;
-        private IntPtr _gameStartupAdr = IntPtr.Zero;
+        protected IntPtr _baseModuleAdr = IntPtr.Zero;
+        protected IntPtr _gameStartupAdr = IntPtr.Zero;
         #endregion
 
         #region メソッド
