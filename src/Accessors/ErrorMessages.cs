@@ -29,6 +29,7 @@ namespace Accessors
         public static string RestoreCheckedText() => "RestoreCheckedText";
         public static string SaveCheckedText() => "SaveCheckedText";
         public static string SaveText() => "SaveText";
+        public static string TargetMissing() => "TargetMissing";
         public static string ToggleSelectedText() => "ToggleSelectedText";
         public static string TooManyEntries() => "TooManyEntries";
         public static string U() => "U";

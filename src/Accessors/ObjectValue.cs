@@ -54,9 +54,9 @@ namespace Accessors
             return Unsafe.As<nint, A>(ref f);
         }
         /// <summary>
-        /// When not boxed, Convert.ChangeType is applied to the nint handle itself.
+        /// When not boxed, the handle's own bits are taken as the type, as ToValue does.
         /// </summary>
-        public obj ConvertTo(sys::Type f) => IsBoxed() ? UnboxTo(f) : sys::Convert.ChangeType(GetHandle(), f);
+        public obj ConvertTo(sys::Type f) => IsBoxed() ? UnboxTo(f) : typeof(ObjectValue).GetMethod(nameof(ToValue)).MakeGenericMethod(f).Invoke(this, null);
         public str GetStringValue() => GetDomain().ReadMarshalled(GetHandle());
         public ManagedObject AsObject(TypeDescriptor2 klass = null) => new ClassObject(GetDomain(), klass, GetHandle());
         public T ToManagedObject<T>() where T : ManagedObject, new()
@@ -102,7 +102,7 @@ namespace Native
         /// live target.
         /// </summary>
         public obj GetTarget() => GetGetter()() ?? throw new sys::InvalidOperationException(ErrorMessages.TargetMissing());
-        public obj Value
+        public override obj Value
         {
             get
             {
@@ -134,7 +134,7 @@ namespace Native
             propertyType = h;
         }
         public obj GetTarget() => GetGetter()() ?? throw new sys::InvalidOperationException(ErrorMessages.TargetMissing());
-        public obj Value
+        public override obj Value
         {
             get
             {

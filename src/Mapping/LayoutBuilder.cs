@@ -23,7 +23,7 @@ namespace Mapping
         /// <summary>
         /// Returns null when the primary sizer is not an ItemManager.
         /// </summary>
-        public ItemManager IsRunning() => PrimarySizer() as ItemManager;
+        public ItemManager IsRunning() => PrimarySizer as ItemManager;
         protected override MemoryAccessor CreateHost() => new ItemManager();
 
         public void AddItems(NamedItem[] o, int p = 4,

@@ -18,7 +18,7 @@ using num = System.Int32;
 namespace Native
 {
     //Mono数组
-    public class ArrayObject : Accessors.NativeObject
+    public class ArrayObject : Native.NativeObject
     {
         private MonoRuntime domain;
         /// <summary>
@@ -69,7 +69,7 @@ namespace Native
         /// <summary>
         /// Stores the object's raw pointer into the slot.
         /// </summary>
-        public bool SetElement2(num f, ManagedObject g) => SetElement2(f, ((Accessors.NativeObject)g).Handle());
+        public bool SetElement2(num f, ManagedObject g) => SetElement2(f, ((Native.NativeObject)g).Handle());
     }
 }
 namespace Mapping

@@ -21,7 +21,7 @@ using str = System.String;
 using num = System.Int32;
 namespace Native
 {
-    public abstract class ManagedObject : Accessors.NativeObject
+    public abstract class ManagedObject : Native.NativeObject
     {
         /// <summary>
         /// The runtime that every call for this object goes through. It hides the base Handle, so

@@ -18,7 +18,7 @@ using str = System.String;
 using num = System.Int32;
 namespace Native
 {
-    public class NamedMember : Accessors.NativeObject
+    public class NamedMember : Native.NativeObject
     {
         private str name;
         public NamedMember(str f) : base() => SetName(f);
@@ -47,9 +47,9 @@ namespace Mapping
             ValidateHandle();
             // Static fields go through the class handle taken from the descriptor, so the instance
             // pointer is checked only on the instance path.
-            if (Handle()) return f.Handle().Is32Bit().mono_field_static_get_value(f.GetClassDescriptor().ValidateHandle(), ((Accessors.NativeObject)this).Handle(), new ErrorOut());
-            ((Accessors.NativeObject)f).ValidateHandle();
-            return f.Handle().Is32Bit().mono_field_get_value(((Accessors.NativeObject)f).Handle(), ((Accessors.NativeObject)this).Handle(), new ErrorOut());
+            if (Handle()) return f.Handle().Is32Bit().mono_field_static_get_value(f.GetClassDescriptor().ValidateHandle(), ((Native.NativeObject)this).Handle(), new ErrorOut());
+            ((Native.NativeObject)f).ValidateHandle();
+            return f.Handle().Is32Bit().mono_field_get_value(((Native.NativeObject)f).Handle(), ((Native.NativeObject)this).Handle(), new ErrorOut());
         }
         public virtual ObjectRequest SetValue(ManagedObject f, obj value)
         {
@@ -59,12 +59,12 @@ namespace Mapping
                 // In both branches the value travels to the runtime inside an ErrorOut holder.
                 var staticOut = new ErrorOut();
                 staticOut.Value(value);
-                return f.Handle().Is32Bit().mono_field_static_set_value(f.GetClassDescriptor().ValidateHandle(), ((Accessors.NativeObject)this).Handle(), staticOut);
+                return f.Handle().Is32Bit().mono_field_static_set_value(f.GetClassDescriptor().ValidateHandle(), ((Native.NativeObject)this).Handle(), staticOut);
             }
-            ((Accessors.NativeObject)f).ValidateHandle();
+            ((Native.NativeObject)f).ValidateHandle();
             var instanceOut = new ErrorOut();
             instanceOut.Value(value);
-            return f.Handle().Is32Bit().mono_field_set_value(((Accessors.NativeObject)f).Handle(), ((Accessors.NativeObject)this).Handle(), instanceOut);
+            return f.Handle().Is32Bit().mono_field_set_value(((Native.NativeObject)f).Handle(), ((Native.NativeObject)this).Handle(), instanceOut);
         }
         /// <summary>
         /// Runs the read request and returns the wrapped result, which may be null.
@@ -85,13 +85,13 @@ namespace Mapping
             ValidateHandle();
             // Only the property handle is checked here, while SetValue also checks the instance
             // pointer.
-            return f.Handle().Is32Bit().mono_property_get_value(((Accessors.NativeObject)this).Handle(), ((Accessors.NativeObject)f).Handle(), default, default);
+            return f.Handle().Is32Bit().mono_property_get_value(((Native.NativeObject)this).Handle(), ((Native.NativeObject)f).Handle(), default, default);
         }
         public ObjectRequest SetValue(ManagedObject f, obj value)
         {
-            ((Accessors.NativeObject)f).ValidateHandle();
+            ((Native.NativeObject)f).ValidateHandle();
             ValidateHandle();
-            return f.Handle().Is32Bit().mono_property_set_value(((Accessors.NativeObject)this).Handle(), ((Accessors.NativeObject)f).Handle(), new ArgumentHolder(new obj[] { value }), default);
+            return f.Handle().Is32Bit().mono_property_set_value(((Native.NativeObject)this).Handle(), ((Native.NativeObject)f).Handle(), new ArgumentHolder(new obj[] { value }), default);
         }
         public ObjectValue ReadNullable(ManagedObject f) => f.Handle().Execute<ObjectValue>(GetValue(f));
         public Nullable<A> ReadNullable<A>(ManagedObject instance) where A : struct => ReadNullable(instance)?.ToValue<A>();
@@ -135,7 +135,7 @@ namespace Mapping
                     var i = args[h];
                     switch (i)
                     {
-                        case Accessors.NativeObject j:
+                        case Native.NativeObject j:
                             args[h] = j.Handle();
                             break;
                         case str k:
@@ -146,7 +146,7 @@ namespace Mapping
             }
             var g = new ArgumentHolder(args);
             // Only builds the call; nothing runs until the request is executed.
-            return f.Handle().Is32Bit().mono_runtime_invoke(((Accessors.NativeObject)this).Handle(), ((Accessors.NativeObject)f).Handle(), g, exc);
+            return f.Handle().Is32Bit().mono_runtime_invoke(((Native.NativeObject)this).Handle(), ((Native.NativeObject)f).Handle(), g, exc);
         }
         public ObjectValue Invoke(ManagedObject f, params obj[] args)
         {

@@ -107,6 +107,7 @@ namespace Resources
         public static string GetString91() => "#91";
         public static string GetString92() => "#92";
         public static string GetString93() => "#93";
+        public static string GetString125() => "#125";
         // MemoryAccessor.WriteString / EncodedStringAccessor.WriteString: the terminator appended before encoding, which Helpers.TrimAtNull cuts at on reading
         public static string GetString155() => "\0";
         public static string GetString159() => "#159";
@@ -134,6 +135,14 @@ namespace Resources
         public static string GetString213() => "#213";
         // ValueBinding.BindMember / BindIndexed: a format string with two arguments
         public static string GetString214() => "#214 {0} {1}";
+        public static string GetString215() => "#215";
+        public static string GetString216() => "#216";
+        public static string GetString217() => "#217";
+        public static string GetString218() => "#218";
+        public static string GetString219() => "#219";
+        public static string GetString220() => "#220";
+        public static string GetString221() => "#221";
+        public static string GetString222() => "#222";
         public static string GetString223() => "#223";
         public static string GetString224() => "#224";
         public static string GetString225() => "#225";
@@ -174,6 +183,7 @@ namespace Resources
         public static string GetString314() => "#314 {0} {1}";
         // ConfigForm.AddButtons: a format string with one argument
         public static string GetString315() => "#315 {0}";
+        public static string GetString318() => "#318";
         // NativeObject.WriteBytes: a format string with two arguments
         public static string GetString319() => "#319 {0} {1}";
         // ReferenceMethodAccessor / FieldInfoAccessor: a format string with two arguments
@@ -227,6 +237,10 @@ namespace Resources
         public static string GetString384() => "#384";
         public static string GetString385() => "#385";
         public static string GetString386() => "#386";
+        public static string GetString393() => "#393";
+        public static string GetString394() => "#394";
+        public static string GetString395() => "#395";
+        public static string GetString396() => "#396";
         // ValueBinding.BindMember / BindIndexed: a format string with four arguments
         public static string GetString397() => "#397 {0} {1} {2} {3}";
         public static string GetString398() => "#398";
@@ -246,9 +260,13 @@ namespace Resources
         public static string GetString434() => "Text";
         // ComboBoxField / ComboBoxBinding: the ComboBox property bound to the model member (the binding's value is the selected index)
         public static string GetString435() => "SelectedIndex";
+        public static string GetString445() => "#445";
+        public static string GetString446() => "#446";
+        public static string GetString447() => "#447";
         // ChoiceListBase.Build: a format string with two arguments
         public static string GetString449() => "#449 {0} {1}";
         // TabPageDialog.CreateControl: a format string with one argument
         public static string GetString450() => "#450 {0}";
+        public static string GetString461() => "#461";
     }
 }
