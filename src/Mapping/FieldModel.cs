@@ -8,7 +8,6 @@ using System;
 using Accessors;
 using App.Controls;
 using Native;
-using Utilities;
 
 namespace Mapping;
 
@@ -81,11 +80,7 @@ public abstract class OffsetFieldBase : IFieldTarget
 
 	public IntPtr ResolveAddress(NativeObject instance)
 	{
-		if (Path == null)
-		{
-			return instance.Address + offset;
-		}
-		return instance.MemoryReader.ResolvePointerPath(instance.Address, Path.AppendArray(new[] { offset }));
+		return ChainExtensions.ResolveField(instance.MemoryReader, instance.Address, Path, offset);
 	}
 
 	public IntPtr GetPointer(NativeObject instance) => ResolveAddress(instance);

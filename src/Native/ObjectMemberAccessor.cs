@@ -48,10 +48,6 @@ namespace Native
 			set => GetReader().WriteObject(GetAddressGetter().Invoke(), value);
 		}
 
-		public PointerPair Fetch()
-		{
-			IntPtr address = GetAddressGetter().Invoke();
-			return new PointerPair(address, GetReader() is IMemoryAccessor com ? ChainExtensions.ResolveAddress(com, address) : IntPtr.Zero);
-		}
+		public PointerPair Fetch() => ChainExtensions.Fetch(GetReader(), GetAddressGetter().Invoke());
 	}
 }

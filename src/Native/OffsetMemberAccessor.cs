@@ -5,7 +5,6 @@
  */
 using System;
 using App.Controls;
-using Utilities;
 
 namespace Native
 {
@@ -52,7 +51,7 @@ namespace Native
 			return valType;
 		}
 
-		private IntPtr Target() => offsets == null ? GetAddressGetter().Invoke() + myOffset : GetReader().ResolvePointerPath(GetAddressGetter().Invoke(), offsets.AppendArray(new[] { myOffset }));
+		private IntPtr Target() => ChainExtensions.ResolveField(GetReader(), GetAddressGetter().Invoke(), offsets, myOffset);
 
 		public override object Value
 		{
@@ -67,10 +66,6 @@ namespace Native
 			}
 		}
 
-		public PointerPair Fetch()
-		{
-			IntPtr address = Target();
-			return new PointerPair(address, GetReader() is IMemoryAccessor com ? ChainExtensions.ResolveAddress(com, address) : IntPtr.Zero);
-		}
+		public PointerPair Fetch() => ChainExtensions.Fetch(GetReader(), Target());
 	}
 }

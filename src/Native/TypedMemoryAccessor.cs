@@ -43,10 +43,6 @@ namespace Native
 			MemoryReader.WriteAs<T0>(AddressGetter.Invoke(), value);
 		}
 
-		public PointerPair Fetch()
-		{
-			IntPtr address = AddressGetter.Invoke();
-			return new PointerPair(address, MemoryReader is IMemoryAccessor com ? ChainExtensions.ResolveAddress(com, address) : IntPtr.Zero);
-		}
+		public PointerPair Fetch() => ChainExtensions.Fetch(MemoryReader, AddressGetter.Invoke());
 	}
 }

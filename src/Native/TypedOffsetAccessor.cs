@@ -5,7 +5,6 @@
  */
 using System;
 using App.Controls;
-using Utilities;
 
 namespace Native
 {
@@ -47,7 +46,7 @@ namespace Native
 
 		public int[] Offsets => offsets;
 
-		private IntPtr Target() => offsets == null ? AddressGetter.Invoke() + myOffset : MemoryReader.ResolvePointerPath(AddressGetter.Invoke(), offsets.AppendArray(new[] { myOffset }));
+		private IntPtr Target() => ChainExtensions.ResolveField(MemoryReader, AddressGetter.Invoke(), offsets, myOffset);
 
 		public T0 Read()
 		{
@@ -59,10 +58,6 @@ namespace Native
 			MemoryReader.WriteAs<T0>(Target(), value);
 		}
 
-		public PointerPair Fetch()
-		{
-			IntPtr address = Target();
-			return new PointerPair(address, MemoryReader is IMemoryAccessor com ? ChainExtensions.ResolveAddress(com, address) : IntPtr.Zero);
-		}
+		public PointerPair Fetch() => ChainExtensions.Fetch(MemoryReader, Target());
 	}
 }

@@ -7,6 +7,7 @@
 using System;
 using System.Numerics;
 using Native;
+using Utilities;
 
 namespace App.Controls;
 
@@ -48,6 +49,14 @@ public static class ChainExtensions
 {
 	/// <summary>The address relative to the main module's base, as a trainer notes it down.</summary>
 	public static IntPtr ResolveAddress(IMemoryAccessor memory, IntPtr address) => (IntPtr)((long)address - (long)memory.ModuleHandle);
+
+	/// <summary>The address offset bytes from address, behind the pointer path first when there is one.</summary>
+	public static IntPtr ResolveField(MemoryAccessor memory, IntPtr address, int[] path, int offset)
+		=> path == null ? address + offset : memory.ResolvePointerPath(address, path.AppendArray(new[] { offset }));
+
+	/// <summary>The pointer report of an address: with its place relative to the main module when the memory knows that.</summary>
+	public static PointerPair Fetch(MemoryAccessor memory, IntPtr address)
+		=> new PointerPair(address, memory is IMemoryAccessor com ? ResolveAddress(com, address) : IntPtr.Zero);
 }
 
 public interface IKeyValueStore
