@@ -78,7 +78,7 @@ namespace Editors
         /// <summary>The slot's address, or the value itself when it is an object, as the runtime takes it.</summary>
         public IntPtr Marshal(NativeSession owner)
         {
-            if (hasValue) return owner.MarshalValue(value is string text ? ((MonoRuntime)owner).SetWindowTitle(text) : value);
+            if (hasValue) return owner.MarshalValue(value);
             if (session != owner || generation != owner.Context.Generation || slot == IntPtr.Zero)
             {
                 session = owner;
@@ -106,7 +106,7 @@ namespace Editors
         public IntPtr Marshal(NativeSession session)
         {
             if (arguments == null) return IntPtr.Zero;
-            var values = arguments.Select(a => session.MarshalValue(a is string text ? ((MonoRuntime)session).SetWindowTitle(text) : a)).ToArray();
+            var values = arguments.Select(session.MarshalValue).ToArray();
             IntPtr array = session.Context.Allocate(IntPtr.Size * values.Length);
             for (int i = 0; i < values.Length; i++) System.Runtime.InteropServices.Marshal.WriteIntPtr(array, i * IntPtr.Size, values[i]);
             return array;

@@ -18,6 +18,9 @@ namespace Editors
         /// <summary>A string made in the runtime from text, as the handle of its object.</summary>
         public object SetWindowTitle(string text) => Run(requests.mono_string_new(Run(requests.mono_domain_get()), text));
 
+        /// <summary>Text goes to a managed call as a runtime string.</summary>
+        public override IntPtr MarshalValue(object value) => base.MarshalValue(value is string text ? SetWindowTitle(text) : value);
+
         /// <summary>The text of a runtime string: its length after the object header, then its UTF-16 characters.</summary>
         public string ReadMarshalled(IntPtr text)
         {

@@ -61,8 +61,8 @@ namespace Editors
         }
 
         /// <summary>
-        /// Where a value goes as an argument of a managed call: an object (its handle, or text made a
-        /// runtime string) as itself, a value of a value type as the address of a copy.
+        /// Where a value goes as an argument of a managed call: an object (its handle) as itself, a
+        /// value of a value type as the address of a copy. MonoRuntime makes text a runtime string first.
         /// </summary>
         public virtual IntPtr MarshalValue(object value)
         {

@@ -1,23 +1,13 @@
 /*
- * A named value of any type for drop-downs and flag lists. Its Value and Description properties
- * are what the lists bind as ValueMember and DisplayMember.
+ * A named value of any type for drop-downs and flag lists: a FlagItem of object. Its Value and
+ * Description properties are what the lists bind as ValueMember and DisplayMember.
  */
 namespace Mapping
 {
-    public class ObjectEntry : App.Codegen.LabeledItem
+    public class ObjectEntry : FlagItem<object>
     {
-        public ObjectEntry(object value, string description)
+        public ObjectEntry(object value, string description) : base(value, description)
         {
-            Value = value;
-            Description = description;
         }
-
-        public object Value { get; }
-
-        public string Description { get; }
-
-        public object GetValue() => Value;
-
-        public override string ToString() => Description;
     }
 }

@@ -6,6 +6,7 @@ using System;
 using System.Windows.Forms;
 using Annotations;
 using App.Controls2;
+using Mapping;
 
 namespace App.Bindings
 {
@@ -40,7 +41,7 @@ namespace App.Bindings
             {
                 if (choices[i].IndexOf(search.Text, StringComparison.OrdinalIgnoreCase) >= 0)
                 {
-                    list.Items.Add(new ObjectChoice(i, choices[i]));
+                    list.Items.Add(new FlagItem<int>(i, choices[i]));
                 }
             }
             list.EndUpdate();
@@ -54,25 +55,10 @@ namespace App.Bindings
             this.choices = choices;
             search.Text = "";
             Filter();
-            if (ShowDialog() == DialogResult.OK && list.SelectedItem is ObjectChoice choice)
+            if (ShowDialog() == DialogResult.OK && list.SelectedItem is FlagItem<int> choice)
             {
-                combo.SelectedIndex = choice.Index;
+                combo.SelectedIndex = choice.Value;
             }
-        }
-
-        private sealed class ObjectChoice
-        {
-            public ObjectChoice(int index, string text)
-            {
-                Index = index;
-                Text = text;
-            }
-
-            public int Index { get; }
-
-            public string Text { get; }
-
-            public override string ToString() => Text;
         }
     }
 }
