@@ -127,7 +127,7 @@ namespace Mapping
 		public ValueBinding<T> LayoutData(IDataContainer bind)
 		{
 			// Same parent requirement as the resolver overload above. The getter is the parent's
-			// TargetGetter.
+			// ValueFactory.
 			return BindDelegate(((ControlBase)this).GetParent().ValueFactory, bind);
 		}
 
@@ -345,7 +345,7 @@ namespace Mapping
 		public ValueBinding<T> BindIndexed(IndexSource<int> index, Func<object> getter = null, Type type = null, string name = null)
 		{
 			// The getter is not defaulted here. A null getter is passed on and replaced with the
-			// parent's TargetGetter in BindIndexedField or BindIndexedResolver.
+			// parent's ValueFactory in BindIndexedField or BindIndexedResolver.
 			bool flag = type == null;
 			if (flag)
 			{

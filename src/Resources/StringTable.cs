@@ -56,8 +56,9 @@ namespace Resources
         public static string GetString34() => "#34";
         // LayoutContainer: a format string with one argument
         public static string GetString35() => "#35 {0}";
-        // Helpers.ToFormattedString: an IFormattable format string
-        public static string GetString55() => "G";
+        // Helpers.ToFormattedString: an IFormattable format string; FormattedTextBoxBinding shows
+        // values by it and reads typed text back through Helpers.ParseHex, so it is hexadecimal
+        public static string GetString55() => "X";
         // Helpers.ParseHex: a format string with one argument
         public static string GetString56() => "#56 {0}";
         // Helpers.HexToBytes: the separator removed from hex text, and the pad HexDigitValue reads as 0

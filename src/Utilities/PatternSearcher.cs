@@ -56,9 +56,10 @@ namespace Utilities
                         else
                         {
                             // When g is above 1, each full match is counted down and matching
-                            // restarts at the next byte.
+                            // restarts at the next byte, with the window following it.
                             g--;
                             j = 0;
+                            length = i + 1 + pattern.Length;
                         }
                     }
                     else j++;

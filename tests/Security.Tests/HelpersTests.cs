@@ -32,6 +32,8 @@ namespace Security.Tests
             Assert.Equal(-1, new PatternSearcher(pattern).Search(buffer));
             Assert.Throws<ArgumentException>(() => searcher.Search(new byte[] { 1, 2 }));
             Assert.Throws<ArgumentOutOfRangeException>(() => searcher.Search(buffer, 0));
+            // After a counted match the next jump works from the window that follows it.
+            Assert.Equal(5, new PatternSearcher(new byte[] { 1 }).Search(new byte[] { 2, 1, 1, 2, 2, 1 }, 3));
         }
 
         [Fact]

@@ -83,7 +83,8 @@ namespace Security.Tests
         public void FlagsEditorShowsTheValueAsTicksAndReturnsTheTickedMask()
         {
             using var form = new Form();
-            var context = Entry(ShowGrid(form), "Flags");
+            var grid = ShowGrid(form);
+            var context = Entry(grid, "Flags");
             string shown = null;
             var services = new System.ComponentModel.Design.ServiceContainer();
             services.AddService(typeof(IWindowsFormsEditorService), new DropDown
@@ -96,8 +97,10 @@ namespace Security.Tests
                     list.SetItemChecked(1, true);
                 },
             });
-            Assert.Equal(6, new FlagsEditor<int>(new[] { "A", "B", "C" }).EditValue(context, services, 5));
+            var editor = new FlagsEditor<int>(new[] { "A", "B", "C" });
+            Assert.Equal(6, editor.EditValue(context, services, 5));
             Assert.Equal("True,False,True", shown);
+            Assert.Equal(Status.Bleed | Status.Slow, editor.EditValue(Entry(grid, "State"), services, Status.Poison | Status.Slow));
         }
 
         [Fact]

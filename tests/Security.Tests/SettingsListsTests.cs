@@ -74,6 +74,18 @@ namespace Security.Tests
             Assert.Equal((false, 2, 7, "xyz"), (saved.Enabled, saved.Mode, saved.Count, saved.Name));
             File.Delete(file);
         }
+
+        [Fact]
+        public void D1_a_panel_built_before_its_form_is_shown_shows_its_choice()
+        {
+            var page = new PagePanel(AppResources.Vertical);
+            var combo = new ComboBoxField("Mode", "Mode", new[] { "a", "b", "c" });
+            new WidgetPanel(new BoundObject(new Settings { Mode = 2 }, null), page.GetPage(), false, new Size(60, 20)) { combo };
+            using var form = new Form();
+            form.Controls.Add(page);
+            form.Show();
+            Assert.Equal(2, combo.ComboBox.SelectedIndex);
+        }
     }
 
     public class Model : NotifyingObject
@@ -117,7 +129,8 @@ namespace Security.Tests
             // list; the binding reads it again now that the list is there.
             combo.ComboBox.DataBindings[0].ReadValue();
 
-            Assert.Equal(("a", "31", 3m, true, 1), (text.TextBox.Text, hex.TextBox.Text, number.NumericBox.Value, check.CheckBox.Checked, combo.ComboBox.SelectedIndex));
+            // The hex entry shows the value as the hex that it reads typed text back as.
+            Assert.Equal(("a", "1F", 3m, true, 1), (text.TextBox.Text, hex.TextBox.Text, number.NumericBox.Value, check.CheckBox.Checked, combo.ComboBox.SelectedIndex));
             text.TextBox.Text = "b";
             hex.TextBox.Text = "FF";
             number.NumericBox.Value = 4;

@@ -51,6 +51,7 @@ namespace Security.Tests
                     ShowPropertyGrid();
                     AddButtons(new (string, Action)[] { ("Say", () => built.Add("say")) });
                 }, first);
+                CreateAction(new TabPageDialog("also", "Also"), () => built.Add("also"), first);
                 using (new TabPageDialog("index", "Index").Scope) new PresetEditor("Position", null, null, index);
             }
         }
@@ -115,6 +116,8 @@ namespace Security.Tests
             Assert.IsType<AppSettings>(All.OfType<PropertyGrid>().Single().SelectedObject);
             ((Button)Find("Say")).PerformClick();
             Assert.Equal("say", built.Last());
+            Select("Also");
+            Assert.Equal(new[] { "dep", "more", "say", "also" }, built);
 
             Select("Hotkeys");
             Assert.Contains(All, c => c is Label && c.Text == "Heal");

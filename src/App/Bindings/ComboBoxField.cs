@@ -33,9 +33,10 @@ public class ComboBoxField : DataField
         // GetContextTarget here returns the choices, while BuildRow still reads the caption
         // through DataField's own GetContextTarget; the default ComboBox style also accepts typed
         // text.
-        var g = new ComboBox { DataSource = GetContextTarget(), Margin = Padding.Empty };
-        // Placed before it is bound: Mono pushes a binding when the control joins its parent,
-        // before the combo has read its data source, and an index then fails as out of range.
+        // Its own binding context makes the combo read its data source at once: Mono pushes a
+        // binding when the control joins a form, before the combo has read its data source from
+        // the form's context, and an index then fails as out of range.
+        var g = new ComboBox { BindingContext = new BindingContext(), DataSource = GetContextTarget(), Margin = Padding.Empty };
         AssignControl(g);
         g.DataBindings.Add(StringTable.GetString435(), Binding.GetBoundObject(), base.GetFieldName());
     }

@@ -29,8 +29,6 @@ namespace App.Bindings
             GetPage().AddControl(ok, 0);
         }
 
-        public TextBox GetSearchBox() => search;
-
         public ListBox GetList() => list;
 
         private void Filter()

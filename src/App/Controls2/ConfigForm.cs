@@ -333,8 +333,8 @@ namespace App.Controls2
         private void handleTabPage(PageAction tPage)
         {
             // 依存先を先に呼んでおく
-            // 依存先がnullの時なんもしない
-            if (tPage.Dependency != null) handleTabPage(tPage.Dependency);
+            // 依存先がnullか構築済み(Tagが消えている)の時なんもしない
+            if (tPage.Dependency != null && tPage.Dependency.GetPage().GetTabPage().Tag != null) handleTabPage(tPage.Dependency);
 
             IDisplayable handler = tPage.GetPage();
             handler.BeginScope();

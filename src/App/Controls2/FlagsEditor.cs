@@ -61,8 +61,9 @@ namespace App.Controls2
                     service.DropDownControl(listBox);
 
                     // DropDownControl returns when the drop-down closes, so the mask read here is
-                    // the user's final choice.
-                    return Convert.ChangeType(listBox.GetMask(), context.PropertyDescriptor.PropertyType);
+                    // the user's final choice. An enum property takes it as that enum's value.
+                    var type = context.PropertyDescriptor.PropertyType;
+                    return type.IsEnum ? Enum.ToObject(type, listBox.GetMask()) : Convert.ChangeType(listBox.GetMask(), type);
                 }
             }
 
