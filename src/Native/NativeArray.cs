@@ -13,7 +13,7 @@ using obj = System.Object;
 using num = System.Int32;
 namespace Native
 {
-    public class NativeArray<T0> : ValueField<T0>, IField<T0>, IAddressResolver where T0 : struct
+    public class NativeArray<T0> : ValueField<T0>, IField<T0>, IAddressResolver, IIndexedCollection<T0> where T0 : struct
     {
         private int count;
         private int length;
@@ -28,6 +28,7 @@ namespace Native
         public void SetCount(int f) => count = f;
         public int Length() => length;
         public void Capacity(int f) => length = f;
+        int[] IIndexedCollection<T0>.Offsets { get => Path; set => Path = value; }
         public new static int SizeOfElement() => Unsafe.SizeOf<T0>();
         public new void Reserve(int f) { }
         /// <summary>

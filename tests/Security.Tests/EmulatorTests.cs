@@ -101,6 +101,19 @@ namespace Security.Tests
         }
 
         [Fact]
+        public void E1_a_gba_window_with_no_emulator_is_not_attached_and_closes_quietly()
+        {
+            var window = Open(new Gba());
+            Assert.False(window.PrimarySizer.IsReadOnly());
+            var stderr = Console.Error;
+            var log = new System.IO.StringWriter();
+            Console.SetError(log);
+            try { forms[0].Close(); }
+            finally { Console.SetError(stderr); }
+            Assert.Equal("", log.ToString());
+        }
+
+        [Fact]
         public void E3_the_dolphin_window_reads_big_endian_and_notices_the_attach()
         {
             Start(StringTable.GetString385(), "Dolphin").Map(0x80000000, new byte[] { 0, 0, 1, 2 });

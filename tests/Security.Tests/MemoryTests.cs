@@ -243,6 +243,24 @@ namespace Security.Tests
             Assert.Equal(25, Hero.Health.Resolve(hero));
         }
 
+        [Fact] // B7
+        public void ForwardedProjectionsOverAnArrayFieldFollowItsOffsets()
+        {
+            var levels = new NativeArray<int>(0, new[] { 0x18 }, "levels", 2);
+            var plus = ForwardingFactory.CreateWithReadForward(levels, 10);
+            Assert.Equal(17, plus.Resolve(hero));
+            Assert.True(plus.TryResolve(hero, 50));
+            Assert.Equal(40, attacher.ReadAs<int>((IntPtr)Second));
+            var times = ForwardingFactory.CreateWithWriteForward(levels, 2);
+            Assert.Equal(80, times.Resolve(hero));
+            Assert.True(times.TryResolve(hero, 30));
+            Assert.Equal(15, levels.GetElement(hero, 0));
+            plus.Offsets = null; // now the hero's own Health
+            Assert.Equal(200, times.Resolve(hero));
+            Assert.True(plus.TryResolve(hero, 20));
+            Assert.Equal(10, Hero.Health.Resolve(hero));
+        }
+
         [Fact] // B8
         public void PatchesReportTheirState()
         {
@@ -346,7 +364,9 @@ namespace Security.Tests
             tools.ApplyNextPosition();
             Assert.Equal(new Vector3(4, 5, 6), tools.GetPosition());
             tools.StepUp();
+            Assert.Equal(new Vector3(4, 5, 7), attacher.ReadMarshalled<Vector3>((IntPtr)(S + 8)));
             tools.StepUp();
+            Assert.Equal(new Vector3(4, 5, 8), attacher.ReadMarshalled<Vector3>((IntPtr)(S + 8)));
             tools.StepDown();
             Assert.Equal(new Vector3(4, 5, 6), attacher.ReadMarshalled<Vector3>((IntPtr)(S + 8)));
             tools.RestorePosition();

@@ -72,7 +72,7 @@ public interface IPositioned
 	void WriteValue(Vector3 value);
 }
 
-/// <summary>A field holding a pointer, that gives the address it points at.</summary>
+/// <summary>A field that gives its own address as the address of the object it wraps.</summary>
 public interface IPointerReader
 {
 	IntPtr ResolveHandle(NativeObject instance);
