@@ -115,8 +115,8 @@ namespace Native
                 }
                 return null;
             }
-            // The setter passes the value on without conversion.
-            set => GetFieldMember().WriteValue((ManagedObject)GetTarget(), value);
+            // The setter hands on a value of the declared type, as the getter gives one.
+            set => GetFieldMember().WriteValue((ManagedObject)GetTarget(), GetFieldType().IsValueType || GetFieldType() == typeof(str) ? sys::Convert.ChangeType(value, GetFieldType()) : value);
         }
     }
     public class PropertyValueProperty : App.Controls.MemberAccessorBase, App.Controls.IValueAccessor<obj>
@@ -147,7 +147,7 @@ namespace Native
                 }
                 return null;
             }
-            set => GetPropertyMember().WriteValue((ManagedObject)GetTarget(), value);
+            set => GetPropertyMember().WriteValue((ManagedObject)GetTarget(), GetPropertyType().IsValueType || GetPropertyType() == typeof(str) ? sys::Convert.ChangeType(value, GetPropertyType()) : value);
         }
     }
 }

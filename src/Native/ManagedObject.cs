@@ -99,8 +99,8 @@ namespace Mapping
             // A mapping with no Name gives a null class name. Otherwise Helpers.OrDefault chooses
             // between the attribute's name and the CLR type name.
             var h = g.Name == null ? null : Helpers.OrDefault(g.Name, f.Name);
-            // A non-empty Namepath is put in front of the name, joined by a separator from the
-            // string table.
+            // A non-empty Namepath (the enclosing class) is put in front of the name, joined by the
+            // runtime's nested-type separator.
             if (!string.IsNullOrEmpty(g.Namepath)) h = g.Namepath + StringTable.GetString393() + h;
             var i = new List<FieldMember>();
             var j = new List<PropertyMember>();
@@ -130,9 +130,9 @@ namespace Mapping
             }
             var l = f.BaseType;
             TypeDescriptor2 q = null;
-            // The parent descriptor is read from a static field, whose name comes from the string
-            // table, on a concrete ClassBinder base class. An abstract base, or a base outside
-            // ClassBinder, leaves Parent null.
+            // The parent descriptor is read from the static Descriptor field of a concrete
+            // ClassBinder base class. An abstract base, or a base outside ClassBinder, leaves
+            // Parent null.
             if (l != null && l.IsSubclassOf(typeof(ClassBinder)) && !l.IsAbstract) q = l.GetField(StringTable.GetString394())?.GetValue(null) as TypeDescriptor2;
             var r = new TypeDescriptor2 { Name = h };
             r.SetNamespace(g.Namespace);

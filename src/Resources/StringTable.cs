@@ -237,8 +237,10 @@ namespace Resources
         public static string GetString384() => "#384";
         public static string GetString385() => "#385";
         public static string GetString386() => "#386";
-        public static string GetString393() => "#393";
-        public static string GetString394() => "#394";
+        // ClassBinder.BuildClassDescriptor: the nested-type separator of mono_class_from_name, joining Namepath to the class name
+        public static string GetString393() => "/";
+        // ClassBinder.BuildClassDescriptor: the static field every wrapper keeps its descriptor in, read on the base class
+        public static string GetString394() => "Descriptor";
         public static string GetString395() => "#395";
         public static string GetString396() => "#396";
         // ValueBinding.BindMember / BindIndexed: a format string with four arguments

@@ -32,6 +32,11 @@ namespace Security.Tests.Game
         public Player Nobody() => null;
 
         public void Fail() => throw new InvalidOperationException("broken");
+
+        public class Pouch
+        {
+            public int gold = 7;
+        }
     }
 }
 
@@ -55,6 +60,22 @@ namespace Security.Tests
         [MethodBinding] public ObjectValue Greet(string who) => InvokeMethod(nameof(Greet), who);
         [MethodBinding] public ObjectValue Nobody() => Call(nameof(Nobody));
         [MethodBinding] public ObjectValue Fail() => Call(nameof(Fail));
+    }
+
+    [ClassMapping(Name = "Player", Namespace = "Security.Tests.Game")]
+    public class HeroObject : PlayerObject
+    {
+        public static readonly new TypeDescriptor2 Descriptor = BuildClassDescriptor(typeof(HeroObject));
+    }
+
+    [ClassMapping(Name = "Pouch", Namepath = "Player", Namespace = "Security.Tests.Game")]
+    public class PouchObject : ClassBinder
+    {
+        public static readonly TypeDescriptor2 Descriptor = BuildClassDescriptor(typeof(PouchObject));
+
+        public override TypeDescriptor2 GetClassDescriptor() => Descriptor;
+
+        [PropertyBinding(Name = "gold")] public int Gold => 0;
     }
 
     public class MonoRuntimeTests
@@ -100,6 +121,15 @@ namespace Security.Tests
         }
 
         [Fact]
+        public void F4_a_number_entry_over_an_int_field_writes_the_number_typed()
+        {
+            var entry = new App.Codegen.NumericField("hp") { Store = new FieldValueProperty(() => obj, Field("hp"), typeof(int)) };
+            entry.NumericInput.Value = 120;
+            entry.OnKeyDown(null, new KeyEventArgs(Keys.Enter));
+            Assert.Equal(120, player.hp);
+        }
+
+        [Fact]
         public void F2_arrays_of_values_and_objects_read_and_write()
         {
             var scores = Field("scores").ReadNullable(obj).ToValueArray<int>();
@@ -138,17 +168,28 @@ namespace Security.Tests
             Assert.Equal(1, d.FindMethod("Heal", 1).Handle());
             Assert.Null(d.FindMethod("Heal", 2));
 
-            UnityBehaviour.Descriptor.Bind(runtime);
-            var behaviour = new UnityBehaviour();
-            behaviour.SetDomain(runtime);
-            behaviour.SetHandle(MonoExports.Pin(new UnityEngine.Behaviour()));
-            // The wrappers look their methods up by hidden names, which the descriptors do not hold.
-            Assert.Null(behaviour.Handle());
+            Assert.Same(d, HeroObject.Descriptor.Parent);
+            PouchObject.Descriptor.Bind(runtime);
+            var pouch = new PouchObject();
+            pouch.SetDomain(runtime);
+            pouch.SetHandle(MonoExports.Pin(new Game.Player.Pouch()));
+            Assert.Equal(7, PouchObject.Descriptor.GetFields().Single().ReadNullable<int>(pouch));
         }
 
         class Data : DataEditorFormBase { protected override void BuildContent() { } }
 
         class Editor : EditorFormBase { protected override void BuildContent() { } }
+
+        class ToggleEditor : EditorFormBase
+        {
+            public readonly NamedItem God = new NamedItem("god", "God mode");
+
+            protected override void BuildContent()
+            {
+                using (new TabPageDialog("t", "T").Scope)
+                    AddItems(new[] { God }, 2);
+            }
+        }
 
         class Toggles : LayoutBuilder
         {
@@ -182,6 +223,17 @@ namespace Security.Tests
         }
 
         [Fact]
+        public void F4_a_toggle_clicked_in_a_mono_editor_window_changes_its_item()
+        {
+            var window = new ToggleEditor();
+            using (Show(window))
+            {
+                typeof(Control).GetMethod("OnClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(window.God.GetCheckBox(), new object[] { EventArgs.Empty });
+                Assert.True(window.God.GetChecked());
+            }
+        }
+
+        [Fact]
         public void C7_toggles_get_a_check_box_each_with_nested_items_and_clicks_change_them()
         {
             var window = new Toggles();
@@ -193,6 +245,13 @@ namespace Security.Tests
                 Assert.True(window.God.GetChecked());
                 Assert.False(window.Ammo.GetChecked());
             }
+        }
+
+        [Fact]
+        public void C7_a_toggle_window_shows_attached()
+        {
+            using (var form = Show(new Toggles()))
+                Assert.Contains(DialogDriver.Descendants(form), c => c.Text == "#314  p");
         }
 
         class Record : Native.NativeObject

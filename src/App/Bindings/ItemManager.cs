@@ -1,8 +1,8 @@
 /*
  * The feature toggles of a LayoutBuilder window: the items it shows, kept by name, in the memory of
- * the process the tool runs in. A click on an item's check box reaches OnCheckChanged, which sets
- * the item checked or not, while the manager is enabled. NamedItem is one toggle; a DataItem has
- * LinkedItem children shown after it.
+ * the process the tool runs in, which counts as attached while the manager is enabled. A click on an
+ * item's check box reaches OnCheckChanged, which sets the item checked or not. NamedItem is one
+ * toggle; a DataItem has LinkedItem children shown after it.
  */
 using System;
 using System.Collections.Generic;
@@ -19,11 +19,13 @@ namespace App.Bindings
 
         public void SetIsEnabled(bool f) => isEnabled = f;
 
+        public override bool IsReadOnly() => isEnabled;
+
         public void AddItem(NamedItem item) => items[item.Name] = item;
 
         public void OnCheckChanged(object sender, EventArgs e)
         {
-            if (isEnabled && sender is CheckBox box && box.Tag is string name && items.TryGetValue(name, out NamedItem item))
+            if (sender is CheckBox box && box.Tag is string name && items.TryGetValue(name, out NamedItem item))
             {
                 item.SetChecked(box.Checked);
             }
