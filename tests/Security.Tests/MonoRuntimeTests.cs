@@ -159,7 +159,7 @@ namespace Security.Tests
         }
 
         [Fact]
-        public void F3_class_binder_builds_descriptors_from_attributes_and_the_unity_wrappers_map_the_engine()
+        public void F3_class_binder_builds_descriptors_from_attributes_with_their_parent_and_nested_classes()
         {
             var d = PlayerObject.Descriptor;
             Assert.Equal("Player", d.Name);
