@@ -116,8 +116,13 @@ namespace Native
                 return null;
             }
             // The setter hands on a value of the declared type, as the getter gives one.
-            set => GetFieldMember().WriteValue((ManagedObject)GetTarget(), GetFieldType().IsValueType || GetFieldType() == typeof(str) ? sys::Convert.ChangeType(value, GetFieldType()) : value);
+            set => GetFieldMember().WriteValue((ManagedObject)GetTarget(), ToDeclaredType(value, GetFieldType()));
         }
+        /// <summary>
+        /// The value as the declared type, for the setters of both member kinds: value types and
+        /// strings are converted, as their getters convert them; other values pass as they are.
+        /// </summary>
+        internal static obj ToDeclaredType(obj value, sys::Type type) => type.IsValueType || type == typeof(str) ? sys::Convert.ChangeType(value, type) : value;
     }
     public class PropertyValueProperty : App.Controls.MemberAccessorBase, App.Controls.IValueAccessor<obj>
     {
@@ -147,7 +152,7 @@ namespace Native
                 }
                 return null;
             }
-            set => GetPropertyMember().WriteValue((ManagedObject)GetTarget(), GetPropertyType().IsValueType || GetPropertyType() == typeof(str) ? sys::Convert.ChangeType(value, GetPropertyType()) : value);
+            set => GetPropertyMember().WriteValue((ManagedObject)GetTarget(), FieldValueProperty.ToDeclaredType(value, GetPropertyType()));
         }
     }
 }
