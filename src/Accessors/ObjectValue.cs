@@ -120,9 +120,12 @@ namespace Native
         }
         /// <summary>
         /// The value as the declared type, for the setters of both member kinds: value types and
-        /// strings are converted, as their getters convert them; other values pass as they are.
+        /// strings are converted, as their getters convert them; a declared enum hands on its
+        /// underlying type's value, from a number or from the enum itself; other values pass as
+        /// they are.
         /// </summary>
-        internal static obj ToDeclaredType(obj value, sys::Type type) => type.IsValueType || type == typeof(str) ? sys::Convert.ChangeType(value, type) : value;
+        internal static obj ToDeclaredType(obj value, sys::Type type) => type.IsEnum ? sys::Convert.ChangeType(value, sys::Enum.GetUnderlyingType(type))
+            : type.IsValueType || type == typeof(str) ? sys::Convert.ChangeType(value, type) : value;
     }
     public class PropertyValueProperty : App.Controls.MemberAccessorBase, App.Controls.IValueAccessor<obj>
     {

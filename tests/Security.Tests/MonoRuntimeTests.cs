@@ -127,6 +127,13 @@ namespace Security.Tests
             entry.NumericInput.Value = 120;
             entry.OnKeyDown(null, new KeyEventArgs(Keys.Enter));
             Assert.Equal(120, player.hp);
+
+            var status = new FieldValueProperty(() => obj, Field("hp"), typeof(PropertyGridTests.Status));
+            status.Value = 2;
+            Assert.Equal(2, player.hp);
+            status.Value = PropertyGridTests.Status.Slow;
+            Assert.Equal(4, player.hp);
+            Assert.Equal(PropertyGridTests.Status.Slow, status.Value);
         }
 
         [Fact]
