@@ -411,7 +411,7 @@ namespace Annotations
         /// </summary>
         public static string ShowOpenFileDialog(string title, string filter, bool checkFileExists = true)
         {
-            var openFileDialog = new OpenFileDialog { Title = title, Filter = filter, CheckFileExists = checkFileExists };
+            using var openFileDialog = new OpenFileDialog { Title = title, Filter = filter, CheckFileExists = checkFileExists };
             if (openFileDialog.ShowDialog() == DialogResult.OK)
             {
                 return openFileDialog.FileName;

@@ -1,6 +1,6 @@
 /*
  * Number field binding: a NumericUpDown that passes values as decimal, with ReadOnly as the locked
- * state.
+ * state; a locked box is also disabled, so neither typing nor stepping changes it.
  */
 using App.Bindings;
 using Resources;
@@ -41,6 +41,9 @@ namespace Editors
         public override void LayoutData(bool value)
         {
             NumericBox.ReadOnly = value;
+            // ReadOnly only stops typing; the spin buttons and arrow keys still step the value,
+            // so a locked box is disabled as well.
+            NumericBox.Enabled = !value;
         }
 
         public override object GetValue()

@@ -2,8 +2,8 @@
  * Builds a pop-up dialog that hides instead of closing when the user closes it, so the same
  * instance can be shown again. It can also add a button to a given container that opens the
  * dialog. The dialog is owned by the top-level form of the parent's host control, or by the most
- * recently opened form when there is no parent. CreateControl must run before IsCompact or
- * GetIsCaching, which show the stored dialog modelessly or modally.
+ * recently opened form when there is no parent, or by none when no form is open. CreateControl
+ * must run before IsCompact or GetIsCaching, which show the stored dialog modelessly or modally.
  */
 #nullable enable
 using System;
@@ -45,7 +45,7 @@ namespace Editors {
 
             var h = ((ControlBase)this).GetParent();
 
-            var i = h != null ? h.GetHostControl().TopLevelControl : Application.OpenForms[Application.OpenForms.Count - 1];
+            var i = h != null ? h.GetHostControl().TopLevelControl : Application.OpenForms.Count > 0 ? Application.OpenForms[Application.OpenForms.Count - 1] : null;
 
             var j = new BaseDialog(null) {
                 Text = DefaultText(),

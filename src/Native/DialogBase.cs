@@ -421,10 +421,20 @@ namespace Native {
                 // or minus sign.
                 bool isSigned = inputDialog.GetCheckBox().Checked && (GeneralExtensions.StartsWithChar(input, '+') || GeneralExtensions.StartsWithChar(input, '-'));
                 // Text containing the marker string is parsed in base 16 and anything else in base
-                // 10. Text that is not a valid number in that base makes Convert.ToInt32 throw,
-                // and nothing here catches it.
+                // 10. Base 16 takes no minus sign, so a negative hex number is parsed without it
+                // and negated. Text that is not a number in that base is logged and changes nothing.
                 int fromBase = input.Contains(StringTable.GetString345()) ? 16 : 10;
-                int value = Convert.ToInt32(input, fromBase);
+                bool negativeHex = fromBase == 16 && GeneralExtensions.StartsWithChar(input, '-');
+                int value;
+                try {
+                    value = Convert.ToInt32(negativeHex ? input.Substring(1) : input, fromBase);
+                } catch (Exception exception) when (exception is FormatException or ArgumentException or OverflowException) {
+                    ConsoleLog.Error(exception);
+                    return;
+                }
+                if (negativeHex) {
+                    value = -value;
+                }
 
                 ApplyLayout(value, isSigned);
             }

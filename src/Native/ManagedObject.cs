@@ -96,9 +96,8 @@ namespace Mapping
         public static TypeDescriptor2 BuildClassDescriptor(Type f)
         {
             if (!(Attribute.GetCustomAttribute(f, typeof(ClassMappingAttribute)) is ClassMappingAttribute g)) return null;
-            // A mapping with no Name gives a null class name. Otherwise Helpers.OrDefault chooses
-            // between the attribute's name and the CLR type name.
-            var h = g.Name == null ? null : Helpers.OrDefault(g.Name, f.Name);
+            // A mapping with no Name takes the CLR type name.
+            var h = Helpers.OrDefault(g.Name, f.Name);
             // A non-empty Namepath (the enclosing class) is put in front of the name, joined by the
             // runtime's nested-type separator.
             if (!string.IsNullOrEmpty(g.Namepath)) h = g.Namepath + StringTable.GetString393() + h;

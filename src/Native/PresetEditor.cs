@@ -466,9 +466,9 @@ namespace Native
                     PresetFile preset = Entries[index];
                     // The picked preset becomes the target of OnSavePresetClick.
                     SetCurrentHost(Path.Combine(LayoutData(), preset.FileName));
-                    // A preset's items are read from disk only the first time it is picked, and
-                    // later picks reuse the array cached on its PresetFile. Edits in the list
-                    // reach disk only through OnSavePresetClick.
+                    // A preset's items are read from disk the first time it is picked, and later
+                    // picks reuse the array cached on its PresetFile until OnSavePresetClick
+                    // writes the file and drops that cache.
                     if (preset.Items == null)
                     {
                         preset.Items = JsonHelper.LoadJson<PresetItem[]>(CurrentHost());
@@ -489,6 +489,11 @@ namespace Native
             }
             // Writes the whole current list to the picked preset's file.
             JsonHelper.SaveJson(CurrentHost(), Items, null);
+            // Picking this preset again reads the file just written, not the items cached before.
+            foreach (PresetFile preset in Entries.Where(entry => Path.Combine(LayoutData(), entry.FileName) == CurrentHost()))
+            {
+                preset.Items = null;
+            }
             Console.WriteLine(ErrorMessages.Y());
         }
 
@@ -529,7 +534,8 @@ namespace Native
 
         /// <summary>
         /// One entry of the JSON index: a display name and a preset file name relative to the index
-        /// file. Items is filled by OnSelectPresetClick the first time that preset is picked.
+        /// file. Items is filled by OnSelectPresetClick when that preset is picked and nothing is
+        /// cached, and emptied by OnSavePresetClick when its file is written.
         /// </summary>
         public class PresetFile
         {

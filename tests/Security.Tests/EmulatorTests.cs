@@ -123,6 +123,10 @@ namespace Security.Tests
             Open(window);
             Assert.Same(((DolphinHost)window.PrimarySizer).GetDocument(), attached);
             Assert.Equal(0x0102, window.PrimarySizer.ReadAs<int>((IntPtr)0x80000000));
+            // Reading two of three shorts leaves the third as it was.
+            var shorts = new short[] { 9, 9, 0x0304 };
+            window.PrimarySizer.ReadArray((IntPtr)0x80000000, shorts, 2);
+            Assert.Equal(new short[] { 0, 0x0102, 0x0304 }, shorts);
         }
 
         [Fact]

@@ -170,6 +170,8 @@ namespace Security.Tests
         {
             var d = PlayerObject.Descriptor;
             Assert.Equal("Player", d.Name);
+            // A mapping without a Name takes the class's own name.
+            Assert.Equal(nameof(UnityBehaviour), UnityBehaviour.Descriptor.Name);
             Assert.Equal(new[] { "count", "hp", "title", "scores", "items" }, d.GetFields().Select(f => ((NamedMember)f).Handle()));
             Assert.True(d.GetFields()[0].Handle());
             Assert.Equal(1, d.FindMethod("Heal", 1).Handle());

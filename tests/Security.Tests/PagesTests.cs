@@ -91,6 +91,8 @@ namespace Security.Tests
             BoundComboBox<int> named;
             LookupLabel<int> label;
             ButtonField button;
+            BoundObjectComboBox objects;
+            ObjectLookupLabel objectLabel;
             using (host.Scope)
             {
                 page = new TabPageDialog("p", "Page");
@@ -114,10 +116,22 @@ namespace Security.Tests
                     label.BindPointer((IntPtr)S, 12);
                     button = new ButtonField("Go");
                     ((ValueBinding<bool>)button).BindPointer((IntPtr)S, 16);
+                    objects = new BoundObjectComboBox("Objects", null, new[] { new ObjectEntry(2, "two"), new ObjectEntry(5, "five") });
+                    objectLabel = new ObjectLookupLabel("ObjectLabel", null, new[] { new ObjectEntry(5, "five") });
                 }
             }
+            // Null clears the object drop-down's choice, and the object label keeps its text.
+            objects.LayoutData((object)5);
+            Assert.Equal(1, objects.ComboBox.SelectedIndex);
+            objects.LayoutData((object)null);
+            Assert.Equal(-1, objects.ComboBox.SelectedIndex);
+            objectLabel.LayoutData((object)5);
+            objectLabel.LayoutData((object)null);
+            Assert.Equal("five", objectLabel.Control().Text);
             Assert.Equal("ff", hex.TextInput.Text);
             Assert.Equal("9", number.NumericInput.Text);
+            number.LayoutData(true);
+            Assert.False(number.NumericInput.Enabled);
             Assert.Equal("five", named.ComboBox.Text);
             Assert.Equal("five", label.Control().Text);
             button.GetButton().PerformClick();
@@ -248,6 +262,18 @@ namespace Security.Tests
             });
             value.PerformClick();
             Assert.Equal("116", text.TextInput.Text);
+
+            // A signed hex number subtracts; text that is no number changes nothing.
+            foreach (var input in new[] { "-0x10", "zz" })
+            {
+                DialogDriver.Answer(dialog =>
+                {
+                    DialogDriver.Descendants(dialog).OfType<TextBox>().Single().Text = input;
+                    dialog.DialogResult = DialogResult.OK;
+                });
+                value.PerformClick();
+                Assert.Equal("100", text.TextInput.Text);
+            }
         }
 
         [Fact]
@@ -344,6 +370,15 @@ namespace Security.Tests
         {
             public Picker(string[] choices) : base(choices) { }
             protected override void OnChoiceChanged(object sender, EventArgs e) { }
+        }
+
+        [Fact]
+        public void A_pop_up_window_without_a_parent_builds_while_no_form_is_open()
+        {
+            Assert.Empty(Application.OpenForms.Cast<Form>());
+            var popup = new PopupForm("w", "Window");
+            using (popup.Scope) { }
+            Assert.Null(popup.LayoutData().Owner);
         }
 
         [Fact]

@@ -91,6 +91,9 @@ namespace Security.Tests
         {
             var outer = new FlowLayout(AppResources.Vertical);
             var inner = new FlowLayout(AppResources.Horizontal) { Padding = new Padding(30, 0, 0, 0) };
+            var extent = new Size(1, 2);
+            outer.SetPrimaryExtent(ref extent, 5);
+            Assert.Equal(new Size(1, 5), extent);
             var mirrored = new Control { Size = new Size(40, 20), Margin = Padding.Empty };
             inner.AddControl(mirrored, 0);
             outer.AddContainer(inner, 1);

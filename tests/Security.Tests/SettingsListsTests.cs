@@ -72,6 +72,10 @@ namespace Security.Tests
             bound.Dispose();
             var saved = (Settings)JsonHelper.LoadJson(file, typeof(Settings));
             Assert.Equal((false, 2, 7, "xyz"), (saved.Enabled, saved.Mode, saved.Count, saved.Name));
+            // An edit of the object that Load brings in marks it dirty too.
+            bound.Load();
+            ((Settings)bound.GetBoundObject()).Count = 9;
+            Assert.True(bound.GetIsDirty());
             File.Delete(file);
         }
 
@@ -125,6 +129,8 @@ namespace Security.Tests
                 }
             }
             host.TryApply();
+            // Bound entries are locked once bound; a locked number box takes no spin or arrow key.
+            Assert.False(number.NumericBox.Enabled);
             // Mono pushes the index when the combo joins its row, before the combo has read its
             // list; the binding reads it again now that the list is there.
             combo.ComboBox.DataBindings[0].ReadValue();
@@ -386,6 +392,9 @@ namespace Security.Tests
                 Assert.Equal(0, s.GetControlIndex());
                 Steps(s);
             }
+            var empty = new ItemGallery();
+            empty.SetGroups(new (string, (int, string)[])[0]);
+            new ListViewPicker().AttachGallery(empty);
             tree.AttachGallery(gallery);
             tree.GetTreeView().SelectedNode = tree.GetTreeView().Nodes[1];
             Assert.Equal("herb", tree.GetSelectedItem().GetName());

@@ -221,6 +221,10 @@ namespace Security.Tests
                 editor.Items.Clear();
                 Click("z");
                 Assert.Empty(Utilities.JsonHelper.LoadJson<PresetItem[]>(Path.Combine(dir, "a.json")));
+                // Picking the preset again shows what was saved.
+                DialogDriver.Answer(f => { ((ListChoiceDialog)f).GetList().SelectedIndex = 0; f.DialogResult = DialogResult.OK; });
+                Click("f");
+                Assert.Empty(editor.Items);
             }
             finally
             {

@@ -120,6 +120,14 @@ namespace App.Codegen
 
 		public override void WriteValue(object obj)
 		{
+			// SelectedValue refuses null, so null clears the selection through the index. The bound
+			// list moves the first -1 back to its first entry; the second clears it.
+			if (obj == null)
+			{
+				base.ComboBox.SelectedIndex = -1;
+				base.ComboBox.SelectedIndex = -1;
+				return;
+			}
 			// Conversion runs only when an element type is known and the value's type differs. For
 			// example, int 5 against long entries becomes 5L, since a boxed int never equals a
 			// boxed long.

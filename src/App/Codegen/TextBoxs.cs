@@ -261,8 +261,8 @@ namespace App.Codegen
 
 			Mapping.ObjectEntry match = null;
 			// Converts to the recorded element type first so the Equals tests below compare like
-			// types; a stored short 7 becomes int 7 for int-valued entries.
-			if (item?.GetType() != ElementType() && ElementType() != null)
+			// types; a stored short 7 becomes int 7 for int-valued entries. Null matches nothing.
+			if (item != null && item.GetType() != ElementType() && ElementType() != null)
 			{
 				item = Convert.ChangeType(item, ElementType());
 			}

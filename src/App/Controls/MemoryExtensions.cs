@@ -166,6 +166,11 @@ namespace App.Controls
             }
 
             Span<byte> bytes = MemoryMarshal.AsBytes<TArray>((Span<TArray>) array);
+            // Only the first len elements were read, so only they are swapped.
+            if (len > 0 && len < array.Length)
+            {
+                bytes = bytes.Slice(0, len * size);
+            }
             // f always equals i, so each slice is one element of size bytes reversed in place;
             // e.g. two shorts stored as 01 02 03 04 become 02 01 04 03.
             for (int i = 0, f = 0; i < bytes.Length; i += size)
@@ -458,18 +463,26 @@ namespace App.Controls
             WriteBytesFrom(addr, BitUtility.A(obj, (byte[]) null), 0);
         }
 
-        public TStruct ReadMarshalled<TStruct>(IntPtr addr)
+        /// <summary>
+        /// The buffer is pinned while the struct is built from it, so a collection cannot move it.
+        /// </summary>
+        public unsafe TStruct ReadMarshalled<TStruct>(IntPtr addr)
         {
             var buff = new byte[Marshal.SizeOf<TStruct>()];
             ReadBytesInto(addr, buff, 0);
-            return Marshal.PtrToStructure<TStruct>(Marshal.UnsafeAddrOfPinnedArrayElement(buff, 0));
+            fixed (byte* pinned = buff)
+            {
+                return Marshal.PtrToStructure<TStruct>((IntPtr) pinned);
+            }
         }
 
-        public bool WriteMarshalled<TStruct>(IntPtr addr, in TStruct value)
+        public unsafe bool WriteMarshalled<TStruct>(IntPtr addr, in TStruct value)
         {
             var buffer = new byte[Marshal.SizeOf<TStruct>()];
-            IntPtr buffHandle = Marshal.UnsafeAddrOfPinnedArrayElement(buffer, 0);
-            Marshal.StructureToPtr(value, buffHandle, false);
+            fixed (byte* buffHandle = buffer)
+            {
+                Marshal.StructureToPtr(value, (IntPtr) buffHandle, false);
+            }
             return WriteBytesFrom(addr, buffer, 0);
         }
 

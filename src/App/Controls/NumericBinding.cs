@@ -68,6 +68,9 @@ namespace App.Controls
 		public override void LayoutData(bool readOnly)
 		{
 			NumericInput.ReadOnly = readOnly;
+			// ReadOnly only stops typing; the spin buttons and arrow keys still step the value,
+			// so a locked box is disabled as well.
+			NumericInput.Enabled = !readOnly;
 		}
 	}
 }

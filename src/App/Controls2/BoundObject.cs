@@ -26,7 +26,18 @@ public class BoundObject : IDisposable
 
 
     public object GetBoundObject() => _boundObject;
-    private void SetBoundObject(object f) => _boundObject = f;
+    /// <summary>
+    /// The change handler moves from the replaced instance to the new one, so edits to whichever
+    /// instance is bound set the dirty flag.
+    /// </summary>
+    private void SetBoundObject(object f)
+    {
+        if (_boundObject is INotifyPropertyChanged replaced)
+            replaced.PropertyChanged -= OnPropertyChanged;
+        _boundObject = f;
+        if (f is INotifyPropertyChanged observable)
+            observable.PropertyChanged += OnPropertyChanged;
+    }
 
     public string GetFileName() => _fileName;
     public void SetFileName(string f) => _fileName = f;
@@ -43,11 +54,6 @@ public class BoundObject : IDisposable
 
         if (GetBoundObject() == null)
             SetBoundObject(Activator.CreateInstance(ValueType));
-
-        // Subscribing comes last so the handler sits on the final instance after loading or
-        // creating it.
-        if (GetBoundObject() is INotifyPropertyChanged observable)
-            observable.PropertyChanged += OnPropertyChanged;
     }
 
     private void OnPropertyChanged(object sender, PropertyChangedEventArgs f) => SetIsDirty(true);

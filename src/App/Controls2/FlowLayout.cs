@@ -70,7 +70,7 @@ namespace App.Controls2
             return size.Height;
         }
 
-        public void SetPrimaryExtent(Size size, int value)
+        public void SetPrimaryExtent(ref Size size, int value)
         {
             if (IsHorizontal)
             {

@@ -86,7 +86,7 @@ namespace App.Controls2
 
 		/// <summary>
 		/// Each item gets its name as text and its handle's string as image key. The rectangle of
-		/// item 0 is stored for later hit tests.
+		/// item 0, when there is one, is stored for later hit tests.
 		/// </summary>
 		public override void AttachGallery(ItemGallery value)
 		{
@@ -99,7 +99,10 @@ namespace App.Controls2
 			{
 				this.GetPanel().Items.Add(item.GetName(), item.Handle.ToString());
 			}
-			this.SetBounds(this.GetPanel().GetItemRect(0));
+			if(this.GetPanel().Items.Count > 0)
+			{
+				this.SetBounds(this.GetPanel().GetItemRect(0));
+			}
 		}
 
 		/// <summary>
