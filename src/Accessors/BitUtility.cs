@@ -32,26 +32,26 @@ namespace Accessors
             return typeof(TTo).IsEnum ? (TTo)Enum.ToObject(typeof(TTo), converted) : (TTo)converted;
         }
         /// <summary>The integer size in bits (8, 16, 32 or 64) that holds the given number of bits.</summary>
-        public static int a(int bits) => bits <= 8 ? 8 : bits <= 16 ? 16 : bits <= 32 ? 32 : 64;
+        public static int IntegerBitsFor(int bits) => bits <= 8 ? 8 : bits <= 16 ? 16 : bits <= 32 ? 32 : 64;
 
         /// <summary>A reference to the first byte of a value.</summary>
-        public static ref byte a<T>(ref T value) => ref Unsafe.As<T, byte>(ref value);
+        public static ref byte FirstByte<T>(ref T value) => ref Unsafe.As<T, byte>(ref value);
 
         /// <summary>A reference to the first byte of an array's elements (a null reference when empty).</summary>
-        public static ref byte A<T>(T[] array) where T : struct => ref MemoryMarshal.GetReference(MemoryMarshal.AsBytes(array.AsSpan()));
+        public static ref byte FirstElementByte<T>(T[] array) where T : struct => ref MemoryMarshal.GetReference(MemoryMarshal.AsBytes(array.AsSpan()));
 
         /// <summary>The bytes of a value held on the stack (a local or parameter).</summary>
-        public static unsafe Span<byte> A<T>(ref T value) where T : struct => new Span<byte>(Unsafe.AsPointer(ref value), Unsafe.SizeOf<T>());
+        public static unsafe Span<byte> AsBytes<T>(ref T value) where T : struct => new Span<byte>(Unsafe.AsPointer(ref value), Unsafe.SizeOf<T>());
 
         /// <summary>Marshals bytes to a boxed value of the given type.</summary>
-        public static unsafe object A(byte[] bytes, Type type)
+        public static unsafe object FromBytes(byte[] bytes, Type type)
         {
             fixed (byte* p = bytes)
                 return Marshal.PtrToStructure((IntPtr)p, type);
         }
 
         /// <summary>Marshals a value into the buffer, or into a new one of its size when null.</summary>
-        public static unsafe byte[] A(object obj, byte[] buffer)
+        public static unsafe byte[] ToBytes(object obj, byte[] buffer)
         {
             buffer ??= new byte[Marshal.SizeOf(obj)];
             fixed (byte* p = buffer)

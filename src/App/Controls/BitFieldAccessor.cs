@@ -43,7 +43,7 @@ public class BitFieldAccessor<T0> : ValueField<T0> where T0 : struct, IConvertib
 	{
 		this.shift = shift;
 		this.width = width;
-		byteCount = BitUtility.a(shift + width) >> 3;
+		byteCount = BitUtility.IntegerBitsFor(shift + width) >> 3;
 		// Sets the low width bits: width 3 gives 0b111 = 7.
 		mask = (1UL << width) - 1;
 	}

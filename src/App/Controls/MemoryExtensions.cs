@@ -199,7 +199,7 @@ namespace App.Controls
             // Copies the first len elements into a separate byte buffer so swapping leaves the
             // caller's array untouched.
             var bytes = new byte[type * len];
-            Unsafe.CopyBlock(ref bytes[0], ref BitUtility.A<TArray>(array), (uint) bytes.Length);
+            Unsafe.CopyBlock(ref bytes[0], ref BitUtility.FirstElementByte<TArray>(array), (uint) bytes.Length);
 
             for (var i = 0; i < bytes.Length; i += type)
             {
@@ -280,7 +280,7 @@ namespace App.Controls
         /// </summary>
         public override bool WriteAs<TValue>(IntPtr addr, ref TValue value)
         {
-            return ReadSpan(addr, BitUtility.A<TValue>(ref value), 0);
+            return ReadSpan(addr, BitUtility.AsBytes<TValue>(ref value), 0);
         }
 
         /// <summary>
@@ -289,7 +289,7 @@ namespace App.Controls
         /// </summary>
         public override bool WriteStruct<TValue>(IntPtr addr, ref TValue value)
         {
-            return WriteSpan(addr, (ReadOnlySpan<byte>) BitUtility.A<TValue>(ref value), 0);
+            return WriteSpan(addr, (ReadOnlySpan<byte>) BitUtility.AsBytes<TValue>(ref value), 0);
         }
         #endregion
         
@@ -345,7 +345,7 @@ namespace App.Controls
         public virtual long WriteAs(IntPtr addr, int size = 4)
         {
             long rets = 0;
-            ReadRaw(addr, ref BitUtility.a(ref rets), size);
+            ReadRaw(addr, ref BitUtility.FirstByte(ref rets), size);
             return rets;
         }
 
@@ -360,7 +360,7 @@ namespace App.Controls
 
         public virtual bool WriteLong(IntPtr addr, long value, int size = 4)
         {
-            return WriteRaw(addr, ref BitUtility.a(ref value), size);
+            return WriteRaw(addr, ref BitUtility.FirstByte(ref value), size);
         }
 
         public bool WriteULong(IntPtr addr, ulong value, int size = 4)
@@ -421,7 +421,7 @@ namespace App.Controls
             // Uses the unmanaged size from Unsafe.SizeOf, which can differ from the marshalled
             // size used by ReadObject and ReadMarshalled.
             int size = Unsafe.SizeOf<TValue>();
-            return ReadRaw(addr, ref BitUtility.a(ref value), size);
+            return ReadRaw(addr, ref BitUtility.FirstByte(ref value), size);
         }
 
         /// <summary>
@@ -440,7 +440,7 @@ namespace App.Controls
         public virtual bool WriteStruct<TValue>(IntPtr addr, ref TValue value) where TValue : struct
         {
             int type = Unsafe.SizeOf<TValue>();
-            return WriteRaw(addr, ref BitUtility.a(ref value), type);
+            return WriteRaw(addr, ref BitUtility.FirstByte(ref value), type);
         }
 
         public bool WriteAs<TValue>(IntPtr addr, TValue value) where TValue : struct
@@ -455,12 +455,12 @@ namespace App.Controls
         {
             byte[] buff = new byte[Marshal.SizeOf(type)];
             ReadBytesInto(addr, buff, 0);
-            return BitUtility.A(buff, type);
+            return BitUtility.FromBytes(buff, type);
         }
         
         public void WriteObject(IntPtr addr, object obj)
         {
-            WriteBytesFrom(addr, BitUtility.A(obj, (byte[]) null), 0);
+            WriteBytesFrom(addr, BitUtility.ToBytes(obj, (byte[]) null), 0);
         }
 
         /// <summary>
@@ -526,7 +526,7 @@ namespace App.Controls
                 len = array.Length;
             }
             int size = Unsafe.SizeOf<TValue>() * len;
-            if (!ReadRaw(addr, ref BitUtility.A<TValue>(array), size))
+            if (!ReadRaw(addr, ref BitUtility.FirstElementByte<TValue>(array), size))
             {
                 // Returns null rather than a partly filled array when ReadRaw reports failure.
                 return null;
@@ -547,7 +547,7 @@ namespace App.Controls
             }
 
             int size = Unsafe.SizeOf<TValue>() * len;
-            return WriteRaw(addr, ref BitUtility.A<TValue>(array), size);
+            return WriteRaw(addr, ref BitUtility.FirstElementByte<TValue>(array), size);
         }
         
         /// <summary>
