@@ -30,7 +30,7 @@ namespace Accessors
         public bool Write(NativeObject instance, T value) => TryResolve(instance, value);
 
         /// <summary>Writes a pointer into the field.</summary>
-        public bool WriteValue2(NativeObject instance, IntPtr value) => instance.MemoryReader.WriteAs(ResolveAddress(instance), value);
+        public bool WritePointer(NativeObject instance, IntPtr value) => instance.MemoryReader.WriteAs(ResolveAddress(instance), value);
 
         object IDataContainer.Read(NativeObject instance) => Resolve(instance);
 
@@ -73,10 +73,10 @@ namespace Accessors
 
         public int Length() => length;
 
-        public void Capacity(int value) => length = value;
+        public void SetLength(int value) => length = value;
 
         public override IntPtr Resolve(NativeObject instance) => instance.MemoryReader.ReadPointer(ResolveAddress(instance));
 
-        public override bool TryResolve(NativeObject instance, IntPtr value) => WriteValue2(instance, value);
+        public override bool TryResolve(NativeObject instance, IntPtr value) => WritePointer(instance, value);
     }
 }

@@ -35,7 +35,7 @@ public class EntityStore<T0> : TypedField<T0>, IIndexedCollection<T0>, IResolver
 
 	public void Capacity(int value)
 	{
-		GetTag().Capacity(value);
+		GetTag().SetLength(value);
 	}
 
 	public int[] Offsets

@@ -50,7 +50,7 @@ public class InstanceFactory<T0> : ScalarField<T0>, IPointerReader where T0 : Na
 	{
 		if (value != null)
 		{
-			return WriteValue2(instance, value.Address);
+			return WritePointer(instance, value.Address);
 		}
 		return false;
 	}
