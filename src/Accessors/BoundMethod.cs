@@ -12,17 +12,17 @@ public class BoundMethod
 {
     private ManagedObject instance;
     private MethodMember method;
-    public BoundMethod(ManagedObject f, MethodMember g)
+    public BoundMethod(ManagedObject instance, MethodMember method)
     {
-        SetInstance(f);
-        SetMethod(g);
+        SetInstance(instance);
+        SetMethod(method);
     }
 
     public ManagedObject GetInstance() => instance;
-    public void SetInstance(ManagedObject f) => instance = f;
+    public void SetInstance(ManagedObject value) => instance = value;
     public MethodMember GetMethod() => method;
-    public void SetMethod(MethodMember f) => method = f;
+    public void SetMethod(MethodMember value) => method = value;
     public ObjectValue Invoke(params object[] args) => GetMethod().Invoke(GetInstance(), args);
     public ObjectValue InvokeNoArgs() => GetMethod().InvokeNoArgs(GetInstance());
-    public ObjectValue[] InvokeAll(System.Collections.Generic.IEnumerable<object[]> f) => GetMethod().InvokeAll(GetInstance(), f);
+    public ObjectValue[] InvokeAll(System.Collections.Generic.IEnumerable<object[]> argumentLists) => GetMethod().InvokeAll(GetInstance(), argumentLists);
 }

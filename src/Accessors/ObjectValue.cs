@@ -12,10 +12,6 @@ using Accessors;
 using Mapping;
 using Native;
 using Editors;
-using obj = System.Object;
-using str = System.String;
-using num = System.Int32;
-using sys = System;
 namespace Accessors
 {
     public class ObjectValue
@@ -28,81 +24,81 @@ namespace Accessors
         /// </summary>
         private bool boxed;
         public MonoRuntime GetDomain() => domain;
-        public void SetDomain(MonoRuntime f) => domain = f;
+        public void SetDomain(MonoRuntime value) => domain = value;
         public nint GetHandle() => handle;
-        public void SetHandle(nint f) => handle = f;
+        public void SetHandle(nint value) => handle = value;
         public bool IsBoxed() => boxed;
-        public void SetBoxed(bool f) => boxed = f;
-        public ObjectValue(MonoRuntime f, nint g, bool h = false)
+        public void SetBoxed(bool value) => boxed = value;
+        public ObjectValue(MonoRuntime domain, nint handle, bool boxed = false)
         {
-            SetDomain(f);
-            SetHandle(g);
-            SetBoxed(h);
+            SetDomain(domain);
+            SetHandle(handle);
+            SetBoxed(boxed);
         }
         /// <summary>
         /// Two steps: the runtime returns the address of the box's data, then the struct is read
         /// from that address.
         /// </summary>
-        public A Unbox<A>() where A : struct => GetDomain().ReadAs<A>(GetDomain().Execute<nint>(GetDomain().Is32Bit().mono_object_unbox(GetHandle())));
-        public obj UnboxTo(sys::Type f) => GetDomain().ReadObject(GetDomain().Execute<nint>(GetDomain().Is32Bit().mono_object_unbox(GetHandle())), f);
-        public A ToValue<A>() where A : struct
+        public T Unbox<T>() where T : struct => GetDomain().ReadAs<T>(GetDomain().Execute<nint>(GetDomain().Is32Bit().mono_object_unbox(GetHandle())));
+        public object UnboxTo(Type type) => GetDomain().ReadObject(GetDomain().Execute<nint>(GetDomain().Is32Bit().mono_object_unbox(GetHandle())), type);
+        public T ToValue<T>() where T : struct
         {
-            if (IsBoxed()) return Unbox<A>();
-            var f = GetHandle();
-            // When not boxed, the handle's own bits are reinterpreted as A; for example, a handle
+            if (IsBoxed()) return Unbox<T>();
+            var bits = GetHandle();
+            // When not boxed, the handle's own bits are reinterpreted as T; for example, a handle
             // holding 1, read as int, gives 1.
-            return Unsafe.As<nint, A>(ref f);
+            return Unsafe.As<nint, T>(ref bits);
         }
         /// <summary>
         /// When not boxed, the handle's own bits are taken as the type, as ToValue does.
         /// </summary>
-        public obj ConvertTo(sys::Type f) => IsBoxed() ? UnboxTo(f) : typeof(ObjectValue).GetMethod(nameof(ToValue)).MakeGenericMethod(f).Invoke(this, null);
-        public str GetStringValue() => GetDomain().ReadMarshalled(GetHandle());
+        public object ConvertTo(Type type) => IsBoxed() ? UnboxTo(type) : typeof(ObjectValue).GetMethod(nameof(ToValue)).MakeGenericMethod(type).Invoke(this, null);
+        public string GetStringValue() => GetDomain().ReadMarshalled(GetHandle());
         public ManagedObject AsObject(TypeDescriptor2 klass = null) => new ClassObject(GetDomain(), klass, GetHandle());
         public T ToManagedObject<T>() where T : ManagedObject, new()
         {
-            var o = new T();
-            o.SetDomain(GetDomain());
-            o.SetHandle(GetHandle());
-            return o;
+            var managedObject = new T();
+            managedObject.SetDomain(GetDomain());
+            managedObject.SetHandle(GetHandle());
+            return managedObject;
         }
-        public ValueArray<A> ToValueArray<A>() where A : struct
+        public ValueArray<T> ToValueArray<T>() where T : struct
         {
-            var f = new ValueArray<A>(GetDomain());
-            f.SetHandle(GetHandle());
-            return f;
+            var array = new ValueArray<T>(GetDomain());
+            array.SetHandle(GetHandle());
+            return array;
         }
         public ObjectArray<T> ToObjectArray<T>() where T : ManagedObject, new()
         {
-            var f = new ObjectArray<T>(GetDomain());
-            f.SetHandle(GetHandle());
-            ((ArrayObject)f).SetElementSize(GetDomain().GetPointerSize());
-            return f;
+            var array = new ObjectArray<T>(GetDomain());
+            array.SetHandle(GetHandle());
+            ((ArrayObject)array).SetElementSize(GetDomain().GetPointerSize());
+            return array;
         }
     }
 }
 namespace Native
 {
-    public class FieldValueProperty : App.Controls.MemberAccessorBase, App.Controls.IValueAccessor<obj>
+    public class FieldValueProperty : App.Controls.MemberAccessorBase, App.Controls.IValueAccessor<object>
     {
-        private Func<obj> getter;
+        private Func<object> getter;
         private FieldMember field;
-        private sys::Type fieldType;
-        public Func<obj> GetGetter() => getter;
+        private Type fieldType;
+        public Func<object> GetGetter() => getter;
         public FieldMember GetFieldMember() => field;
-        public sys::Type GetFieldType() => fieldType;
-        public FieldValueProperty(Func<obj> f, FieldMember g, sys::Type h)
+        public Type GetFieldType() => fieldType;
+        public FieldValueProperty(Func<object> targetGetter, FieldMember member, Type declaredType)
         {
-            getter = f;
-            field = g;
-            fieldType = h;
+            getter = targetGetter;
+            field = member;
+            fieldType = declaredType;
         }
         /// <summary>
         /// Throws when the delegate returns null, so a member is never read or written without a
         /// live target.
         /// </summary>
-        public obj GetTarget() => GetGetter()() ?? throw new sys::InvalidOperationException(ErrorMessages.TargetMissing());
-        public override obj Value
+        public object GetTarget() => GetGetter()() ?? throw new InvalidOperationException(ErrorMessages.TargetMissing());
+        public override object Value
         {
             get
             {
@@ -111,7 +107,7 @@ namespace Native
                 if (GetFieldMember().ReadNullable((ManagedObject)GetTarget()) is { } v)
                 {
                     if (GetFieldType().IsValueType) return v.ConvertTo(GetFieldType());
-                    if (GetFieldType() == typeof(str)) return v.GetStringValue();
+                    if (GetFieldType() == typeof(string)) return v.GetStringValue();
                 }
                 return null;
             }
@@ -124,25 +120,25 @@ namespace Native
         /// underlying type's value, from a number or from the enum itself; other values pass as
         /// they are.
         /// </summary>
-        internal static obj ToDeclaredType(obj value, sys::Type type) => type.IsEnum ? sys::Convert.ChangeType(value, sys::Enum.GetUnderlyingType(type))
-            : type.IsValueType || type == typeof(str) ? sys::Convert.ChangeType(value, type) : value;
+        internal static object ToDeclaredType(object value, Type type) => type.IsEnum ? Convert.ChangeType(value, Enum.GetUnderlyingType(type))
+            : type.IsValueType || type == typeof(string) ? Convert.ChangeType(value, type) : value;
     }
-    public class PropertyValueProperty : App.Controls.MemberAccessorBase, App.Controls.IValueAccessor<obj>
+    public class PropertyValueProperty : App.Controls.MemberAccessorBase, App.Controls.IValueAccessor<object>
     {
-        private Func<obj> getter;
+        private Func<object> getter;
         private PropertyMember property;
-        private sys::Type propertyType;
-        public Func<obj> GetGetter() => getter;
+        private Type propertyType;
+        public Func<object> GetGetter() => getter;
         public PropertyMember GetPropertyMember() => property;
-        public sys::Type GetPropertyType() => propertyType;
-        public PropertyValueProperty(Func<obj> f, PropertyMember g, sys::Type h)
+        public Type GetPropertyType() => propertyType;
+        public PropertyValueProperty(Func<object> targetGetter, PropertyMember member, Type declaredType)
         {
-            getter = f;
-            property = g;
-            propertyType = h;
+            getter = targetGetter;
+            property = member;
+            propertyType = declaredType;
         }
-        public obj GetTarget() => GetGetter()() ?? throw new sys::InvalidOperationException(ErrorMessages.TargetMissing());
-        public override obj Value
+        public object GetTarget() => GetGetter()() ?? throw new InvalidOperationException(ErrorMessages.TargetMissing());
+        public override object Value
         {
             get
             {
@@ -151,7 +147,7 @@ namespace Native
                 if (GetPropertyMember().ReadNullable((ManagedObject)GetTarget()) is { } v)
                 {
                     if (GetPropertyType().IsValueType) return v.ConvertTo(GetPropertyType());
-                    if (GetPropertyType() == typeof(str)) return v.GetStringValue();
+                    if (GetPropertyType() == typeof(string)) return v.GetStringValue();
                 }
                 return null;
             }
