@@ -14,7 +14,7 @@ public static class FilterExtensions
 		return ((IResolver<bool>)filter).Resolve(instance);
 	}
 
-	public static bool MatchesFilterValue(this IFilter filter, NativeObject instance, bool enable)
+	public static bool SetFilterEnabled(this IFilter filter, NativeObject instance, bool enable)
 	{
 		return ((IResolver<bool>)filter).TryResolve(instance, enable);
 	}

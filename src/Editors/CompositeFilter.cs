@@ -47,6 +47,6 @@ public class CompositeFilter : TypedField<bool>, IFilter, IResolver<bool>, IData
 	{
 		// The non-short-circuit & writes every member even after one fails; the result is true
 		// only if all writes succeed, and true for an empty group.
-		return GetTag().Aggregate(seed: true, (bool result, IFilter field) => result & field.MatchesFilterValue(instance, enable));
+		return GetTag().Aggregate(seed: true, (bool result, IFilter field) => result & field.SetFilterEnabled(instance, enable));
 	}
 }

@@ -269,22 +269,22 @@ namespace Security.Tests
             var godMode = new StructValueFilter<int>(999, 100);
             var both = new CompositeFilter("all", patch, new StructValueFilter<int>(1, 0, 4));
             Assert.False(patch.MatchesFilter(code));
-            Assert.True(patch.MatchesFilterValue(code, true));
+            Assert.True(patch.SetFilterEnabled(code, true));
             Assert.Equal(new byte[] { 0x90, 0x90 }, attacher.ReadByteArray((IntPtr)(Module + 0x10), 2));
             Assert.True(patch.MatchesFilter(code));
-            Assert.True(patch.MatchesFilterValue(code, false));
+            Assert.True(patch.SetFilterEnabled(code, false));
             Assert.False(patch.MatchesFilter(code));
             Assert.Equal(0x89, Peek(Module + 0x10));
 
-            Assert.True(godMode.MatchesFilterValue(hero, true));
+            Assert.True(godMode.SetFilterEnabled(hero, true));
             Assert.Equal(999, Hero.Health.Resolve(hero));
             Assert.True(godMode.MatchesFilter(hero));
-            godMode.MatchesFilterValue(hero, false);
+            godMode.SetFilterEnabled(hero, false);
             Assert.Equal(100, Hero.Health.Resolve(hero));
 
-            Assert.True(both.MatchesFilterValue(code, true));
+            Assert.True(both.SetFilterEnabled(code, true));
             Assert.True(both.MatchesFilter(code));
-            Assert.True(both.MatchesFilterValue(code, false));
+            Assert.True(both.SetFilterEnabled(code, false));
             Assert.False(both.MatchesFilter(code));
         }
 
@@ -293,9 +293,9 @@ namespace Security.Tests
         {
             var filter = new StructValueFilter<int>(999, 0);
             filter.SetPending(true);
-            filter.MatchesFilterValue(hero, true);
-            filter.MatchesFilterValue(hero, true);
-            filter.MatchesFilterValue(hero, false);
+            filter.SetFilterEnabled(hero, true);
+            filter.SetFilterEnabled(hero, true);
+            filter.SetFilterEnabled(hero, false);
             Assert.Equal(100, Hero.Health.Resolve(hero));
         }
 
