@@ -567,7 +567,7 @@ namespace App.Controls2 {
             // change, the cell size is worked out again from the items' PaddedSizeHint.
             foreach (LayoutItem item in Items)
             {
-                changed |= item.TryChangeSize(AppResources.Horizontal, cellWidth, -1);
+                changed |= item.TryChangeSize(LayoutDirection.Horizontal, cellWidth, -1);
             }
             if (changed)
             {

@@ -41,7 +41,7 @@ namespace Annotations {
         /// <summary>
         /// Selects the axes on which ApplyLayout copies the measured size into Host.MinimumSize.
         /// </summary>
-        private AppResources _Stretch;
+        private LayoutDirection _Stretch;
         private readonly List<LayoutItem> _Items = new List<LayoutItem>();
 
         public abstract void Arrange(Size size);
@@ -129,7 +129,7 @@ namespace Annotations {
             set { _IsAttached = value; }
         }
 
-        public AppResources Stretch {
+        public LayoutDirection Stretch {
             get { return _Stretch; }
             set { _Stretch = value; }
         }
@@ -322,17 +322,17 @@ namespace Annotations {
             // Horizontal with a measured 250 by 90 sets only the minimum width, to 250. Only when
             // the minimum changes is CurrentSize re-read from Host.ClientSize, since a larger
             // minimum can enlarge the host.
-            if (Stretch != AppResources.None && Host != null)
+            if (Stretch != LayoutDirection.None && Host != null)
             {
                 Size minimumSize = Host.MinimumSize;
                 switch (Stretch) {
-                    case AppResources.Horizontal:
+                    case LayoutDirection.Horizontal:
                         minimumSize.Width = size.Width;
                         break;
-                    case AppResources.Vertical:
+                    case LayoutDirection.Vertical:
                         minimumSize.Height = size.Height;
                         break;
-                    case AppResources.Both:
+                    case LayoutDirection.Both:
                         minimumSize = size;
                         break;
                 }
@@ -369,7 +369,7 @@ namespace Annotations {
         /// <summary>
         /// Hook called after each SetBounds layout; the base changes nothing and returns false.
         /// </summary>
-        public virtual bool ChangeItems(AppResources direction, int width, int height) {
+        public virtual bool ChangeItems(LayoutDirection direction, int width, int height) {
             return false;
         }
         
@@ -387,7 +387,7 @@ namespace Annotations {
             Origin = origin;
             CurrentSize = size;
             ApplyLayout();
-            ChangeItems(AppResources.Horizontal, size.Width, size.Height);
+            ChangeItems(LayoutDirection.Horizontal, size.Width, size.Height);
         }
 
         public LayoutItem GetItem(int index) {

@@ -176,15 +176,15 @@ namespace Annotations
         /// the subclass reflows; non-positive sizes pass through unchanged. availableOther is the
         /// spare room on the other axis.
         /// </summary>
-        public bool TryChangeSize(AppResources direction, int size, int availableOther)
+        public bool TryChangeSize(LayoutDirection direction, int size, int availableOther)
         {
             if (size > 0)
             {
-                if (direction == AppResources.Horizontal)
+                if (direction == LayoutDirection.Horizontal)
                 {
                     size -= Margin.Horizontal;
                 }
-                else if (direction == AppResources.Vertical)
+                else if (direction == LayoutDirection.Vertical)
                 {
                     size -= Margin.Vertical;
                 }
@@ -195,7 +195,7 @@ namespace Annotations
         /// <summary>
         /// Base items cannot reflow; returning false tells callers the hint is unchanged.
         /// </summary>
-        protected virtual bool ChangeSize(AppResources direction, int size, int availableOther)
+        protected virtual bool ChangeSize(LayoutDirection direction, int size, int availableOther)
         {
             return false;
         }

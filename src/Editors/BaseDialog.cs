@@ -7,7 +7,7 @@ using App.Controls2;
 
 namespace Editors {
     public class BaseDialog : PageForm {
-        public BaseDialog(LayoutContainer? layout) : base(layout ?? new FlowLayout(AppResources.Vertical)) {
+        public BaseDialog(LayoutContainer? layout) : base(layout ?? new FlowLayout(LayoutDirection.Vertical)) {
         }
 
         public LayoutContainer Layout => GetPage();

@@ -29,7 +29,7 @@ namespace Editors {
         }
 
         protected override void CreateControl() {
-            var g = new PageGroupBox(AppResources.Vertical, false) {
+            var g = new PageGroupBox(LayoutDirection.Vertical, false) {
                 Text = DefaultText(),
             };
 

@@ -104,7 +104,7 @@ namespace Editors {
         protected override void CreateControl() {
             // The new vertical flow shares hostContainer's Host, or has a null Host when none is
             // set, and becomes the target of ArrangeLayout.
-            this.SecondaryPanel(new FlowLayout(AppResources.Vertical) { Host = this.CurrentHost()?.Host });
+            this.SecondaryPanel(new FlowLayout(LayoutDirection.Vertical) { Host = this.CurrentHost()?.Host });
 
             this.ArrangeLayout(LayoutData());
         }

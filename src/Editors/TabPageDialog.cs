@@ -50,7 +50,7 @@ namespace Editors
             {
                 // AutoScroll comes from GetHostControl(), which is the autoScroll flag, and the
                 // page takes the tab control's size.
-                PageTab page = new(AppResources.Vertical)
+                PageTab page = new(LayoutDirection.Vertical)
                 {
                     Text = DefaultText(),
                     AutoScroll = GetHostControl(),

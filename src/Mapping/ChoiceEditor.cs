@@ -53,7 +53,7 @@ public abstract class ChoiceEditor : FlowLayout
 	}
 
 	public ChoiceEditor(string[] choices = null)
-		: base(AppResources.Horizontal)
+		: base(LayoutDirection.Horizontal)
 	{
 		Choices = choices;
 		SetComboBox(new ComboBox());

@@ -69,7 +69,7 @@ public abstract class DataField : WidgetBase
         }
         else if (h is FlowLayout j && j.IsVertical)
         {
-            LayoutContainer m = new FlowLayout(AppResources.Horizontal);
+            LayoutContainer m = new FlowLayout(LayoutDirection.Horizontal);
             m.Padding = new Padding { Bottom = 5 };
             i = m;
             j.AddContainer(i, 0);
@@ -107,7 +107,7 @@ public abstract class DataField : WidgetBase
         // Container points at that cell.
         if (f is GridLayout)
         {
-            g = new FlowLayout(AppResources.Horizontal);
+            g = new FlowLayout(LayoutDirection.Horizontal);
             f.AddContainer(g);
         }
         if (Control != null)

@@ -25,7 +25,7 @@ namespace Mapping
     /// </summary>
     public class GridLayout : App.Controls2.GridLayout
     {
-        public AppResources FlowDirection { get; set; } = AppResources.Both;
+        public LayoutDirection FlowDirection { get; set; } = LayoutDirection.Both;
 
         /// <summary>
         /// Only Specified makes DistributeSpace use the weight lists; other modes split evenly. An
@@ -160,9 +160,9 @@ namespace Mapping
         /// </summary>
         protected void AdjustForFlexDirection()
         {
-            if (FlowDirection != AppResources.Both)
+            if (FlowDirection != LayoutDirection.Both)
             {
-                List<int> sizes = FlowDirection == AppResources.Vertical ? ColumnWidths : RowHeights;
+                List<int> sizes = FlowDirection == LayoutDirection.Vertical ? ColumnWidths : RowHeights;
                 int count = sizes.Count;
                 int largest = 0;
                 for (int i = 0; i < count; i++)
@@ -191,7 +191,7 @@ namespace Mapping
         {
             Size required = minSize;
 
-            if (FlowDirection.HasFlag(AppResources.Horizontal) || SizeMode != GridSizeMode.None)
+            if (FlowDirection.HasFlag(LayoutDirection.Horizontal) || SizeMode != GridSizeMode.None)
             {
                 DistributeSpace(available.Width - required.Width, GrowableColumns, ColumnWidths,
                     SizeMode == GridSizeMode.Specified ? ColumnWeights : null);
@@ -203,7 +203,7 @@ namespace Mapping
                 {
                     // The column counter wraps at GetColumnCount(), so item i reflows to the
                     // width of column i modulo that count, hidden items included.
-                    changed |= item.TryChangeSize(AppResources.Horizontal, ColumnWidths[column], available.Height - required.Height);
+                    changed |= item.TryChangeSize(LayoutDirection.Horizontal, ColumnWidths[column], available.Height - required.Height);
                     if (++column == columnCount)
                     {
                         column = 0;
@@ -223,7 +223,7 @@ namespace Mapping
                 }
             }
 
-            if (FlowDirection.HasFlag(AppResources.Vertical) || SizeMode != GridSizeMode.None)
+            if (FlowDirection.HasFlag(LayoutDirection.Vertical) || SizeMode != GridSizeMode.None)
             {
                 DistributeSpace(available.Height - required.Height, GrowableRows, RowHeights,
                     SizeMode == GridSizeMode.Specified ? RowWeights : null);

@@ -40,7 +40,7 @@ public class ListBoxEditor : FlowLayout
 	}
 
 	public ListBoxEditor(string[] choices = null)
-		: base(AppResources.Horizontal)
+		: base(LayoutDirection.Horizontal)
 	{
 		SetListBox(new ListBox
 		{

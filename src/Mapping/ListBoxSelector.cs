@@ -35,7 +35,7 @@ namespace Mapping
 			if(page != null)
 			{
 				var layout = page.GetPage();
-				var row = new FlowLayout(AppResources.Horizontal);
+				var row = new FlowLayout(LayoutDirection.Horizontal);
 				layout.AddContainer(this.GetGallery(), 0);
 				layout.AddContainer(row);
 				row.AddControl(this.GetPanel());

@@ -25,7 +25,7 @@ namespace Mapping
             if(page != null)
             {
                 LayoutContainer layout = page.GetPage();
-                LayoutContainer row = new FlowLayout(AppResources.Horizontal);
+                LayoutContainer row = new FlowLayout(LayoutDirection.Horizontal);
                 layout.AddContainer(GetGallery(), 0);
                 layout.AddContainer(row);
                 row.AddControl(GetPanel());

@@ -84,7 +84,7 @@ public class NumericStepper : FlowLayout
 	}
 
 	public NumericStepper(Control host, int maximum, int initialValue = 1, bool showButtons = true)
-		: base(AppResources.Horizontal)
+		: base(LayoutDirection.Horizontal)
 	{
 		Host = host;
 		SetLabel(new Label());

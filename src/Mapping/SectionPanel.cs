@@ -9,7 +9,7 @@ namespace Mapping
 {
     public class SectionPanel : FlowLayout
     {
-        public SectionPanel(AppResources direction, Color background)
+        public SectionPanel(LayoutDirection direction, Color background)
             : base(direction)
         {
             Background = background;

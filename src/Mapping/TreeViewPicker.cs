@@ -28,7 +28,7 @@ namespace Mapping
         public TreeViewPicker()
         {
             SetTreeView(new TreeView { HideSelection = false });
-            var page = new PagePanel(AppResources.Vertical);
+            var page = new PagePanel(LayoutDirection.Vertical);
             page.GetPage().AddControl(GetTreeView(), 1);
             SetPanel(page);
         }

@@ -43,13 +43,13 @@ namespace Native
         protected override void Build()
         {
             LayoutContainer row = AddRow(null, LabelAlignment.Expand, false);
-            LayoutData(new FlowLayout(AppResources.Horizontal));
+            LayoutData(new FlowLayout(LayoutDirection.Horizontal));
             row.AddContainer(this.CurrentHost(), 0);
 
             LayoutContainer target;
             if (Control())
             {
-                target = new FlowLayout(AppResources.Vertical);
+                target = new FlowLayout(LayoutDirection.Vertical);
                 this.CurrentHost().AddContainer(target);
             }
             else

@@ -204,13 +204,13 @@ namespace Native
         protected override void Build()
         {
             LayoutContainer row = AddRow(null, LabelAlignment.Expand, false);
-            LayoutData(new FlowLayout(AppResources.Horizontal));
+            LayoutData(new FlowLayout(LayoutDirection.Horizontal));
 
             // base.CurrentHost() is the base class's layout container, while the CurrentHost
             // declared in this class returns the preset file path.
             row.AddContainer(base.CurrentHost());
 
-            FlowLayout column = new FlowLayout(AppResources.Vertical);
+            FlowLayout column = new FlowLayout(LayoutDirection.Vertical);
             base.CurrentHost().AddContainer(column, 2);
             GridLayout grid = new GridLayout(2, 0, 0);
             grid.AddColumn(1, 0);
@@ -238,7 +238,7 @@ namespace Native
             SetNameBox(new TextBox());
             grid.AddControl(GetNameBox());
 
-            SectionPanel section = new SectionPanel(AppResources.Horizontal, Palette.@as);
+            SectionPanel section = new SectionPanel(LayoutDirection.Horizontal, Palette.@as);
             section.Padding = new Padding { Top = 5 };
             column.AddContainer(section, 0);
 

@@ -46,7 +46,7 @@ namespace Utilities
                 AutoScaleDimensions = WinFormsExtensions.ReferenceSize,
                 Size = DefaultSize()
             };
-            h.SetPage(new FlowLayout(AppResources.Vertical));
+            h.SetPage(new FlowLayout(LayoutDirection.Vertical));
             SetHostForm(h);
             HostForm().FormClosed += OnFormClosed;
             HostForm().Font = new Font(StringTable.GetString80(),
@@ -60,8 +60,8 @@ namespace Utilities
             // the settings are loaded above.
             BuildMenu();
 
-            SetPrimarySizer(new FlowLayout(AppResources.Vertical));
-            SetSecondarySizer(new FlowLayout(AppResources.Vertical));
+            SetPrimarySizer(new FlowLayout(LayoutDirection.Vertical));
+            SetSecondarySizer(new FlowLayout(LayoutDirection.Vertical));
             HostForm().GetPage().AddContainer(PrimarySizer());
             HostForm().GetPage().AddContainer(SecondarySizer(), 0);
         }

@@ -21,7 +21,7 @@ namespace Security.Tests
         [Fact]
         public void ButtonsTogglesAndLabelsGoIntoTheLayoutWithTheirActionsAndTooltips()
         {
-            var flow = new FlowLayout(AppResources.Vertical);
+            var flow = new FlowLayout(LayoutDirection.Vertical);
             int clicks = 0;
             bool? state = null;
             var button = flow.CreateButtonWithAction("Heal", () => clicks++, 1, "Restores health");
@@ -45,7 +45,7 @@ namespace Security.Tests
         public void ComboBoxesBoundToMembersWriteTheChoiceBack()
         {
             var options = new Options();
-            var flow = new FlowLayout(AppResources.Vertical);
+            var flow = new FlowLayout(LayoutDirection.Vertical);
             WinFormsExtensions.AddComboBoxes(flow, options, new (string, object, string)[]
             {
                 ("Character", new[] { "Leon", "Ada" }, nameof(Options.Character)),

@@ -37,7 +37,7 @@ namespace Security.Tests
         [Fact]
         public void FlowSharesSpaceByProportionAfterFixedItemsAndSpacers()
         {
-            var flow = new FlowLayout(AppResources.Horizontal);
+            var flow = new FlowLayout(LayoutDirection.Horizontal);
             Control a = Box(40, 20), b = Box(10, 20), c = Box(10, 20);
             flow.AddControl(a, 0, LabelAlignment.CenterVertical);
             flow.AddPrimarySpacer(10);
@@ -52,7 +52,7 @@ namespace Security.Tests
         [Fact]
         public void OverfullLineServesFixedItemsFirstAndAMaximumCapsAShare()
         {
-            var flow = new FlowLayout(AppResources.Horizontal);
+            var flow = new FlowLayout(LayoutDirection.Horizontal);
             Control p = Box(30, 20), a = Box(200, 20), b = Box(200, 20);
             flow.AddControl(p, 1);
             flow.AddControl(a, 0);
@@ -60,7 +60,7 @@ namespace Security.Tests
             using (Shown(flow, 250, 30))
                 Assert.Equal((0, 200, 50), (p.Width, a.Width, b.Width));
 
-            var capped = new FlowLayout(AppResources.Horizontal);
+            var capped = new FlowLayout(LayoutDirection.Horizontal);
             Control m = Box(10, 20), n = Box(10, 20);
             m.MaximumSize = new Size(50, 100);
             capped.AddControl(m, 1);
@@ -72,7 +72,7 @@ namespace Security.Tests
         [Fact]
         public void ShapedItemKeepsItsAspectRatioCentredInItsCell()
         {
-            var flow = new FlowLayout(AppResources.Horizontal);
+            var flow = new FlowLayout(LayoutDirection.Horizontal);
             var pic = Box(20, 10);
             flow.AddControl(pic, 1, LabelAlignment.Shaped | LabelAlignment.CenterHorizontal).SetAspectRatio(2, 1);
             using var form = Shown(flow, 300, 100);
@@ -102,8 +102,8 @@ namespace Security.Tests
         [Fact]
         public void GroupBoxPadsItsWrappedPageAndTabPageFillsWithItsPage()
         {
-            var box = new PageGroupBox(AppResources.Vertical) { Size = new Size(200, 100) };
-            var tab = new PageTab(AppResources.Vertical);
+            var box = new PageGroupBox(LayoutDirection.Vertical) { Size = new Size(200, 100) };
+            var tab = new PageTab(LayoutDirection.Vertical);
             Control inBox = Box(20, 20), inTab = Box(20, 20);
             box.GetPage().AddControl(inBox);
             tab.GetPage().AddControl(inTab, 0);

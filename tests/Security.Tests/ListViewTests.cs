@@ -53,7 +53,7 @@ namespace Security.Tests
         public void CommandButtonsSaveAndRestoreChecksThroughTheFileDialog()
         {
             string path = Path.Combine(Path.GetTempPath(), "checks-" + Guid.NewGuid().ToString("N") + ".json");
-            var flow = new FlowLayout(AppResources.Vertical);
+            var flow = new FlowLayout(LayoutDirection.Vertical);
             var list = Filled();
             flow.AddControl(list, 1);
             flow.BindListViewCommands(list);

@@ -89,8 +89,8 @@ namespace Security.Tests
         [Fact]
         public void LayoutRulesForMirroringZeroMaximumAndGridMeasure()
         {
-            var outer = new FlowLayout(AppResources.Vertical);
-            var inner = new FlowLayout(AppResources.Horizontal) { Padding = new Padding(30, 0, 0, 0) };
+            var outer = new FlowLayout(LayoutDirection.Vertical);
+            var inner = new FlowLayout(LayoutDirection.Horizontal) { Padding = new Padding(30, 0, 0, 0) };
             var extent = new Size(1, 2);
             outer.SetPrimaryExtent(ref extent, 5);
             Assert.Equal(new Size(1, 5), extent);
@@ -104,7 +104,7 @@ namespace Security.Tests
                 Assert.Equal(260, mirrored.Left);
             }
 
-            var row = new FlowLayout(AppResources.Horizontal);
+            var row = new FlowLayout(LayoutDirection.Horizontal);
             Control m = new Control { Size = new Size(10, 10), Margin = Padding.Empty, MaximumSize = new Size(50, 0) };
             row.AddControl(m, 1);
             row.AddControl(new Control { Size = new Size(10, 10) }, 1);

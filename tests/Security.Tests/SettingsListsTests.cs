@@ -40,7 +40,7 @@ namespace Security.Tests
             string file = Path.Combine(Path.GetTempPath(), "settings-" + Guid.NewGuid().ToString("N") + ".json");
             var settings = new Settings { Enabled = true, Mode = 1, Count = 5, Name = "abc" };
             var bound = new BoundObject(settings, file);
-            var page = new PagePanel(AppResources.Vertical);
+            var page = new PagePanel(LayoutDirection.Vertical);
             using var form = new Form();
             form.Controls.Add(page);
             form.Show();
@@ -82,7 +82,7 @@ namespace Security.Tests
         [Fact]
         public void D1_a_panel_built_before_its_form_is_shown_shows_its_choice()
         {
-            var page = new PagePanel(AppResources.Vertical);
+            var page = new PagePanel(LayoutDirection.Vertical);
             var combo = new ComboBoxField("Mode", "Mode", new[] { "a", "b", "c" });
             new WidgetPanel(new BoundObject(new Settings { Mode = 2 }, null), page.GetPage(), false, new Size(60, 20)) { combo };
             using var form = new Form();
@@ -170,7 +170,7 @@ namespace Security.Tests
             var text = new TextField(typeof(Row), "Name");
             var kind = new ChoiceField(typeof(Row), "Kind", new[] { "(any)", "a", "b" });
             var fields = new IStateMachine[] { text, kind };
-            var page = new PagePanel(AppResources.Vertical);
+            var page = new PagePanel(LayoutDirection.Vertical);
             var grid = new DataGridView { DataSource = list };
             page.GetPage().AddControl(grid, 1);
             using var form = new Form();
@@ -202,7 +202,7 @@ namespace Security.Tests
         {
             var list = new FilterableBindingList<Row>(Rows());
             var kind = new ChoiceField(typeof(Row), "Kind", new[] { "(any)", "a", "b" });
-            var page = new PagePanel(AppResources.Vertical);
+            var page = new PagePanel(LayoutDirection.Vertical);
             using var form = new Form();
             form.Controls.Add(page);
             form.Show();
@@ -258,7 +258,7 @@ namespace Security.Tests
             table.Rows.Add("ammo", 5);
             var byName = new ChoiceWidget(table, "Name", new[] { "(any)", "herb", "ammo" });
             var byLevel = new ChoiceWidget(table, "Level", new[] { "(any)", "4", "5" });
-            var page = new PagePanel(AppResources.Vertical);
+            var page = new PagePanel(LayoutDirection.Vertical);
             using var form = new Form();
             form.Controls.Add(page);
             form.Show();

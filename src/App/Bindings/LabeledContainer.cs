@@ -32,7 +32,7 @@ namespace App.Bindings {
         }
 
         protected override void CreateControl() {
-            this.SetContainer(new FlowLayout(AppResources.Horizontal));
+            this.SetContainer(new FlowLayout(LayoutDirection.Horizontal));
 
             // Passing null makes AddRow label the row with DefaultText(); an empty display text
             // gives a spacer instead of a label.
@@ -55,7 +55,7 @@ namespace App.Bindings {
         }
 
         protected override void CreateControl() {
-            this.SetContainer(new SectionPanel(AppResources.Horizontal, Palette.SectionBackground));
+            this.SetContainer(new SectionPanel(LayoutDirection.Horizontal, Palette.SectionBackground));
 
             var g = this.AddRow(null, LabelAlignment.Default);
 

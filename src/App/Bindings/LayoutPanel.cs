@@ -24,7 +24,7 @@ public class LayoutPanel : WidgetPanel
         WidgetPanel r = ((WidgetBase)this).GetContextTarget();
         if (r == null)
             throw new NullReferenceException(string.Format(StringTable.GetString361(), GetType()));
-        SetLayout(new FlowLayout(AppResources.Horizontal));
+        SetLayout(new FlowLayout(LayoutDirection.Horizontal));
         r.GetContextTarget()?.AddContainer(GetContextTarget(), 0);
     }
 }

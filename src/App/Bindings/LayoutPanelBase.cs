@@ -196,7 +196,7 @@ namespace App.Bindings
 
             if (GetHostControl())
             {
-                SetBody(new PagePanel(AppResources.Vertical) { Margin = Padding.Empty });
+                SetBody(new PagePanel(LayoutDirection.Vertical) { Margin = Padding.Empty });
 
                 // For a ContainerBinding host, the binding's container is cleared first. The body
                 // is then added straight to the host's controls, sized to the host and anchored to
@@ -214,7 +214,7 @@ namespace App.Bindings
                 }
 
                 content = GetInputDialog().GetPage();
-                ((FlowLayout)content).FlowDirection = AppResources.Vertical;
+                ((FlowLayout)content).FlowDirection = LayoutDirection.Vertical;
             }
             else
             {
@@ -224,7 +224,7 @@ namespace App.Bindings
             // The header is added before the body, at weight 0, with 8 pixels of padding.
             if (CurrentHost())
             {
-                LayoutContainer headerPanel = new FlowLayout(AppResources.Horizontal);
+                LayoutContainer headerPanel = new FlowLayout(LayoutDirection.Horizontal);
                 headerPanel.Padding = new Padding(8);
                 SetHeader(headerPanel);
                 content.AddContainer(GetHeader(), 0);
@@ -236,7 +236,7 @@ namespace App.Bindings
             {
                 if (GetFooter() == null)
                 {
-                    LayoutContainer footerPanel = new SectionPanel(AppResources.Horizontal, Palette.Footer);
+                    LayoutContainer footerPanel = new SectionPanel(LayoutDirection.Horizontal, Palette.Footer);
                     footerPanel.Padding = new Padding(8);
                     SetFooter(footerPanel);
                 }
@@ -259,8 +259,8 @@ namespace App.Bindings
             // first at weight 0.
             if (IsCompact())
             {
-                FlowLayout row = new(AppResources.Horizontal);
-                SetSidebar(new FlowLayout(AppResources.Horizontal));
+                FlowLayout row = new(LayoutDirection.Horizontal);
+                SetSidebar(new FlowLayout(LayoutDirection.Horizontal));
                 row.AddContainer(GetSidebar(), 0);
                 row.AddContainer(GetContainer()!);
                 parent.AddContainer(row);

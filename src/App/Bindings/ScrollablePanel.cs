@@ -17,11 +17,11 @@ namespace App.Bindings {
         /// GetContainer() returns, and SetContainer on this type writes here.
         /// </summary>
         private LayoutContainer container;
-        public AppResources CurrentHost() => rootStyle;
-        public void RootStyle(AppResources g) => rootStyle = g;
-        private AppResources rootStyle;
+        public LayoutDirection CurrentHost() => rootStyle;
+        public void RootStyle(LayoutDirection g) => rootStyle = g;
+        private LayoutDirection rootStyle;
         protected override void CreateControl() {
-            var g = new PageGroupBox(AppResources.Vertical, true) {
+            var g = new PageGroupBox(LayoutDirection.Vertical, true) {
                 Text = DefaultText(),
             };
 

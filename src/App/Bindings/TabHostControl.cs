@@ -94,12 +94,12 @@ namespace App.Bindings {
                 if (r) {
                     // The PageTab's vertical page holds the header, tabs and buttons together
                     // inside one tab of the parent.
-                    var t = new PageTab(AppResources.Vertical) { Text = DefaultText() };
+                    var t = new PageTab(LayoutDirection.Vertical) { Text = DefaultText() };
                     SetHostControl(t);
                     s = t.GetPage();
                     (q as ITabHost)?.TabControl().Controls.Add(t);
                 } else {
-                    s = new FlowLayout(AppResources.Vertical);
+                    s = new FlowLayout(LayoutDirection.Vertical);
                     q.GetContainer().AddContainer(s);
                     // Without a parent tab host, the tab control itself becomes the host control,
                     // even though it sits inside the new flow s.
@@ -107,7 +107,7 @@ namespace App.Bindings {
                 }
 
                 if (GetHostControl()) {
-                    var u = new FlowLayout(AppResources.Horizontal) {
+                    var u = new FlowLayout(LayoutDirection.Horizontal) {
                         Padding = new Padding(8)
                     };
                     this.SetHeaderPanel(u);
@@ -116,9 +116,9 @@ namespace App.Bindings {
                 }
 
                 if (LayoutData()) {
-                    var u = new FlowLayout(AppResources.Horizontal);
+                    var u = new FlowLayout(LayoutDirection.Horizontal);
 
-                    this.SetFooterPanel(new FlowLayout(AppResources.Horizontal));
+                    this.SetFooterPanel(new FlowLayout(LayoutDirection.Horizontal));
 
                     u.AddContainer(FooterPanel(), 0);
                     u.AddControl(TabControl());
@@ -130,7 +130,7 @@ namespace App.Bindings {
 
                 if (CurrentHost()) {
                     if (SidebarPanel() == null) {
-                        var u = new FlowLayout(AppResources.Horizontal);
+                        var u = new FlowLayout(LayoutDirection.Horizontal);
 
                         u.Padding = new Padding(8);
 

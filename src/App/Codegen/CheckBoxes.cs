@@ -112,12 +112,12 @@ namespace App.Codegen
 		protected override void Build()
 		{
 			LayoutContainer h1 = AddRow(null, LabelAlignment.Stretch, false);
-			((WizardPage)this).LayoutData(new FlowLayout(AppResources.Horizontal));
+			((WizardPage)this).LayoutData(new FlowLayout(LayoutDirection.Horizontal));
 			h1.AddContainer(this.CurrentHost());
 			LayoutContainer h2;
 			// A nonzero column count lays the boxes out in a GridLayout with that many columns; 0
 			// keeps them on one horizontal flow.
-			if (GetColumns() == 0) h2 = new FlowLayout(AppResources.Horizontal);
+			if (GetColumns() == 0) h2 = new FlowLayout(LayoutDirection.Horizontal);
 			else h2 = new GridLayout(0, GetColumns(), 10, 0);
 			CurrentHost().AddContainer(h2, 1, LabelAlignment.Stretch);
 			// The array is sized from GetItemCount, so index i lines up with the flag that the
@@ -132,7 +132,7 @@ namespace App.Codegen
 				h2.AddControl(checkBox, 0, LabelAlignment.Default);
 				if(!string.IsNullOrEmpty(Hints?.ElementAt(i))) WinFormsExtensions.SetTooltip(checkBox, Hints[i]);
 			}
-			FlowLayout buttons = new FlowLayout(AppResources.Horizontal);
+			FlowLayout buttons = new FlowLayout(LayoutDirection.Horizontal);
 			CurrentHost().AddContainer(buttons, 0, LabelAlignment.Default);
 			// The buttons row is added even when select-all and select-none are off, so AddButtons
 			// always gets a container.

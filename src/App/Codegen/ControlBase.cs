@@ -104,14 +104,14 @@ namespace App.Codegen {
             var l = j;
 
             if (h) {
-                l = new FlowLayout(AppResources.Horizontal);
+                l = new FlowLayout(LayoutDirection.Horizontal);
                 j.AddContainer(l);
             } else if (i.LayoutData()) {
                 // In a grid the row is the grid itself, and the label only gains the Expand flag.
                 if (j is global::App.Controls2.GridLayout) {
                     g |= LabelAlignment.Expand;
                 } else if (j is FlowLayout p && p.IsVertical) {
-                    var s = new FlowLayout(AppResources.Horizontal);
+                    var s = new FlowLayout(LayoutDirection.Horizontal);
 
                     s.Padding = new Padding {
                         Bottom = 5,
@@ -121,7 +121,7 @@ namespace App.Codegen {
                     j.AddContainer(l, 0);
                 }
             } else {
-                l = new FlowLayout(AppResources.Vertical);
+                l = new FlowLayout(LayoutDirection.Vertical);
                 j?.AddContainer(l, 0);
                 // Vertical stacking drops vertical centring and lets the label expand instead.
                 g &= ~LabelAlignment.CenterVertical;
@@ -208,7 +208,7 @@ namespace App.Codegen {
 
                 return l;
             } else {
-                return new FlowLayout(AppResources.Vertical);
+                return new FlowLayout(LayoutDirection.Vertical);
             }
         }
     }

@@ -96,7 +96,7 @@ namespace App.Controls2
             base.HostForm().SuspendLayout();
 
             FlowLayout fl1 = base.PrimarySizer();
-            FlowLayout fl2 = new FlowLayout(AppResources.Horizontal);
+            FlowLayout fl2 = new FlowLayout(LayoutDirection.Horizontal);
             fl1.AddContainer(fl2, 0);
 
             Button Suspend = new Button() { Text = ErrorMessages.e() };
@@ -122,8 +122,8 @@ namespace App.Controls2
 
             if (SettingsFileName)
             {
-                FlowLayout main = new FlowLayout(AppResources.Horizontal);
-                ShowWindow = new FlowLayout(AppResources.Horizontal);
+                FlowLayout main = new FlowLayout(LayoutDirection.Horizontal);
+                ShowWindow = new FlowLayout(LayoutDirection.Horizontal);
                 ShowWindow.MinimumSize = Suspend.Size;
                 main.AddContainer(ShowWindow, 0);
                 main.AddControl(HostForm);
@@ -428,7 +428,7 @@ namespace App.Controls2
                 SelectedObject = base.SettingsBinding.GetBoundObject()
             };
             container.AddControl(grid);
-            FlowLayout flow = new FlowLayout(AppResources.Horizontal);
+            FlowLayout flow = new FlowLayout(LayoutDirection.Horizontal);
             container.AddContainer(flow, 0);
             WinFormsExtensions.CreateButton(flow, ErrorMessages.I(), WinFormsExtensions.ToCheckedEventHandler(new Action(Refresh)), 0, StringTable.GetString12(), false);
         }

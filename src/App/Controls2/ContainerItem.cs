@@ -51,7 +51,7 @@ namespace App.Controls2
             Container.SetBounds(location, size);
         }
 
-        protected override bool ChangeSize(AppResources direction, int size, int availableOther)
+        protected override bool ChangeSize(LayoutDirection direction, int size, int availableOther)
         {
             // After the nested items reflow, the container is measured again so the hint reflects
             // their new sizes.

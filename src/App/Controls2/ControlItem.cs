@@ -113,7 +113,7 @@ namespace App.Controls2
             this.Control.SetBounds(location.X, location.Y, size.Width, size.Height);
         }
 
-        protected override bool ChangeSize(AppResources direction, int size, int availableOther)
+        protected override bool ChangeSize(LayoutDirection direction, int size, int availableOther)
         {
             // Only a control whose own children are laid out by AutoSizeLayoutEngine can reflow.
             // After a change the new hint is read back from PreferredSize.
@@ -132,9 +132,9 @@ namespace App.Controls2
             // from the aspect ratio. When availableOther is non-negative, growth on the other axis
             // is limited to it; a negative value applies no limit.
             if (Alignment.HasFlag(LabelAlignment.Shaped) && Alignment.HasFlag(LabelAlignment.Expand)
-                && direction != AppResources.None && AspectRatio != 0f)
+                && direction != LayoutDirection.None && AspectRatio != 0f)
             {
-                if (direction == AppResources.Horizontal)
+                if (direction == LayoutDirection.Horizontal)
                 {
                     if (availableOther >= 0)
                     {
@@ -148,7 +148,7 @@ namespace App.Controls2
                     }
                     SizeHint = new Size(size, (int)(size / AspectRatio));
                 }
-                else if (direction == AppResources.Vertical)
+                else if (direction == LayoutDirection.Vertical)
                 {
                     if (availableOther >= 0)
                     {

@@ -24,18 +24,18 @@ namespace App.Controls2
     /// </summary>
     public class FlowLayout : LayoutContainer
     {
-        public AppResources FlowDirection { get; set; } = AppResources.Horizontal;
+        public LayoutDirection FlowDirection { get; set; } = LayoutDirection.Horizontal;
 
         /// <summary>
         /// Sum of the proportions of visible items, rebuilt by every Measure call.
         /// </summary>
         public int TotalProportion { get; protected set; }
 
-        public bool IsHorizontal => FlowDirection == AppResources.Horizontal;
+        public bool IsHorizontal => FlowDirection == LayoutDirection.Horizontal;
 
-        public bool IsVertical => FlowDirection == AppResources.Vertical;
+        public bool IsVertical => FlowDirection == LayoutDirection.Vertical;
 
-        public FlowLayout(AppResources direction = AppResources.Horizontal)
+        public FlowLayout(LayoutDirection direction = LayoutDirection.Horizontal)
         {
             FlowDirection = direction;
         }
@@ -184,13 +184,13 @@ namespace App.Controls2
         /// it. Once nothing remains, later items get 0. Example: remaining 50 with a hint of 80
         /// gives 50 and leaves 0.
         /// </summary>
-        protected static int TakeShare(AppResources direction, LayoutItem item, ref int remaining)
+        protected static int TakeShare(LayoutDirection direction, LayoutItem item, ref int remaining)
         {
             int share;
             if (remaining > 0)
             {
                 Size size = item.PaddedSizeHint;
-                share = direction == AppResources.Horizontal ? size.Width : size.Height;
+                share = direction == LayoutDirection.Horizontal ? size.Width : size.Height;
                 if (share >= remaining)
                 {
                     share = remaining;
@@ -226,7 +226,7 @@ namespace App.Controls2
                     // XOR with Both swaps Horizontal for Vertical, so each item reflows to the
                     // full cross extent. Any growth this causes along the flow axis is taken out
                     // of delta before later items reflow.
-                    item.TryChangeSize(FlowDirection ^ AppResources.Both, secondary, delta);
+                    item.TryChangeSize(FlowDirection ^ LayoutDirection.Both, secondary, delta);
                     Size after = item.PaddedSizeHint;
                     int change = GetPrimaryExtent(after - before);
                     if (change != 0)
@@ -468,7 +468,7 @@ namespace App.Controls2
         /// Reflow along the flow axis is refused. A cross-axis request goes to every item, hidden
         /// ones included, and the method reports whether any of them changed.
         /// </summary>
-        public override bool ChangeItems(AppResources direction, int size, int availableOther)
+        public override bool ChangeItems(LayoutDirection direction, int size, int availableOther)
         {
             if (direction == FlowDirection)
             {

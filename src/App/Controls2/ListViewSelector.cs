@@ -67,7 +67,7 @@ namespace App.Controls2
 
 		public ListViewSelector(View view = View.LargeIcon)
 		{
-			this.SetPanel(new PagePanel(AppResources.Vertical));
+			this.SetPanel(new PagePanel(LayoutDirection.Vertical));
 			this.SetListView(new ScrollNotifier
 			{
 				View = view,

@@ -44,13 +44,13 @@ public class PageForm : Form, ContainerBinding
 		SetPage(page);
 	}
 
-	public PageForm(AppResources direction)
+	public PageForm(LayoutDirection direction)
 		: this(new FlowLayout(direction))
 	{
 	}
 
 	public PageForm()
-		: this(AppResources.Vertical)
+		: this(LayoutDirection.Vertical)
 	{
 	}
 }

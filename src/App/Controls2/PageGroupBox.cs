@@ -60,7 +60,7 @@ public class PageGroupBox : GroupBox, ContainerBinding
 			{
 				if (layoutEngine == null)
 				{
-					FlowLayout wrapper = new FlowLayout(AppResources.Horizontal);
+					FlowLayout wrapper = new FlowLayout(LayoutDirection.Horizontal);
 					wrapper.AddItem(new ContainerItem(page, 1, LabelAlignment.Expand));
 					SetContent(wrapper);
 					layoutEngine = new AutoSizeLayoutEngine(GetContent());
@@ -99,7 +99,7 @@ public class PageGroupBox : GroupBox, ContainerBinding
 		SetPage(page);
 	}
 
-	public PageGroupBox(AppResources direction = AppResources.Vertical, bool wrapContent = true)
+	public PageGroupBox(LayoutDirection direction = LayoutDirection.Vertical, bool wrapContent = true)
 		: this(new FlowLayout(direction), wrapContent)
 	{
 	}

@@ -43,7 +43,7 @@ public class PagePanel : Panel, ContainerBinding
 		SetPage(page);
 	}
 
-	public PagePanel(AppResources direction = AppResources.Vertical)
+	public PagePanel(LayoutDirection direction = LayoutDirection.Vertical)
 		: this(new FlowLayout(direction))
 	{
 	}

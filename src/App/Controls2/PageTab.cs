@@ -43,7 +43,7 @@ public class PageTab : TabPage, ContainerBinding
 		SetPage(page);
 	}
 
-	public PageTab(AppResources direction = AppResources.Vertical)
+	public PageTab(LayoutDirection direction = LayoutDirection.Vertical)
 		: this(new FlowLayout(direction))
 	{
 	}

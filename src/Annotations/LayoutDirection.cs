@@ -7,7 +7,7 @@ using System;
 namespace Annotations
 {
     [Flags]
-    public enum AppResources
+    public enum LayoutDirection
     {
         None = 0,
         Horizontal = 1,
