@@ -3,7 +3,7 @@
  * an aspect ratio, and turns the cell a container hands out into final bounds. A container first
  * calls GetPreferredSize, which fills SizeHint. It may then call TryChangeSize so the item can
  * reflow against a fixed extent on one axis. Last it calls Arrange, which fits the aspect ratio,
- * strips the margin and passes the inner rectangle to the subclass through SetBounds2. AddMargin
+ * strips the margin and passes the inner rectangle to the subclass through ApplyBounds. AddMargin
  * treats a component of -1 as unset.
  */
 using System.Drawing;
@@ -28,7 +28,7 @@ namespace Annotations
         /// Arrange calls this with the rectangle already reduced by the margin and clamped to
         /// non-negative sizes.
         /// </summary>
-        protected abstract void SetBounds2(Point location, Size size);
+        protected abstract void ApplyBounds(Point location, Size size);
 
         /// <summary>
         /// Arrange sets this to the top-left of the whole cell, margin included, after any
@@ -168,7 +168,7 @@ namespace Annotations
             }
 
             Bounds = new Rectangle(location, size);
-            SetBounds2(location, size);
+            ApplyBounds(location, size);
         }
 
         /// <summary>

@@ -108,7 +108,7 @@ namespace App.Controls2
             return PaddedSizeHint;
         }
 
-        protected override void SetBounds2(Point location, Size size)
+        protected override void ApplyBounds(Point location, Size size)
         {
             this.Control.SetBounds(location.X, location.Y, size.Width, size.Height);
         }

@@ -30,7 +30,7 @@ namespace App.Controls2
             return PaddedSizeHint;
         }
 
-        protected override void SetBounds2(Point location, Size size)
+        protected override void ApplyBounds(Point location, Size size)
         {
         }
     }
