@@ -264,13 +264,13 @@ namespace Annotations {
         }
 
         /// <summary>
-        /// Despite the name, inserts at index a square spacer of the given size with proportion 0.
+        /// Inserts at index a square spacer of the given size with proportion 0.
         /// </summary>
-        public LayoutItem AddSpacer(int index, int size) {
+        public LayoutItem InsertSquareSpacer(int index, int size) {
             return InsertSpacer(index, size, size, 0, LabelAlignment.Default);
         }
 
-        public LayoutItem AddSpacerWithMargin(int index, int proportion) {
+        public LayoutItem InsertFillSpacer(int index, int proportion) {
             return InsertSpacer(index, 0, 0, proportion, LabelAlignment.Default);
         }
         
@@ -306,7 +306,7 @@ namespace Annotations {
         /// Empties Items only: controls stay in the host's Controls, and nested containers keep
         /// their host and IsAttached flag.
         /// </summary>
-        public void Clear2() {
+        public void ClearItems() {
             Items.Clear();
         }
         
@@ -369,7 +369,7 @@ namespace Annotations {
         /// <summary>
         /// Hook called after each SetBounds layout; the base changes nothing and returns false.
         /// </summary>
-        public virtual bool ChangeItems(LayoutDirection direction, int width, int height) {
+        public virtual bool ChangeItems(LayoutDirection direction, int size, int availableOther) {
             return false;
         }
         

@@ -133,7 +133,7 @@ public class NumericStepper : FlowLayout
 	/// The maximum becomes the integer quotient: a total of 10 with a divisor of 3 gives 3. A
 	/// divisor of 0 throws DivideByZeroException.
 	/// </summary>
-	public new void AddSpacer(int total, int divisor)
+	public void AddSpacer(int total, int divisor)
 	{
 		Height = total / divisor;
 	}

@@ -67,7 +67,7 @@ public class PageGroupBox : GroupBox, ContainerBinding
 				}
 				else
 				{
-					GetContent()?.Clear2();
+					GetContent()?.ClearItems();
 					GetContent()?.AddContainer(page);
 				}
 				// Padding is only filled in when the page has none, so padding set by the caller
