@@ -70,7 +70,7 @@ namespace Annotations {
         
         /// <summary>
         /// Replaces ContextMenu with a new strip holding one item per tuple, in array order, each
-        /// Action wrapped by WinFormsExtensions.ToCheckedEventHandler; an empty array still leaves
+        /// Action wrapped by WinFormsExtensions.ToEventHandler; an empty array still leaves
         /// a non-null strip, which turns on the arrow drawing and hit test.
         /// </summary>
         public MenuButton SetItems(ValueTuple<string, Action>[] options) {
@@ -79,7 +79,7 @@ namespace Annotations {
                 string text = item.Item1;
                 Action action = item.Item2;
                 ToolStripMenuItem toolStripMenuItem = new ToolStripMenuItem(text);
-                toolStripMenuItem.Click += WinFormsExtensions.ToCheckedEventHandler(action);
+                toolStripMenuItem.Click += WinFormsExtensions.ToEventHandler(action);
                 ContextMenu.Items.Add(toolStripMenuItem);
             }
             return this;

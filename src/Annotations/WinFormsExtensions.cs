@@ -183,7 +183,7 @@ namespace Annotations
         /// </summary>
         public static T AddClickAction<T>(this T button, Action action) where T : ButtonBase
         {
-            ((Control)button).Click += ToCheckedEventHandler(action);
+            ((Control)button).Click += ToEventHandler(action);
             return button;
         }
 
@@ -221,7 +221,7 @@ namespace Annotations
         /// </summary>
         public static ButtonBase CreateButtonWithAction(this LayoutContainer container, string text, Action action, int proportion = 0, string tooltip = "", bool useCheckBox = false)
         {
-            return CreateButton(container, text, ToCheckedEventHandler(action), proportion, tooltip, useCheckBox);
+            return CreateButton(container, text, ToEventHandler(action), proportion, tooltip, useCheckBox);
         }
 
         /// <summary>
@@ -264,7 +264,7 @@ namespace Annotations
             for (var i = 0; i < buttons.Length; i++)
             {
                 array[i].Item1 = buttons[i].Item1;
-                array[i].Item2 = ToCheckedEventHandler(buttons[i].Item2);
+                array[i].Item2 = ToEventHandler(buttons[i].Item2);
             }
             return CreateButtons(container, array, proportion, useCheckBoxes);
         }
@@ -302,7 +302,7 @@ namespace Annotations
         /// Adapts a parameterless Action to EventHandler so it can be attached to any event of that
         /// shape.
         /// </summary>
-        public static EventHandler ToCheckedEventHandler(Action action)
+        public static EventHandler ToEventHandler(Action action)
         {
             return delegate(object sender, EventArgs e)
             {

@@ -430,7 +430,7 @@ namespace App.Controls2
             container.AddControl(grid);
             FlowLayout flow = new FlowLayout(LayoutDirection.Horizontal);
             container.AddContainer(flow, 0);
-            WinFormsExtensions.CreateButton(flow, ErrorMessages.I(), WinFormsExtensions.ToCheckedEventHandler(new Action(Refresh)), 0, StringTable.GetString12(), false);
+            WinFormsExtensions.CreateButton(flow, ErrorMessages.I(), WinFormsExtensions.ToEventHandler(new Action(Refresh)), 0, StringTable.GetString12(), false);
         }
 
         protected void ShowSummary()
