@@ -173,7 +173,7 @@ namespace Annotations
 
         public static T AddClickHandler<T>(this T button, EventHandler handler) where T : ButtonBase
         {
-            ((Control)button).Click += handler;
+            button.Click += handler;
             return button;
         }
 
@@ -183,7 +183,7 @@ namespace Annotations
         /// </summary>
         public static T AddClickAction<T>(this T button, Action action) where T : ButtonBase
         {
-            ((Control)button).Click += ToEventHandler(action);
+            button.Click += ToEventHandler(action);
             return button;
         }
 
@@ -194,25 +194,24 @@ namespace Annotations
         /// </summary>
         public static ButtonBase CreateButton(this LayoutContainer container, string text, EventHandler handler, int proportion = 0, string tooltip = "", bool useCheckBox = false)
         {
-            ButtonBase buttonBase;
+            ButtonBase button;
             if (!useCheckBox)
             {
-                buttonBase = new Button();
+                button = new Button();
             }
             else
             {
-                buttonBase = new ButtonCheckBox();
+                button = new ButtonCheckBox();
             }
-            var button = buttonBase;
             button.Text = text;
             button.Click += handler;
             button.Margin = ButtonMargin;
             // A tooltip is attached only when its text differs from this string-table value.
             if (tooltip != StringTable.GetString12())
             {
-                ((Control)button).SetTooltip(tooltip);
+                button.SetTooltip(tooltip);
             }
-            container.AddControl((Control)button, proportion);
+            container.AddControl(button, proportion);
             return button;
         }
 
@@ -235,20 +234,19 @@ namespace Annotations
             {
                 var text = entry.Item1;
                 var handler = entry.Item2;
-                ButtonBase buttonBase;
+                ButtonBase button;
                 if (!useCheckBoxes)
                 {
-                    buttonBase = new Button();
+                    button = new Button();
                 }
                 else
                 {
-                    buttonBase = new ButtonCheckBox();
+                    button = new ButtonCheckBox();
                 }
-                var button = buttonBase;
                 button.Text = text;
                 button.Click += handler;
                 button.Margin = ButtonMargin;
-                container.AddControl((Control)button, proportion);
+                container.AddControl(button, proportion);
                 list.Add(button);
             }
             return list;
@@ -350,7 +348,7 @@ namespace Annotations
 
         public static TextBox SetTooltipText(this TextBox textBox, string text)
         {
-            ((Control)textBox).SetTooltip(text);
+            textBox.SetTooltip(text);
             return textBox;
         }
 
@@ -791,12 +789,10 @@ namespace Annotations
             // such as the image-load failures stand out.
             ColoredRichTextWriter outWriter = new ColoredRichTextWriter(GetOutput());
             outWriter.SetColor(Color.Black);
-            TextWriter @out = outWriter;
-            Console.SetOut(@out);
+            Console.SetOut(outWriter);
             ColoredRichTextWriter errorWriter = new ColoredRichTextWriter(GetOutput());
             errorWriter.SetColor(Color.Red);
-            TextWriter @error = errorWriter;
-            Console.SetError(@error);
+            Console.SetError(errorWriter);
         }
 
         private void OnClearClick(object sender, EventArgs e)
