@@ -1,7 +1,7 @@
 /*
  * A TextBox with a search button docked inside its right edge. Clicking the button or pressing
- * Enter passes the current text to textSubmitted subscribers. Despite the name, AddTextChanged
- * subscribes to these submissions, not to each edit.
+ * Enter passes the current text to textSubmitted subscribers. AddTextSubmitted subscribes to these
+ * submissions, not to each edit.
  */
 using System;
 using System.Drawing;
@@ -60,12 +60,12 @@ public class SearchTextBox : TextBox
 		}
 	}
 
-	public void AddTextChanged(Action<string> handler)
+	public void AddTextSubmitted(Action<string> handler)
 	{
 		textSubmitted += handler;
 	}
 
-	public void RemoveTextChanged(Action<string> handler)
+	public void RemoveTextSubmitted(Action<string> handler)
 	{
 		textSubmitted -= handler;
 	}

@@ -73,13 +73,13 @@ namespace Security.Tests
             string got = null;
             Action<string> handler = s => got = s;
             using var box = new SearchTextBox { Text = "sword" };
-            box.AddTextChanged(handler);
+            box.AddTextSubmitted(handler);
             Raise(box, "OnKeyDown", new KeyEventArgs(Keys.Return));
             Assert.Equal("sword", got);
             box.Text = "shield";
             box.GetActionButton().PerformClick();
             Assert.Equal("shield", got);
-            box.RemoveTextChanged(handler);
+            box.RemoveTextSubmitted(handler);
             box.Text = "bow";
             box.GetActionButton().PerformClick();
             Assert.Equal("shield", got);
