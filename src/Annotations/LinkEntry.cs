@@ -16,11 +16,11 @@ namespace Annotations
 		/// <summary>
 		/// The third parameter sets the annotation.
 		/// </summary>
-		public LinkEntry(string displayText, string linkTarget, string Text = null)
+		public LinkEntry(string displayText, string linkTarget, string annotation = null)
 		{
 			this.displayText = displayText;
 			this.linkTarget = linkTarget;
-			this.annotation = Text;
+			this.annotation = annotation;
 		}
 
 		public string Annotation
@@ -96,11 +96,11 @@ namespace Annotations
 			this.annotation = original.annotation;
 		}
 
-		public void Deconstruct(out string displayText, out string linkTarget, out string Text)
+		public void Deconstruct(out string displayText, out string linkTarget, out string annotation)
 		{
 			displayText = this.GetDisplayText();
 			linkTarget = this.GetLinkTarget();
-			Text = this.Annotation;
+			annotation = this.Annotation;
 		}
 
 		protected virtual Type RuntimeType
