@@ -113,7 +113,7 @@ public static class ListViewExtensions
 		{
 			(ErrorMessages.CheckAllText(), new EventHandler(handlers.CheckAll)),
 			(ErrorMessages.UncheckAllText(), new EventHandler(handlers.UncheckAll)),
-			(ErrorMessages.ToggleSelectedText(), new EventHandler(handlers.CheckSelected)),
+			(ErrorMessages.ToggleSelectedText(), new EventHandler(handlers.ToggleSelected)),
 			(ErrorMessages.SaveCheckedText(), new EventHandler(handlers.SaveCheckedIndices)),
 			(ErrorMessages.RestoreCheckedText(), new EventHandler(handlers.RestoreChecked))
 		}, 0, false);
@@ -136,7 +136,7 @@ public static class ListViewExtensions
 			CheckAllItems(listView, check: false);
 		}
 
-		internal void CheckSelected(object sender, EventArgs e)
+		internal void ToggleSelected(object sender, EventArgs e)
 		{
 			ToggleSelectedChecks(listView, toggle: true);
 		}

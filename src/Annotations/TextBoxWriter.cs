@@ -71,6 +71,6 @@ namespace Annotations
 
 		protected TextBoxBase textBox;
 
-		public delegate void WriteDelegate(string p0);
+		public delegate void WriteDelegate(string value);
 	}
 }
