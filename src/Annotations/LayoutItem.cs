@@ -87,11 +87,11 @@ namespace Annotations
         /// </summary>
         public Size AddMargin(Size size)
         {
-            if (size.Width != -1)
+            if (size.Width != SentinelValues.Unset)
             {
                 size.Width = size.Width + Margin.Horizontal;
             }
-            if (size.Height != -1)
+            if (size.Height != SentinelValues.Unset)
             {
                 size.Height = size.Height + Margin.Vertical;
             }
