@@ -245,7 +245,7 @@ namespace Security.Tests
 
             protected override void BuildContent() => SetupHotkeys(level);
 
-            protected override IEnumerable<U> DragEnabled() => new[] { Keys.F1, Keys.Control | Keys.F2 }.Select(k => new U(k.ToString(), k, () => Pressed.Add(k)));
+            protected override IEnumerable<Hotkey> DragEnabled() => new[] { Keys.F1, Keys.Control | Keys.F2 }.Select(k => new Hotkey(k.ToString(), k, () => Pressed.Add(k)));
         }
 
         [Theory]

@@ -49,7 +49,7 @@ namespace App.Controls2
 
         protected new void SetBusy(bool o) => busy = o;
 
-        public U[] Entries { get; protected set; }
+        public Hotkey[] Entries { get; protected set; }
 
         private bool showButtonContainer;
 
@@ -227,12 +227,12 @@ namespace App.Controls2
 
         public void ApplyCurrentPage(object sender, EventArgs o) => CurrentPage.TryApply();
 
-        protected new virtual IEnumerable<U> DragEnabled() => Array.Empty<U>();
+        protected new virtual IEnumerable<Hotkey> DragEnabled() => Array.Empty<Hotkey>();
 
         /// <param name="level"><see cref="Z"/>の生成タイプを指定する</param>
         protected void SetupHotkeys(Level level = Level.Medium)
         {
-            IEnumerable<U> enumerable = DragEnabled();
+            IEnumerable<Hotkey> enumerable = DragEnabled();
             if (enumerable == null) return;
 
             Entries = enumerable.ToArray();
@@ -277,9 +277,9 @@ namespace App.Controls2
         {
             if (DefaultSize is null) return;
 
-            foreach (U entry in Entries)
+            foreach (Hotkey entry in Entries)
             {
-                if (entry.b() != default) DefaultSize.A(entry.B(), entry.b(), entry.C());
+                if (entry.GetKeyCode() != default) DefaultSize.A(entry.GetModifiers(), entry.GetKeyCode(), entry.GetAction());
             }
         }
 
@@ -445,10 +445,10 @@ namespace App.Controls2
                 container = grid;
             }
 
-            foreach (U entry in Entries)
+            foreach (Hotkey entry in Entries)
             {
-                container.AddControl(new Label { Text = entry.a() }, 0, LabelAlignment.Expand);
-                container.AddControl(new Label { Text = WinFormsExtensions.FormatKeyShared(entry.D()) }, 0, LabelAlignment.CenterVertical);
+                container.AddControl(new Label { Text = entry.GetLabel() }, 0, LabelAlignment.Expand);
+                container.AddControl(new Label { Text = WinFormsExtensions.FormatKeyShared(entry.GetKeys()) }, 0, LabelAlignment.CenterVertical);
             }
         }
 

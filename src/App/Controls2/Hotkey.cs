@@ -1,20 +1,20 @@
 /*
  * A hotkey entry of a trainer window: its label, its key with modifiers and the action the key runs.
- * ConfigForm registers b() (the key) with B() (its modifiers) and C() (the action) with its hotkey
- * manager Z, and lists a() with D() in its hotkey summary.
+ * ConfigForm registers GetKeyCode() (the key) with GetModifiers() and GetAction() with its hotkey
+ * manager Z, and lists GetLabel() with GetKeys() in its hotkey summary.
  */
 using System;
 using System.Windows.Forms;
 
 namespace App.Controls2
 {
-    public class U
+    public class Hotkey
     {
         private readonly string label;
         private readonly Keys keys;
         private readonly Action action;
 
-        public U(string label, Keys keys, Action action)
+        public Hotkey(string label, Keys keys, Action action)
         {
             this.label = label;
             this.keys = keys;
@@ -22,18 +22,18 @@ namespace App.Controls2
         }
 
         /// <summary>The label</summary>
-        public string a() => label;
+        public string GetLabel() => label;
 
         /// <summary>The key without its modifiers</summary>
-        public Keys b() => keys & Keys.KeyCode;
+        public Keys GetKeyCode() => keys & Keys.KeyCode;
 
         /// <summary>The modifiers</summary>
-        public Keys B() => keys & Keys.Modifiers;
+        public Keys GetModifiers() => keys & Keys.Modifiers;
 
         /// <summary>The action the key runs</summary>
-        public Action C() => action;
+        public Action GetAction() => action;
 
         /// <summary>The key with its modifiers</summary>
-        public Keys D() => keys;
+        public Keys GetKeys() => keys;
     }
 }
