@@ -29,7 +29,7 @@ namespace App.Controls2
 
         public new TabControlHost SecondarySizer { get; private set; }
 
-        public new Z DefaultSize { get; private set; }
+        public new IHotkeyManager DefaultSize { get; private set; }
 
         private string title;
 
@@ -229,7 +229,7 @@ namespace App.Controls2
 
         protected new virtual IEnumerable<Hotkey> DragEnabled() => Array.Empty<Hotkey>();
 
-        /// <param name="level"><see cref="Z"/>の生成タイプを指定する</param>
+        /// <param name="level"><see cref="IHotkeyManager"/>の生成タイプを指定する</param>
         protected void SetupHotkeys(Level level = Level.Medium)
         {
             IEnumerable<Hotkey> enumerable = DragEnabled();
@@ -248,21 +248,21 @@ namespace App.Controls2
                 case Level.High:
                 {
                     HotkeyFilter handler = new HotkeyFilter(true);
-                    base.HostForm().FormClosed += handler.A;
+                    base.HostForm().FormClosed += handler.OnFormClosed;
                     DefaultSize = handler;
                     break;
                 }
                 case Level.Critical:
                 {
                     HotkeyFilter handler = new HotkeyFilter(false);
-                    base.HostForm().FormClosed += handler.A;
+                    base.HostForm().FormClosed += handler.OnFormClosed;
                     DefaultSize = handler;
                     break;
                 }
                 case Level.Maximum:
                 {
                     LowLevelKeyboardHook hook = new LowLevelKeyboardHook();
-                    base.HostForm().FormClosed += hook.A;
+                    base.HostForm().FormClosed += hook.OnFormClosed;
                     DefaultSize = hook;
                     hook.Register();
                     break;
@@ -279,7 +279,7 @@ namespace App.Controls2
 
             foreach (Hotkey entry in Entries)
             {
-                if (entry.GetKeyCode() != default) DefaultSize.A(entry.GetModifiers(), entry.GetKeyCode(), entry.GetAction());
+                if (entry.GetKeyCode() != default) DefaultSize.AddHotkey(entry.GetModifiers(), entry.GetKeyCode(), entry.GetAction());
             }
         }
 

@@ -1,7 +1,7 @@
 /*
  * A hotkey entry of a trainer window: its label, its key with modifiers and the action the key runs.
  * ConfigForm registers GetKeyCode() (the key) with GetModifiers() and GetAction() with its hotkey
- * manager Z, and lists GetLabel() with GetKeys() in its hotkey summary.
+ * manager IHotkeyManager, and lists GetLabel() with GetKeys() in its hotkey summary.
  */
 using System;
 using System.Windows.Forms;

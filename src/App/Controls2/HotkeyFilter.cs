@@ -3,7 +3,7 @@
  * only while the target has the focus. ConfigForm hooks the thread of each target it attaches to
  * (SetModifiers with the thread id, then Register); GetModifiers is the thread hooked, 0 for none.
  * passOn lets a hotkey's key go on to the target too; without it the target never sees the key.
- * A(sender, e) takes the hook off when the form closes.
+ * OnFormClosed(sender, e) takes the hook off when the form closes.
  */
 using System;
 using System.Collections.Generic;
@@ -12,7 +12,7 @@ using Lib.PInvoke;
 
 namespace App.Controls2
 {
-    public class HotkeyFilter : Z
+    public class HotkeyFilter : IHotkeyManager
     {
         private const int WH_KEYBOARD = 2;
 
@@ -35,9 +35,9 @@ namespace App.Controls2
             proc = OnKey;
         }
 
-        public void A(Keys modifiers, Keys key, Action action) => actions[modifiers | key] = action;
+        public void AddHotkey(Keys modifiers, Keys key, Action action) => actions[modifiers | key] = action;
 
-        public void A(object sender, FormClosedEventArgs e) => Unregister();
+        public void OnFormClosed(object sender, FormClosedEventArgs e) => Unregister();
 
         public int GetModifiers() => threadId;
 

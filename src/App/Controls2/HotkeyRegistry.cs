@@ -10,7 +10,7 @@ using Lib.PInvoke;
 
 namespace App.Controls2
 {
-    public class HotkeyRegistry : Z
+    public class HotkeyRegistry : IHotkeyManager
     {
         private const uint MOD_ALT = 1, MOD_CONTROL = 2, MOD_SHIFT = 4, MOD_NOREPEAT = 0x4000;
 
@@ -33,7 +33,7 @@ namespace App.Controls2
             };
         }
 
-        public void A(Keys modifiers, Keys key, Action action)
+        public void AddHotkey(Keys modifiers, Keys key, Action action)
         {
             uint mods = ((modifiers & Keys.Alt) != 0 ? MOD_ALT : 0) | ((modifiers & Keys.Control) != 0 ? MOD_CONTROL : 0)
                 | ((modifiers & Keys.Shift) != 0 ? MOD_SHIFT : 0) | (noRepeat ? MOD_NOREPEAT : 0);

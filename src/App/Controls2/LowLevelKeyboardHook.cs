@@ -1,6 +1,6 @@
 /*
  * Hotkeys read by a low-level keyboard hook (WH_KEYBOARD_LL): it sees every key pressed on the
- * system, whichever program has the focus. A(sender, e) takes the hook off when the form closes.
+ * system, whichever program has the focus. OnFormClosed(sender, e) takes the hook off when the form closes.
  */
 using System;
 using System.Collections.Generic;
@@ -10,7 +10,7 @@ using Lib.PInvoke;
 
 namespace App.Controls2
 {
-    public class LowLevelKeyboardHook : Z
+    public class LowLevelKeyboardHook : IHotkeyManager
     {
         private const int WH_KEYBOARD_LL = 13, WM_KEYDOWN = 0x0100, WM_SYSKEYDOWN = 0x0104;
 
@@ -26,9 +26,9 @@ namespace App.Controls2
             proc = OnKey;
         }
 
-        public void A(Keys modifiers, Keys key, Action action) => actions[modifiers | key] = action;
+        public void AddHotkey(Keys modifiers, Keys key, Action action) => actions[modifiers | key] = action;
 
-        public void A(object sender, FormClosedEventArgs e)
+        public void OnFormClosed(object sender, FormClosedEventArgs e)
         {
             if (hook != IntPtr.Zero) User32.UnhookWindowsHookEx(hook);
             hook = IntPtr.Zero;

@@ -6,9 +6,9 @@ using System.Windows.Forms;
 
 namespace App.Controls2
 {
-    public interface Z
+    public interface IHotkeyManager
     {
         /// <summary>Runs action when key is pressed with modifiers</summary>
-        void A(Keys modifiers, Keys key, Action action);
+        void AddHotkey(Keys modifiers, Keys key, Action action);
     }
 }
