@@ -241,8 +241,8 @@ namespace App.Controls2
             {
                 case Level.Medium:
                 {
-                    t owner = new t { Owner = base.HostForm() };
-                    DefaultSize = new HotkeyRegistry(owner, true);
+                    HotkeyWindow window = new HotkeyWindow { Owner = base.HostForm() };
+                    DefaultSize = new HotkeyRegistry(window, true);
                     break;
                 }
                 case Level.High:

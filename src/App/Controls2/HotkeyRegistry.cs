@@ -1,7 +1,7 @@
 /*
- * Hotkeys registered with the system (RegisterHotKey) on the window t: the system sends t
+ * Hotkeys registered with the system (RegisterHotKey) on the HotkeyWindow: the system sends it
  * WM_HOTKEY when one is pressed, whichever program has the focus. noRepeat keeps a held key from
- * repeating the action. The hotkeys are let go when the form that owns t closes.
+ * repeating the action. The hotkeys are let go when the form that owns the window closes.
  */
 using System;
 using System.Collections.Generic;
@@ -14,7 +14,7 @@ namespace App.Controls2
     {
         private const uint MOD_ALT = 1, MOD_CONTROL = 2, MOD_SHIFT = 4, MOD_NOREPEAT = 0x4000;
 
-        private readonly t owner;
+        private readonly HotkeyWindow hotkeyWindow;
 
         private readonly bool noRepeat;
 
@@ -22,12 +22,12 @@ namespace App.Controls2
 
         private IntPtr window;
 
-        public HotkeyRegistry(t owner, bool noRepeat)
+        public HotkeyRegistry(HotkeyWindow hotkeyWindow, bool noRepeat)
         {
-            this.owner = owner;
+            this.hotkeyWindow = hotkeyWindow;
             this.noRepeat = noRepeat;
-            owner.HotkeyPressed += id => actions[id]();
-            owner.Owner.FormClosed += (s, e) =>
+            hotkeyWindow.HotkeyPressed += id => actions[id]();
+            hotkeyWindow.Owner.FormClosed += (s, e) =>
             {
                 for (int id = 0; id < actions.Count; id++) User32.UnregisterHotKey(window, id);
             };
@@ -37,7 +37,7 @@ namespace App.Controls2
         {
             uint mods = ((modifiers & Keys.Alt) != 0 ? MOD_ALT : 0) | ((modifiers & Keys.Control) != 0 ? MOD_CONTROL : 0)
                 | ((modifiers & Keys.Shift) != 0 ? MOD_SHIFT : 0) | (noRepeat ? MOD_NOREPEAT : 0);
-            window = owner.Handle;
+            window = hotkeyWindow.Handle;
             actions.Add(action);
             User32.RegisterHotKey(window, actions.Count - 1, mods, (uint)key);
         }

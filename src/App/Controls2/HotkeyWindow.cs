@@ -7,7 +7,7 @@ using System.Windows.Forms;
 
 namespace App.Controls2
 {
-    public class t : Form
+    public class HotkeyWindow : Form
     {
         private const int WM_HOTKEY = 0x0312;
 
