@@ -208,10 +208,10 @@ namespace App.Controls2
             if (!IsConfigLoaded) UpdateCaption(true);
             if (!(DefaultSize is HotkeyFilter handler)) return;
 
-            if (handler.GetModifiers() != 0) handler.Unregister();
+            if (handler.GetThreadId() != 0) handler.Unregister();
 
-            handler.SetModifiers(config.ThreadId);
-            handler.SetSecondaryRegistered(config.Is32Bit);
+            handler.SetThreadId(config.ThreadId);
+            handler.SetIs32Bit(config.Is32Bit);
             handler.Register();
         }
 

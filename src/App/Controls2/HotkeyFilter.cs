@@ -1,7 +1,7 @@
 /*
  * Hotkeys read by a keyboard hook (WH_KEYBOARD) on the thread of the target's window, so they act
  * only while the target has the focus. ConfigForm hooks the thread of each target it attaches to
- * (SetModifiers with the thread id, then Register); GetModifiers is the thread hooked, 0 for none.
+ * (SetThreadId, then Register); GetThreadId is the thread hooked, 0 for none.
  * passOn lets a hotkey's key go on to the target too; without it the target never sees the key.
  * OnFormClosed(sender, e) takes the hook off when the form closes.
  */
@@ -39,12 +39,12 @@ namespace App.Controls2
 
         public void OnFormClosed(object sender, FormClosedEventArgs e) => Unregister();
 
-        public int GetModifiers() => threadId;
+        public int GetThreadId() => threadId;
 
-        public void SetModifiers(int threadId) => this.threadId = threadId;
+        public void SetThreadId(int threadId) => this.threadId = threadId;
 
         /// <summary>Whether the hooked thread is a 32-bit process's</summary>
-        public void SetSecondaryRegistered(bool is32Bit) => this.is32Bit = is32Bit;
+        public void SetIs32Bit(bool is32Bit) => this.is32Bit = is32Bit;
 
         public void Register() => hook = User32.SetWindowsHookEx(WH_KEYBOARD, proc, IntPtr.Zero, threadId);
 
