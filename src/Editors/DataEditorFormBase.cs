@@ -5,7 +5,7 @@ namespace Editors
 {
     public abstract class DataEditorFormBase : LayoutBuilder
     {
-        public new NativeSession IsRunning => PrimarySizer as NativeSession;
+        public new NativeSession IsRunning => Host as NativeSession;
 
         public MarshalBuffer Options => IsRunning.Context;
 

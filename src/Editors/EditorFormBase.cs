@@ -12,7 +12,7 @@ namespace Editors
             ((ItemManager)IsRunning).SetIsEnabled(false);
         }
 
-        public new MonoRuntime IsRunning => PrimarySizer as MonoRuntime;
+        public new MonoRuntime IsRunning => Host as MonoRuntime;
 
         protected override MemoryAccessor CreateHost()
         {

@@ -25,7 +25,7 @@ namespace Mapping
             typeof(VisualBoyAdvanceHost), typeof(VisualBoyAdvanceMHost), typeof(NoGbaDebuggerHost)
         };
 
-        public RemoteMemoryWrapper<HostEmulator> IsRunning() => PrimarySizer as RemoteMemoryWrapper<HostEmulator>;
+        public RemoteMemoryWrapper<HostEmulator> IsRunning() => Host as RemoteMemoryWrapper<HostEmulator>;
 
         protected override MemoryAccessor CreateHost() => new RemoteMemoryWrapper<HostEmulator>();
 

@@ -21,9 +21,9 @@ namespace Mapping
     public abstract class LayoutBuilder : ConfigForm
     {
         /// <summary>
-        /// Returns null when the primary sizer is not an ItemManager.
+        /// Returns null when the host is not an ItemManager.
         /// </summary>
-        public ItemManager IsRunning() => PrimarySizer as ItemManager;
+        public ItemManager IsRunning() => Host as ItemManager;
         protected override MemoryAccessor CreateHost() => new ItemManager();
 
         public void AddItems(NamedItem[] o, int p = 4,

@@ -75,15 +75,15 @@ namespace Security.Tests
             var window = Open(new Gba());
             Assert.Equal("VisualBoyAdvance-M 2.1.4", window.GetTitle());
             Assert.Equal("#314 VisualBoyAdvance-M 2.1.4 p", Status(forms[0]));
-            var host = (VisualBoyAdvanceHost)((RemoteMemoryWrapper<HostEmulator>)window.PrimarySizer).Inner;
-            Assert.Equal(77, window.PrimarySizer.ReadAs<int>(host.Inner));
+            var host = (VisualBoyAdvanceHost)((RemoteMemoryWrapper<HostEmulator>)window.Host).Inner;
+            Assert.Equal(77, window.Host.ReadAs<int>(host.Inner));
 
             emulators[0].Exit();
             StartWithRam(new NoGbaDebuggerHost(null), 5);
-            window.CreateExtraMenus();
+            window.Attach();
             Assert.Equal("No$gba 2.8", window.GetTitle());
             emulators[1].Exit();
-            window.CreateExtraMenus();
+            window.Attach();
             Assert.Equal("#380", window.GetTitle());
             Assert.Equal("#314 #380 W", Status(forms[0]));
         }
@@ -96,15 +96,15 @@ namespace Security.Tests
             StartWithRam(new DeSmuMEHost(null), 9);
             var window = Open(new Nds());
             Assert.Equal("DeSmuME", window.GetTitle());
-            var host = (DeSmuMEHost)((RemoteMemoryWrapper<HostEmulator>)window.PrimarySizer).Inner;
-            Assert.Equal(9, window.PrimarySizer.ReadAs<int>(host.Inner));
+            var host = (DeSmuMEHost)((RemoteMemoryWrapper<HostEmulator>)window.Host).Inner;
+            Assert.Equal(9, window.Host.ReadAs<int>(host.Inner));
         }
 
         [Fact]
         public void E1_a_gba_window_with_no_emulator_is_not_attached_and_closes_quietly()
         {
             var window = Open(new Gba());
-            Assert.False(window.PrimarySizer.IsReadOnly());
+            Assert.False(window.Host.IsReadOnly());
             var stderr = Console.Error;
             var log = new System.IO.StringWriter();
             Console.SetError(log);
@@ -119,13 +119,13 @@ namespace Security.Tests
             Start(StringTable.GetString385(), "Dolphin").Map(0x80000000, new byte[] { 0, 0, 1, 2 });
             var window = new Gc();
             ProcessAttacher attached = null;
-            ((DolphinHost)window.PrimarySizer).ValueChanged += p => attached = p;
+            ((DolphinHost)window.Host).ValueChanged += p => attached = p;
             Open(window);
-            Assert.Same(((DolphinHost)window.PrimarySizer).GetDocument(), attached);
-            Assert.Equal(0x0102, window.PrimarySizer.ReadAs<int>((IntPtr)0x80000000));
+            Assert.Same(((DolphinHost)window.Host).GetDocument(), attached);
+            Assert.Equal(0x0102, window.Host.ReadAs<int>((IntPtr)0x80000000));
             // Reading two of three shorts leaves the third as it was.
             var shorts = new short[] { 9, 9, 0x0304 };
-            window.PrimarySizer.ReadArray((IntPtr)0x80000000, shorts, 2);
+            window.Host.ReadArray((IntPtr)0x80000000, shorts, 2);
             Assert.Equal(new short[] { 0, 0x0102, 0x0304 }, shorts);
         }
 

@@ -75,9 +75,9 @@ namespace Security.Tests
 
         Control Find(string text) => All.First(c => c.Text == text);
 
-        float[] Position() => Enumerable.Range(0, 3).Select(i => trainer.PrimarySizer.ReadAs<float>((IntPtr)(ExampleTrainer.Game + 16 + 4 * i))).ToArray();
+        float[] Position() => Enumerable.Range(0, 3).Select(i => trainer.Host.ReadAs<float>((IntPtr)(ExampleTrainer.Game + 16 + 4 * i))).ToArray();
 
-        void Select(string tab) => trainer.HostForm.SelectedTab = trainer.HostForm.TabPages.Cast<TabPage>().Single(p => p.Text == tab);
+        void Select(string tab) => trainer.Tabs.SelectedTab = trainer.Tabs.TabPages.Cast<TabPage>().Single(p => p.Text == tab);
 
         [Fact]
         public void C3_attaches_shows_and_writes_values_and_reports_the_game_gone()
@@ -91,7 +91,7 @@ namespace Security.Tests
 
             health.NumericInput.Text = "120";
             health.OnKeyDown(null, new KeyEventArgs(Keys.Enter));
-            Assert.Equal(120, trainer.PrimarySizer.ReadAs<int>((IntPtr)ExampleTrainer.Game));
+            Assert.Equal(120, trainer.Host.ReadAs<int>((IntPtr)ExampleTrainer.Game));
 
             game.Exit();
             ((Button)Find("e")).PerformClick();
@@ -128,7 +128,7 @@ namespace Security.Tests
         public void C4_the_examples_hotkey_heals_through_its_registered_hotkey()
         {
             Keyboard.Press(Keys.F1);
-            Assert.Equal(100, trainer.PrimarySizer.ReadAs<int>((IntPtr)ExampleTrainer.Game));
+            Assert.Equal(100, trainer.Host.ReadAs<int>((IntPtr)ExampleTrainer.Game));
         }
 
         [Fact]
@@ -144,7 +144,7 @@ namespace Security.Tests
         [Fact]
         public void A_button_grid_refuses_a_delegate_it_cannot_wire()
         {
-            using (trainer.SecondarySizer.Scope)
+            using (trainer.TabHost.Scope)
             using (new TabPageDialog("x", "X").Scope)
             {
                 var e = Assert.Throws<InvalidOperationException>(() => ConfigForm.AddButtons(new (string, Delegate)[] { ("f", new Func<int>(() => 1)) }));
@@ -245,7 +245,7 @@ namespace Security.Tests
 
             protected override void BuildContent() => SetupHotkeys(level);
 
-            protected override IEnumerable<Hotkey> DragEnabled() => new[] { Keys.F1, Keys.Control | Keys.F2 }.Select(k => new Hotkey(k.ToString(), k, () => Pressed.Add(k)));
+            protected override IEnumerable<Hotkey> GetHotkeys() => new[] { Keys.F1, Keys.Control | Keys.F2 }.Select(k => new Hotkey(k.ToString(), k, () => Pressed.Add(k)));
         }
 
         [Theory]

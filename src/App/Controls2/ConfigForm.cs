@@ -23,13 +23,13 @@ namespace App.Controls2
     public abstract class ConfigForm : BaseForm
     {
         private Label StatusLabel { get; set; }
-        public new TabControl HostForm { get; private set; }
+        public TabControl Tabs { get; private set; }
 
-        public new MemoryAccessor PrimarySizer { get; private set; }
+        public MemoryAccessor Host { get; private set; }
 
-        public new TabControlHost SecondarySizer { get; private set; }
+        public TabControlHost TabHost { get; private set; }
 
-        public new IHotkeyManager DefaultSize { get; private set; }
+        public IHotkeyManager HotkeyManager { get; private set; }
 
         private string title;
 
@@ -54,11 +54,11 @@ namespace App.Controls2
         private bool showButtonContainer;
 
         /// <summary>ボタンのコンテナタブを表示するかどうか</summary>
-        public new bool SettingsFileName => showButtonContainer;
+        public bool ShowButtonContainer => showButtonContainer;
 
-        public new void SetEmbedded(bool o) => showButtonContainer = o;
+        public void SetShowButtonContainer(bool o) => showButtonContainer = o;
 
-        public new LayoutContainer ShowWindow { get; private set; }
+        public LayoutContainer ButtonContainer { get; private set; }
 
         private bool IsConfigLoaded { get; set; }
 
@@ -66,8 +66,8 @@ namespace App.Controls2
 
         public ConfigForm()
         {
-            PrimarySizer = CreateHost();
-            ProcessAttacher data = CreateSettings;
+            Host = CreateHost();
+            ProcessAttacher data = Attacher;
             if (data != null)
             {
                 data.AddAttached(new DocumentHandler(OnHostAttached));
@@ -77,17 +77,17 @@ namespace App.Controls2
             base.HostForm().Shown += OnShown;
         }
 
-        public new ProcessAttacher CreateSettings
+        public ProcessAttacher Attacher
         {
             get
             {
-                if (PrimarySizer is ProcessAttacher config) return config;
-                if (PrimarySizer is IDocumentSource extended) return extended.GetDocument();
+                if (Host is ProcessAttacher config) return config;
+                if (Host is IDocumentSource extended) return extended.GetDocument();
                 return null;
             }
         }
 
-        public new bool ResetScale => CreateSettings?.IsProcessRunning ?? false;
+        public bool IsProcessRunning => Attacher?.IsProcessRunning ?? false;
 
 
         public override void Initialize()
@@ -100,7 +100,7 @@ namespace App.Controls2
             fl1.AddContainer(fl2, 0);
 
             Button Suspend = new Button() { Text = ErrorMessages.e() };
-            Suspend.Click += (s, e) => CreateExtraMenus();
+            Suspend.Click += (s, e) => Attach();
             fl2.AddControl(Suspend, 0, LabelAlignment.CenterVertical);
             StatusLabel = new Label
             {
@@ -114,51 +114,51 @@ namespace App.Controls2
             TopMost.CheckedChanged += OnTopMostChanged;
             fl2.AddControl(TopMost, 0);
 
-            HostForm = new TabControl()
+            Tabs = new TabControl()
             {
                 Width = base.HostForm().Width,
             };
-            HostForm.Selected += (s, e) => SelectCurrentPage();
+            Tabs.Selected += (s, e) => SelectCurrentPage();
 
-            if (SettingsFileName)
+            if (ShowButtonContainer)
             {
                 FlowLayout main = new FlowLayout(AppResources.Horizontal);
-                ShowWindow = new FlowLayout(AppResources.Horizontal);
-                ShowWindow.MinimumSize = Suspend.Size;
-                main.AddContainer(ShowWindow, 0);
-                main.AddControl(HostForm);
+                ButtonContainer = new FlowLayout(AppResources.Horizontal);
+                ButtonContainer.MinimumSize = Suspend.Size;
+                main.AddContainer(ButtonContainer, 0);
+                main.AddControl(Tabs);
 
                 fl1.AddContainer(main);
             }
             else
             {
-                fl1.AddControl(HostForm);
+                fl1.AddControl(Tabs);
             }
 
-            SecondarySizer = new TabControlHost(HostForm, PrimarySizer);
-            SecondarySizer.BeginScope();
+            TabHost = new TabControlHost(Tabs, Host);
+            TabHost.BeginScope();
 
             BuildContent();
 
-            SecondarySizer.EndScope();
+            TabHost.EndScope();
 
             SelectCurrentPage();
 
-            Pages = new IDisplayable[HostForm.TabCount];
-            foreach (IDisplayable tab in SecondarySizer.Children.OfType<IDisplayable>()) Pages[tab.GetTabPage().TabIndex] = tab;
+            Pages = new IDisplayable[Tabs.TabCount];
+            foreach (IDisplayable tab in TabHost.Children.OfType<IDisplayable>()) Pages[tab.GetTabPage().TabIndex] = tab;
 
             base.ResetScale();
             base.HostForm().ResumeLayout(false);
         }
 
-        protected virtual void OnShown(object sender, EventArgs o) => CreateExtraMenus();
+        protected virtual void OnShown(object sender, EventArgs o) => Attach();
 
         protected override void OnFormClosed(object sender, FormClosedEventArgs o)
         {
             base.OnFormClosed(sender, o);
-            if (PrimarySizer != null) {
+            if (Host != null) {
                 try {
-                    PrimarySizer.Reset();
+                    Host.Reset();
                 } catch (Exception e) {
                     ConsoleLog.Error(e);
                 }
@@ -176,13 +176,13 @@ namespace App.Controls2
 
         protected virtual bool ValidateSettings()
         {
-            if(PrimarySizer?.IsReadOnly() ?? false) return true;
-            return CreateSettings?.Attach(GetTitle(), GetSubtitle()) ?? false;
+            if(Host?.IsReadOnly() ?? false) return true;
+            return Attacher?.Attach(GetTitle(), GetSubtitle()) ?? false;
         }
 
-        public new void CreateExtraMenus()
+        public void Attach()
         {
-            ProcessAttacher config = CreateSettings;
+            ProcessAttacher config = Attacher;
             if (config != null && config.IsProcessRunning)
             {
                 OnHostReady(config);
@@ -199,14 +199,14 @@ namespace App.Controls2
 
         protected bool IsAvailable()
         {
-            ProcessAttacher config = CreateSettings;
+            ProcessAttacher config = Attacher;
             return config.AttachToFoundWindow(GetTitle(), GetSubtitle());
         }
 
         protected virtual void OnHostAttached(ProcessAttacher config)
         {
             if (!IsConfigLoaded) UpdateCaption(true);
-            if (!(DefaultSize is HotkeyFilter handler)) return;
+            if (!(HotkeyManager is HotkeyFilter handler)) return;
 
             if (handler.GetThreadId() != 0) handler.Unregister();
 
@@ -219,20 +219,20 @@ namespace App.Controls2
         {
         }
 
-        public bool IsDirty() => CreateSettings.EnsureRunning();
+        public bool IsDirty() => Attacher.EnsureRunning();
 
         public IDisplayable[] Pages { get; private set; }
 
-        public IDisplayable CurrentPage => Pages[HostForm.SelectedIndex];
+        public IDisplayable CurrentPage => Pages[Tabs.SelectedIndex];
 
         public void ApplyCurrentPage(object sender, EventArgs o) => CurrentPage.TryApply();
 
-        protected new virtual IEnumerable<Hotkey> DragEnabled() => Array.Empty<Hotkey>();
+        protected virtual IEnumerable<Hotkey> GetHotkeys() => Array.Empty<Hotkey>();
 
         /// <param name="level"><see cref="IHotkeyManager"/>の生成タイプを指定する</param>
         protected void SetupHotkeys(Level level = Level.Medium)
         {
-            IEnumerable<Hotkey> enumerable = DragEnabled();
+            IEnumerable<Hotkey> enumerable = GetHotkeys();
             if (enumerable == null) return;
 
             Entries = enumerable.ToArray();
@@ -242,28 +242,28 @@ namespace App.Controls2
                 case Level.Medium:
                 {
                     HotkeyWindow window = new HotkeyWindow { Owner = base.HostForm() };
-                    DefaultSize = new HotkeyRegistry(window, true);
+                    HotkeyManager = new HotkeyRegistry(window, true);
                     break;
                 }
                 case Level.High:
                 {
                     HotkeyFilter handler = new HotkeyFilter(true);
                     base.HostForm().FormClosed += handler.OnFormClosed;
-                    DefaultSize = handler;
+                    HotkeyManager = handler;
                     break;
                 }
                 case Level.Critical:
                 {
                     HotkeyFilter handler = new HotkeyFilter(false);
                     base.HostForm().FormClosed += handler.OnFormClosed;
-                    DefaultSize = handler;
+                    HotkeyManager = handler;
                     break;
                 }
                 case Level.Maximum:
                 {
                     LowLevelKeyboardHook hook = new LowLevelKeyboardHook();
                     base.HostForm().FormClosed += hook.OnFormClosed;
-                    DefaultSize = hook;
+                    HotkeyManager = hook;
                     hook.Register();
                     break;
                 }
@@ -275,11 +275,11 @@ namespace App.Controls2
 
         private void RegisterEntries()
         {
-            if (DefaultSize is null) return;
+            if (HotkeyManager is null) return;
 
             foreach (Hotkey entry in Entries)
             {
-                if (entry.GetKeyCode() != default) DefaultSize.AddHotkey(entry.GetModifiers(), entry.GetKeyCode(), entry.GetAction());
+                if (entry.GetKeyCode() != default) HotkeyManager.AddHotkey(entry.GetModifiers(), entry.GetKeyCode(), entry.GetAction());
             }
         }
 
@@ -293,7 +293,7 @@ namespace App.Controls2
 
         private void SelectCurrentPage()
         {
-            SelectPage(this.HostForm.SelectedTab);
+            SelectPage(this.Tabs.SelectedTab);
         }
 
         protected void SelectPage(TabPage tab)
