@@ -1,5 +1,5 @@
 /*
- * Detects the running emulator. ValidateSettings builds each supported emulator type in turn from
+ * Detects the running emulator. TryAttach builds each supported emulator type in turn from
  * the host's current inner object and keeps the first one whose IsReadOnly is true, titling the
  * window with its name. Each rejected candidate is cleared from the host again. If none qualifies,
  * a fallback title is set and validation fails.
@@ -35,7 +35,7 @@ namespace Mapping
         public override void ApplyWindowTitle(string o)
             => base.ApplyWindowTitle(StringTable.GetString379() + o);
 
-        protected override bool ValidateSettings()
+        protected override bool TryAttach()
         {
             var f = IsRunning();
             // The argument array is built once from the original inner object, so every candidate

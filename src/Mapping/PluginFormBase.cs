@@ -17,7 +17,7 @@ namespace Mapping
 
         private static readonly Type[] hostTypes = { typeof(DeSmuMEHost) };
         
-        protected override bool ValidateSettings()
+        protected override bool TryAttach()
         {
             RemoteMemoryWrapper<HostEmulator> host = IsRunning;
             object[] args = { host.Inner };

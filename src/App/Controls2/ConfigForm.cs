@@ -60,7 +60,7 @@ namespace App.Controls2
 
         public LayoutContainer ButtonContainer { get; private set; }
 
-        private bool IsConfigLoaded { get; set; }
+        private bool IsAttached { get; set; }
 
         protected abstract void BuildContent();
 
@@ -71,7 +71,7 @@ namespace App.Controls2
             if (data != null)
             {
                 data.AddAttached(new DocumentHandler(OnHostAttached));
-                data.AddDetaching(new DocumentHandler(OnHostReady));
+                data.AddDetaching(new DocumentHandler(OnHostDetaching));
             }
 
             base.HostForm().Shown += OnShown;
@@ -174,7 +174,7 @@ namespace App.Controls2
             base.HostForm().Text = string.Format(StringTable.GetString313(), name, v?.Major, v?.Minor, v?.Build);
         }
 
-        protected virtual bool ValidateSettings()
+        protected virtual bool TryAttach()
         {
             if(Host?.IsReadOnly() ?? false) return true;
             return Attacher?.Attach(GetTitle(), GetSubtitle()) ?? false;
@@ -185,19 +185,19 @@ namespace App.Controls2
             ProcessAttacher config = Attacher;
             if (config != null && config.IsProcessRunning)
             {
-                OnHostReady(config);
+                OnHostDetaching(config);
             }
 
-            UpdateCaption(ValidateSettings());
+            UpdateCaption(TryAttach());
         }
 
         protected void UpdateCaption(bool readable)
         {
-            IsConfigLoaded = readable;
-            StatusLabel.Text = string.Format(StringTable.GetString314(), GetSubtitle() ?? GetTitle(), IsConfigLoaded ? ErrorMessages.p() : ErrorMessages.W());
+            IsAttached = readable;
+            StatusLabel.Text = string.Format(StringTable.GetString314(), GetSubtitle() ?? GetTitle(), IsAttached ? ErrorMessages.p() : ErrorMessages.W());
         }
 
-        protected bool IsAvailable()
+        protected bool AttachToFoundWindow()
         {
             ProcessAttacher config = Attacher;
             return config.AttachToFoundWindow(GetTitle(), GetSubtitle());
@@ -205,7 +205,7 @@ namespace App.Controls2
 
         protected virtual void OnHostAttached(ProcessAttacher config)
         {
-            if (!IsConfigLoaded) UpdateCaption(true);
+            if (!IsAttached) UpdateCaption(true);
             if (!(HotkeyManager is HotkeyFilter handler)) return;
 
             if (handler.GetThreadId() != 0) handler.Unregister();
@@ -215,11 +215,11 @@ namespace App.Controls2
             handler.Register();
         }
 
-        protected virtual void OnHostReady(ProcessAttacher config)
+        protected virtual void OnHostDetaching(ProcessAttacher config)
         {
         }
 
-        public bool IsDirty() => Attacher.EnsureRunning();
+        public bool EnsureRunning() => Attacher.EnsureRunning();
 
         public IDisplayable[] Pages { get; private set; }
 
@@ -303,7 +303,7 @@ namespace App.Controls2
                 if (tag is PageAction option)
                 {
                     // アクションを実行する前に依存先を処理したいので
-                    handleTabPage(option);
+                    RunPageAction(option);
                 }
             }
 
@@ -330,11 +330,11 @@ namespace App.Controls2
             return r;
         }
 
-        private void handleTabPage(PageAction tPage)
+        private void RunPageAction(PageAction tPage)
         {
             // 依存先を先に呼んでおく
             // 依存先がnullか構築済み(Tagが消えている)の時なんもしない
-            if (tPage.Dependency != null && tPage.Dependency.GetPage().GetTabPage().Tag != null) handleTabPage(tPage.Dependency);
+            if (tPage.Dependency != null && tPage.Dependency.GetPage().GetTabPage().Tag != null) RunPageAction(tPage.Dependency);
 
             IDisplayable handler = tPage.GetPage();
             handler.BeginScope();
@@ -369,7 +369,7 @@ namespace App.Controls2
 
         #region 便利系
 
-        public void Refresh()
+        public void SaveSettings()
         {
             base.SettingsBinding?.Save();
         }
@@ -430,7 +430,7 @@ namespace App.Controls2
             container.AddControl(grid);
             FlowLayout flow = new FlowLayout(AppResources.Horizontal);
             container.AddContainer(flow, 0);
-            WinFormsExtensions.CreateButton(flow, ErrorMessages.I(), WinFormsExtensions.ToCheckedEventHandler(new Action(Refresh)), 0, StringTable.GetString12(), false);
+            WinFormsExtensions.CreateButton(flow, ErrorMessages.I(), WinFormsExtensions.ToCheckedEventHandler(new Action(SaveSettings)), 0, StringTable.GetString12(), false);
         }
 
         protected void ShowSummary()
@@ -498,7 +498,7 @@ namespace App.Controls2
         {
             private ConfigForm owner;
 
-            public new ConfigForm IsDisposed => owner;
+            public ConfigForm Owner => owner;
 
             public void SetOwner(ConfigForm o)
             {
@@ -508,12 +508,12 @@ namespace App.Controls2
             public BusyScope(ConfigForm pane)
             {
                 SetOwner(pane);
-                IsDisposed.SetBusy(true);
+                Owner.SetBusy(true);
             }
 
             protected override void ReleaseResources(bool disposing)
             {
-                IsDisposed.SetBusy(false);
+                Owner.SetBusy(false);
             }
         }
 
