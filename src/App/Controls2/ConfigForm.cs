@@ -35,19 +35,19 @@ namespace App.Controls2
 
         public string GetTitle() => title;
 
-        protected void SetTitle(string o) => title = o;
+        protected void SetTitle(string value) => title = value;
 
         private string subtitle;
 
         public string GetSubtitle() => subtitle;
 
-        protected void SetSubtitle(string o) => subtitle = o;
+        protected void SetSubtitle(string value) => subtitle = value;
 
         private bool busy;
 
         public bool GetBusy() => busy;
 
-        protected new void SetBusy(bool o) => busy = o;
+        protected new void SetBusy(bool value) => busy = value;
 
         public Hotkey[] Entries { get; protected set; }
 
@@ -56,7 +56,7 @@ namespace App.Controls2
         /// <summary>ボタンのコンテナタブを表示するかどうか</summary>
         public bool ShowButtonContainer => showButtonContainer;
 
-        public void SetShowButtonContainer(bool o) => showButtonContainer = o;
+        public void SetShowButtonContainer(bool value) => showButtonContainer = value;
 
         public LayoutContainer ButtonContainer { get; private set; }
 
@@ -67,11 +67,11 @@ namespace App.Controls2
         public ConfigForm()
         {
             Host = CreateHost();
-            ProcessAttacher data = Attacher;
-            if (data != null)
+            ProcessAttacher attacher = Attacher;
+            if (attacher != null)
             {
-                data.AddAttached(new DocumentHandler(OnHostAttached));
-                data.AddDetaching(new DocumentHandler(OnHostDetaching));
+                attacher.AddAttached(new DocumentHandler(OnHostAttached));
+                attacher.AddDetaching(new DocumentHandler(OnHostDetaching));
             }
 
             base.HostForm().Shown += OnShown;
@@ -81,8 +81,8 @@ namespace App.Controls2
         {
             get
             {
-                if (Host is ProcessAttacher config) return config;
-                if (Host is IDocumentSource extended) return extended.GetDocument();
+                if (Host is ProcessAttacher attacher) return attacher;
+                if (Host is IDocumentSource source) return source.GetDocument();
                 return null;
             }
         }
@@ -95,24 +95,24 @@ namespace App.Controls2
             base.Initialize();
             base.HostForm().SuspendLayout();
 
-            FlowLayout fl1 = base.PrimarySizer();
-            FlowLayout fl2 = new FlowLayout(AppResources.Horizontal);
-            fl1.AddContainer(fl2, 0);
+            FlowLayout layout = base.PrimarySizer();
+            FlowLayout topRow = new FlowLayout(AppResources.Horizontal);
+            layout.AddContainer(topRow, 0);
 
-            Button Suspend = new Button() { Text = ErrorMessages.e() };
-            Suspend.Click += (s, e) => Attach();
-            fl2.AddControl(Suspend, 0, LabelAlignment.CenterVertical);
+            Button attachButton = new Button() { Text = ErrorMessages.e() };
+            attachButton.Click += (s, e) => Attach();
+            topRow.AddControl(attachButton, 0, LabelAlignment.CenterVertical);
             StatusLabel = new Label
             {
                 TextAlign = ContentAlignment.MiddleLeft,
                 AutoEllipsis = true,
                 UseCompatibleTextRendering = true
             };
-            fl2.AddControl(StatusLabel);
+            topRow.AddControl(StatusLabel);
 
-            CheckBox TopMost = new CheckBox { Text = ErrorMessages.ad(), TextAlign = ContentAlignment.MiddleCenter };
-            TopMost.CheckedChanged += OnTopMostChanged;
-            fl2.AddControl(TopMost, 0);
+            CheckBox topMost = new CheckBox { Text = ErrorMessages.ad(), TextAlign = ContentAlignment.MiddleCenter };
+            topMost.CheckedChanged += OnTopMostChanged;
+            topRow.AddControl(topMost, 0);
 
             Tabs = new TabControl()
             {
@@ -124,15 +124,15 @@ namespace App.Controls2
             {
                 FlowLayout main = new FlowLayout(AppResources.Horizontal);
                 ButtonContainer = new FlowLayout(AppResources.Horizontal);
-                ButtonContainer.MinimumSize = Suspend.Size;
+                ButtonContainer.MinimumSize = attachButton.Size;
                 main.AddContainer(ButtonContainer, 0);
                 main.AddControl(Tabs);
 
-                fl1.AddContainer(main);
+                layout.AddContainer(main);
             }
             else
             {
-                fl1.AddControl(Tabs);
+                layout.AddControl(Tabs);
             }
 
             TabHost = new TabControlHost(Tabs, Host);
@@ -151,11 +151,11 @@ namespace App.Controls2
             base.HostForm().ResumeLayout(false);
         }
 
-        protected virtual void OnShown(object sender, EventArgs o) => Attach();
+        protected virtual void OnShown(object sender, EventArgs e) => Attach();
 
-        protected override void OnFormClosed(object sender, FormClosedEventArgs o)
+        protected override void OnFormClosed(object sender, FormClosedEventArgs args)
         {
-            base.OnFormClosed(sender, o);
+            base.OnFormClosed(sender, args);
             if (Host != null) {
                 try {
                     Host.Reset();
@@ -182,40 +182,40 @@ namespace App.Controls2
 
         public void Attach()
         {
-            ProcessAttacher config = Attacher;
-            if (config != null && config.IsProcessRunning)
+            ProcessAttacher attacher = Attacher;
+            if (attacher != null && attacher.IsProcessRunning)
             {
-                OnHostDetaching(config);
+                OnHostDetaching(attacher);
             }
 
             UpdateCaption(TryAttach());
         }
 
-        protected void UpdateCaption(bool readable)
+        protected void UpdateCaption(bool attached)
         {
-            IsAttached = readable;
+            IsAttached = attached;
             StatusLabel.Text = string.Format(StringTable.GetString314(), GetSubtitle() ?? GetTitle(), IsAttached ? ErrorMessages.p() : ErrorMessages.W());
         }
 
         protected bool AttachToFoundWindow()
         {
-            ProcessAttacher config = Attacher;
-            return config.AttachToFoundWindow(GetTitle(), GetSubtitle());
+            ProcessAttacher attacher = Attacher;
+            return attacher.AttachToFoundWindow(GetTitle(), GetSubtitle());
         }
 
-        protected virtual void OnHostAttached(ProcessAttacher config)
+        protected virtual void OnHostAttached(ProcessAttacher attacher)
         {
             if (!IsAttached) UpdateCaption(true);
-            if (!(HotkeyManager is HotkeyFilter handler)) return;
+            if (!(HotkeyManager is HotkeyFilter filter)) return;
 
-            if (handler.GetThreadId() != 0) handler.Unregister();
+            if (filter.GetThreadId() != 0) filter.Unregister();
 
-            handler.SetThreadId(config.ThreadId);
-            handler.SetIs32Bit(config.Is32Bit);
-            handler.Register();
+            filter.SetThreadId(attacher.ThreadId);
+            filter.SetIs32Bit(attacher.Is32Bit);
+            filter.Register();
         }
 
-        protected virtual void OnHostDetaching(ProcessAttacher config)
+        protected virtual void OnHostDetaching(ProcessAttacher attacher)
         {
         }
 
@@ -225,17 +225,17 @@ namespace App.Controls2
 
         public IDisplayable CurrentPage => Pages[Tabs.SelectedIndex];
 
-        public void ApplyCurrentPage(object sender, EventArgs o) => CurrentPage.TryApply();
+        public void ApplyCurrentPage(object sender, EventArgs e) => CurrentPage.TryApply();
 
         protected virtual IEnumerable<Hotkey> GetHotkeys() => Array.Empty<Hotkey>();
 
         /// <param name="level"><see cref="IHotkeyManager"/>の生成タイプを指定する</param>
         protected void SetupHotkeys(Level level = Level.Medium)
         {
-            IEnumerable<Hotkey> enumerable = GetHotkeys();
-            if (enumerable == null) return;
+            IEnumerable<Hotkey> hotkeys = GetHotkeys();
+            if (hotkeys == null) return;
 
-            Entries = enumerable.ToArray();
+            Entries = hotkeys.ToArray();
 
             switch (level)
             {
@@ -247,16 +247,16 @@ namespace App.Controls2
                 }
                 case Level.High:
                 {
-                    HotkeyFilter handler = new HotkeyFilter(true);
-                    base.HostForm().FormClosed += handler.OnFormClosed;
-                    HotkeyManager = handler;
+                    HotkeyFilter filter = new HotkeyFilter(true);
+                    base.HostForm().FormClosed += filter.OnFormClosed;
+                    HotkeyManager = filter;
                     break;
                 }
                 case Level.Critical:
                 {
-                    HotkeyFilter handler = new HotkeyFilter(false);
-                    base.HostForm().FormClosed += handler.OnFormClosed;
-                    HotkeyManager = handler;
+                    HotkeyFilter filter = new HotkeyFilter(false);
+                    base.HostForm().FormClosed += filter.OnFormClosed;
+                    HotkeyManager = filter;
                     break;
                 }
                 case Level.Maximum:
@@ -284,7 +284,7 @@ namespace App.Controls2
         }
 
         /// <summary>自分自身が最前面かどうかを切り替える</summary>
-        private void OnTopMostChanged(object sender, EventArgs o)
+        private void OnTopMostChanged(object sender, EventArgs e)
         {
             (base.IsRunning() ? base.HostForm().ParentForm : base.HostForm()).TopMost = (sender as CheckBox).Checked;
         }
@@ -300,10 +300,10 @@ namespace App.Controls2
         {
             if (tab?.Tag is { } tag)
             {
-                if (tag is PageAction option)
+                if (tag is PageAction pageAction)
                 {
                     // アクションを実行する前に依存先を処理したいので
-                    RunPageAction(option);
+                    RunPageAction(pageAction);
                 }
             }
 
@@ -311,7 +311,7 @@ namespace App.Controls2
         }
 
         /// <summary><see cref="IDisplayable"/>が切り換わった時のイベント</summary>
-        protected virtual void OnPageSelected(IDisplayable handler)
+        protected virtual void OnPageSelected(IDisplayable page)
         {
         }
 
@@ -325,35 +325,35 @@ namespace App.Controls2
         protected static PageAction CreateAction(IDisplayable target, Action action, PageAction depend = null)
         {
             target.Reset();
-            PageAction r = new PageAction(target, action, depend);
-            target.GetTabPage().Tag = r;
-            return r;
+            PageAction pageAction = new PageAction(target, action, depend);
+            target.GetTabPage().Tag = pageAction;
+            return pageAction;
         }
 
-        private void RunPageAction(PageAction tPage)
+        private void RunPageAction(PageAction pageAction)
         {
             // 依存先を先に呼んでおく
             // 依存先がnullか構築済み(Tagが消えている)の時なんもしない
-            if (tPage.Dependency != null && tPage.Dependency.GetPage().GetTabPage().Tag != null) RunPageAction(tPage.Dependency);
+            if (pageAction.Dependency != null && pageAction.Dependency.GetPage().GetTabPage().Tag != null) RunPageAction(pageAction.Dependency);
 
-            IDisplayable handler = tPage.GetPage();
-            handler.BeginScope();
+            IDisplayable page = pageAction.GetPage();
+            page.BeginScope();
 
             try
             {
-                Control.ControlCollection children = handler.GetTabPage().Controls;
+                Control.ControlCollection children = page.GetTabPage().Controls;
 
                 // scrollableかつ要素数１（Controlがアタッチされたフレームである）であれば中身を操作する
                 if (children.Count == 1 && children[0] is PagePanel) children = children[0].Controls;
 
-                HashSet<object> init = new HashSet<object>();
-                foreach (object control in children) init.Add(control);
+                HashSet<object> existing = new HashSet<object>();
+                foreach (object control in children) existing.Add(control);
 
-                tPage.GetCallback().Invoke();
+                pageAction.GetCallback().Invoke();
 
                 foreach (object c in children)
                 {
-                    if (!init.Contains(c)) WinFormsExtensions.ScaleControl((Control)c);
+                    if (!existing.Contains(c)) WinFormsExtensions.ScaleControl((Control)c);
                 }
             }
             catch (Exception e)
@@ -361,8 +361,8 @@ namespace App.Controls2
                 ConsoleLog.Error(e);
             }
 
-            handler.GetTabPage().Tag = null;
-            handler.EndScope();
+            page.GetTabPage().Tag = null;
+            page.EndScope();
         }
 
         #endregion
@@ -500,9 +500,9 @@ namespace App.Controls2
 
             public ConfigForm Owner => owner;
 
-            public void SetOwner(ConfigForm o)
+            public void SetOwner(ConfigForm owner)
             {
-                owner = o;
+                this.owner = owner;
             }
 
             public BusyScope(ConfigForm pane)
