@@ -477,12 +477,12 @@ namespace App.Controls2
         /// <summary>
         /// 容器としての<see cref="TabPageDialog"/>
         /// </summary>
-        public static TabPageDialog ActiveEditor => ControlBase.CurrentHost() as TabPageDialog;
+        public static TabPageDialog ActiveTabPageDialog => ControlBase.CurrentHost() as TabPageDialog;
 
         /// <summary>
         /// 容器としての<see cref="TabHostControl"/>
         /// </summary>
-        public static TabHostControl ActiveDialog => ControlBase.CurrentHost() as TabHostControl;
+        public static TabHostControl ActiveTabHost => ControlBase.CurrentHost() as TabHostControl;
 
         #endregion
 
