@@ -199,8 +199,7 @@ namespace App.Controls2
 
         protected bool AttachToFoundWindow()
         {
-            ProcessAttacher attacher = Attacher;
-            return attacher.AttachToFoundWindow(GetTitle(), GetSubtitle());
+            return Attacher.AttachToFoundWindow(GetTitle(), GetSubtitle());
         }
 
         protected virtual void OnHostAttached(ProcessAttacher attacher)
