@@ -1,6 +1,6 @@
 /*
  * Base for filter fields that pair a caption with one control and a PropertyFilter; subclasses
- * render the control and, in Reset, copy its value into the filter that Advance hands out.
+ * render the control and, in UpdateFilter, copy its value into the filter that GetFilter hands out.
  */
 using System.ComponentModel;
 using System.Drawing;
@@ -11,11 +11,11 @@ using App.Controls2;
 
 namespace Mapping;
 
-public abstract class LabeledField : IStateMachine
+public abstract class LabeledField : IFilterField
 {
     private PropertyFilter item;
-    public abstract void Apply(LayoutContainer p0);
-    public abstract void Reset();
+    public abstract void Render(LayoutContainer p0);
+    public abstract void UpdateFilter();
 
     public LabeledField(PropertyFilter f, string label)
     {
@@ -33,7 +33,7 @@ public abstract class LabeledField : IStateMachine
 
     public string? Label { get; set; }
 
-    public FilterRule Advance() => GetDescriptor();
+    public FilterRule GetFilter() => GetDescriptor();
 
     public void RenderLabel(LayoutContainer f)
         => f.AddControl(new Label

@@ -169,14 +169,14 @@ namespace Security.Tests
             var list = new FilterableBindingList<Row>(Rows());
             var text = new TextField(typeof(Row), "Name");
             var kind = new ChoiceField(typeof(Row), "Kind", new[] { "(any)", "a", "b" });
-            var fields = new IStateMachine[] { text, kind };
+            var fields = new IFilterField[] { text, kind };
             var page = new PagePanel(AppResources.Vertical);
             var grid = new DataGridView { DataSource = list };
             page.GetPage().AddControl(grid, 1);
             using var form = new Form();
             form.Controls.Add(page);
             form.Show();
-            fields.RenderWithEnterKey(page.GetPage(), (s, e) => { fields.InitializeAll(); list.Filters = fields.ToValueArray(); });
+            fields.RenderWithEnterKey(page.GetPage(), (s, e) => { fields.UpdateFilters(); list.Filters = fields.GetFilters(); });
 
             text.GetDescriptor().Text = "herb";
             Press(text.GetDescriptor(), Keys.Return);
@@ -206,15 +206,15 @@ namespace Security.Tests
             using var form = new Form();
             form.Controls.Add(page);
             form.Show();
-            kind.Apply(page.GetPage());
-            var fields = new IStateMachine[] { kind };
+            kind.Render(page.GetPage());
+            var fields = new IFilterField[] { kind };
             kind.GetDescriptor().SelectedIndex = 1;
-            fields.InitializeAll();
-            list.Filters = fields.ToValueArray();
+            fields.UpdateFilters();
+            list.Filters = fields.GetFilters();
             Assert.Equal(new[] { "herb" }, Names(list));
             kind.GetDescriptor().SelectedIndex = 0;
-            fields.InitializeAll();
-            list.Filters = fields.ToValueArray();
+            fields.UpdateFilters();
+            list.Filters = fields.GetFilters();
             Assert.Equal(3, list.Count);
             Assert.False(list.IsFiltered());
         }

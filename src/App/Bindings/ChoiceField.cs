@@ -1,5 +1,5 @@
 /*
- * Drop-down filter field. The combo box lists the given values, and Reset copies the selection
+ * Drop-down filter field. The combo box lists the given values, and UpdateFilter copies the selection
  * into a PropertyFilter that starts in the Initial stage with emptyValue.
  */
 using System;
@@ -31,13 +31,13 @@ public class ChoiceField : LabeledField
         
     public new ComboBox GetDescriptor() => comboBox;
 
-    public override void Apply(LayoutContainer f)
+    public override void Render(LayoutContainer f)
     {
         RenderLabel(f);
         f.AddControl(GetDescriptor());
     }
 
-    public override void Reset()
+    public override void UpdateFilter()
     {
         // Choosing the first entry sets the inverted flag to true and any other entry sets it to
         // false; the selected value is stored in both cases.

@@ -23,7 +23,7 @@ public class TextField : LabeledField
 
     public new TextBox GetDescriptor() => textBox;
 
-    public override void Apply(LayoutContainer f)
+    public override void Render(LayoutContainer f)
     {
         RenderLabel(f);
         f.AddControl(GetDescriptor());
@@ -33,5 +33,5 @@ public class TextField : LabeledField
     /// base.GetDescriptor is the PropertyFilter and GetDescriptor is the text box; an empty box
     /// still writes an empty string into the filter.
     /// </summary>
-    public override void Reset() => base.GetDescriptor().SetValue(GetDescriptor().Text);
+    public override void UpdateFilter() => base.GetDescriptor().SetValue(GetDescriptor().Text);
 }

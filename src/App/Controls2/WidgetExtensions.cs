@@ -1,7 +1,7 @@
 /*
  * Helpers over a set of filter fields. They render the fields into a panel, copy each control's
- * current value into its filter with InitializeAll, and collect the filters with ToValueArray.
- * Calling InitializeAll before ToValueArray gives filters that match what is on screen.
+ * current value into its filter with UpdateFilters, and collect the filters with GetFilters.
+ * Calling UpdateFilters before GetFilters gives filters that match what is on screen.
  */
 using System;
 using System.Collections.Generic;
@@ -14,13 +14,13 @@ namespace App.Controls2;
 
 public static class WidgetExtensions
 {
-    public static FilterRule[] ToValueArray(this IEnumerable<IStateMachine> items) 
-        => items.Select(item => item.Advance()).ToArray();
-    public static void RenderWithEnterKey(this IEnumerable<IStateMachine> items, LayoutContainer panel, EventHandler onFilter = null) 
+    public static FilterRule[] GetFilters(this IEnumerable<IFilterField> items) 
+        => items.Select(item => item.GetFilter()).ToArray();
+    public static void RenderWithEnterKey(this IEnumerable<IFilterField> items, LayoutContainer panel, EventHandler onFilter = null) 
     {
-        foreach (IStateMachine item in items)
+        foreach (IFilterField item in items)
         {
-            item.Apply(panel);
+            item.Render(panel);
             if (onFilter != null)
                 if (item is TextField textField)
                     textField.GetDescriptor().KeyDown += (object sender, KeyEventArgs e) =>
@@ -35,11 +35,11 @@ public static class WidgetExtensions
         }
     }
 
-        public static void InitializeAll(this IEnumerable<IStateMachine> items)
+        public static void UpdateFilters(this IEnumerable<IFilterField> items)
         {
-            foreach (IStateMachine item in items)
+            foreach (IFilterField item in items)
             {
-                item.Reset();
+                item.UpdateFilter();
             }
         }
 }
