@@ -10,22 +10,22 @@ using System.ComponentModel;
 
 namespace App.Controls2
 {
-    public class ck<T0> : BindingList<T0>
+    public class SortableBindingList<T> : BindingList<T>
     {
-        private readonly Action<IList<T0>, Comparison<T0>> sortAction;
+        private readonly Action<IList<T>, Comparison<T>> sortAction;
         private bool isSorted;
         private PropertyDescriptor sortProperty;
         private ListSortDirection sortDirection;
 
-        public ck() : base(new List<T0>())
+        public SortableBindingList() : base(new List<T>())
         {
         }
 
-        public ck(IList<T0> list) : base(new List<T0>(list))
+        public SortableBindingList(IList<T> list) : base(new List<T>(list))
         {
         }
 
-        public ck(IList<T0> list, Action<IList<T0>, Comparison<T0>> sortAction) : this(list)
+        public SortableBindingList(IList<T> list, Action<IList<T>, Comparison<T>> sortAction) : this(list)
         {
             this.sortAction = sortAction;
         }
@@ -41,11 +41,11 @@ namespace App.Controls2
         protected override void ApplySortCore(PropertyDescriptor prop, ListSortDirection direction)
         {
             int sign = direction == ListSortDirection.Descending ? -1 : 1;
-            Comparison<T0> comparison = (a, b) => sign * Comparer.Default.Compare(prop.GetValue(a), prop.GetValue(b));
+            Comparison<T> comparison = (a, b) => sign * Comparer.Default.Compare(prop.GetValue(a), prop.GetValue(b));
             if (sortAction != null)
                 sortAction(Items, comparison);
             else
-                ((List<T0>)Items).Sort(comparison);
+                ((List<T>)Items).Sort(comparison);
             isSorted = true;
             sortProperty = prop;
             sortDirection = direction;

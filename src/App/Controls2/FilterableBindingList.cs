@@ -13,34 +13,34 @@ using System.Linq;
 
 namespace App.Controls2
 {
-    public class FilterableBindingList<T0> : ck<T0>
+    public class FilterableBindingList<T> : SortableBindingList<T>
     {
-        private readonly List<T0> sourceItems;
+        private readonly List<T> sourceItems;
         private IList<FilterRule> filters;
 
         public FilterableBindingList() : base()
         {
-            sourceItems = new List<T0>();
+            sourceItems = new List<T>();
         }
 
-        public FilterableBindingList(IList<T0> list) : base(list)
+        public FilterableBindingList(IList<T> list) : base(list)
         {
             // The source copies the rows held after base construction, so it starts equal to the
             // visible list.
-            sourceItems = new List<T0>(Items);
+            sourceItems = new List<T>(Items);
         }
 
-        public FilterableBindingList(T0[] list) : base(list)
+        public FilterableBindingList(T[] list) : base(list)
         {
-            sourceItems = new List<T0>(Items);
+            sourceItems = new List<T>(Items);
         }
 
-        public FilterableBindingList(IList<T0> list, Action<IList<T0>, Comparison<T0>> sortAction) : base(list, sortAction)
+        public FilterableBindingList(IList<T> list, Action<IList<T>, Comparison<T>> sortAction) : base(list, sortAction)
         {
-            sourceItems = new List<T0>(Items);
+            sourceItems = new List<T>(Items);
         }
 
-        public List<T0> GetSourceItems()
+        public List<T> GetSourceItems()
         {
             return sourceItems;
         }
@@ -77,7 +77,7 @@ namespace App.Controls2
             filters = rules;
         }
 
-        public void ReloadSource(IEnumerable<T0> items)
+        public void ReloadSource(IEnumerable<T> items)
         {
             GetSourceItems().Clear();
             GetSourceItems().AddRange(items);
@@ -156,7 +156,7 @@ namespace App.Controls2
             RaiseListChangedEvents = false;
 
             ClearItems();
-            foreach (T0 item in GetSourceItems())
+            foreach (T item in GetSourceItems())
             {
                 bool result = true;
                 if (filters != null)
