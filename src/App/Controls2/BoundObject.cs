@@ -30,46 +30,46 @@ public class BoundObject : IDisposable
     /// The change handler moves from the replaced instance to the new one, so edits to whichever
     /// instance is bound set the dirty flag.
     /// </summary>
-    private void SetBoundObject(object f)
+    private void SetBoundObject(object value)
     {
         if (_boundObject is INotifyPropertyChanged replaced)
             replaced.PropertyChanged -= OnPropertyChanged;
-        _boundObject = f;
-        if (f is INotifyPropertyChanged observable)
+        _boundObject = value;
+        if (value is INotifyPropertyChanged observable)
             observable.PropertyChanged += OnPropertyChanged;
     }
 
     public string GetFileName() => _fileName;
-    public void SetFileName(string f) => _fileName = f;
+    public void SetFileName(string value) => _fileName = value;
 
     public bool GetIsDirty() => _isDirty;
-    public void SetIsDirty(bool f) => _isDirty = f;
-    protected void Initialize(string f)
+    public void SetIsDirty(bool value) => _isDirty = value;
+    protected void Initialize(string fileName)
     {
-        SetFileName(f);
+        SetFileName(fileName);
         // A loaded file replaces any instance that was passed in; if nothing was passed or loaded,
         // the type's parameterless constructor makes one.
-        if (f != null)
+        if (fileName != null)
             Load(null, false);
 
         if (GetBoundObject() == null)
             SetBoundObject(Activator.CreateInstance(ValueType));
     }
 
-    private void OnPropertyChanged(object sender, PropertyChangedEventArgs f) => SetIsDirty(true);
+    private void OnPropertyChanged(object sender, PropertyChangedEventArgs e) => SetIsDirty(true);
 
-    public BoundObject(INotifyPropertyChanged f, string file = null)
+    public BoundObject(INotifyPropertyChanged value, string file = null)
     {
-        SetBoundObject(f);
-        ValueType = f.GetType();
+        SetBoundObject(value);
+        ValueType = value.GetType();
         Initialize(file);
     }
-    public BoundObject(Type f, string file = null)
+    public BoundObject(Type type, string file = null)
     {
-        ValueType = f;
+        ValueType = type;
         // Rejects types that do not implement INotifyPropertyChanged before any instance is
         // created.
-        if (!GeneralExtensions.IsSubtypeOf(f, typeof(INotifyPropertyChanged)))
+        if (!GeneralExtensions.IsSubtypeOf(type, typeof(INotifyPropertyChanged)))
             throw new ArgumentException(StringTable.GetString248());
         Initialize(file);
     }
@@ -82,31 +82,31 @@ public class BoundObject : IDisposable
     /// An unknown property name reads as null and a write to it does nothing, because GetProperty
     /// returns null.
     /// </summary>
-    public object GetPropertyValue(string f) => ValueType.GetProperty(f)?.GetValue(GetBoundObject());
+    public object GetPropertyValue(string name) => ValueType.GetProperty(name)?.GetValue(GetBoundObject());
 
-    public void SetPropertyValue(string f, object g) => ValueType.GetProperty(f)?.SetValue(GetBoundObject(), g);
+    public void SetPropertyValue(string name, object value) => ValueType.GetProperty(name)?.SetValue(GetBoundObject(), value);
 
-    public void Load(string f = null, bool g = false)
+    public void Load(string fileName = null, bool g = false)
     {
-        f ??= GetFileName();
-        if (f == null)
+        fileName ??= GetFileName();
+        if (fileName == null)
             return;
         try
         {
 
-            SetBoundObject(JsonHelper.LoadJson(f, ValueType));
+            SetBoundObject(JsonHelper.LoadJson(fileName, ValueType));
         }
         catch (FileNotFoundException)
         {
-            Console.Error.WriteLine(f + StringTable.GetString159());
+            Console.Error.WriteLine(fileName + StringTable.GetString159());
         }
     }
 
-    public void Save(string f = null)
+    public void Save(string fileName = null)
     {
-        f ??= GetFileName();
-        if (f != null && GetIsDirty())
-            JsonHelper.SaveJson<object>(f, GetBoundObject(), null);
+        fileName ??= GetFileName();
+        if (fileName != null && GetIsDirty())
+            JsonHelper.SaveJson<object>(fileName, GetBoundObject(), null);
     }
     public void Dispose()
     {

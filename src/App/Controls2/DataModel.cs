@@ -19,7 +19,7 @@ public class DataModel : IKeyValueStore
 {
     private Dictionary<string, object> _values;
     public Dictionary<string, object> GetValues() => _values;
-    protected void SetValues(Dictionary<string, object> f) => _values = f;
+    protected void SetValues(Dictionary<string, object> values) => _values = values;
 
     private readonly string _fileName;
     public string FileName => _fileName;
@@ -27,10 +27,10 @@ public class DataModel : IKeyValueStore
     private bool _isDirty;
 
     public bool GetIsDirty() => _isDirty;
-    public void SetIsDirty(bool f) => _isDirty = f;
+    public void SetIsDirty(bool value) => _isDirty = value;
 
     private PairHandler ValueChanged;
-    public void AddChangeHandler(PairHandler f)
+    public void AddChangeHandler(PairHandler value)
     {
         // Retries until CompareExchange finds the field unchanged since it was read, so handlers
         // added from several threads at once are not lost.
@@ -39,74 +39,74 @@ public class DataModel : IKeyValueStore
         do
         {
             oldValue = handler;
-            PairHandler newValue = (PairHandler)Delegate.Combine(oldValue, f);
+            PairHandler newValue = (PairHandler)Delegate.Combine(oldValue, value);
             handler = Interlocked.CompareExchange(ref ValueChanged, newValue, oldValue);
         } while (handler != oldValue);
     }
-    public void RemoveChangeHandler(PairHandler f)
+    public void RemoveChangeHandler(PairHandler value)
     {
         var handler = ValueChanged;
         PairHandler oldValue;
         do
         {
             oldValue = handler;
-            PairHandler newValue = (PairHandler)Delegate.Remove(oldValue, f);
+            PairHandler newValue = (PairHandler)Delegate.Remove(oldValue, value);
             handler = Interlocked.CompareExchange(ref ValueChanged, newValue, oldValue);
         } while (handler != oldValue);
     }
 
-    public DataModel(Dictionary<string, object> data = null, string f = null)
+    public DataModel(Dictionary<string, object> data = null, string fileName = null)
     {
         // A null dictionary becomes an empty one; with a file name, a successful Load replaces the
         // passed dictionary with the file's contents.
         SetValues(data ?? new Dictionary<string, object>());
-        _fileName = f;
+        _fileName = fileName;
 
-        if (f != null)
+        if (fileName != null)
             Load(null, false);
     }
 
 
-    public object GetValue(string f)
+    public object GetValue(string key)
     {
-        Dictionary<string, object> g = GetValues();
-        if (g == null)
+        Dictionary<string, object> values = GetValues();
+        if (values == null)
             return null;
-        return DictionaryExtensions.GetOrDefaultValue(g, f);
+        return DictionaryExtensions.GetOrDefaultValue(values, key);
     }
 
-    public virtual void SetValue(string f, object value, bool g = true)
+    public virtual void SetValue(string key, object value, bool notify = true)
     {
         if (value == null) 
             throw new ArgumentNullException(StringTable.GetString247());
 
-        // Only a value that differs from the stored one is written; g set to false stores it and
+        // Only a value that differs from the stored one is written; notify set to false stores it and
         // marks the model dirty without raising ValueChanged.
-        if (!Equals(GetValue(f), value))
+        if (!Equals(GetValue(key), value))
         {
-            GetValues()[f] = value;
+            GetValues()[key] = value;
             SetIsDirty(true);
 
-            if (g)
-                ValueChanged?.Invoke(new KeyValuePair<string, object>(f, value));
+            if (notify)
+                ValueChanged?.Invoke(new KeyValuePair<string, object>(key, value));
         }
     }
 
-    public void SetValueIfMissing(string f, object g, bool h)
+    public void SetValueIfMissing(string key, object value, bool notify)
     {
         // A key that is already present, even one holding null, is left as it is.
-        if (!GetValues().ContainsKey(f))
+        if (!GetValues().ContainsKey(key))
         {
-            GetValues()[f] = g;
+            GetValues()[key] = value;
             SetIsDirty(true);
 
-            if (h)
-                ValueChanged?.Invoke(new KeyValuePair<string, object>(f, g));
+            if (notify)
+                ValueChanged?.Invoke(new KeyValuePair<string, object>(key, value));
 
         }
     }
 
-    public object this[string f] { get => GetValue(f); set => SetValue(f, value, true); }
+    public object this[string key] { get => GetValue(key); set => SetValue(key, value, true); }
 
     public void NotifyAll()
     {
@@ -119,15 +119,15 @@ public class DataModel : IKeyValueStore
     public void ClearDirty()
         => SetIsDirty(false);
 
-    public void Load(string f = null, bool g = false)
+    public void Load(string fileName = null, bool g = false)
     {
-        f ??= FileName;
-        if (f == null)
+        fileName ??= FileName;
+        if (fileName == null)
             return;
 
         try
         {
-            SetValues(JsonHelper.LoadJson<Dictionary<string, object>>(f));
+            SetValues(JsonHelper.LoadJson<Dictionary<string, object>>(fileName));
         }
         catch (FileNotFoundException e)
         {
@@ -135,22 +135,22 @@ public class DataModel : IKeyValueStore
         }
     }
 
-    public void Save(string f = null)
+    public void Save(string fileName = null)
     {
-        f ??= FileName;
-        if (f != null && GetIsDirty())
-            JsonHelper.SaveJson<Dictionary<string, object>>(f, GetValues(), null);
+        fileName ??= FileName;
+        if (fileName != null && GetIsDirty())
+            JsonHelper.SaveJson<Dictionary<string, object>>(fileName, GetValues(), null);
     }
 
-    public void Merge(Dictionary<string, object> f, bool g)
+    public void Merge(Dictionary<string, object> values, bool notify)
     {
-        // Handlers are raised for every merged entry whenever any are attached, whatever g says;
+        // Handlers are raised for every merged entry whenever any are attached, whatever notify says;
         // merged values do not mark the model dirty, so Save skips them unless another write did.
-        g |= ValueChanged != null;
-        foreach (var item in f)
+        notify |= ValueChanged != null;
+        foreach (var item in values)
         {
             GetValues()[item.Key] = item.Value;
-            if (g && ValueChanged != null)
+            if (notify && ValueChanged != null)
                 ValueChanged(item);
         }
     }
