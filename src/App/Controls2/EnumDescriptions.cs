@@ -34,23 +34,23 @@ namespace App.Controls2
             // Enum.GetName returns null for a value that is not a single member. For example, with
             // A=1 and B=2 the value 3 takes the flags branch and yields both descriptions joined
             // by the resource separator.
-            string text = Enum.GetName(enumType, value);
-            if (text == null)
+            string name = Enum.GetName(enumType, value);
+            if (name == null)
             {
-                string text2 = string.Join(Resources.StringTable.GetString224(), from e in GetFlags(value)
+                string flagsText = string.Join(Resources.StringTable.GetString224(), from e in GetFlags(value)
                                                                                  select GetDescription(e, null));
                 // An empty join, as for 0 when no member is zero, is not cached and falls through
                 // to ToString.
-                if (!string.IsNullOrEmpty(text2))
+                if (!string.IsNullOrEmpty(flagsText))
                 {
-                    descriptionCache[value] = text2;
+                    descriptionCache[value] = flagsText;
 
-                    return text2;
+                    return flagsText;
                 }
             }
             else
             {
-                var descriptionAttribute = enumType.GetField(text).GetCustomAttribute(typeof(DescriptionAttribute)) as DescriptionAttribute;
+                var descriptionAttribute = enumType.GetField(name).GetCustomAttribute(typeof(DescriptionAttribute)) as DescriptionAttribute;
                 if (descriptionAttribute != null)
                 {
                     descriptionCache[value] = descriptionAttribute.Description;

@@ -8,12 +8,12 @@ using System.Windows.Forms;
 
 namespace App.Controls2
 {
-    public class FlagCheckedListBox<T0> : CheckedListBox where T0 : struct, IConvertible
+    public class FlagCheckedListBox<T> : CheckedListBox where T : struct, IConvertible
     {
-        public T0 GetValueAt(int index)
+        public T GetValueAt(int index)
         {
             object item = Items[index];
-            if (item is Mapping.FlagItem<T0> flagItem)
+            if (item is Mapping.FlagItem<T> flagItem)
             {
                 return flagItem.GetValue();
             }
@@ -22,57 +22,53 @@ namespace App.Controls2
             {
                 // Plain string items are numbered by position, so item i stands for 1 << i; index
                 // 3 gives 8.
-                return Accessors.BitUtility.Cast<long, T0>(1L << index);
+                return Accessors.BitUtility.Cast<long, T>(1L << index);
             }
 
-            return default(T0);
+            return default(T);
         }
 
         public FlagCheckedListBox(string[] items) => DataSource = items;
 
-        public FlagCheckedListBox(Mapping.FlagItem<T0>[] dataSource = null)
+        public FlagCheckedListBox(Mapping.FlagItem<T>[] dataSource = null)
         {
             DataSource = dataSource;
             DisplayMember = Resources.StringTable.GetString24();
             ValueMember = Resources.StringTable.GetString25();
         }
 
-        public T0? GetValue()
+        public T? GetValue()
         {
-            var mask = GetMask();
-            var result = Accessors.BitUtility.Cast<long, T0>(mask);
-            return result;
+            return Accessors.BitUtility.Cast<long, T>(GetMask());
         }
 
-        public void SetValue(T0? value)
+        public void SetValue(T? value)
         {
             SetMask(value.Value.ToInt64(null));
         }
 
         public long GetMask()
         {
-            long num = 0L;
+            long mask = 0L;
 
             for (int i = 0; i < Items.Count; i++)
             {
                 if (GetItemChecked(i))
                 {
-                    num = num | GetValueAt(i).ToInt64(null);
+                    mask = mask | GetValueAt(i).ToInt64(null);
                 }
             }
 
-            return num;
+            return mask;
         }
 
-        public void SetMask(long num)
+        public void SetMask(long mask)
         {
-            long lNewValue = num;
-
             for (int i = 0; i < Items.Count; i++)
             {
                 // An item whose value is 0 is never ticked. An item that shares only some of its
                 // bits with the mask is still ticked.
-                SetItemChecked(i, (lNewValue & GetValueAt(i).ToInt64(null)) != 0L);
+                SetItemChecked(i, (mask & GetValueAt(i).ToInt64(null)) != 0L);
             }
         }
     }

@@ -12,9 +12,9 @@ using System.Windows.Forms.Design;
 
 namespace App.Controls2
 {
-    public class FlagsEditor<T0> : UITypeEditor where T0 : struct, IConvertible
+    public class FlagsEditor<T> : UITypeEditor where T : struct, IConvertible
     {
-        private readonly FlagCheckedListBox<T0> listBox;
+        private readonly FlagCheckedListBox<T> listBox;
         private long mask;
         /// <summary>
         /// Reset by each EditValue, so OnVisibleChanged applies the new mask only on the first
@@ -22,15 +22,15 @@ namespace App.Controls2
         /// </summary>
         private bool initialized;
 
-        public FlagsEditor(Mapping.FlagItem<T0>[] dataSource = null)
+        public FlagsEditor(Mapping.FlagItem<T>[] dataSource = null)
         {
-            listBox = new FlagCheckedListBox<T0>(dataSource);
+            listBox = new FlagCheckedListBox<T>(dataSource);
             Initialize();
         }
 
         public FlagsEditor(string[] items)
         {
-            listBox = new FlagCheckedListBox<T0>(items);
+            listBox = new FlagCheckedListBox<T>(items);
             Initialize();
         }
 
