@@ -29,9 +29,9 @@ namespace Mapping
             if(page != null)
             {
                 var tlp = page.GetPage();
-                tlp.AddContainer(GetGallery(), 0);
+                tlp.AddContainer(GetChoiceEditor(), 0);
                 tlp.AddControl(GetPanel(), 0);
-                tlp.AddControl(base.GetPanel());
+                tlp.AddControl(base.GetListView());
             }
         }
 

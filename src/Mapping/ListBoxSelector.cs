@@ -36,10 +36,10 @@ namespace Mapping
 			{
 				var layout = page.GetPage();
 				var row = new FlowLayout(AppResources.Horizontal);
-				layout.AddContainer(this.GetGallery(), 0);
+				layout.AddContainer(this.GetChoiceEditor(), 0);
 				layout.AddContainer(row);
 				row.AddControl(this.GetPanel());
-				row.AddControl(base.GetPanel(), 2);
+				row.AddControl(base.GetListView(), 2);
 			}
 		}
 

@@ -26,10 +26,10 @@ namespace Mapping
             {
                 LayoutContainer layout = page.GetPage();
                 LayoutContainer row = new FlowLayout(AppResources.Horizontal);
-                layout.AddContainer(GetGallery(), 0);
+                layout.AddContainer(GetChoiceEditor(), 0);
                 layout.AddContainer(row);
                 row.AddControl(GetPanel());
-                row.AddControl(base.GetPanel(), 2);
+                row.AddControl(base.GetListView(), 2);
             }
         }
 

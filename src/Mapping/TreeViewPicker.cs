@@ -21,7 +21,7 @@ namespace Mapping
 
         public override void SetTreeView(TreeView value) => treeView = value;
 
-        public override List<TreeNode> GetPanel() => nodes;
+        public override List<TreeNode> GetNodes() => nodes;
 
         public override void SetNodes(List<TreeNode> value) => nodes = value;
 

@@ -3,8 +3,8 @@
  * first item, while selecting an item, scrolling or using the mouse wheel sets the group control
  * to that item's group. Two flags, updatingControl and updatingListView, mark which side is being
  * changed so the resulting change events do not echo back. Subclasses provide the group control
- * through GetControlIndex and SetControlIndex. GetGallery and GetPanel here hide the base
- * versions, so base.GetGallery() is needed to reach the ItemGallery.
+ * through GetControlIndex and SetControlIndex. GetListView gives the thumbnail list view and
+ * GetChoiceEditor its choice editor; base.GetGallery() is the ItemGallery.
  */
 using System;
 using System.Drawing;
@@ -17,7 +17,7 @@ namespace App.Controls2
 {
 	public abstract class ListViewSelector : GallerySelector
 	{
-		public new ScrollNotifier GetPanel()
+		public ScrollNotifier GetListView()
 		{
 			return this.listView;
 		}
@@ -27,7 +27,7 @@ namespace App.Controls2
 			this.listView = value;
 		}
 
-		public new ListViewChoiceEditor GetGallery()
+		public ListViewChoiceEditor GetChoiceEditor()
 		{
 			return this.choiceEditor;
 		}
@@ -37,12 +37,12 @@ namespace App.Controls2
 			this.choiceEditor = value;
 		}
 
-		public Rectangle GetBounds()
+		public Rectangle GetItemBounds()
 		{
 			return this.itemBounds;
 		}
 
-		private void SetBounds(Rectangle value)
+		private void SetItemBounds(Rectangle value)
 		{
 			this.itemBounds = value;
 		}
@@ -61,7 +61,7 @@ namespace App.Controls2
 			}
 			this.updatingListView = true;
 			var firstItem = base.GetGallery().GetItemOffsets()[groupIndex];
-			ListViewExtensions.SelectItem(this.GetPanel(), firstItem);
+			ListViewExtensions.SelectItem(this.GetListView(), firstItem);
 			this.updatingListView = false;
 		}
 
@@ -75,13 +75,13 @@ namespace App.Controls2
 				FullRowSelect = true,
 				MultiSelect = false
 			});
-			this.GetPanel().AddScrollHandler(this.OnScroll);
-			this.GetPanel().MouseWheel += this.OnMouseWheel;
-			this.GetPanel().ItemSelectionChanged += this.OnListItemSelectionChanged;
-			this.SetChoiceEditor(new ListViewChoiceEditor(null, this.GetPanel()));
-			// Created with GetSelectedItem and the list view. SelectPrevious restarts it on every
+			this.GetListView().AddScrollHandler(this.OnScroll);
+			this.GetListView().MouseWheel += this.OnMouseWheel;
+			this.GetListView().ItemSelectionChanged += this.OnListItemSelectionChanged;
+			this.SetChoiceEditor(new ListViewChoiceEditor(null, this.GetListView()));
+			// Created with SelectVisibleGroup and the list view. RestartScrollTimer restarts it on every
 			// scroll or wheel event.
-			this.scrollTimer = new OneShotTimer(200L, this.GetSelectedItem, this.GetPanel());
+			this.scrollTimer = new OneShotTimer(200L, this.SelectVisibleGroup, this.GetListView());
 		}
 
 		/// <summary>
@@ -91,17 +91,17 @@ namespace App.Controls2
 		public override void AttachGallery(ItemGallery value)
 		{
 			base.AttachGallery(value);
-			this.GetGallery().Choices = value.ItemNames;
+			this.GetChoiceEditor().Choices = value.ItemNames;
 			var list = value.Thumbnails;
-			this.GetPanel().LargeImageList = list;
-			this.GetPanel().SmallImageList = list;
+			this.GetListView().LargeImageList = list;
+			this.GetListView().SmallImageList = list;
 			foreach(var item in value.Items)
 			{
-				this.GetPanel().Items.Add(item.GetName(), item.Handle.ToString());
+				this.GetListView().Items.Add(item.GetName(), item.Handle.ToString());
 			}
-			if(this.GetPanel().Items.Count > 0)
+			if(this.GetListView().Items.Count > 0)
 			{
-				this.SetBounds(this.GetPanel().GetItemRect(0));
+				this.SetItemBounds(this.GetListView().GetItemRect(0));
 			}
 		}
 
@@ -109,13 +109,13 @@ namespace App.Controls2
 		/// Finds the item at the centre of the stored item-sized rectangle, or at its bottom centre
 		/// if the centre hits nothing. It then sets the group control to that item's group.
 		/// </summary>
-		public new void GetSelectedItem()
+		public void SelectVisibleGroup()
 		{
-			var rectangle = this.GetBounds();
-			var item = this.GetPanel().HitTest(RectangleExtensions.CenterPoint(rectangle)).Item;
+			var rectangle = this.GetItemBounds();
+			var item = this.GetListView().HitTest(RectangleExtensions.CenterPoint(rectangle)).Item;
 			if(item == null)
 			{
-				item = this.GetPanel().HitTest(RectangleExtensions.BottomCenter(rectangle)).Item;
+				item = this.GetListView().HitTest(RectangleExtensions.BottomCenter(rectangle)).Item;
 			}
 			if(item != null && base.GetGallery() != null)
 			{
@@ -125,19 +125,19 @@ namespace App.Controls2
 			}
 		}
 
-		public new void SelectPrevious()
+		public void RestartScrollTimer()
 		{
 			this.scrollTimer?.Restart();
 		}
 
 		private void OnScroll(object sender, ScrollEventArgs e)
 		{
-			this.SelectPrevious();
+			this.RestartScrollTimer();
 		}
 
 		private void OnMouseWheel(object sender, MouseEventArgs e)
 		{
-			this.SelectPrevious();
+			this.RestartScrollTimer();
 		}
 
 		/// <summary>
@@ -150,7 +150,7 @@ namespace App.Controls2
 			{
 				return;
 			}
-			var focusedItem = this.GetPanel().FocusedItem;
+			var focusedItem = this.GetListView().FocusedItem;
 			if(focusedItem != null && base.GetGallery() != null)
 			{
 				var index = focusedItem.Index;
@@ -174,7 +174,7 @@ namespace App.Controls2
 
 		public override int GetSelectedIndex()
 		{
-			var selectedIndices = this.GetPanel().SelectedIndices;
+			var selectedIndices = this.GetListView().SelectedIndices;
 			if(selectedIndices.Count <= 0)
 			{
 				return -1;
@@ -184,7 +184,7 @@ namespace App.Controls2
 
 		public override void SetSelectedIndex(int index)
 		{
-			ListViewExtensions.SelectItem(this.GetPanel(), index);
+			ListViewExtensions.SelectItem(this.GetListView(), index);
 		}
 
 		public abstract int GetControlIndex();

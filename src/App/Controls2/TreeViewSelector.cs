@@ -1,5 +1,5 @@
 /*
- * Maps tree selection to an index within the node list returned by GetPanel. A selected node that
+ * Maps tree selection to an index within the node list returned by GetNodes. A selected node that
  * is not in that list counts by the position of its first child, and no selected node gives -1.
  */
 using System;
@@ -14,7 +14,7 @@ namespace App.Controls2
 		public abstract TreeView GetTreeView();
 		public abstract void SetTreeView(TreeView value);
 
-		public new abstract List<TreeNode> GetPanel();
+		public abstract List<TreeNode> GetNodes();
 		public abstract void SetNodes(List<TreeNode> value);
 
 		public override int GetSelectedIndex()
@@ -24,10 +24,10 @@ namespace App.Controls2
 			{
 				return -1;
 			}
-			var result = this.GetPanel().IndexOf(node);
+			var result = this.GetNodes().IndexOf(node);
 			if(result == -1)
 			{
-				result = this.GetPanel().IndexOf(node.FirstNode);
+				result = this.GetNodes().IndexOf(node.FirstNode);
 			}
 			return result;
 		}
@@ -35,7 +35,7 @@ namespace App.Controls2
 		public override void SetSelectedIndex(int index)
 		{
 			// An index outside the node list throws.
-			this.GetTreeView().SelectedNode = this.GetPanel()[index];
+			this.GetTreeView().SelectedNode = this.GetNodes()[index];
 		}
 	}
 }
