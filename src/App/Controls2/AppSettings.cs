@@ -15,6 +15,6 @@ namespace App.Controls2
         private string language = StringTable.GetString83();
         
         public string Language() => language;
-        public void SetLanguage(string f) => SetProperty(ref language, f, StringTable.GetString312());
+        public void SetLanguage(string value) => SetProperty(ref language, value, StringTable.GetString312());
     }
 }

@@ -19,5 +19,5 @@ public abstract class WidgetBase
         return target;
     }
 
-    internal virtual void SetContext(WidgetPanel f) => Context = new WeakReference<WidgetPanel>(f);
+    internal virtual void SetContext(WidgetPanel panel) => Context = new WeakReference<WidgetPanel>(panel);
 }
