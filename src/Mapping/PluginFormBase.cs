@@ -11,13 +11,13 @@ namespace Mapping
 {
     public abstract class PluginFormBase : ConfigForm
     {
-        public new RemoteMemoryWrapper<HostEmulator> IsRunning => PrimarySizer as RemoteMemoryWrapper<HostEmulator>;
+        public new RemoteMemoryWrapper<HostEmulator> IsRunning => Host as RemoteMemoryWrapper<HostEmulator>;
         protected override MemoryAccessor CreateHost() => new RemoteMemoryWrapper<HostEmulator>();
         public override void ApplyWindowTitle(string name) => base.ApplyWindowTitle(StringTable.GetString383() + name);
 
         private static readonly Type[] hostTypes = { typeof(DeSmuMEHost) };
         
-        protected override bool ValidateSettings()
+        protected override bool TryAttach()
         {
             RemoteMemoryWrapper<HostEmulator> host = IsRunning;
             object[] args = { host.Inner };

@@ -23,71 +23,71 @@ namespace App.Controls2
     public abstract class ConfigForm : BaseForm
     {
         private Label StatusLabel { get; set; }
-        public new TabControl HostForm { get; private set; }
+        public TabControl Tabs { get; private set; }
 
-        public new MemoryAccessor PrimarySizer { get; private set; }
+        public MemoryAccessor Host { get; private set; }
 
-        public new TabControlHost SecondarySizer { get; private set; }
+        public TabControlHost TabHost { get; private set; }
 
-        public new Z DefaultSize { get; private set; }
+        public IHotkeyManager HotkeyManager { get; private set; }
 
         private string title;
 
         public string GetTitle() => title;
 
-        protected void SetTitle(string o) => title = o;
+        protected void SetTitle(string value) => title = value;
 
         private string subtitle;
 
         public string GetSubtitle() => subtitle;
 
-        protected void SetSubtitle(string o) => subtitle = o;
+        protected void SetSubtitle(string value) => subtitle = value;
 
         private bool busy;
 
         public bool GetBusy() => busy;
 
-        protected new void SetBusy(bool o) => busy = o;
+        protected new void SetBusy(bool value) => busy = value;
 
-        public U[] Entries { get; protected set; }
+        public Hotkey[] Entries { get; protected set; }
 
         private bool showButtonContainer;
 
         /// <summary>ボタンのコンテナタブを表示するかどうか</summary>
-        public new bool SettingsFileName => showButtonContainer;
+        public bool ShowButtonContainer => showButtonContainer;
 
-        public new void SetEmbedded(bool o) => showButtonContainer = o;
+        public void SetShowButtonContainer(bool value) => showButtonContainer = value;
 
-        public new LayoutContainer ShowWindow { get; private set; }
+        public LayoutContainer ButtonContainer { get; private set; }
 
-        private bool IsConfigLoaded { get; set; }
+        private bool IsAttached { get; set; }
 
         protected abstract void BuildContent();
 
         public ConfigForm()
         {
-            PrimarySizer = CreateHost();
-            ProcessAttacher data = CreateSettings;
-            if (data != null)
+            Host = CreateHost();
+            ProcessAttacher attacher = Attacher;
+            if (attacher != null)
             {
-                data.AddAttached(new DocumentHandler(OnHostAttached));
-                data.AddDetaching(new DocumentHandler(OnHostReady));
+                attacher.AddAttached(new DocumentHandler(OnHostAttached));
+                attacher.AddDetaching(new DocumentHandler(OnHostDetaching));
             }
 
             base.HostForm().Shown += OnShown;
         }
 
-        public new ProcessAttacher CreateSettings
+        public ProcessAttacher Attacher
         {
             get
             {
-                if (PrimarySizer is ProcessAttacher config) return config;
-                if (PrimarySizer is IDocumentSource extended) return extended.GetDocument();
+                if (Host is ProcessAttacher attacher) return attacher;
+                if (Host is IDocumentSource source) return source.GetDocument();
                 return null;
             }
         }
 
-        public new bool ResetScale => CreateSettings?.IsProcessRunning ?? false;
+        public bool IsProcessRunning => Attacher?.IsProcessRunning ?? false;
 
 
         public override void Initialize()
@@ -95,70 +95,70 @@ namespace App.Controls2
             base.Initialize();
             base.HostForm().SuspendLayout();
 
-            FlowLayout fl1 = base.PrimarySizer();
-            FlowLayout fl2 = new FlowLayout(LayoutDirection.Horizontal);
-            fl1.AddContainer(fl2, 0);
+            FlowLayout layout = base.PrimarySizer();
+            FlowLayout topRow = new FlowLayout(LayoutDirection.Horizontal);
+            layout.AddContainer(topRow, 0);
 
-            Button Suspend = new Button() { Text = ErrorMessages.e() };
-            Suspend.Click += (s, e) => CreateExtraMenus();
-            fl2.AddControl(Suspend, 0, LabelAlignment.CenterVertical);
+            Button attachButton = new Button() { Text = ErrorMessages.e() };
+            attachButton.Click += (s, e) => Attach();
+            topRow.AddControl(attachButton, 0, LabelAlignment.CenterVertical);
             StatusLabel = new Label
             {
                 TextAlign = ContentAlignment.MiddleLeft,
                 AutoEllipsis = true,
                 UseCompatibleTextRendering = true
             };
-            fl2.AddControl(StatusLabel);
+            topRow.AddControl(StatusLabel);
 
-            CheckBox TopMost = new CheckBox { Text = ErrorMessages.ad(), TextAlign = ContentAlignment.MiddleCenter };
-            TopMost.CheckedChanged += OnTopMostChanged;
-            fl2.AddControl(TopMost, 0);
+            CheckBox topMost = new CheckBox { Text = ErrorMessages.ad(), TextAlign = ContentAlignment.MiddleCenter };
+            topMost.CheckedChanged += OnTopMostChanged;
+            topRow.AddControl(topMost, 0);
 
-            HostForm = new TabControl()
+            Tabs = new TabControl()
             {
                 Width = base.HostForm().Width,
             };
-            HostForm.Selected += (s, e) => SelectCurrentPage();
+            Tabs.Selected += (s, e) => SelectCurrentPage();
 
-            if (SettingsFileName)
+            if (ShowButtonContainer)
             {
                 FlowLayout main = new FlowLayout(LayoutDirection.Horizontal);
-                ShowWindow = new FlowLayout(LayoutDirection.Horizontal);
-                ShowWindow.MinimumSize = Suspend.Size;
-                main.AddContainer(ShowWindow, 0);
-                main.AddControl(HostForm);
+                ButtonContainer = new FlowLayout(LayoutDirection.Horizontal);
+                ButtonContainer.MinimumSize = attachButton.Size;
+                main.AddContainer(ButtonContainer, 0);
+                main.AddControl(Tabs);
 
-                fl1.AddContainer(main);
+                layout.AddContainer(main);
             }
             else
             {
-                fl1.AddControl(HostForm);
+                layout.AddControl(Tabs);
             }
 
-            SecondarySizer = new TabControlHost(HostForm, PrimarySizer);
-            SecondarySizer.BeginScope();
+            TabHost = new TabControlHost(Tabs, Host);
+            TabHost.BeginScope();
 
             BuildContent();
 
-            SecondarySizer.EndScope();
+            TabHost.EndScope();
 
             SelectCurrentPage();
 
-            Pages = new IDisplayable[HostForm.TabCount];
-            foreach (IDisplayable tab in SecondarySizer.Children.OfType<IDisplayable>()) Pages[tab.GetTabPage().TabIndex] = tab;
+            Pages = new IDisplayable[Tabs.TabCount];
+            foreach (IDisplayable tab in TabHost.Children.OfType<IDisplayable>()) Pages[tab.GetTabPage().TabIndex] = tab;
 
             base.ResetScale();
             base.HostForm().ResumeLayout(false);
         }
 
-        protected virtual void OnShown(object sender, EventArgs o) => CreateExtraMenus();
+        protected virtual void OnShown(object sender, EventArgs e) => Attach();
 
-        protected override void OnFormClosed(object sender, FormClosedEventArgs o)
+        protected override void OnFormClosed(object sender, FormClosedEventArgs args)
         {
-            base.OnFormClosed(sender, o);
-            if (PrimarySizer != null) {
+            base.OnFormClosed(sender, args);
+            if (Host != null) {
                 try {
-                    PrimarySizer.Reset();
+                    Host.Reset();
                 } catch (Exception e) {
                     ConsoleLog.Error(e);
                 }
@@ -174,96 +174,95 @@ namespace App.Controls2
             base.HostForm().Text = string.Format(StringTable.GetString313(), name, v?.Major, v?.Minor, v?.Build);
         }
 
-        protected virtual bool ValidateSettings()
+        protected virtual bool TryAttach()
         {
-            if(PrimarySizer?.IsReadOnly() ?? false) return true;
-            return CreateSettings?.Attach(GetTitle(), GetSubtitle()) ?? false;
+            if(Host?.IsReadOnly() ?? false) return true;
+            return Attacher?.Attach(GetTitle(), GetSubtitle()) ?? false;
         }
 
-        public new void CreateExtraMenus()
+        public void Attach()
         {
-            ProcessAttacher config = CreateSettings;
-            if (config != null && config.IsProcessRunning)
+            ProcessAttacher attacher = Attacher;
+            if (attacher != null && attacher.IsProcessRunning)
             {
-                OnHostReady(config);
+                OnHostDetaching(attacher);
             }
 
-            UpdateCaption(ValidateSettings());
+            UpdateCaption(TryAttach());
         }
 
-        protected void UpdateCaption(bool readable)
+        protected void UpdateCaption(bool attached)
         {
-            IsConfigLoaded = readable;
-            StatusLabel.Text = string.Format(StringTable.GetString314(), GetSubtitle() ?? GetTitle(), IsConfigLoaded ? ErrorMessages.p() : ErrorMessages.W());
+            IsAttached = attached;
+            StatusLabel.Text = string.Format(StringTable.GetString314(), GetSubtitle() ?? GetTitle(), IsAttached ? ErrorMessages.p() : ErrorMessages.W());
         }
 
-        protected bool IsAvailable()
+        protected bool AttachToFoundWindow()
         {
-            ProcessAttacher config = CreateSettings;
-            return config.AttachToFoundWindow(GetTitle(), GetSubtitle());
+            return Attacher.AttachToFoundWindow(GetTitle(), GetSubtitle());
         }
 
-        protected virtual void OnHostAttached(ProcessAttacher config)
+        protected virtual void OnHostAttached(ProcessAttacher attacher)
         {
-            if (!IsConfigLoaded) UpdateCaption(true);
-            if (!(DefaultSize is HotkeyFilter handler)) return;
+            if (!IsAttached) UpdateCaption(true);
+            if (!(HotkeyManager is HotkeyFilter filter)) return;
 
-            if (handler.GetModifiers() != 0) handler.Unregister();
+            if (filter.GetThreadId() != 0) filter.Unregister();
 
-            handler.SetModifiers(config.ThreadId);
-            handler.SetSecondaryRegistered(config.Is32Bit);
-            handler.Register();
+            filter.SetThreadId(attacher.ThreadId);
+            filter.SetIs32Bit(attacher.Is32Bit);
+            filter.Register();
         }
 
-        protected virtual void OnHostReady(ProcessAttacher config)
+        protected virtual void OnHostDetaching(ProcessAttacher attacher)
         {
         }
 
-        public bool IsDirty() => CreateSettings.EnsureRunning();
+        public bool EnsureRunning() => Attacher.EnsureRunning();
 
         public IDisplayable[] Pages { get; private set; }
 
-        public IDisplayable CurrentPage => Pages[HostForm.SelectedIndex];
+        public IDisplayable CurrentPage => Pages[Tabs.SelectedIndex];
 
-        public void ApplyCurrentPage(object sender, EventArgs o) => CurrentPage.TryApply();
+        public void ApplyCurrentPage(object sender, EventArgs e) => CurrentPage.TryApply();
 
-        protected new virtual IEnumerable<U> DragEnabled() => Array.Empty<U>();
+        protected virtual IEnumerable<Hotkey> GetHotkeys() => Array.Empty<Hotkey>();
 
-        /// <param name="level"><see cref="Z"/>の生成タイプを指定する</param>
+        /// <param name="level"><see cref="IHotkeyManager"/>の生成タイプを指定する</param>
         protected void SetupHotkeys(Level level = Level.Medium)
         {
-            IEnumerable<U> enumerable = DragEnabled();
-            if (enumerable == null) return;
+            IEnumerable<Hotkey> hotkeys = GetHotkeys();
+            if (hotkeys == null) return;
 
-            Entries = enumerable.ToArray();
+            Entries = hotkeys.ToArray();
 
             switch (level)
             {
                 case Level.Medium:
                 {
-                    t owner = new t { Owner = base.HostForm() };
-                    DefaultSize = new HotkeyRegistry(owner, true);
+                    HotkeyWindow window = new HotkeyWindow { Owner = base.HostForm() };
+                    HotkeyManager = new HotkeyRegistry(window, true);
                     break;
                 }
                 case Level.High:
                 {
-                    HotkeyFilter handler = new HotkeyFilter(true);
-                    base.HostForm().FormClosed += handler.A;
-                    DefaultSize = handler;
+                    HotkeyFilter filter = new HotkeyFilter(true);
+                    base.HostForm().FormClosed += filter.OnFormClosed;
+                    HotkeyManager = filter;
                     break;
                 }
                 case Level.Critical:
                 {
-                    HotkeyFilter handler = new HotkeyFilter(false);
-                    base.HostForm().FormClosed += handler.A;
-                    DefaultSize = handler;
+                    HotkeyFilter filter = new HotkeyFilter(false);
+                    base.HostForm().FormClosed += filter.OnFormClosed;
+                    HotkeyManager = filter;
                     break;
                 }
                 case Level.Maximum:
                 {
                     LowLevelKeyboardHook hook = new LowLevelKeyboardHook();
-                    base.HostForm().FormClosed += hook.A;
-                    DefaultSize = hook;
+                    base.HostForm().FormClosed += hook.OnFormClosed;
+                    HotkeyManager = hook;
                     hook.Register();
                     break;
                 }
@@ -275,16 +274,16 @@ namespace App.Controls2
 
         private void RegisterEntries()
         {
-            if (DefaultSize is null) return;
+            if (HotkeyManager is null) return;
 
-            foreach (U entry in Entries)
+            foreach (Hotkey entry in Entries)
             {
-                if (entry.b() != default) DefaultSize.A(entry.B(), entry.b(), entry.C());
+                if (entry.GetKeyCode() != default) HotkeyManager.AddHotkey(entry.GetModifiers(), entry.GetKeyCode(), entry.GetAction());
             }
         }
 
         /// <summary>自分自身が最前面かどうかを切り替える</summary>
-        private void OnTopMostChanged(object sender, EventArgs o)
+        private void OnTopMostChanged(object sender, EventArgs e)
         {
             (base.IsRunning() ? base.HostForm().ParentForm : base.HostForm()).TopMost = (sender as CheckBox).Checked;
         }
@@ -293,17 +292,17 @@ namespace App.Controls2
 
         private void SelectCurrentPage()
         {
-            SelectPage(this.HostForm.SelectedTab);
+            SelectPage(this.Tabs.SelectedTab);
         }
 
         protected void SelectPage(TabPage tab)
         {
             if (tab?.Tag is { } tag)
             {
-                if (tag is PageAction option)
+                if (tag is PageAction pageAction)
                 {
                     // アクションを実行する前に依存先を処理したいので
-                    handleTabPage(option);
+                    RunPageAction(pageAction);
                 }
             }
 
@@ -311,7 +310,7 @@ namespace App.Controls2
         }
 
         /// <summary><see cref="IDisplayable"/>が切り換わった時のイベント</summary>
-        protected virtual void OnPageSelected(IDisplayable handler)
+        protected virtual void OnPageSelected(IDisplayable page)
         {
         }
 
@@ -325,35 +324,35 @@ namespace App.Controls2
         protected static PageAction CreateAction(IDisplayable target, Action action, PageAction depend = null)
         {
             target.Reset();
-            PageAction r = new PageAction(target, action, depend);
-            target.GetTabPage().Tag = r;
-            return r;
+            PageAction pageAction = new PageAction(target, action, depend);
+            target.GetTabPage().Tag = pageAction;
+            return pageAction;
         }
 
-        private void handleTabPage(PageAction tPage)
+        private void RunPageAction(PageAction pageAction)
         {
             // 依存先を先に呼んでおく
             // 依存先がnullか構築済み(Tagが消えている)の時なんもしない
-            if (tPage.Dependency != null && tPage.Dependency.GetPage().GetTabPage().Tag != null) handleTabPage(tPage.Dependency);
+            if (pageAction.Dependency != null && pageAction.Dependency.GetPage().GetTabPage().Tag != null) RunPageAction(pageAction.Dependency);
 
-            IDisplayable handler = tPage.GetPage();
-            handler.BeginScope();
+            IDisplayable page = pageAction.GetPage();
+            page.BeginScope();
 
             try
             {
-                Control.ControlCollection children = handler.GetTabPage().Controls;
+                Control.ControlCollection children = page.GetTabPage().Controls;
 
                 // scrollableかつ要素数１（Controlがアタッチされたフレームである）であれば中身を操作する
                 if (children.Count == 1 && children[0] is PagePanel) children = children[0].Controls;
 
-                HashSet<object> init = new HashSet<object>();
-                foreach (object control in children) init.Add(control);
+                HashSet<object> existing = new HashSet<object>();
+                foreach (object control in children) existing.Add(control);
 
-                tPage.GetCallback().Invoke();
+                pageAction.GetCallback().Invoke();
 
                 foreach (object c in children)
                 {
-                    if (!init.Contains(c)) WinFormsExtensions.ScaleControl((Control)c);
+                    if (!existing.Contains(c)) WinFormsExtensions.ScaleControl((Control)c);
                 }
             }
             catch (Exception e)
@@ -361,15 +360,15 @@ namespace App.Controls2
                 ConsoleLog.Error(e);
             }
 
-            handler.GetTabPage().Tag = null;
-            handler.EndScope();
+            page.GetTabPage().Tag = null;
+            page.EndScope();
         }
 
         #endregion
 
         #region 便利系
 
-        public void Refresh()
+        public void SaveSettings()
         {
             base.SettingsBinding?.Save();
         }
@@ -430,7 +429,7 @@ namespace App.Controls2
             container.AddControl(grid);
             FlowLayout flow = new FlowLayout(LayoutDirection.Horizontal);
             container.AddContainer(flow, 0);
-            WinFormsExtensions.CreateButton(flow, ErrorMessages.I(), WinFormsExtensions.ToEventHandler(new Action(Refresh)), 0, StringTable.GetString12(), false);
+            WinFormsExtensions.CreateButton(flow, ErrorMessages.I(), WinFormsExtensions.ToEventHandler(new Action(SaveSettings)), 0, StringTable.GetString12(), false);
         }
 
         protected void ShowSummary()
@@ -445,10 +444,10 @@ namespace App.Controls2
                 container = grid;
             }
 
-            foreach (U entry in Entries)
+            foreach (Hotkey entry in Entries)
             {
-                container.AddControl(new Label { Text = entry.a() }, 0, LabelAlignment.Expand);
-                container.AddControl(new Label { Text = WinFormsExtensions.FormatKeyShared(entry.D()) }, 0, LabelAlignment.CenterVertical);
+                container.AddControl(new Label { Text = entry.GetLabel() }, 0, LabelAlignment.Expand);
+                container.AddControl(new Label { Text = WinFormsExtensions.FormatKeyShared(entry.GetKeys()) }, 0, LabelAlignment.CenterVertical);
             }
         }
 
@@ -477,12 +476,12 @@ namespace App.Controls2
         /// <summary>
         /// 容器としての<see cref="TabPageDialog"/>
         /// </summary>
-        public static TabPageDialog ActiveEditor => ControlBase.CurrentHost() as TabPageDialog;
+        public static TabPageDialog ActiveTabPageDialog => ControlBase.CurrentHost() as TabPageDialog;
 
         /// <summary>
         /// 容器としての<see cref="TabHostControl"/>
         /// </summary>
-        public static TabHostControl ActiveDialog => ControlBase.CurrentHost() as TabHostControl;
+        public static TabHostControl ActiveTabHost => ControlBase.CurrentHost() as TabHostControl;
 
         #endregion
 
@@ -498,22 +497,22 @@ namespace App.Controls2
         {
             private ConfigForm owner;
 
-            public new ConfigForm IsDisposed => owner;
+            public ConfigForm Owner => owner;
 
-            public void SetOwner(ConfigForm o)
+            public void SetOwner(ConfigForm owner)
             {
-                owner = o;
+                this.owner = owner;
             }
 
             public BusyScope(ConfigForm pane)
             {
                 SetOwner(pane);
-                IsDisposed.SetBusy(true);
+                Owner.SetBusy(true);
             }
 
             protected override void ReleaseResources(bool disposing)
             {
-                IsDisposed.SetBusy(false);
+                Owner.SetBusy(false);
             }
         }
 
