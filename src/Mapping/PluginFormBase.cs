@@ -11,7 +11,7 @@ namespace Mapping
 {
     public abstract class PluginFormBase : ConfigForm
     {
-        public new RemoteMemoryWrapper<HostEmulator> IsRunning => PrimarySizer as RemoteMemoryWrapper<HostEmulator>;
+        public RemoteMemoryWrapper<HostEmulator> IsRunning => PrimarySizer as RemoteMemoryWrapper<HostEmulator>;
         protected override MemoryAccessor CreateHost() => new RemoteMemoryWrapper<HostEmulator>();
         public override void ApplyWindowTitle(string name) => base.ApplyWindowTitle(StringTable.GetString383() + name);
 

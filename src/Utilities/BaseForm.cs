@@ -69,8 +69,8 @@ namespace Utilities
         /// <summary>
         /// The flag decides in ShowWithParent whether the window becomes an MDI child.
         /// </summary>
-        public bool IsRunning() => isRunning;
-        public void SetBusy(bool f) => isRunning = f;
+        public bool IsMdiChild() => mdiChild;
+        public void SetMdiChild(bool f) => mdiChild = f;
         public PageForm HostForm() => hostForm;
         public void SetHostForm(PageForm f) => hostForm = f;
         public FlowLayout PrimarySizer() => primarySizer;
@@ -115,12 +115,12 @@ namespace Utilities
         {
             // The flag is cleared when there is no parent or the parent is not an MDI container,
             // so such windows fall back to being owned.
-            if (IsRunning())
+            if (IsMdiChild())
             {
                 if (f == null || !f.IsMdiContainer)
-                    SetBusy(false);
+                    SetMdiChild(false);
             }
-            if (IsRunning())
+            if (IsMdiChild())
             {
                 HostForm().MdiParent = f;
             }
@@ -250,7 +250,7 @@ namespace Utilities
                 new UIntPtr(0xF012u), System.IntPtr.Zero);
         }
 
-        private bool isRunning;
+        private bool mdiChild;
         private PageForm hostForm;
         private FlowLayout primarySizer;
         private FlowLayout secondarySizer;

@@ -35,17 +35,17 @@ namespace Security.Tests
             main.Show();
             var child = new ToolWindow();
             Assert.Same(child.HostForm(), child.Open());
-            child.SetBusy(true);
+            child.SetMdiChild(true);
             child.ShowWithParent(main);
             Assert.Same(main, child.HostForm().MdiParent);
             Assert.Contains(child.HostForm().GetPage().Items.OfType<ControlItem>(), i => i.Control is MenuStrip);
 
             var owned = new ToolWindow();
-            owned.SetBusy(true);
+            owned.SetMdiChild(true);
             using var plain = new Form();
             owned.ShowWithParent(plain);
             Assert.Same(plain, owned.HostForm().Owner);
-            Assert.False(owned.IsRunning());
+            Assert.False(owned.IsMdiChild());
             owned.HostForm().Close();
             child.HostForm().Close();
         }

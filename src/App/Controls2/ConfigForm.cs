@@ -47,7 +47,7 @@ namespace App.Controls2
 
         public bool GetBusy() => busy;
 
-        protected new void SetBusy(bool o) => busy = o;
+        protected void SetBusy(bool o) => busy = o;
 
         public U[] Entries { get; protected set; }
 
@@ -286,7 +286,7 @@ namespace App.Controls2
         /// <summary>自分自身が最前面かどうかを切り替える</summary>
         private void OnTopMostChanged(object sender, EventArgs o)
         {
-            (base.IsRunning() ? base.HostForm().ParentForm : base.HostForm()).TopMost = (sender as CheckBox).Checked;
+            (base.IsMdiChild() ? base.HostForm().ParentForm : base.HostForm()).TopMost = (sender as CheckBox).Checked;
         }
 
         #region ページ切り換え
