@@ -4,7 +4,7 @@
  * builds a PageForm with a menu strip and two vertical flow layouts, changing the culture before
  * the menu and layouts are built. Picking a language in the menu stores the choice and offers
  * Application.Restart to apply it. ShowWithParent makes the window an MDI child or an owned
- * window, and SetEmbedded lets it be dragged by mouse presses anywhere on its surface.
+ * window, and SetDragEnabled lets it be dragged by mouse presses anywhere on its surface.
  */
 using System;
 using System.Drawing;
@@ -227,7 +227,7 @@ namespace Utilities
 
         public bool DragEnabled() => dragEnabled;
 
-        public void SetEmbedded(bool f)
+        public void SetDragEnabled(bool f)
         {
             // Attaches or detaches the handler only when the value changes, so repeated calls
             // never subscribe it twice.
@@ -241,7 +241,7 @@ namespace Utilities
 
         private void OnMouseDown(object sender, MouseEventArgs f)
         {
-            // Runs on every mouse press on the form while SetEmbedded(true) is in effect. Mouse
+            // Runs on every mouse press on the form while SetDragEnabled(true) is in effect. Mouse
             // capture is released before the message is sent to the form's handle.
             Lib.ReleaseCapture();
             Lib.SendMessage(

@@ -56,7 +56,7 @@ namespace App.Controls2
         /// <summary>ボタンのコンテナタブを表示するかどうか</summary>
         public new bool SettingsFileName => showButtonContainer;
 
-        public new void SetEmbedded(bool o) => showButtonContainer = o;
+        public void SetEmbedded(bool o) => showButtonContainer = o;
 
         public new LayoutContainer ShowWindow { get; private set; }
 
