@@ -24,30 +24,30 @@ namespace Utilities
         public BaseForm()
         {
             SelfReference = new WeakReference<BaseForm>(this);
-            var g = CreateSettings();
-            if (g != null)
+            var settings = CreateSettings();
+            if (settings != null)
             {
-                // The binding ties g to the settings file. The object it hands back replaces g and
+                // The binding ties settings to its file. The object it hands back replaces settings and
                 // is the one used from then on.
-                SettingsBinding = new BoundObject(g, SettingsFileName());
-                g = SettingsBinding.GetBoundObject() as AppSettings;
+                SettingsBinding = new BoundObject(settings, SettingsFileName());
+                settings = SettingsBinding.GetBoundObject() as AppSettings;
                 // The culture changes only when the saved language equals the key that the
                 // alternate-language menu item uses. Otherwise the thread keeps its culture.
-                if (g != null &&
-                    g.Language() == StringTable.GetString78())
+                if (settings != null &&
+                    settings.Language() == StringTable.GetString78())
                 {
                     Thread.CurrentThread.CurrentUICulture =
                         new System.Globalization.CultureInfo(StringTable.GetString79());
                 }
             }
-            var h = new PageForm(null)
+            var form = new PageForm(null)
             {
                 AutoScaleMode = AutoScaleMode.Dpi,
                 AutoScaleDimensions = WinFormsExtensions.ReferenceSize,
                 Size = DefaultSize()
             };
-            h.SetPage(new FlowLayout(AppResources.Vertical));
-            SetHostForm(h);
+            form.SetPage(new FlowLayout(AppResources.Vertical));
+            SetHostForm(form);
             HostForm().FormClosed += OnFormClosed;
             HostForm().Font = new Font(StringTable.GetString80(),
                 HostForm().Font.Size);
@@ -70,13 +70,13 @@ namespace Utilities
         /// The flag decides in ShowWithParent whether the window becomes an MDI child.
         /// </summary>
         public bool IsMdiChild() => mdiChild;
-        public void SetMdiChild(bool f) => mdiChild = f;
+        public void SetMdiChild(bool value) => mdiChild = value;
         public PageForm HostForm() => hostForm;
-        public void SetHostForm(PageForm f) => hostForm = f;
+        public void SetHostForm(PageForm value) => hostForm = value;
         public FlowLayout PrimarySizer() => primarySizer;
-        public void SetPrimarySizer(FlowLayout f) => primarySizer = f;
+        public void SetPrimarySizer(FlowLayout value) => primarySizer = value;
         public FlowLayout SecondarySizer() => secondarySizer;
-        public void SetSecondarySizer(FlowLayout f) => secondarySizer = f;
+        public void SetSecondarySizer(FlowLayout value) => secondarySizer = value;
         public virtual Size DefaultSize() => new Size(640, 960);
         public Font TitleFont() => titleFont;
 
@@ -111,24 +111,24 @@ namespace Utilities
 
         protected virtual AppSettings CreateSettings() => new AppSettings();
 
-        public void ShowWithParent(Form f)
+        public void ShowWithParent(Form parent)
         {
             // The flag is cleared when there is no parent or the parent is not an MDI container,
             // so such windows fall back to being owned.
             if (IsMdiChild())
             {
-                if (f == null || !f.IsMdiContainer)
+                if (parent == null || !parent.IsMdiContainer)
                     SetMdiChild(false);
             }
             if (IsMdiChild())
             {
-                HostForm().MdiParent = f;
+                HostForm().MdiParent = parent;
             }
             else
             {
-                HostForm().Owner = f;
+                HostForm().Owner = parent;
                 // A window with no owner gets its bottom panel here.
-                if (f == null)
+                if (parent == null)
                     EnsureBottomPanel();
             }
             HostForm().Show();
@@ -137,13 +137,13 @@ namespace Utilities
         public void ResetScale() => HostForm().AutoScaleDimensions = WinFormsExtensions.ReferenceSize;
 
         protected virtual void OnFormClosed(object sender,
-            FormClosedEventArgs f)
+            FormClosedEventArgs e)
         {
             // Overrides must call the base method, or the settings binding is not disposed.
             SettingsBinding?.Dispose();
         }
 
-        private void OnCloseClick(object sender, EventArgs f)
+        private void OnCloseClick(object sender, EventArgs e)
             => HostForm().Close();
 
         /// <summary>
@@ -168,30 +168,30 @@ namespace Utilities
             // Checks the item whose Name equals the saved language. With no settings the name is
             // null and nothing is checked.
             var name = (SettingsBinding?.GetBoundObject() as AppSettings)?.Language();
-            foreach (var i in LanguageMenu.DropDownItems)
+            foreach (var item in LanguageMenu.DropDownItems)
             {
-                if (i is ToolStripMenuItem m)
+                if (item is ToolStripMenuItem menuItem)
                 {
-                    m.ImageScaling = ToolStripItemImageScaling.None;
-                    if (name == m.Name)
-                        m.Checked = true;
+                    menuItem.ImageScaling = ToolStripItemImageScaling.None;
+                    if (name == menuItem.Name)
+                        menuItem.Checked = true;
                 }
             }
-            var ti = CreateExtraMenus();
-            if (ti != null)
-                menu.Items.AddRange(ti);
+            var extraMenus = CreateExtraMenus();
+            if (extraMenus != null)
+                menu.Items.AddRange(extraMenus);
             HostForm().GetPage()?.AddControl(menu, 0);
         }
 
-        private void OnLanguageClick(object sender, EventArgs f)
+        private void OnLanguageClick(object sender, EventArgs e)
         {
             // Acts only when settings exist and the clicked language differs from the stored one.
-            if (SettingsBinding?.GetBoundObject() is AppSettings v && sender is ToolStripMenuItem m
-                    && LanguageMenu != null && v.Language() != m.Name)
+            if (SettingsBinding?.GetBoundObject() is AppSettings settings && sender is ToolStripMenuItem clicked
+                    && LanguageMenu != null && settings.Language() != clicked.Name)
             {
                 // The new language is stored before asking, so it stays saved even if the restart
                 // is declined. In that case only the check marks move to the clicked item.
-                v.SetLanguage(m.Name);
+                settings.SetLanguage(clicked.Name);
                 if (MessageBox.Show(
                         ErrorMessages.GetRestartMessage(),
                         ErrorMessages.GetRestartCaption(),
@@ -202,8 +202,8 @@ namespace Utilities
                 else
                 {
                     // The cast holds because BuildMenu adds only ToolStripMenuItems to this menu.
-                    foreach (var i in LanguageMenu.DropDownItems) ((ToolStripMenuItem)i).Checked = false;
-                    m.Checked = true;
+                    foreach (var item in LanguageMenu.DropDownItems) ((ToolStripMenuItem)item).Checked = false;
+                    clicked.Checked = true;
                 }
             }
         }
@@ -227,19 +227,19 @@ namespace Utilities
 
         public bool DragEnabled() => dragEnabled;
 
-        public void SetDragEnabled(bool f)
+        public void SetDragEnabled(bool enabled)
         {
             // Attaches or detaches the handler only when the value changes, so repeated calls
             // never subscribe it twice.
-            if (dragEnabled == f) return;
-            dragEnabled = f;
-            if (f)
+            if (dragEnabled == enabled) return;
+            dragEnabled = enabled;
+            if (enabled)
                 HostForm().MouseDown += OnMouseDown;
             else
                 HostForm().MouseDown -= OnMouseDown;
         }
 
-        private void OnMouseDown(object sender, MouseEventArgs f)
+        private void OnMouseDown(object sender, MouseEventArgs e)
         {
             // Runs on every mouse press on the form while SetDragEnabled(true) is in effect. Mouse
             // capture is released before the message is sent to the form's handle.
