@@ -8,15 +8,15 @@ namespace Utilities
 {
     using Annotations;
     using Resources;
-    using D = System.Drawing.Size;
+    using System.Drawing;
 
     public class MainForm : System.Windows.Forms.Form
     {
         private ConsolePanel bottomPanel;
         protected ConsolePanel BottomPanel() => bottomPanel;
-        protected void SetBottomPanel(ConsolePanel f) => bottomPanel = f;
+        protected void SetBottomPanel(ConsolePanel value) => bottomPanel = value;
 
-        public virtual D DefaultSize() => new D(640, 960);
+        public virtual Size DefaultSize() => new Size(640, 960);
 
         public MainForm()
         {
@@ -36,11 +36,11 @@ namespace Utilities
             Controls.Add(BottomPanel());
         }
 
-        public virtual void SetTitle(string f)
+        public virtual void SetTitle(string title)
         {
             var version = System.Reflection.Assembly.GetExecutingAssembly()
                 .GetName().Version;
-            Text = string.Format(StringTable.GetString84(), f, version.Major, version.Minor);
+            Text = string.Format(StringTable.GetString84(), title, version.Major, version.Minor);
         }
     }
 }
