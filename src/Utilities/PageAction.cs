@@ -9,27 +9,27 @@ namespace Utilities
     public class PageAction : IEquatable<PageAction>
     {
         public PageAction(
-            IDisplayable f,
-            Action g,
-            PageAction Depend = null
+            IDisplayable page,
+            Action callback,
+            PageAction dependency = null
         )
         {
-            Page = f;
-            Callback = g;
-            Dependency = Depend;
+            Page = page;
+            Callback = callback;
+            Dependency = dependency;
         }
 
         private IDisplayable Page { get; set; }
 
         public IDisplayable GetPage() => Page;
 
-        public void SetPage(IDisplayable f) => Page = f;
+        public void SetPage(IDisplayable value) => Page = value;
 
         private Action Callback { get; set; }
 
         public Action GetCallback() => Callback;
 
-        public void SetCallback(Action f) => Callback = f;
+        public void SetCallback(Action value) => Callback = value;
         
         /// <summary>依存する<see cref="PageAction"/></summary>
         public PageAction Dependency { get; set; }
@@ -87,11 +87,11 @@ namespace Utilities
             Dependency = original.Dependency;
         }
 
-        public void Deconstruct(out IDisplayable f, out Action g, out PageAction Depend)
+        public void Deconstruct(out IDisplayable page, out Action callback, out PageAction dependency)
         {
-            f = GetPage();
-            g = GetCallback();
-            Depend = Dependency;
+            page = GetPage();
+            callback = GetCallback();
+            dependency = Dependency;
         }
     }
 }
