@@ -22,42 +22,42 @@ namespace Utilities
         private bool useWildcard;
 
         public PatternSearcher() => ((Span<int>)lastIndex).Fill(-1);
-        public PatternSearcher(byte[] f, bool g = false) => SetPattern(f, g);
+        public PatternSearcher(byte[] pattern, bool wildcard = false) => SetPattern(pattern, wildcard);
 
-        public void SetPattern(byte[] f, bool g = false)
+        public void SetPattern(byte[] value, bool wildcard = false)
         {
-            pattern = f;
-            useWildcard = g;
+            pattern = value;
+            useWildcard = wildcard;
             ((Span<int>)lastIndex).Fill(-1);
             // Later positions overwrite earlier ones, so the pattern {1,2,1} leaves lastIndex[1]
             // at 2.
-            for (var i = 0; i < f.Length; i++)
-                lastIndex[f[i]] = i;
+            for (var i = 0; i < value.Length; i++)
+                lastIndex[value[i]] = i;
         }
 
         /// <summary>
-        /// g picks which occurrence to report: 1 gives the first. The result is the start index of
-        /// the match, or -1.
+        /// occurrence picks which match to report: 1 gives the first. The result is the start index
+        /// of the match, or -1.
         /// </summary>
-        public int Search(byte[] f, int g = 1)
+        public int Search(byte[] buffer, int occurrence = 1)
         {
-            if (f.Length < pattern.Length) throw new ArgumentException(StringTable.GetString70());
-            if (g < 1) throw new ArgumentOutOfRangeException(StringTable.GetString71(), StringTable.GetString72());
-            if (pattern.Length == 0 || f.Length == 0) return -1;
+            if (buffer.Length < pattern.Length) throw new ArgumentException(StringTable.GetString70());
+            if (occurrence < 1) throw new ArgumentOutOfRangeException(StringTable.GetString71(), StringTable.GetString72());
+            if (pattern.Length == 0 || buffer.Length == 0) return -1;
             // length is one past the end of the current window.
             int i = 0, j = 0, length = pattern.Length;
-            while (i < f.Length)
+            while (i < buffer.Length)
             {
-                if (f[i] == pattern[j] || (useWildcard && pattern[j] == 42))
+                if (buffer[i] == pattern[j] || (useWildcard && pattern[j] == WildcardByte))
                 {
                     if (j == pattern.Length - 1)
                     {
-                        if (g == 1) return i - j;
+                        if (occurrence == 1) return i - j;
                         else
                         {
-                            // When g is above 1, each full match is counted down and matching
-                            // restarts at the next byte, with the window following it.
-                            g--;
+                            // When occurrence is above 1, each full match is counted down and
+                            // matching restarts at the next byte, with the window following it.
+                            occurrence--;
                             j = 0;
                             length = i + 1 + pattern.Length;
                         }
@@ -67,18 +67,18 @@ namespace Utilities
                 }
                 else
                 {
-                    if (length >= f.Length) break;
+                    if (length >= buffer.Length) break;
                     // If the byte after the window last occurs at pattern index k, the new window
                     // starts at length - k. For example, with length 4 and k = 1, i becomes 3;
                     // with k = -1, the window starts just past that byte.
-                    var k = lastIndex[f[length]];
+                    var k = lastIndex[buffer[length]];
                     // With wildcards, the jump is never longer than one that lines up the last
                     // wildcard with that byte.
-                    if (useWildcard) k = Math.Max(k, lastIndex[42]);
+                    if (useWildcard) k = Math.Max(k, lastIndex[WildcardByte]);
                     i = length - k;
                     j = 0;
                     length = i + pattern.Length;
-                    if (length > f.Length) break;
+                    if (length > buffer.Length) break;
                 }
             }
             return -1;
