@@ -11,7 +11,7 @@ namespace Utilities
 {
     public static class ExpressionCompiler
     {
-        public static Func<TArg1, TResult> CompileBinary<TArg1, TResult>(Func<Expression, UnaryExpression> body)
+        public static Func<TArg1, TResult> CompileUnary<TArg1, TResult>(Func<Expression, UnaryExpression> body)
         {
             try
             {
