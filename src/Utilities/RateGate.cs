@@ -13,16 +13,16 @@ namespace Utilities
     public class RateGate
     {
         /// <summary>次回起動可能時間</summary>
-        private long nextRunTicks = 0;
+        private long nextRunMs = 0;
 
-        public long GetNextRunTicks() => nextRunTicks;
+        public long GetNextRunMs() => nextRunMs;
 
-        protected void SetNextRunTicks(long value) => nextRunTicks = value;
+        protected void SetNextRunMs(long value) => nextRunMs = value;
 
         /// <summary>起動間隔</summary>
-        private long intervalTicks;
-        public long GetIntervalTicks() => intervalTicks;
-        public void SetIntervalTicks(long value) => intervalTicks = value;
+        private long intervalMs;
+        public long GetIntervalMs() => intervalMs;
+        public void SetIntervalMs(long value) => intervalMs = value;
 
         private Action callback;
         public Action GetCallback()
@@ -50,14 +50,14 @@ namespace Utilities
 
         public RateGate(long interval, Action callback, ISynchronizeInvoke? invoker = null)
         {
-            SetIntervalTicks(interval);
+            SetIntervalMs(interval);
             SetCallback(callback);
             SetInvoker(invoker);
         }
 
         public bool Schedule(long interval, Action callback, ISynchronizeInvoke? invoker = null)
         {
-            SetIntervalTicks(interval);
+            SetIntervalMs(interval);
             SetCallback(callback);
             SetInvoker(invoker);
             return RunIfDue();
@@ -66,19 +66,19 @@ namespace Utilities
         /// <summary>まだ実行できなかったら何もせず false を返す</summary>
         public bool RunIfDue()
         {
-            // Ticks / 10000 converts 100-ns ticks to milliseconds, so the interval and next-run
-            // values are milliseconds despite their names.
-            long now = DateTime.Now.Ticks / 10000;
+            // Dividing by TicksPerMillisecond converts 100-ns ticks to milliseconds, so the
+            // interval and next-run values are milliseconds.
+            long now = DateTime.Now.Ticks / TimeSpan.TicksPerMillisecond;
             // Zero means the gate has never run, so the first call always passes. With interval
             // 500 and a run at 1000 ms, a call at 1200 returns false and a call at 1500 runs.
-            if (GetNextRunTicks() != 0 && now < GetNextRunTicks())
+            if (GetNextRunMs() != 0 && now < GetNextRunMs())
             {
                 return false;
             }
 
             // The next slot is reserved before the callback runs, so a callback that throws still
             // leaves the gate closed.
-            SetNextRunTicks(now + GetIntervalTicks());
+            SetNextRunMs(now + GetIntervalMs());
 
             ActionInvoker.InvokeOn(GetCallback(), GetInvoker());
 

@@ -10,27 +10,27 @@ namespace Utilities
     public class TimeGate
     {
         /// <summary>次回起動可能時間</summary>
-        private long nextRunTicks = 0;
+        private long nextRunMs = 0;
 
-        public long GetNextRunTicks() => nextRunTicks;
+        public long GetNextRunMs() => nextRunMs;
 
-        protected void SetNextRunTicks(long value) => nextRunTicks = value;
+        protected void SetNextRunMs(long value) => nextRunMs = value;
 
         /// <summary>起動間隔</summary>
-        private long intervalTicks;
+        private long intervalMs;
 
-        public long GetIntervalTicks() => intervalTicks;
+        public long GetIntervalMs() => intervalMs;
 
-        public void SetIntervalTicks(long value) => intervalTicks = value;
+        public void SetIntervalMs(long value) => intervalMs = value;
 
         public TimeGate() { }
 
         public TimeGate(long interval)
-            => SetIntervalTicks(interval);
+            => SetIntervalMs(interval);
 
         public bool TryRunAfter(long interval)
         {
-            SetIntervalTicks(interval);
+            SetIntervalMs(interval);
             return TryRun();
         }
 
@@ -38,13 +38,13 @@ namespace Utilities
         public bool TryRun()
         {
             // Milliseconds, converted from 100-ns ticks.
-            long now = DateTime.Now.Ticks / 10000;
-            if (GetNextRunTicks() != 0 && now < GetNextRunTicks())
+            long now = DateTime.Now.Ticks / TimeSpan.TicksPerMillisecond;
+            if (GetNextRunMs() != 0 && now < GetNextRunMs())
             {
                 return false;
             }
 
-            SetNextRunTicks(now + GetIntervalTicks());
+            SetNextRunMs(now + GetIntervalMs());
 
             return true;
         }
