@@ -10,25 +10,25 @@ namespace Utilities
     public class StepTimer
     {
         public string Label() => label;
-        public void SetLabel(string f) => label = f;
-        public long StartTicks() => startTicks;
-        public void SetStartTicks(long f) => startTicks = f;
+        public void SetLabel(string value) => label = value;
+        public long StartMicroseconds() => startMicroseconds;
+        public void SetStartMicroseconds(long value) => startMicroseconds = value;
 
-        public void Begin(string f)
+        public void Begin(string label)
         {
-            // StartTicks stays zero until the first Begin, so the first call prints nothing.
-            if (StartTicks() != 0) ReportElapsed();
-            SetLabel(f);
-            SetStartTicks(DateTime.Now.Ticks / 10);
+            // StartMicroseconds stays zero until the first Begin, so the first call prints nothing.
+            if (StartMicroseconds() != 0) ReportElapsed();
+            SetLabel(label);
+            SetStartMicroseconds(DateTime.Now.Ticks / 10);
         }
 
         public void ReportElapsed()
         {
-            var f = DateTime.Now.Ticks / 10;
-            Console.WriteLine(string.Format(StringTable.GetString73(), Label(), f - StartTicks()));
+            var now = DateTime.Now.Ticks / 10;
+            Console.WriteLine(string.Format(StringTable.GetString73(), Label(), now - StartMicroseconds()));
         }
 
         private string label;
-        private long startTicks;
+        private long startMicroseconds;
     }
 }
