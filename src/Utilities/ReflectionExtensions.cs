@@ -10,31 +10,31 @@ namespace Utilities
 {
     public static class ReflectionExtensions
     {
-        public static FieldInfo FindField(this Type f, string g, Type stopType = null)
+        public static FieldInfo FindField(this Type type, string name, Type stopType = null)
         {
-            var i = f.GetField(g);
-            if (i != null) return i;
-            // The loop starts at f again, so its first pass repeats the direct lookup. stopType
+            var field = type.GetField(name);
+            if (field != null) return field;
+            // The loop starts at type again, so its first pass repeats the direct lookup. stopType
             // itself is never searched.
-            for (var t = f; t != null && t != stopType; t = t.BaseType)
+            for (var t = type; t != null && t != stopType; t = t.BaseType)
             {
-                i = t.GetField(g);
-                if (i != null) break;
+                field = t.GetField(name);
+                if (field != null) break;
             }
-            return i;
+            return field;
         }
 
-        public static PropertyInfo FindProperty(this Type f, string g,
+        public static PropertyInfo FindProperty(this Type type, string name,
             Type stopType = null)
         {
-            var i = f.GetProperty(g);
-            if (i != null) return i;
-            for (var t = f; t != null && t != stopType; t = t.BaseType)
+            var property = type.GetProperty(name);
+            if (property != null) return property;
+            for (var t = type; t != null && t != stopType; t = t.BaseType)
             {
-                i = t.GetProperty(g);
-                if (i != null) break;
+                property = t.GetProperty(name);
+                if (property != null) break;
             }
-            return i;
+            return property;
         }
     }
 }
