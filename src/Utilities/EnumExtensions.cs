@@ -7,7 +7,7 @@ namespace Utilities
 {
     public static class EnumExtensions
     {
-        public static bool FlagSet(this Enum f, Enum g)
-            => ((int)(object)f & (int)(object)g) != 0;
+        public static bool FlagSet(this Enum value, Enum flag)
+            => ((int)(object)value & (int)(object)flag) != 0;
     }
 }
