@@ -8,10 +8,10 @@ namespace Utilities
 {
     public static class RectangleExtensions
     {
-        public static Point CenterPoint(this Rectangle f) => new Point(
-            f.X + f.Width / 2, f.Y + f.Height / 2);
+        public static Point CenterPoint(this Rectangle rect) => new Point(
+            rect.X + rect.Width / 2, rect.Y + rect.Height / 2);
 
-        public static Point BottomCenter(this Rectangle f)
-            => new Point(f.X + f.Width / 2, f.Y + f.Height);
+        public static Point BottomCenter(this Rectangle rect)
+            => new Point(rect.X + rect.Width / 2, rect.Y + rect.Height);
     }
 }
