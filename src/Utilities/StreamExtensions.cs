@@ -8,19 +8,19 @@ namespace Utilities
 {
     public static class StreamExtensions
     {
-        public static byte[] ToByteArray(this Stream f)
+        public static byte[] ToByteArray(this Stream stream)
         {
-            var g = new byte[f.Length];
-            var h = g.Length;
-            var i = 0;
-            while (h > 0)
+            var buffer = new byte[stream.Length];
+            var remaining = buffer.Length;
+            var offset = 0;
+            while (remaining > 0)
             {
-                var j = f.Read(g, i, h);
-                if (j == 0) break;
-                i += j;
-                h -= j;
+                var read = stream.Read(buffer, offset, remaining);
+                if (read == 0) break;
+                offset += read;
+                remaining -= read;
             }
-            return g;
+            return buffer;
         }
     }
 }
