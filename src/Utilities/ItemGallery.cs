@@ -88,22 +88,20 @@ namespace Utilities
         {
             get
             {
-                var t = this.imageList;
                 // Loads only while the list is still empty and raw bytes are set. Every read
                 // retries until images exist, and later reads reuse them.
-                if(t.Images.Count <= 0 && this.GetRawData() != null)
+                if(this.imageList.Images.Count <= 0 && this.GetRawData() != null)
                 {
-                    WinFormsExtensions.LoadImagesFromZip(t, this.GetRawData());
+                    WinFormsExtensions.LoadImagesFromZip(this.imageList, this.GetRawData());
                 }
-                return t;
+                return this.imageList;
             }
         }
 
 		public int GetItemCount()
 		{
-			var t = this.Items;
 			// Zero when no items have been set.
-			return t?.Length ?? 0;
+			return this.Items?.Length ?? 0;
 		}
 
 		/// <summary>
@@ -189,9 +187,9 @@ namespace Utilities
             return this.Items[index].Handle;
         }
 
-		public string GetItemNameByHandle(IntPtr key)
+		public string GetItemNameByHandle(IntPtr handle)
         {
-            return this.GetItemByHandle(key)?.GetName();
+            return this.GetItemByHandle(handle)?.GetName();
         }
 
         private GalleryItem GetItem(int index)
@@ -213,10 +211,10 @@ namespace Utilities
 			}
 			var offsets = ((IEnumerable<int>)this.GetItemOffsets()).GetEnumerator();
 			var offset = offsets.MoveNext() ? offsets.Current : 0;
-			foreach(var kv in this.GroupNames)
+			foreach(var groupName in this.GroupNames)
 			{
 				var end = offsets.MoveNext() ? offsets.Current : this.GetItemCount();
-				yield return (kv, Enumerable.Range(offset, end - offset).Select(this.GetItem));
+				yield return (groupName, Enumerable.Range(offset, end - offset).Select(this.GetItem));
 				offset = end;
 			}
 		}
