@@ -27,14 +27,8 @@ namespace Utilities
         /// <summary>読み込み（型指定）</summary>
         public static object? LoadJson(string path, System.Type type)
         {
-            object? result;
-
-            using (FileStream stream = File.OpenRead(path))
-            {
-                result = JsonSerializer.Deserialize(stream, type);
-            }
-
-            return result;
+            using FileStream stream = File.OpenRead(path);
+            return JsonSerializer.Deserialize(stream, type);
         }
 
         /// <summary>書き込み（T 型でシリアライズ）</summary>
