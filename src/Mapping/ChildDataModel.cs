@@ -1,8 +1,8 @@
 /*
  * View onto a nested dictionary stored under one key of a parent model. The constructor reuses
  * that dictionary, or creates and stores an empty one, so child writes land in the parent's data.
- * SetValue also marks the parent dirty so its Save persists them. GetValues here returns the
- * parent model.
+ * SetValue also marks the parent dirty so its Save persists them. GetParent returns the parent
+ * model.
  */
 using System.Collections.Generic;
 using System.Text.Json;
@@ -13,25 +13,25 @@ namespace Mapping;
 
 public class ChildDataModel : DataModel
 {
-    private DataModel ConstraintItem;
-    public new DataModel GetValues() => ConstraintItem;
-    public void SetParent(DataModel f) => ConstraintItem = f;
+    private DataModel parent;
+    public DataModel GetParent() => parent;
+    public void SetParent(DataModel value) => parent = value;
 
-    public ChildDataModel(DataModel f, string g) : base(null, null)
+    public ChildDataModel(DataModel parent, string key) : base(null, null)
     {
-        SetParent(f);
-        var w = (f?.GetValue(g) as Dictionary<string, object>) ;
+        SetParent(parent);
+        var values = (parent?.GetValue(key) as Dictionary<string, object>) ;
         // A dictionary loaded from the parent's file is a JsonElement until it is read here.
-        if (w == null)
-            GetValues().GetValues()[g] = w = (f?.GetValue(g) is JsonElement e ? JsonHelper.ToDictionary(e) : null) ?? new Dictionary<string, object>();
+        if (values == null)
+            GetParent().GetValues()[key] = values = (parent?.GetValue(key) is JsonElement e ? JsonHelper.ToDictionary(e) : null) ?? new Dictionary<string, object>();
 
-        SetValues(w);
+        SetValues(values);
     }
 
-    public override void SetValue(string f, object value, bool g = true)
+    public override void SetValue(string key, object value, bool notify = true)
     {
-        base.SetValue(f, value, g);
+        base.SetValue(key, value, notify);
         if (GetIsDirty())
-            GetValues().SetIsDirty(true);
+            GetParent().SetIsDirty(true);
     }
 }
