@@ -1,8 +1,8 @@
 /*
  * An abstract combo box with a search button. A search keeps the Choices entries that contain the
  * combo text, shows them as the drop-down list, and records each match's position in Choices in
- * MatchedIndices. CurrentSize maps the selected match back to that position, and subclasses act on
- * it in OnChoiceChanged.
+ * MatchedIndices. SelectedChoiceIndex maps the selected match back to that position, and
+ * subclasses act on it in OnChoiceChanged.
  */
 using System;
 using System.Collections.Generic;
@@ -45,7 +45,7 @@ public abstract class ChoiceEditor : FlowLayout
 		}
 	}
 
-	public new ComboBox Origin => comboBox;
+	public ComboBox ComboBox => comboBox;
 
 	public void SetComboBox(ComboBox value)
 	{
@@ -57,15 +57,15 @@ public abstract class ChoiceEditor : FlowLayout
 	{
 		Choices = choices;
 		SetComboBox(new ComboBox());
-		Origin.SelectedIndexChanged += OnChoiceChanged;
+		ComboBox.SelectedIndexChanged += OnChoiceChanged;
 		Button searchButton = new Button
 		{
-			Width = Origin.Height,
+			Width = ComboBox.Height,
 			Cursor = Cursors.Hand,
 			Text = StringTable.GetString30()
 		};
 		searchButton.Click += OnSearchClick;
-		AddControl(Origin);
+		AddControl(ComboBox);
 		AddControl(searchButton, 0);
 	}
 
@@ -74,7 +74,7 @@ public abstract class ChoiceEditor : FlowLayout
 	/// {"ab","abc"} and MatchedIndices is {0,2}, so picking the second match gives 2. Before the
 	/// first search MatchedIndices is null. With no match selected it is -1.
 	/// </summary>
-	public new int CurrentSize => Origin.SelectedIndex < 0 ? -1 : MatchedIndices[Origin.SelectedIndex];
+	public int SelectedChoiceIndex => ComboBox.SelectedIndex < 0 ? -1 : MatchedIndices[ComboBox.SelectedIndex];
 
 	protected abstract void OnChoiceChanged(object? sender, EventArgs e);
 
@@ -82,7 +82,7 @@ public abstract class ChoiceEditor : FlowLayout
 	{
 		if (Choices != null)
 		{
-			string searchText = Origin.Text;
+			string searchText = ComboBox.Text;
 			List<string> matches = new List<string>();
 			List<int> indices = new List<int>();
 			int index = 0;
@@ -97,10 +97,10 @@ public abstract class ChoiceEditor : FlowLayout
 				index++;
 			}
 			// MatchedIndices is assigned before DataSource because replacing the data source can
-			// raise SelectedIndexChanged, which reads CurrentSize.
+			// raise SelectedIndexChanged, which reads SelectedChoiceIndex.
 			MatchedIndices = indices.ToArray();
-			Origin.DataSource = matches.ToArray();
-			Origin.DroppedDown = true;
+			ComboBox.DataSource = matches.ToArray();
+			ComboBox.DroppedDown = true;
 		}
 	}
 }

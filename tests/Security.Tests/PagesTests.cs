@@ -387,9 +387,9 @@ namespace Security.Tests
             var picker = new Picker(new[] { "ab", "cd", "abc" });
             using var form = new PageForm(picker);
             form.Show();
-            picker.Origin.Text = "zz";
+            picker.ComboBox.Text = "zz";
             picker.OfType<ControlItem>().Select(i => i.Control).OfType<Button>().Single().PerformClick();
-            Assert.Equal(-1, picker.CurrentSize);
+            Assert.Equal(-1, picker.SelectedChoiceIndex);
         }
     }
 }

@@ -292,10 +292,10 @@ namespace Security.Tests
 
         static void Search(ChoiceEditor editor, string text, int pick = 0)
         {
-            editor.Origin.Text = text;
-            editor.Origin.Parent.Controls.OfType<Button>().Single(b => b.Text == Resources.StringTable.GetString30()).PerformClick();
+            editor.ComboBox.Text = text;
+            editor.ComboBox.Parent.Controls.OfType<Button>().Single(b => b.Text == Resources.StringTable.GetString30()).PerformClick();
             if (pick >= 0)
-                editor.Origin.SelectedIndex = pick;
+                editor.ComboBox.SelectedIndex = pick;
         }
 
         [Fact]
@@ -337,11 +337,11 @@ namespace Security.Tests
             using var form = Show(listBox);
             var editor = listBox.Padding;
             Search(editor, "herb", 1);
-            Assert.Equal(3, editor.CurrentSize);
+            Assert.Equal(3, editor.SelectedChoiceIndex);
             Search(editor, "zzz", -1);
             Assert.Empty(editor.MatchedIndices);
-            Assert.Equal(0, editor.Origin.Items.Count);
-            Assert.Equal(-1, editor.CurrentSize);
+            Assert.Equal(0, editor.ComboBox.Items.Count);
+            Assert.Equal(-1, editor.SelectedChoiceIndex);
         }
     }
 

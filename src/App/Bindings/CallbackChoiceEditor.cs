@@ -26,6 +26,6 @@ public class CallbackChoiceEditor : ChoiceEditor
 
 	protected override void OnChoiceChanged(object? sender, EventArgs e)
 	{
-		Items?.Invoke(CurrentSize);
+		Items?.Invoke(SelectedChoiceIndex);
 	}
 }

@@ -29,7 +29,7 @@ public class GridViewChoiceEditor : ChoiceEditor
 	{
 		if (Items != null)
 		{
-			int rowIndex = CurrentSize;
+			int rowIndex = SelectedChoiceIndex;
 			Items.FirstDisplayedScrollingRowIndex = rowIndex;
 			Items.Rows[rowIndex].Selected = true;
 		}

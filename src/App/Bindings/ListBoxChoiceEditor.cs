@@ -29,7 +29,7 @@ public class ListBoxChoiceEditor : ChoiceEditor
 	{
 		if (Items != null)
 		{
-			Items.SelectedIndex = CurrentSize;
+			Items.SelectedIndex = SelectedChoiceIndex;
 		}
 	}
 }

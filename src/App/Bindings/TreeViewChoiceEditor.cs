@@ -44,7 +44,7 @@ public class TreeViewChoiceEditor : ChoiceEditor
 	{
 		if (Items != null && Nodes != null)
 		{
-			Items.SelectedNode = Nodes[CurrentSize];
+			Items.SelectedNode = Nodes[SelectedChoiceIndex];
 		}
 	}
 }
