@@ -19,7 +19,7 @@ public class ChoiceWidget : ColumnBinding, IFilterEditor
     private string[] items;
     private bool isEmptyAllowed = false;
 
-    public ChoiceWidget(DataTable properties, string property, string[] choices, bool flipped = false) : base(properties, property)
+    public ChoiceWidget(DataTable table, string columnName, string[] choices, bool flipped = false) : base(table, columnName)
     {
         comboBox = new ComboBox() { DataSource = choices, DropDownStyle = ComboBoxStyle.DropDownList };
         SetItems(choices);
@@ -27,37 +27,37 @@ public class ChoiceWidget : ColumnBinding, IFilterEditor
     }
 
 
-    public new ComboBox GetTable() => comboBox;
+    public ComboBox GetComboBox() => comboBox;
 
-    public new string[] GetColumnName() => items;
+    public string[] GetItems() => items;
 
-    public void SetItems(string[] f) => items = f;
+    public void SetItems(string[] value) => items = value;
 
-    public new bool IsTextColumn() => isEmptyAllowed;
+    public bool IsEmptyAllowed() => isEmptyAllowed;
 
-    public void SetIsEmptyAllowed(bool f) => isEmptyAllowed = f;
+    public void SetIsEmptyAllowed(bool value) => isEmptyAllowed = value;
 
-    public void Render(LayoutContainer f)
+    public void Render(LayoutContainer panel)
     {
-        AddLabelTo(f);
-        f.AddControl(GetTable());
+        AddLabelTo(panel);
+        panel.AddControl(GetComboBox());
     }
 
     public string BuildValue()
     {
         // Index 0 yields null, so the first choice never produces an expression; with a string
         // array as data source, SelectedValue is the chosen string itself.
-        if (GetTable().SelectedIndex == 0)
+        if (GetComboBox().SelectedIndex == 0)
             return null;
 
-        string value = GetTable().SelectedValue as string;
+        string value = GetComboBox().SelectedValue as string;
 
         // The base class's column flag picks the form; for text columns the widget's own flag,
         // false unless SetIsEmptyAllowed(true) is called, picks between the two string-table
         // pairs.
         if (base.IsTextColumn())
         {
-                if (IsTextColumn())
+                if (IsEmptyAllowed())
                     return base.GetColumnName() + StringTable.GetString358() + value + StringTable.GetString359();
                 else
                     return base.GetColumnName() + StringTable.GetString356() + value + StringTable.GetString357();

@@ -265,11 +265,11 @@ namespace Security.Tests
             byName.Render(page.GetPage());
             byLevel.Render(page.GetPage());
             Assert.Null(byName.BuildValue());
-            byName.GetTable().SelectedIndex = 2;
+            byName.GetComboBox().SelectedIndex = 2;
             table.DefaultView.RowFilter = byName.BuildValue();
             Assert.Equal("ammo", table.DefaultView[0]["Name"]);
             Assert.Equal(1, table.DefaultView.Count);
-            byLevel.GetTable().SelectedIndex = 1;
+            byLevel.GetComboBox().SelectedIndex = 1;
             table.DefaultView.RowFilter = byLevel.BuildValue();
             Assert.Equal("herb", table.DefaultView[0]["Name"]);
             Assert.Equal(1, table.DefaultView.Count);
