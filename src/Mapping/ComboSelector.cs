@@ -11,7 +11,7 @@ namespace Mapping
 {
     public class ComboSelector: ListViewSelector
     {
-        public new System.Windows.Forms.ComboBox GetPanel()
+        public System.Windows.Forms.ComboBox GetComboBox()
         {
             return comboBox;
         }
@@ -24,14 +24,14 @@ namespace Mapping
         public ComboSelector(View view = View.LargeIcon): base(view)
         {
             SetComboBox(new ComboBox());
-            GetPanel().SelectedIndexChanged += OnSelectionChanged;
+            GetComboBox().SelectedIndexChanged += OnSelectionChanged;
             var page = ((GallerySelector)this).GetPanel() as PagePanel;
             if(page != null)
             {
-                var tlp = page.GetPage();
-                tlp.AddContainer(GetGallery(), 0);
-                tlp.AddControl(GetPanel(), 0);
-                tlp.AddControl(base.GetPanel());
+                var layout = page.GetPage();
+                layout.AddContainer(GetGallery(), 0);
+                layout.AddControl(GetComboBox(), 0);
+                layout.AddControl(base.GetPanel());
             }
         }
 
@@ -39,19 +39,19 @@ namespace Mapping
         {
             base.AttachGallery(items);
             // Bound to the group names, so combo box positions equal group indices.
-            this.GetPanel().DataSource = items.GroupNames;
+            this.GetComboBox().DataSource = items.GroupNames;
         }
 
         public override int GetControlIndex()
         {
-            return this.GetPanel().SelectedIndex;
+            return this.GetComboBox().SelectedIndex;
         }
 
         public override void SetControlIndex(int value)
         {
             // Raises SelectedIndexChanged. OnSelectionChanged then returns early because
             // updatingControl is set around this call.
-            this.GetPanel().SelectedIndex = value;
+            this.GetComboBox().SelectedIndex = value;
 
         }
 

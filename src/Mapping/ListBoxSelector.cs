@@ -17,7 +17,7 @@ namespace Mapping
             this.listBox = value;
         }
 
-        public new ListBox GetPanel()
+        public ListBox GetListBox()
         {
             return this.listBox;
         }
@@ -30,7 +30,7 @@ namespace Mapping
 			});
 			// Group changes in the list box are routed to OnSelectionChanged, which selects the
 			// group's first item.
-			this.GetPanel().SelectedIndexChanged += this.OnSelectionChanged;
+			this.GetListBox().SelectedIndexChanged += this.OnSelectionChanged;
 			var page = ((GallerySelector)this).GetPanel() as PagePanel;
 			if(page != null)
 			{
@@ -38,7 +38,7 @@ namespace Mapping
 				var row = new FlowLayout(AppResources.Horizontal);
 				layout.AddContainer(this.GetGallery(), 0);
 				layout.AddContainer(row);
-				row.AddControl(this.GetPanel());
+				row.AddControl(this.GetListBox());
 				row.AddControl(base.GetPanel(), 2);
 			}
 		}
@@ -46,19 +46,19 @@ namespace Mapping
 		public override void AttachGallery(ItemGallery items)
 		{
 			base.AttachGallery(items);
-			this.GetPanel().DataSource = items.GroupNames;
+			this.GetListBox().DataSource = items.GroupNames;
 		}
 
 		public override int GetControlIndex()
 		{
-			return this.GetPanel().SelectedIndex;
+			return this.GetListBox().SelectedIndex;
 		}
 
 		public override void SetControlIndex(int value)
 		{
 			// Setting this from an item selection raises SelectedIndexChanged, which
 			// OnSelectionChanged ignores while updatingControl is set.
-			this.GetPanel().SelectedIndex = value;
+			this.GetListBox().SelectedIndex = value;
 		}
 
 		private ListBox listBox;

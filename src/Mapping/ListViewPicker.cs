@@ -14,13 +14,13 @@ namespace Mapping
     {
         public ListViewPicker(View view = View.LargeIcon) : base(view)
         {
-            SetItemListView(new FlickerFreeListView
+            SetGroupListView(new FlickerFreeListView
             {
                 View = View.List,
                 MultiSelect = false
             });
-            // GetPanel here returns the group list view set just above, not the thumbnail list.
-            GetPanel().ItemSelectionChanged += OnSelectionChanged;
+            // This is the group list view set just above, not the thumbnail list.
+            GetGroupListView().ItemSelectionChanged += OnSelectionChanged;
             PagePanel page = ((GallerySelector)this).GetPanel() as PagePanel;
             if(page != null)
             {
@@ -28,7 +28,7 @@ namespace Mapping
                 LayoutContainer row = new FlowLayout(AppResources.Horizontal);
                 layout.AddContainer(GetGallery(), 0);
                 layout.AddContainer(row);
-                row.AddControl(GetPanel());
+                row.AddControl(GetGroupListView());
                 row.AddControl(base.GetPanel(), 2);
             }
         }
@@ -36,13 +36,13 @@ namespace Mapping
         public override void AttachGallery(ItemGallery items)
         {
             base.AttachGallery(items);
-            var ss = items.GroupNames;
+            var groupNames = items.GroupNames;
             // A gallery without groups leaves the group list empty.
-            if(ss != null)
+            if(groupNames != null)
             {
-                foreach(var s in ss)
+                foreach(var name in groupNames)
                 {
-                    GetPanel().Items.Add(s);
+                    GetGroupListView().Items.Add(name);
                 }
             }
         }
@@ -51,25 +51,25 @@ namespace Mapping
         {
             // Returns the first selected entry, or -1 when none is selected. MultiSelect is off,
             // so there is at most one.
-            var t = this.GetPanel().SelectedIndices;
-            if(t.Count <= 0)
+            var selected = this.GetGroupListView().SelectedIndices;
+            if(selected.Count <= 0)
             {
                 return -1;
             }
-            return t[0];
+            return selected[0];
         }
 
         public override void SetControlIndex(int value)
         {
-            ListViewExtensions.SelectItem(GetPanel(), value);
+            ListViewExtensions.SelectItem(GetGroupListView(), value);
         }
 
-        public new ListView GetPanel()
+        public ListView GetGroupListView()
         {
             return groupListView;
         }
 
-        public void SetItemListView(ListView value)
+        public void SetGroupListView(ListView value)
         {
             groupListView = value;
         }
