@@ -21,7 +21,7 @@ public abstract class DataField : WidgetBase
 
     public string GetFieldName() => fieldName;
 
-    public new string GetContextTarget() => labelText;
+    public string GetLabelText() => labelText;
 
     public BoundObject Binding { get; set; }
 
@@ -29,69 +29,68 @@ public abstract class DataField : WidgetBase
 
     public LayoutContainer Container { get; protected set; }
 
-    public DataField(string f, string g)
+    public DataField(string fieldName, string labelText)
     {
-        fieldName = f;
-        labelText = g;
+        this.fieldName = fieldName;
+        this.labelText = labelText;
     }
 
     public object GetValue() => Binding?.GetPropertyValue(GetFieldName());
 
-    public void SetValue(object f) => Binding?.SetPropertyValue(GetFieldName(), f);
+    public void SetValue(object value) => Binding?.SetPropertyValue(GetFieldName(), value);
 
-    internal override void SetContext(WidgetPanel f)
+    internal override void SetContext(WidgetPanel panel)
     {
-        base.SetContext(f);
-        Binding = f.GetBinding();
+        base.SetContext(panel);
+        Binding = panel.GetBinding();
     }
 
     /// <summary>
     /// Needs a live owning panel with a layout, otherwise it throws NullReferenceException with a
     /// string-table message.
     /// </summary>
-    protected LayoutContainer BuildRow(string text = null, LabelAlignment f = LabelAlignment.Default)
+    protected LayoutContainer BuildRow(string text = null, LabelAlignment alignment = LabelAlignment.Default)
     {
-        WidgetPanel g = base.GetContextTarget();
-        if (g == null)
+        WidgetPanel panel = base.GetContextTarget();
+        if (panel == null)
             throw new NullReferenceException(string.Format(StringTable.GetString361(), GetType()));
 
-        LayoutContainer h = g.GetContextTarget();
-        if (h == null)
+        LayoutContainer layout = panel.GetContextTarget();
+        if (layout == null)
             throw new NullReferenceException(StringTable.GetString362());
 
         // A grid adds the Right flag to the alignment; a vertical flow layout
         // gets a new horizontal row with 5 pixels of bottom padding, and the caption and control
         // go into that row instead.
-        LayoutContainer i = h;
-        if (h is GridLayout)
+        LayoutContainer row = layout;
+        if (layout is GridLayout)
         {
-            f |= LabelAlignment.Right;
+            alignment |= LabelAlignment.Right;
         }
-        else if (h is FlowLayout j && j.IsVertical)
+        else if (layout is FlowLayout flow && flow.IsVertical)
         {
-            LayoutContainer m = new FlowLayout(AppResources.Horizontal);
-            m.Padding = new Padding { Bottom = 5 };
-            i = m;
-            j.AddContainer(i, 0);
+            LayoutContainer line = new FlowLayout(AppResources.Horizontal);
+            line.Padding = new Padding { Bottom = 5 };
+            row = line;
+            flow.AddContainer(row, 0);
         }
 
-        // GetContextTarget here is DataField's caption text, even in subclasses that hide it with
-        // their own GetContextTarget, because the call is bound at compile time.
-        text ??= GetContextTarget();
+        // With no text given, the caption is this field's label text.
+        text ??= GetLabelText();
 
         if (!string.IsNullOrEmpty(text))
         {
-            var l = new Label { Text = text, Margin = Padding.Empty, Size = g.GetSize() };
-            if (i is GridLayout)
-                l.TextAlign = ContentAlignment.MiddleRight;
-            i.AddControl(l, 0, f);
+            var label = new Label { Text = text, Margin = Padding.Empty, Size = panel.GetSize() };
+            if (row is GridLayout)
+                label.TextAlign = ContentAlignment.MiddleRight;
+            row.AddControl(label, 0, alignment);
         }
         else
         {
             // With no caption, an expanding spacer takes the caption's place.
-            i.AddItem(new SpacerControl(0, 0, 0, LabelAlignment.Expand));
+            row.AddItem(new SpacerControl(0, 0, 0, LabelAlignment.Expand));
         }
-        return i;
+        return row;
     }
 
     protected virtual void OnLayout()
@@ -101,43 +100,43 @@ public abstract class DataField : WidgetBase
     protected void Build()
     {
         OnLayout();
-        LayoutContainer f = BuildRow(null, LabelAlignment.Default);
-        LayoutContainer g = f;
+        LayoutContainer row = BuildRow(null, LabelAlignment.Default);
+        LayoutContainer cell = row;
         // In a grid the control sits in its own horizontal flow cell next to the caption, and
         // Container points at that cell.
-        if (f is GridLayout)
+        if (row is GridLayout)
         {
-            g = new FlowLayout(AppResources.Horizontal);
-            f.AddContainer(g);
+            cell = new FlowLayout(AppResources.Horizontal);
+            row.AddContainer(cell);
         }
         if (Control != null)
-            g.AddControl(Control);
-        Container = g;
+            cell.AddControl(Control);
+        Container = cell;
     }
 
-    protected void AssignControl(Control f)
+    protected void AssignControl(Control control)
     {
-        Control = f;
+        Control = control;
         Build();
     }
 
-    public void AttachControl(Control f)
+    public void AttachControl(Control control)
     {
-        Control = f;
+        Control = control;
         OnLayout();
         // Container is not set on this path, so it stays null for attached controls; with no panel
         // or layout, the control is not added and no error is raised.
-        LayoutContainer g = base.GetContextTarget()?.GetContextTarget();
-        if (g is GridLayout)
-            g.AddItem(new SpacerControl(0, 0, 0, LabelAlignment.Expand));
-        g?.AddControl(f);
+        LayoutContainer layout = base.GetContextTarget()?.GetContextTarget();
+        if (layout is GridLayout)
+            layout.AddItem(new SpacerControl(0, 0, 0, LabelAlignment.Expand));
+        layout?.AddControl(control);
     }
 
-    public void SetControlText(string f)
+    public void SetTooltip(string text)
     {
-        Control g = Control;
-        if (g == null)
+        Control control = Control;
+        if (control == null)
             return;
-        WinFormsExtensions.SetTooltip(g, f);
+        WinFormsExtensions.SetTooltip(control, text);
     }
 }

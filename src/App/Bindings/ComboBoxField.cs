@@ -31,7 +31,7 @@ public class ComboBoxField : DataField
             return;
 
         // GetContextTarget here returns the choices, while BuildRow still reads the caption
-        // through DataField's own GetContextTarget; the default ComboBox style also accepts typed
+        // through DataField's GetLabelText; the default ComboBox style also accepts typed
         // text.
         // Its own binding context makes the combo read its data source at once: Mono pushes a
         // binding when the control joins a form, before the combo has read its data source from
