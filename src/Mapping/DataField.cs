@@ -55,7 +55,7 @@ public abstract class DataField : WidgetBase
         if (panel == null)
             throw new NullReferenceException(string.Format(StringTable.GetString361(), GetType()));
 
-        LayoutContainer layout = panel.GetContextTarget();
+        LayoutContainer layout = panel.GetLayout();
         if (layout == null)
             throw new NullReferenceException(StringTable.GetString362());
 
@@ -80,7 +80,7 @@ public abstract class DataField : WidgetBase
 
         if (!string.IsNullOrEmpty(text))
         {
-            var label = new Label { Text = text, Margin = Padding.Empty, Size = panel.GetSize() };
+            var label = new Label { Text = text, Margin = Padding.Empty, Size = panel.GetLabelSize() };
             if (row is GridLayout)
                 label.TextAlign = ContentAlignment.MiddleRight;
             row.AddControl(label, 0, alignment);
@@ -126,7 +126,7 @@ public abstract class DataField : WidgetBase
         OnLayout();
         // Container is not set on this path, so it stays null for attached controls; with no panel
         // or layout, the control is not added and no error is raised.
-        LayoutContainer layout = base.GetContextTarget()?.GetContextTarget();
+        LayoutContainer layout = base.GetContextTarget()?.GetLayout();
         if (layout is GridLayout)
             layout.AddItem(new SpacerControl(0, 0, 0, LabelAlignment.Expand));
         layout?.AddControl(control);

@@ -17,29 +17,29 @@ namespace Mapping;
 public class WidgetPanel : WidgetBase, IEnumerable
 {
     #region properties
-    private BoundObject _properties;
+    private BoundObject _binding;
     private LayoutContainer _layout;
 
-    public BoundObject GetBinding() => _properties;
-    private void SetBinding(BoundObject f) => _properties = f;
+    public BoundObject GetBinding() => _binding;
+    private void SetBinding(BoundObject value) => _binding = value;
 
-    public new LayoutContainer GetContextTarget() => _layout;
-    protected void SetLayout(LayoutContainer f) => _layout = f;
+    public LayoutContainer GetLayout() => _layout;
+    protected void SetLayout(LayoutContainer value) => _layout = value;
 
-    private readonly Size _btnSize;
-    public Size GetSize() => _btnSize;
+    private readonly Size _labelSize;
+    public Size GetLabelSize() => _labelSize;
 
 
-    public List<WidgetBase> Widgets => _items;
-    private readonly List<WidgetBase> _items = new List<WidgetBase>();
+    public List<WidgetBase> Widgets => _widgets;
+    private readonly List<WidgetBase> _widgets = new List<WidgetBase>();
 
     #endregion
 
-    public WidgetPanel(BoundObject f = null, LayoutContainer g = null, bool h = false, Size i = default)
+    public WidgetPanel(BoundObject binding = null, LayoutContainer layout = null, bool h = false, Size labelSize = default)
     {
-        SetBinding(f);
-        SetLayout(g);
-        _btnSize = i;
+        SetBinding(binding);
+        SetLayout(layout);
+        _labelSize = labelSize;
     }
 
 
@@ -47,26 +47,26 @@ public class WidgetPanel : WidgetBase, IEnumerable
     /// A nested panel keeps its own binding and layout when given them and otherwise takes the
     /// parent's; with no binding either way it throws InvalidOperationException.
     /// </summary>
-    internal override void SetContext(WidgetPanel f)
+    internal override void SetContext(WidgetPanel parent)
     {
-        base.SetContext(f);
+        base.SetContext(parent);
         if (GetBinding() == null)
-            SetBinding(f.GetBinding());
+            SetBinding(parent.GetBinding());
 
-        if (GetContextTarget() == null)
-            SetLayout(f.GetContextTarget());
+        if (GetLayout() == null)
+            SetLayout(parent.GetLayout());
 
         if (GetBinding() == null)
             throw new InvalidOperationException(StringTable.GetString363());
     }
 
 
-    public void Add(WidgetBase f)
+    public void Add(WidgetBase widget)
     {
         // The widget is listed and then given its context, so controls appear in the layout in Add
         // order; binding and layout must be in place before the first Add.
-        Widgets.Add(f);
-        f.SetContext(this);
+        Widgets.Add(widget);
+        widget.SetContext(this);
     }
     public void AddRange(params WidgetBase[] widgets)
     {
@@ -81,5 +81,5 @@ public class WidgetPanel : WidgetBase, IEnumerable
     /// syntax.
     /// </summary>
     public IEnumerator GetEnumerator() => Widgets.GetEnumerator();
-    public Control GetHostControl() => GetContextTarget()?.Host;
+    public Control GetHostControl() => GetLayout()?.Host;
 }

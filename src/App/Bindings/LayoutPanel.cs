@@ -1,7 +1,7 @@
 /*
  * Nested panel that lays out its children in a new horizontal flow row added to the parent panel's
- * layout. The cast to WidgetBase reaches the context panel, because WidgetPanel hides
- * GetContextTarget with its layout getter. The row is made when the panel is added to its parent.
+ * layout. The cast to WidgetBase reaches the context panel, and GetLayout gives the layouts. The
+ * row is made when the panel is added to its parent.
  */
 using System;
 using System.Drawing;
@@ -25,6 +25,6 @@ public class LayoutPanel : WidgetPanel
         if (r == null)
             throw new NullReferenceException(string.Format(StringTable.GetString361(), GetType()));
         SetLayout(new FlowLayout(AppResources.Horizontal));
-        r.GetContextTarget()?.AddContainer(GetContextTarget(), 0);
+        r.GetLayout()?.AddContainer(GetLayout(), 0);
     }
 }
