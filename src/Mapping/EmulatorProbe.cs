@@ -25,35 +25,35 @@ namespace Mapping
             typeof(VisualBoyAdvanceHost), typeof(VisualBoyAdvanceMHost), typeof(NoGbaDebuggerHost)
         };
 
-        public RemoteMemoryWrapper<HostEmulator> IsRunning() => PrimarySizer as RemoteMemoryWrapper<HostEmulator>;
+        public RemoteMemoryWrapper<HostEmulator> GetEmulatorHost() => PrimarySizer as RemoteMemoryWrapper<HostEmulator>;
 
         protected override MemoryAccessor CreateHost() => new RemoteMemoryWrapper<HostEmulator>();
 
         /// <summary>
         /// Every title gets a fixed prefix from the string table.
         /// </summary>
-        public override void ApplyWindowTitle(string o)
-            => base.ApplyWindowTitle(StringTable.GetString379() + o);
+        public override void ApplyWindowTitle(string name)
+            => base.ApplyWindowTitle(StringTable.GetString379() + name);
 
         protected override bool ValidateSettings()
         {
-            var f = IsRunning();
+            var host = GetEmulatorHost();
             // The argument array is built once from the original inner object, so every candidate
             // receives that value even after SetInner(null).
-            var v = new object[] { f.Inner };
-            foreach (var i in emulatorTypes)
+            var args = new object[] { host.Inner };
+            foreach (var type in emulatorTypes)
             {
-                var gL = System.Activator.CreateInstance(i, v)
+                var emulator = System.Activator.CreateInstance(type, args)
                     as HostEmulator;
-                if (gL != null)
+                if (emulator != null)
                 {
-                    f.SetInner(gL);
-                    if (gL.IsReadOnly())
+                    host.SetInner(emulator);
+                    if (emulator.IsReadOnly())
                     {
-                        SetTitle(gL.EmulatorName);
+                        SetTitle(emulator.EmulatorName);
                         return true;
                     }
-                    else f.SetInner(null);
+                    else host.SetInner(null);
                 }
             }
             SetTitle(StringTable.GetString380());

@@ -11,7 +11,7 @@ namespace Mapping
 {
     public abstract class PluginFormBase : ConfigForm
     {
-        public new RemoteMemoryWrapper<HostEmulator> IsRunning => PrimarySizer as RemoteMemoryWrapper<HostEmulator>;
+        public RemoteMemoryWrapper<HostEmulator> EmulatorHost => PrimarySizer as RemoteMemoryWrapper<HostEmulator>;
         protected override MemoryAccessor CreateHost() => new RemoteMemoryWrapper<HostEmulator>();
         public override void ApplyWindowTitle(string name) => base.ApplyWindowTitle(StringTable.GetString383() + name);
 
@@ -19,7 +19,7 @@ namespace Mapping
         
         protected override bool ValidateSettings()
         {
-            RemoteMemoryWrapper<HostEmulator> host = IsRunning;
+            RemoteMemoryWrapper<HostEmulator> host = EmulatorHost;
             object[] args = { host.Inner };
 
             foreach (Type type in hostTypes)
@@ -32,7 +32,7 @@ namespace Mapping
                         SetTitle(process.EmulatorName);
                         return true;
                     }
-                    host.SetInner((HostEmulator)null);
+                    host.SetInner(null);
                 }
             }
             
