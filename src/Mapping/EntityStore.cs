@@ -1,7 +1,7 @@
 /*
  * Follows a pointer path to a linked object in the target memory and wraps its address as a T0,
  * built by Factory when set or as a default instance otherwise. Writing stores another object's
- * address back through the same path. Length, Capacity and Offsets all delegate to the one
+ * address back through the same path. Length, SetLength and Offsets all delegate to the one
  * PointerField, so changing Offsets retargets every later Create.
  */
 using System;
@@ -17,7 +17,7 @@ public class EntityStore<T0> : TypedField<T0>, IIndexedCollection<T0>, IResolver
 
 	private Func<IntPtr, MemoryAccessor, T0> factory;
 
-	public PointerField GetTag()
+	public PointerField GetPointerField()
 	{
 		return pointerField;
 	}
@@ -30,23 +30,23 @@ public class EntityStore<T0> : TypedField<T0>, IIndexedCollection<T0>, IResolver
 
 	public int Length()
 	{
-		return GetTag().Length();
+		return GetPointerField().Length();
 	}
 
-	public void Capacity(int value)
+	public void SetLength(int value)
 	{
-		GetTag().Capacity(value);
+		GetPointerField().Capacity(value);
 	}
 
 	public int[] Offsets
 	{
 		get
 		{
-			return GetTag().Path;
+			return GetPointerField().Path;
 		}
 		set
 		{
-			GetTag().Path = value;
+			GetPointerField().Path = value;
 		}
 	}
 
@@ -66,7 +66,7 @@ public class EntityStore<T0> : TypedField<T0>, IIndexedCollection<T0>, IResolver
 	{
 		// The handle is resolved once, before any factory runs; the default instance's
 		// AddressGetter returns this fixed value and shares the parent's MemoryReader.
-		IntPtr handle = GetTag().Resolve(instance);
+		IntPtr handle = GetPointerField().Resolve(instance);
 		return Factory?.Invoke(handle, instance.MemoryReader) ?? new T0
 		{
 			AddressGetter = () => handle,
@@ -83,7 +83,7 @@ public class EntityStore<T0> : TypedField<T0>, IIndexedCollection<T0>, IResolver
 	{
 		if (value != null)
 		{
-			return GetTag().Write(instance, value.Address);
+			return GetPointerField().Write(instance, value.Address);
 		}
 		return false;
 	}

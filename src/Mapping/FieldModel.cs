@@ -18,11 +18,11 @@ public interface IResolver<T>
 	bool TryResolve(NativeObject instance, T value);
 }
 
-/// <summary>A field with a stride (Length, Capacity) and a pointer path (Offsets).</summary>
+/// <summary>A field with a stride (Length, SetLength) and a pointer path (Offsets).</summary>
 public interface IIndexedCollection<T> : IResolver<T>
 {
 	int Length();
-	void Capacity(int value);
+	void SetLength(int value);
 	int[] Offsets { get; set; }
 }
 

@@ -1,5 +1,5 @@
 /*
- * Projection accessor over an indexed collection; it forwards Length, Capacity and Offsets to that
+ * Projection accessor over an indexed collection; it forwards Length, SetLength and Offsets to that
  * source, so resizing or retargeting goes through to the wrapped field.
  */
 using System;
@@ -16,7 +16,7 @@ public class ForwardingAccessor<T> : ProjectionAccessor<T>, IIndexedCollection<T
 	{
 	}
 
-	public IIndexedCollection<T> GetTag()
+	public IIndexedCollection<T> GetSource()
 	{
 		// The constructor accepts only an IIndexedCollection, so this cast never yields null.
 		return base.GetTag() as IIndexedCollection<T>;
@@ -24,28 +24,28 @@ public class ForwardingAccessor<T> : ProjectionAccessor<T>, IIndexedCollection<T
 
 	public int Length()
 	{
-		return GetTag().Length();
+		return GetSource().Length();
 	}
 
-	public void Capacity(int value)
+	public void SetLength(int value)
 	{
-		GetTag().Capacity(value);
+		GetSource().SetLength(value);
 	}
 
 	public int[] Offsets
 	{
 		get
 		{
-			return GetTag().Offsets;
+			return GetSource().Offsets;
 		}
 		set
 		{
-			GetTag().Offsets = value;
+			GetSource().Offsets = value;
 		}
 	}
 
 	public IntPtr GetPointer(NativeObject instance)
 	{
-		return ((IFieldTarget)GetTag()).GetPointer(instance);
+		return ((IFieldTarget)GetSource()).GetPointer(instance);
 	}
 }

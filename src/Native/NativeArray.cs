@@ -22,12 +22,12 @@ namespace Native
             SetCount(i);
             // A zero stride falls back to the struct's size, so an int array with no stride uses
             // 4.
-            Capacity(j != 0 ? j : SizeOfElement());
+            SetLength(j != 0 ? j : SizeOfElement());
         }
         public int GetCount() => count;
         public void SetCount(int f) => count = f;
         public int Length() => length;
-        public void Capacity(int f) => length = f;
+        public void SetLength(int f) => length = f;
         int[] IIndexedCollection<T0>.Offsets { get => Path; set => Path = value; }
         public new static int SizeOfElement() => Unsafe.SizeOf<T0>();
         public new void Reserve(int f) { }

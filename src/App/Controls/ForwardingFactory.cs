@@ -1,6 +1,6 @@
 /*
  * Uses the same pairings as the projection helpers but works over indexed collections, so the
- * resulting accessor still exposes the Length, Capacity and Offsets of its source.
+ * resulting accessor still exposes the Length, SetLength and Offsets of its source.
  */
 using System;
 using Mapping;
