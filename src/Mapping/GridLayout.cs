@@ -366,7 +366,7 @@ namespace Mapping
         /// <summary>
         /// Registers a growable column, following the same rules as AddGrowableRow.
         /// </summary>
-        public void AddColumn(int index, int proportion = 0)
+        public void AddGrowableColumn(int index, int proportion = 0)
         {
             ConsoleLog.PrintIf(IsColumnGrowable(index), StringTable.GetString374());
             ConsoleLog.PrintIf(Columns != 0 && index >= Columns, StringTable.GetString375());

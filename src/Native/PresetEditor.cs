@@ -213,7 +213,7 @@ namespace Native
             FlowLayout column = new FlowLayout(AppResources.Vertical);
             base.CurrentHost().AddContainer(column, 2);
             GridLayout grid = new GridLayout(2, 0, 0);
-            grid.AddColumn(1, 0);
+            grid.AddGrowableColumn(1, 0);
             column.AddContainer(grid, 0);
 
             for (int i = 0; i < 3; i++)

@@ -183,7 +183,7 @@ namespace App.Codegen {
 
         /// <summary>
         /// With g false, a vertical flow is returned and h and i are ignored. With g true, a grid
-        /// with i columns is made and AddColumn is called for each listed index with 0. When h is
+        /// with i columns is made and AddGrowableColumn is called for each listed index with 0. When h is
         /// set the count doubles and only odd indices are listed, so i = 3 gives six columns with
         /// 1, 3 and 5 passed.
         /// </summary>
@@ -203,7 +203,7 @@ namespace App.Codegen {
                 var l = new global::Mapping.GridLayout(0, i, 10, 10);
 
                 foreach (var q in j) {
-                    l.AddColumn(q, 0);
+                    l.AddGrowableColumn(q, 0);
                 }
 
                 return l;
