@@ -13,30 +13,30 @@ namespace Mapping;
 
 public abstract class LabeledField : IStateMachine
 {
-    private PropertyFilter item;
-    public abstract void Apply(LayoutContainer p0);
+    private PropertyFilter filter;
+    public abstract void Apply(LayoutContainer layout);
     public abstract void Reset();
 
-    public LabeledField(PropertyFilter f, string label)
+    public LabeledField(PropertyFilter filter, string label)
     {
-        SetDescriptor(f);
+        SetFilter(filter);
 
         // A null label falls back to the property's DisplayName attribute, looked up without
         // inheritance; with neither, the caption is empty.
-        label ??= (f.Property.GetCustomAttribute(typeof(DisplayNameAttribute), false) as DisplayNameAttribute)?.DisplayName;
+        label ??= (filter.Property.GetCustomAttribute(typeof(DisplayNameAttribute), false) as DisplayNameAttribute)?.DisplayName;
 
         Label = label;
     }
 
-    public PropertyFilter GetDescriptor() => item;
-    public void SetDescriptor(PropertyFilter f) => item = f;
+    public PropertyFilter GetFilter() => filter;
+    public void SetFilter(PropertyFilter value) => filter = value;
 
     public string? Label { get; set; }
 
-    public FilterRule Advance() => GetDescriptor();
+    public FilterRule Advance() => GetFilter();
 
-    public void RenderLabel(LayoutContainer f)
-        => f.AddControl(new Label
+    public void RenderLabel(LayoutContainer layout)
+        => layout.AddControl(new Label
         {
             Text = Label,
             TextAlign = ContentAlignment.MiddleLeft

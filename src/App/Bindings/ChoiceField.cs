@@ -29,7 +29,7 @@ public class ChoiceField : LabeledField
         }
     }
         
-    public new ComboBox GetDescriptor() => comboBox;
+    public ComboBox GetDescriptor() => comboBox;
 
     public override void Apply(LayoutContainer f)
     {
@@ -41,7 +41,7 @@ public class ChoiceField : LabeledField
     {
         // Choosing the first entry sets the inverted flag to true and any other entry sets it to
         // false; the selected value is stored in both cases.
-        base.GetDescriptor().SetInverted(GetDescriptor().SelectedIndex == 0);
-        base.GetDescriptor().SetValue(GetDescriptor().SelectedValue);
+        base.GetFilter().SetInverted(GetDescriptor().SelectedIndex == 0);
+        base.GetFilter().SetValue(GetDescriptor().SelectedValue);
     }
 }

@@ -21,7 +21,7 @@ public class TextField : LabeledField
         textBox = new TextBox();
     }
 
-    public new TextBox GetDescriptor() => textBox;
+    public TextBox GetDescriptor() => textBox;
 
     public override void Apply(LayoutContainer f)
     {
@@ -30,8 +30,8 @@ public class TextField : LabeledField
     }
 
     /// <summary>
-    /// base.GetDescriptor is the PropertyFilter and GetDescriptor is the text box; an empty box
+    /// GetFilter is the PropertyFilter and GetDescriptor is the text box; an empty box
     /// still writes an empty string into the filter.
     /// </summary>
-    public override void Reset() => base.GetDescriptor().SetValue(GetDescriptor().Text);
+    public override void Reset() => base.GetFilter().SetValue(GetDescriptor().Text);
 }
