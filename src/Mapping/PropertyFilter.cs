@@ -66,18 +66,17 @@ namespace Mapping
         }
 
         /// <summary>
-        /// Hides the base method. Through a PropertyFilter reference it sets the ignore flag. The
-        /// constructor's isNot, and calls through a FilterRule reference, set the inversion that
-        /// IsInverted reads.
+        /// Sets the ignore flag. The constructor's isNot goes to FilterRule.SetInverted, the
+        /// inversion that IsInverted reads.
         /// </summary>
-        public new void SetInverted(bool value)
+        public void SetIgnoreValue(bool value)
         {
             ignoreValue = value;
         }
 
         public bool IsComparison()
         {
-            return (int)GetOperator() < 5;
+            return GetOperator() < Stage.Stopped;
         }
 
         public PropertyFilter(Type type, string propertyName, Stage stage, object argument, object emptyValue = null, bool isNot = false)
@@ -107,19 +106,19 @@ namespace Mapping
                 switch (GetOperator())
                 {
                     case Stage.Initial:
-                        SetPredicate(new Predicate<object>(MatchesEqual));
+                        SetPredicate(MatchesEqual);
                         break;
                     case Stage.Ready:
-                        SetPredicate(new Predicate<object>(MatchesLessOrEqual));
+                        SetPredicate(MatchesLessOrEqual);
                         break;
                     case Stage.Paused:
-                        SetPredicate(new Predicate<object>(MatchesGreaterOrEqual));
+                        SetPredicate(MatchesGreaterOrEqual);
                         break;
                     case Stage.Loading:
-                        SetPredicate(new Predicate<object>(MatchesLess));
+                        SetPredicate(MatchesLess);
                         break;
                     case Stage.Running:
-                        SetPredicate(new Predicate<object>(MatchesGreater));
+                        SetPredicate(MatchesGreater);
                         break;
                     default:
                         throw new InvalidOperationException(string.Format(Resources.StringTable.GetString366(), GetOperator()));
@@ -136,7 +135,7 @@ namespace Mapping
                     throw new ArgumentException(Resources.StringTable.GetString367(), Resources.StringTable.GetString368());
                 }
 
-                SetPredicate(new Predicate<object>(MatchesText));
+                SetPredicate(MatchesText);
                 return;
             }
 
@@ -147,7 +146,7 @@ namespace Mapping
                     throw new ArgumentException(Resources.StringTable.GetString367(), Resources.StringTable.GetString368());
                 }
 
-                SetPredicate(new Predicate<object>(MatchesPattern));
+                SetPredicate(MatchesPattern);
             }
         }
 
@@ -182,30 +181,30 @@ namespace Mapping
 
         private bool MatchesText(object item)
         {
-            var text = GetValue() as string;
-            if (IsIgnoreValue() || string.IsNullOrEmpty(text))
+            var filterText = GetValue() as string;
+            if (IsIgnoreValue() || string.IsNullOrEmpty(filterText))
             {
                 return true;
             }
 
-            var text2 = Property.GetValue(item)?.ToString();
+            var rowText = Property.GetValue(item)?.ToString();
             // Case-sensitive search of the value's string form, so filter "ab" matches "cab". An
             // empty filter passes every row, and an empty row value fails.
-            return !string.IsNullOrEmpty(text2) && (text2.IndexOf(text) != -1);
+            return !string.IsNullOrEmpty(rowText) && (rowText.IndexOf(filterText) != -1);
         }
 
         private bool MatchesPattern(object item)
         {
-            var input = GetValue() as string;
-            if (IsIgnoreValue() || string.IsNullOrEmpty(input))
+            var pattern = GetValue() as string;
+            if (IsIgnoreValue() || string.IsNullOrEmpty(pattern))
             {
                 return true;
             }
 
-            var input2 = Property.GetValue(item)?.ToString();
+            var rowText = Property.GetValue(item)?.ToString();
             // The filter text is the pattern. An invalid pattern throws from Regex.IsMatch during
             // filtering, not at construction.
-            return !string.IsNullOrEmpty(input2) && Regex.IsMatch(input2, input);
+            return !string.IsNullOrEmpty(rowText) && Regex.IsMatch(rowText, pattern);
         }
     }
 }

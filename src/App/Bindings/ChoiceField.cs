@@ -39,9 +39,9 @@ public class ChoiceField : LabeledField
 
     public override void Reset()
     {
-        // Choosing the first entry sets the inverted flag to true and any other entry sets it to
+        // Choosing the first entry sets the ignore flag to true and any other entry sets it to
         // false; the selected value is stored in both cases.
-        base.GetFilter().SetInverted(GetDescriptor().SelectedIndex == 0);
+        base.GetFilter().SetIgnoreValue(GetDescriptor().SelectedIndex == 0);
         base.GetFilter().SetValue(GetDescriptor().SelectedValue);
     }
 }
