@@ -1,6 +1,6 @@
 /*
  * A FilterRule that tests one public property of each row against a stored value. The constructor
- * finds the property by reflection and chooses the predicate from the Stage value. Values below 5
+ * finds the property by reflection and chooses the predicate from the operator. Values below 5
  * compare through CompareTo or Equals, Stopped searches for a substring, and Closed matches a
  * regular expression. Every predicate passes all rows while the ignore flag is set. The value, the
  * empty value and the ignore flag can change after construction without rebuilding the predicate.
@@ -18,7 +18,7 @@ namespace Mapping
     {
         private readonly string propertyName = null;
         private readonly PropertyInfo property;
-        private readonly Stage filterOperator;
+        private readonly FilterOperator filterOperator;
         /// <summary>
         /// Read on each match, so SetValue takes effect at the next ApplyFilters without building a
         /// new filter.
@@ -35,7 +35,7 @@ namespace Mapping
 
         public PropertyInfo Property => property;
 
-        public Stage GetOperator()
+        public FilterOperator GetOperator()
         {
             return filterOperator;
         }
@@ -76,13 +76,13 @@ namespace Mapping
 
         public bool IsComparison()
         {
-            return GetOperator() < Stage.Stopped;
+            return GetOperator() < FilterOperator.Stopped;
         }
 
-        public PropertyFilter(Type type, string propertyName, Stage stage, object argument, object emptyValue = null, bool isNot = false)
+        public PropertyFilter(Type type, string propertyName, FilterOperator filterOperator, object argument, object emptyValue = null, bool isNot = false)
         {
             this.propertyName = propertyName;
-            filterOperator = stage;
+            this.filterOperator = filterOperator;
             SetValue(argument);
             SetEmptyValue(emptyValue);
             base.SetInverted(isNot);
@@ -105,19 +105,19 @@ namespace Mapping
 
                 switch (GetOperator())
                 {
-                    case Stage.Initial:
+                    case FilterOperator.Initial:
                         SetPredicate(MatchesEqual);
                         break;
-                    case Stage.Ready:
+                    case FilterOperator.Ready:
                         SetPredicate(MatchesLessOrEqual);
                         break;
-                    case Stage.Paused:
+                    case FilterOperator.Paused:
                         SetPredicate(MatchesGreaterOrEqual);
                         break;
-                    case Stage.Loading:
+                    case FilterOperator.Loading:
                         SetPredicate(MatchesLess);
                         break;
-                    case Stage.Running:
+                    case FilterOperator.Running:
                         SetPredicate(MatchesGreater);
                         break;
                     default:
@@ -126,9 +126,9 @@ namespace Mapping
                 return;
             }
 
-            // Non-comparison stages other than Stopped and Closed leave the predicate null, which
+            // Non-comparison operators other than Stopped and Closed leave the predicate null, which
             // ApplyFilters treats as a failed match.
-            if (stage == Stage.Stopped)
+            if (filterOperator == FilterOperator.Stopped)
             {
                 if (!(argument is string))
                 {
@@ -139,7 +139,7 @@ namespace Mapping
                 return;
             }
 
-            if (stage == Stage.Closed)
+            if (filterOperator == FilterOperator.Closed)
             {
                 if (!(argument is string))
                 {

@@ -220,12 +220,12 @@ namespace Security.Tests
         }
 
         [Theory]
-        [InlineData(Stage.Initial, new[] { "ammo" })]
-        [InlineData(Stage.Ready, new[] { "herb", "ammo" })]
-        [InlineData(Stage.Paused, new[] { "ammo", "herb2" })]
-        [InlineData(Stage.Loading, new[] { "herb" })]
-        [InlineData(Stage.Running, new[] { "herb2" })]
-        public void Each_Stage_comparison_lets_through_the_rows_it_names(Stage stage, string[] expected)
+        [InlineData(FilterOperator.Initial, new[] { "ammo" })]
+        [InlineData(FilterOperator.Ready, new[] { "herb", "ammo" })]
+        [InlineData(FilterOperator.Paused, new[] { "ammo", "herb2" })]
+        [InlineData(FilterOperator.Loading, new[] { "herb" })]
+        [InlineData(FilterOperator.Running, new[] { "herb2" })]
+        public void Each_FilterOperator_comparison_lets_through_the_rows_it_names(FilterOperator stage, string[] expected)
         {
             var list = new FilterableBindingList<Row>(Rows());
             list.Filters = new FilterRule[] { new PropertyFilter(typeof(Row), "Level", stage, 5) };
@@ -236,16 +236,16 @@ namespace Security.Tests
         public void Substring_and_pattern_stages_match_text_and_reject_what_they_cannot_test()
         {
             var list = new FilterableBindingList<Row>(Rows());
-            list.Filters = new FilterRule[] { new PropertyFilter(typeof(Row), "Name", Stage.Stopped, "mm") };
+            list.Filters = new FilterRule[] { new PropertyFilter(typeof(Row), "Name", FilterOperator.Stopped, "mm") };
             Assert.Equal(new[] { "ammo" }, Names(list));
-            list.Filters = new FilterRule[] { new PropertyFilter(typeof(Row), "Name", Stage.Closed, "^h.*\\d$") };
+            list.Filters = new FilterRule[] { new PropertyFilter(typeof(Row), "Name", FilterOperator.Closed, "^h.*\\d$") };
             Assert.Equal(new[] { "herb2" }, Names(list));
             // An inverted rule keeps the rows the test rejects.
-            list.Filters = new FilterRule[] { new PropertyFilter(typeof(Row), "Name", Stage.Stopped, "herb", null, true) };
+            list.Filters = new FilterRule[] { new PropertyFilter(typeof(Row), "Name", FilterOperator.Stopped, "herb", null, true) };
             Assert.Equal(new[] { "ammo" }, Names(list));
-            Assert.Throws<ArgumentException>(() => new PropertyFilter(typeof(Row), "Name", Stage.Stopped, 5));
-            Assert.Throws<MissingMemberException>(() => new PropertyFilter(typeof(Row), "Missing", Stage.Initial, 5));
-            Assert.Throws<InvalidOperationException>(() => new PropertyFilter(typeof(Form), "Controls", Stage.Initial, null));
+            Assert.Throws<ArgumentException>(() => new PropertyFilter(typeof(Row), "Name", FilterOperator.Stopped, 5));
+            Assert.Throws<MissingMemberException>(() => new PropertyFilter(typeof(Row), "Missing", FilterOperator.Initial, 5));
+            Assert.Throws<InvalidOperationException>(() => new PropertyFilter(typeof(Form), "Controls", FilterOperator.Initial, null));
         }
 
         [Fact]

@@ -17,7 +17,7 @@ public class ChoiceField : LabeledField
     private readonly ComboBox comboBox;
 
     public ChoiceField(Type f, string g, object values, string label = null, object emptyValue = null) 
-        : base(new PropertyFilter(f, g, Stage.Initial, emptyValue, emptyValue, false), label) 
+        : base(new PropertyFilter(f, g, FilterOperator.Initial, emptyValue, emptyValue, false), label) 
     {
         comboBox = new ComboBox { DataSource = new BindingSource { DataSource= values }, DropDownStyle = ComboBoxStyle.DropDownList };
         // For ObjectEntry lists, the value and display members come from the string table, so

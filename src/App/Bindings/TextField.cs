@@ -16,7 +16,7 @@ public class TextField : LabeledField
     private readonly TextBox textBox;
 
     public TextField(Type f, string g, string label = null) 
-        : base(new PropertyFilter(f, g, Stage.Stopped, StringTable.GetString12(), StringTable.GetString12(), false), label) 
+        : base(new PropertyFilter(f, g, FilterOperator.Stopped, StringTable.GetString12(), StringTable.GetString12(), false), label) 
     {
         textBox = new TextBox();
     }

@@ -4,7 +4,7 @@
  */
 namespace Mapping
 {
-    public enum Stage
+    public enum FilterOperator
     {
         Initial,
         Ready,
