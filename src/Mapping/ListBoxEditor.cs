@@ -1,8 +1,8 @@
 /*
  * A horizontal layout that pairs a ListBoxChoiceEditor with a ListBox, both fed the same choices
  * array. A search in the editor selects the matching row of the list box because the positions in
- * Choices and the list box rows coincide. Padding exposes the editor, and Choices is read through
- * it.
+ * Choices and the list box rows coincide. ChoiceEditor exposes the editor, and Choices is read
+ * through it.
  */
 using System.Windows.Forms;
 using Annotations;
@@ -17,14 +17,14 @@ public class ListBoxEditor : FlowLayout
 
 	private ListBoxChoiceEditor choiceEditor;
 
-	public new ListBox Items => listBox;
+	public ListBox ListBox => listBox;
 
 	public void SetListBox(ListBox value)
 	{
 		listBox = value;
 	}
 
-	public new ListBoxChoiceEditor Padding => choiceEditor;
+	public ListBoxChoiceEditor ChoiceEditor => choiceEditor;
 
 	public void SetChoiceEditor(ListBoxChoiceEditor value)
 	{
@@ -35,7 +35,7 @@ public class ListBoxEditor : FlowLayout
 	{
 		get
 		{
-			return Padding.Choices;
+			return ChoiceEditor.Choices;
 		}
 	}
 
@@ -46,8 +46,8 @@ public class ListBoxEditor : FlowLayout
 		{
 			DataSource = choices
 		});
-		SetChoiceEditor(new ListBoxChoiceEditor(choices, Items));
-		AddContainer(Padding, 0);
-		AddControl(Items);
+		SetChoiceEditor(new ListBoxChoiceEditor(choices, ListBox));
+		AddContainer(ChoiceEditor, 0);
+		AddControl(ListBox);
 	}
 }

@@ -318,8 +318,8 @@ namespace Security.Tests
             using var form = Show(listBox, onList, onGrid, onTree, onCall);
             form.Controls.AddRange(new Control[] { listView, grid, tree });
 
-            Search(listBox.Padding, "herb", 1);
-            Assert.Equal(3, listBox.Items.SelectedIndex);
+            Search(listBox.ChoiceEditor, "herb", 1);
+            Assert.Equal(3, listBox.ListBox.SelectedIndex);
             Search(onList, "mm");
             Assert.Equal(new[] { 1 }, listView.SelectedIndices.Cast<int>());
             Search(onGrid, "ey");
@@ -335,7 +335,7 @@ namespace Security.Tests
         {
             var listBox = new ListBoxEditor(Choices);
             using var form = Show(listBox);
-            var editor = listBox.Padding;
+            var editor = listBox.ChoiceEditor;
             Search(editor, "herb", 1);
             Assert.Equal(3, editor.SelectedChoiceIndex);
             Search(editor, "zzz", -1);
