@@ -1,10 +1,9 @@
 /*
  * A horizontal flow layout with a label, a NumericUpDown and optional apply, down and up buttons.
  * The spinner's value is mirrored in currentValue and reported to valueChanged subscribers.
- * Several hidden members are repurposed: Items returns the value, the Width setter sets it,
- * Padding returns the maximum, and the Height setter sets the maximum and the label text. The
- * constructor sets the maximum before the value, because the spinner rejects a value above its
- * maximum. Spinner values start at 1.
+ * CurrentValue returns the value and the Value setter sets it; CurrentMaximum returns the maximum
+ * and the Maximum setter sets it and the label text. The constructor sets the maximum before the
+ * value, because the spinner rejects a value above its maximum. Spinner values start at 1.
  */
 using System;
 using System.Drawing;
@@ -28,45 +27,45 @@ public class NumericStepper : FlowLayout
 
 	private Action<int> valueChanged;
 
-	public new int Items => currentValue;
+	public int CurrentValue => currentValue;
 
-	public new int Width
+	public int Value
 	{
 		set
 		{
 			currentValue = value;
 			// Assigning the spinner value raises ValueChanged when the value changes, which
 			// refreshes currentValue and notifies subscribers.
-			CurrentSize.Value = value;
+			Spinner.Value = value;
 		}
 	}
 
-	public new int Padding => maximum;
+	public int CurrentMaximum => maximum;
 
-	public new int Height
+	public int Maximum
 	{
 		set
 		{
 			maximum = value;
-			CurrentSize.Maximum = value;
-			Origin.Text = string.Format(ErrorMessages.MaximumFormat(), value);
+			Spinner.Maximum = value;
+			Label.Text = string.Format(ErrorMessages.MaximumFormat(), value);
 			// This keeps the value within the new maximum: a value of 8 with a new maximum of 5 is
 			// set to 5.
-			if (Items > value)
+			if (CurrentValue > value)
 			{
-				Width = value;
+				Value = value;
 			}
 		}
 	}
 
-	public new Label Origin => label;
+	public Label Label => label;
 
 	public void SetLabel(Label value)
 	{
 		label = value;
 	}
 
-	public new NumericUpDown CurrentSize => spinner;
+	public NumericUpDown Spinner => spinner;
 
 	public void SetSpinner(NumericUpDown value)
 	{
@@ -95,11 +94,11 @@ public class NumericStepper : FlowLayout
 		});
 		// The handler is attached before the initial value is set, but valueChanged has no
 		// subscribers yet during construction.
-		CurrentSize.ValueChanged += OnSpinnerValueChanged;
-		Height = maximum;
-		Width = initialValue;
-		AddControl(Origin, 0, LabelAlignment.Center);
-		AddControl(CurrentSize, 0, LabelAlignment.Center);
+		Spinner.ValueChanged += OnSpinnerValueChanged;
+		Maximum = maximum;
+		Value = initialValue;
+		AddControl(Label, 0, LabelAlignment.Center);
+		AddControl(Spinner, 0, LabelAlignment.Center);
 		if (showButtons)
 		{
 			Button applyButton = new Button
@@ -133,28 +132,28 @@ public class NumericStepper : FlowLayout
 	/// The maximum becomes the integer quotient: a total of 10 with a divisor of 3 gives 3. A
 	/// divisor of 0 throws DivideByZeroException.
 	/// </summary>
-	public new void AddSpacer(int total, int divisor)
+	public void SetMaximumQuotient(int total, int divisor)
 	{
-		Height = total / divisor;
+		Maximum = total / divisor;
 	}
 
 	public void StepDown()
 	{
 		// The spinner steps by its Increment, is clamped at its bounds, and raises ValueChanged if
 		// the value moved.
-		CurrentSize.DownButton();
+		Spinner.DownButton();
 	}
 
 	public void StepUp()
 	{
-		CurrentSize.UpButton();
+		Spinner.UpButton();
 	}
 
 	private void OnSpinnerValueChanged(object? sender, EventArgs e)
 	{
 		// decimal.ToInt32 drops any fraction. With the spinner's default of no decimal places,
 		// values are whole.
-		currentValue = decimal.ToInt32(CurrentSize.Value);
+		currentValue = decimal.ToInt32(Spinner.Value);
 		valueChanged?.Invoke(currentValue);
 	}
 

@@ -169,9 +169,9 @@ namespace Security.Tests
                     var list = FormBuilder.AddListBox(new[] { "a", "b" });
                     var stepper = FormBuilder.AddPanel(page.GetContainer(), 9, 3);
                     Assert.All(new Control[] { label, button, list }, c => Assert.Same(page.GetTabPage(), c.Parent));
-                    Assert.Equal(3, stepper.Items);
+                    Assert.Equal(3, stepper.CurrentValue);
                     stepper.StepUp();
-                    Assert.Equal(4, stepper.Items);
+                    Assert.Equal(4, stepper.CurrentValue);
                 }
             }
         }
