@@ -11,6 +11,6 @@ namespace Mapping
 
         public static readonly Color Footer = SystemColors.ControlLight;
 
-        public static readonly Color @as = SystemColors.ControlLight;
+        public static readonly Color ButtonBar = SystemColors.ControlLight;
     }
 }

@@ -238,7 +238,7 @@ namespace Native
             SetNameBox(new TextBox());
             grid.AddControl(GetNameBox());
 
-            SectionPanel section = new SectionPanel(AppResources.Horizontal, Palette.@as);
+            SectionPanel section = new SectionPanel(AppResources.Horizontal, Palette.ButtonBar);
             section.Padding = new Padding { Top = 5 };
             column.AddContainer(section, 0);
 
