@@ -58,7 +58,7 @@ namespace Accessors
         /// </summary>
         public obj ConvertTo(sys::Type f) => IsBoxed() ? UnboxTo(f) : typeof(ObjectValue).GetMethod(nameof(ToValue)).MakeGenericMethod(f).Invoke(this, null);
         public str GetStringValue() => GetDomain().ReadMarshalled(GetHandle());
-        public ManagedObject AsObject(TypeDescriptor2 klass = null) => new ClassObject(GetDomain(), klass, GetHandle());
+        public ManagedObject AsObject(ClassDescriptor klass = null) => new ClassObject(GetDomain(), klass, GetHandle());
         public T ToManagedObject<T>() where T : ManagedObject, new()
         {
             var o = new T();

@@ -13,8 +13,8 @@ namespace Editors
     [ClassMapping(Namespace = "UnityEngine")]
     public class UnityObject : ClassBinder
     {
-        public static readonly TypeDescriptor2 Descriptor;
-        public override TypeDescriptor2 GetClassDescriptor() => Descriptor;
+        public static readonly ClassDescriptor Descriptor;
+        public override ClassDescriptor GetClassDescriptor() => Descriptor;
 
         static UnityObject()
         {
@@ -28,8 +28,8 @@ namespace Editors
     [ClassMapping(Namespace = "UnityEngine")]
     public class UnityComponent : ClassBinder
     {
-        public static readonly TypeDescriptor2 Descriptor;
-        public override TypeDescriptor2 GetClassDescriptor() => Descriptor;
+        public static readonly ClassDescriptor Descriptor;
+        public override ClassDescriptor GetClassDescriptor() => Descriptor;
 
         static UnityComponent()
         {
@@ -41,8 +41,8 @@ namespace Editors
     [ClassMapping(Namespace = "UnityEngine")]
     public class UnityBehaviour : ClassBinder
     {
-        public static readonly TypeDescriptor2 Descriptor;
-        public override TypeDescriptor2 GetClassDescriptor() => Descriptor;
+        public static readonly ClassDescriptor Descriptor;
+        public override ClassDescriptor GetClassDescriptor() => Descriptor;
 
         static UnityBehaviour()
         {

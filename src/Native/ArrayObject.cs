@@ -51,7 +51,7 @@ namespace Native
         /// Reads the pointer stored in the slot and wraps it; with no klass the wrapper has no
         /// descriptor, so calls by name on it yield null.
         /// </summary>
-        public ManagedObject SetElement2(num f, TypeDescriptor2 klass = null)
+        public ManagedObject SetElement2(num f, ClassDescriptor klass = null)
         {
             var k = GetElementPointer(f);
             var j = Handle().ReadPointer(k);

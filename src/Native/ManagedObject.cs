@@ -28,7 +28,7 @@ namespace Native
         /// the raw object pointer is read through base.Handle() or a cast to NativeObject.
         /// </summary>
         private MonoRuntime domain;
-        public abstract TypeDescriptor2 GetClassDescriptor();
+        public abstract ClassDescriptor GetClassDescriptor();
         public new MonoRuntime Handle() => domain;
         public void SetDomain(MonoRuntime f) => domain = f;
         public ManagedObject(MonoRuntime f, nint g)
@@ -80,9 +80,9 @@ namespace Mapping
 {
     public class ClassObject : ManagedObject
     {
-        public readonly TypeDescriptor2 Descriptor;
-        public override TypeDescriptor2 GetClassDescriptor() => Descriptor;
-        public ClassObject(MonoRuntime f, TypeDescriptor2 g, nint h) : base(f, h) => Descriptor = g;
+        public readonly ClassDescriptor Descriptor;
+        public override ClassDescriptor GetClassDescriptor() => Descriptor;
+        public ClassObject(MonoRuntime f, ClassDescriptor g, nint h) : base(f, h) => Descriptor = g;
         public ClassObject() : this(null, null, IntPtr.Zero) { }
     }
     public abstract class ClassBinder : ManagedObject
@@ -93,7 +93,7 @@ namespace Mapping
         /// fields, properties and methods from attributes on public members, plus a parent
         /// descriptor inherited from the base class.
         /// </summary>
-        public static TypeDescriptor2 BuildClassDescriptor(Type f)
+        public static ClassDescriptor BuildClassDescriptor(Type f)
         {
             if (!(Attribute.GetCustomAttribute(f, typeof(ClassMappingAttribute)) is ClassMappingAttribute g)) return null;
             // A mapping with no Name takes the CLR type name.
@@ -128,12 +128,12 @@ namespace Mapping
                 }
             }
             var l = f.BaseType;
-            TypeDescriptor2 q = null;
+            ClassDescriptor q = null;
             // The parent descriptor is read from the static Descriptor field of a concrete
             // ClassBinder base class. An abstract base, or a base outside ClassBinder, leaves
             // Parent null.
-            if (l != null && l.IsSubclassOf(typeof(ClassBinder)) && !l.IsAbstract) q = l.GetField(StringTable.GetString394())?.GetValue(null) as TypeDescriptor2;
-            var r = new TypeDescriptor2 { Name = h };
+            if (l != null && l.IsSubclassOf(typeof(ClassBinder)) && !l.IsAbstract) q = l.GetField(StringTable.GetString394())?.GetValue(null) as ClassDescriptor;
+            var r = new ClassDescriptor { Name = h };
             r.SetNamespace(g.Namespace);
             r.SetNeedsVtable(g.NeedVtable);
             r.Parent = q;

@@ -47,7 +47,7 @@ namespace Mapping
             ValidateHandle();
             // Static fields go through the class handle taken from the descriptor, so the instance
             // pointer is checked only on the instance path.
-            if (Handle()) return f.Handle().Is32Bit().mono_field_static_get_value(f.GetClassDescriptor().ValidateHandle(), ((Native.NativeObject)this).Handle(), new ErrorOut());
+            if (Handle()) return f.Handle().Is32Bit().mono_field_static_get_value(f.GetClassDescriptor().GetVtable(), ((Native.NativeObject)this).Handle(), new ErrorOut());
             ((Native.NativeObject)f).ValidateHandle();
             return f.Handle().Is32Bit().mono_field_get_value(((Native.NativeObject)f).Handle(), ((Native.NativeObject)this).Handle(), new ErrorOut());
         }
@@ -59,7 +59,7 @@ namespace Mapping
                 // In both branches the value travels to the runtime inside an ErrorOut holder.
                 var staticOut = new ErrorOut();
                 staticOut.Value(value);
-                return f.Handle().Is32Bit().mono_field_static_set_value(f.GetClassDescriptor().ValidateHandle(), ((Native.NativeObject)this).Handle(), staticOut);
+                return f.Handle().Is32Bit().mono_field_static_set_value(f.GetClassDescriptor().GetVtable(), ((Native.NativeObject)this).Handle(), staticOut);
             }
             ((Native.NativeObject)f).ValidateHandle();
             var instanceOut = new ErrorOut();

@@ -45,9 +45,9 @@ namespace Security.Tests
     [ClassMapping(Name = "Player", Namespace = "Security.Tests.Game")]
     public class PlayerObject : ClassBinder
     {
-        public static readonly TypeDescriptor2 Descriptor = BuildClassDescriptor(typeof(PlayerObject));
+        public static readonly ClassDescriptor Descriptor = BuildClassDescriptor(typeof(PlayerObject));
 
-        public override TypeDescriptor2 GetClassDescriptor() => Descriptor;
+        public override ClassDescriptor GetClassDescriptor() => Descriptor;
 
         [PropertyBinding(Name = "count", Static = true)] public int Count => 0;
         [PropertyBinding(Name = "hp")] public int Hp => 0;
@@ -65,15 +65,15 @@ namespace Security.Tests
     [ClassMapping(Name = "Player", Namespace = "Security.Tests.Game")]
     public class HeroObject : PlayerObject
     {
-        public static readonly new TypeDescriptor2 Descriptor = BuildClassDescriptor(typeof(HeroObject));
+        public static readonly new ClassDescriptor Descriptor = BuildClassDescriptor(typeof(HeroObject));
     }
 
     [ClassMapping(Name = "Pouch", Namepath = "Player", Namespace = "Security.Tests.Game")]
     public class PouchObject : ClassBinder
     {
-        public static readonly TypeDescriptor2 Descriptor = BuildClassDescriptor(typeof(PouchObject));
+        public static readonly ClassDescriptor Descriptor = BuildClassDescriptor(typeof(PouchObject));
 
-        public override TypeDescriptor2 GetClassDescriptor() => Descriptor;
+        public override ClassDescriptor GetClassDescriptor() => Descriptor;
 
         [PropertyBinding(Name = "gold")] public int Gold => 0;
     }
@@ -160,7 +160,7 @@ namespace Security.Tests
             Assert.EndsWith("broken", e.Message);
             Assert.Null(obj.Nobody());
             Assert.Null(obj.InvokeMethod("Missing"));
-            var unknown = new TypeDescriptor2 { Name = "Nowhere" };
+            var unknown = new ClassDescriptor { Name = "Nowhere" };
             unknown.Bind(runtime);
             Assert.Throws<InvalidOperationException>(() => unknown.ThrowIfUnbound());
         }

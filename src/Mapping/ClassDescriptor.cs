@@ -12,7 +12,7 @@ using Native;
 
 namespace Mapping
 {
-    public class TypeDescriptor2
+    public class ClassDescriptor
     {
         private string nameSpace;
         private bool needsVtable;
@@ -24,24 +24,24 @@ namespace Mapping
 
         public string Name { get; set; }
 
-        public TypeDescriptor2 Parent { get; set; }
+        public ClassDescriptor Parent { get; set; }
 
-        public void SetNamespace(string f) => nameSpace = f;
+        public void SetNamespace(string value) => nameSpace = value;
 
-        public void SetNeedsVtable(bool f) => needsVtable = f;
+        public void SetNeedsVtable(bool value) => needsVtable = value;
 
         public FieldMember[] GetFields() => fields;
 
-        public void SetFields(FieldMember[] f) => fields = f;
+        public void SetFields(FieldMember[] value) => fields = value;
 
         public PropertyMember[] GetProperties() => properties;
 
-        public void SetProperties(PropertyMember[] f) => properties = f;
+        public void SetProperties(PropertyMember[] value) => properties = value;
 
-        public void SetMethods(MethodMember[] f) => methods = f;
+        public void SetMethods(MethodMember[] value) => methods = value;
 
         /// <summary>The class's vtable in the runtime, which static fields are reached through.</summary>
-        public IntPtr ValidateHandle() => vtable;
+        public IntPtr GetVtable() => vtable;
 
         public void ThrowIfUnbound()
         {
