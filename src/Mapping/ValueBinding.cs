@@ -27,12 +27,12 @@ namespace Mapping
 	public abstract class ValueBinding<T> : WizardPage
 	{
 		/// <summary>
-		/// Holds the calculator.
+		/// Holds the value accessor.
 		/// </summary>
 		private IValueAccessor<T> store;
 
 		/// <summary>
-		/// Holds the calculator.
+		/// Holds the value accessor.
 		/// </summary>
 		public IValueAccessor<T> Store
 		{
@@ -53,31 +53,28 @@ namespace Mapping
 		{
 			// Only an accessor that also implements IRecordSource can report a selection. Any
 			// other accessor, or a null Store, gives the default PointerPair.
-			IRecordSource obj = this.Store as IRecordSource;
-			bool result = null == obj;
-			if (result)
+			IRecordSource source = this.Store as IRecordSource;
+			if (null == source)
 			{
 				return default(PointerPair);
 			}
-			return obj.Fetch();
+			return source.Fetch();
 		}
 
 		/// <summary>
 		/// Sets the <see cref="T:App.Controls.IValueAccessor`1" /> of this entry.
 		/// </summary>
-		/// <param name="calculator">A function that returns the target object to retrieve a value from.</param>
+		/// <param name="getter">A function that returns the target object to retrieve a value from.</param>
 		/// <param name="bind">The binding.</param>
 		/// <returns>This.</returns>
-		public ValueBinding<T> BindSource(Func<object> calculator, IResolver<T> bind)
+		public ValueBinding<T> BindSource(Func<object> getter, IResolver<T> bind)
 		{
-			Store = new InterfaceAccessor<T>(calculator, bind);
+			Store = new InterfaceAccessor<T>(getter, bind);
 			// The resolver's GetName() becomes the default text only when no default text was set
 			// before. A text set earlier by the caller is kept.
-			bool flag = DefaultText() == null;
-			if (flag)
+			if (DefaultText() == null)
 			{
-				string name;
-				base.DefaultText(name = bind.GetName());
+				base.DefaultText(bind.GetName());
 			}
 			// Store is assigned before Reset() so that the refresh reads through the new accessor
 			// rather than the old one.
@@ -90,7 +87,7 @@ namespace Mapping
 		/// </summary>
 		/// <param name="bind">The binding.</param>
 		/// <returns>This.</returns>
-		public ValueBinding<T> LayoutData(IResolver<T> bind)
+		public ValueBinding<T> BindSource(IResolver<T> bind)
 		{
 			// The target getter is taken from the parent, so this overload needs the entry to have
 			// a parent already.
@@ -100,20 +97,18 @@ namespace Mapping
 		/// <summary>
 		/// Sets the <see cref="T:App.Controls.IValueAccessor`1" /> of this entry.
 		/// </summary>
-		/// <param name="calculator">A function that returns the target object to retrieve a value from.</param>
+		/// <param name="getter">A function that returns the target object to retrieve a value from.</param>
 		/// <param name="bind">The binding.</param>
 		/// <returns>This.</returns>
-		public ValueBinding<T> BindDelegate(Func<object> calculator, IDataContainer bind)
+		public ValueBinding<T> BindDelegate(Func<object> getter, IDataContainer bind)
 		{
 			// The cast through object compiles for any T. At run time it succeeds only if the
 			// ReferenceMethodAccessor implements IValueAccessor<T>, and BindMember routes here
 			// only when T is object.
-			Store = (IValueAccessor<T>)(object)new ReferenceMethodAccessor(calculator, bind);
-			bool flag = DefaultText() == null;
-			if (flag)
+			Store = (IValueAccessor<T>)(object)new ReferenceMethodAccessor(getter, bind);
+			if (DefaultText() == null)
 			{
-				string name;
-				base.DefaultText(name = bind.GetName());
+				base.DefaultText(bind.GetName());
 			}
 			Reset();
 			return this;
@@ -124,7 +119,7 @@ namespace Mapping
 		/// </summary>
 		/// <param name="bind">The binding.</param>
 		/// <returns>This.</returns>
-		public ValueBinding<T> LayoutData(IDataContainer bind)
+		public ValueBinding<T> BindDelegate(IDataContainer bind)
 		{
 			// Same parent requirement as the resolver overload above. The getter is the parent's
 			// ValueFactory.
@@ -134,22 +129,20 @@ namespace Mapping
 		/// <summary>
 		/// Sets the <see cref="T:App.Controls.IValueAccessor`1" /> of this entry.
 		/// </summary>
-		/// <param name="calculator">A function that returns the target object to retrieve a value from.</param>
+		/// <param name="getter">A function that returns the target object to retrieve a value from.</param>
 		/// <param name="field">The binding.</param>
 		/// <returns>This.</returns>
-		public ValueBinding<T> BindField(Func<object> calculator, FieldInfo field)
+		public ValueBinding<T> BindField(Func<object> getter, FieldInfo field)
 		{
-			GenericFieldAccessor<T> accessor = new GenericFieldAccessor<T>(calculator, field);
+			GenericFieldAccessor<T> accessor = new GenericFieldAccessor<T>(getter, field);
 			Store = accessor;
 			// Failures while naming the field are logged and swallowed. The field therefore still
 			// ends up bound and refreshed even when its name cannot be resolved.
 			try
 			{
-				bool flag = DefaultText() == null;
-				if (flag)
+				if (DefaultText() == null)
 				{
-					string name;
-					base.DefaultText(name = accessor.GetAccessor().GetName());
+					base.DefaultText(accessor.GetAccessor().GetName());
 				}
 			}
 			catch (Exception ex)
@@ -175,45 +168,38 @@ namespace Mapping
 			// Each missing argument falls back on its own: the getter and the type come from the
 			// parent, and the field name comes from Caption(). Passing only a type, for example,
 			// still uses the parent's getter.
-			bool flag = getter == null;
-			if (flag)
+			if (getter == null)
 			{
 				getter = ((ControlBase)this).GetParent().ValueFactory;
 			}
-			bool flag2 = type == null;
-			if (flag2)
+			if (type == null)
 			{
 				type = ((ControlBase)this).GetParent().GetValueType();
 			}
-			bool flag3 = name == null;
-			if (flag3)
+			if (name == null)
 			{
 				name = Caption();
 			}
 			// Only NativeObject subtypes are accepted. A null type fails the same way, which
 			// happens when no type is passed and the parent has none.
-			bool flag4 = type == null || !GeneralExtensions.IsSubtypeOf(type, typeof(NativeObject));
-			if (flag4)
+			if (type == null || !GeneralExtensions.IsSubtypeOf(type, typeof(NativeObject)))
 			{
 				throw new ArgumentException(string.Format(StringTable.GetString212(), type, StringTable.GetString213()));
 			}
 			// A null result from FindField is turned into a MissingMemberException that names both
 			// the type and the field.
 			FieldInfo fieldInfo = ReflectionExtensions.FindField(type, name, null) ?? throw new MissingMemberException(string.Format(StringTable.GetString214(), type, name));
-			bool isStatic = fieldInfo.IsStatic;
 			// A static field holds a binding descriptor rather than the value itself. Which
 			// descriptor kind is required depends on T.
-			if (isStatic)
+			if (fieldInfo.IsStatic)
 			{
 				object value = fieldInfo.GetValue(null);
 				// For a typed entry such as T = int, the descriptor must be an IResolver<int>, and
 				// it is passed to BindSource. Any other kind throws InvalidOperationException.
-				bool flag5 = typeof(T) != typeof(object);
-				if (flag5)
+				if (typeof(T) != typeof(object))
 				{
 					IResolver<T> resolver = value as IResolver<T>;
-					bool flag6 = resolver != null;
-					if (flag6)
+					if (resolver != null)
 					{
 						return BindSource(getter, resolver);
 					}
@@ -228,8 +214,7 @@ namespace Mapping
 				// When T is object, the descriptor must instead be an IDataContainer, and it is
 				// passed to BindDelegate.
 				IDataContainer container = value as IDataContainer;
-				bool flag7 = container != null;
-				if (flag7)
+				if (container != null)
 				{
 					return BindDelegate(getter, container);
 				}
@@ -275,18 +260,15 @@ namespace Mapping
 		/// <returns>This.</returns>
 		public ValueBinding<T> BindProperty(Func<object> getter = null, Type type = null, string name = null)
 		{
-			bool flag = getter == null;
-			if (flag)
+			if (getter == null)
 			{
 				getter = ((ControlBase)this).GetParent().ValueFactory;
 			}
-			bool flag2 = type == null;
-			if (flag2)
+			if (type == null)
 			{
 				type = ((ControlBase)this).GetParent().GetValueType();
 			}
-			bool flag3 = name == null;
-			if (flag3)
+			if (name == null)
 			{
 				name = Caption();
 			}
@@ -318,8 +300,7 @@ namespace Mapping
 		/// <returns>This.</returns>
 		public ValueBinding<T> BindPropertyValue(object target, string name = null)
 		{
-			bool flag = name == null;
-			if (flag)
+			if (name == null)
 			{
 				name = Caption();
 			}
@@ -346,36 +327,30 @@ namespace Mapping
 		{
 			// The getter is not defaulted here. A null getter is passed on and replaced with the
 			// parent's ValueFactory in BindIndexedField or BindIndexedResolver.
-			bool flag = type == null;
-			if (flag)
+			if (type == null)
 			{
 				type = ((ControlBase)this).GetParent().GetValueType();
 			}
-			bool flag2 = name == null;
-			if (flag2)
+			if (name == null)
 			{
 				name = Caption();
 			}
-			bool flag3 = type == null || !GeneralExtensions.IsSubtypeOf(type, typeof(NativeObject));
-			if (flag3)
+			if (type == null || !GeneralExtensions.IsSubtypeOf(type, typeof(NativeObject)))
 			{
 				throw new ArgumentException(string.Format(StringTable.GetString212(), type, StringTable.GetString213()));
 			}
 			FieldInfo fieldInfo = ReflectionExtensions.FindField(type, name, null) ?? throw new MissingMemberException(string.Format(StringTable.GetString214(), type, name));
-			bool isStatic = fieldInfo.IsStatic;
 			// A static descriptor must be indexable here: an IField<T> for a typed entry, or an
 			// IAddressResolver when T is object.
-			if (isStatic)
+			if (fieldInfo.IsStatic)
 			{
 				object value = fieldInfo.GetValue(null);
-				bool flag4 = typeof(T) != typeof(object);
-				if (flag4)
+				if (typeof(T) != typeof(object))
 				{
-					IField<T> df = value as IField<T>;
-					bool flag5 = df != null;
-					if (flag5)
+					IField<T> field = value as IField<T>;
+					if (field != null)
 					{
-						return BindIndexedField(index, df, getter);
+						return BindIndexedField(index, field, getter);
 					}
 					throw new InvalidOperationException(string.Format(StringTable.GetString397(), new object[]
 					{
@@ -387,11 +362,10 @@ namespace Mapping
 				}
 				else
 				{
-					IAddressResolver bq = value as IAddressResolver;
-					bool flag6 = bq != null;
-					if (flag6)
+					IAddressResolver resolver = value as IAddressResolver;
+					if (resolver != null)
 					{
-						return BindIndexedResolver(index, bq, getter);
+						return BindIndexedResolver(index, resolver, getter);
 					}
 					throw new InvalidOperationException(string.Format(StringTable.GetString228(), name, value, StringTable.GetString227()));
 				}
@@ -412,8 +386,7 @@ namespace Mapping
 		/// <returns>This.</returns>
 		public ValueBinding<T> BindIndexedField(IndexSource<int> index, IField<T> bind, Func<object> getter = null)
 		{
-			bool flag = getter == null;
-			if (flag)
+			if (getter == null)
 			{
 				getter = ((ControlBase)this).GetParent().ValueFactory;
 			}
@@ -432,8 +405,7 @@ namespace Mapping
 		/// <returns>This.</returns>
 		public ValueBinding<T> BindIndexedResolver(IndexSource<int> index, IAddressResolver bind, Func<object> getter = null)
 		{
-			bool flag = getter == null;
-			if (flag)
+			if (getter == null)
 			{
 				getter = ((ControlBase)this).GetParent().ValueFactory;
 			}
@@ -450,7 +422,7 @@ namespace Mapping
 		/// <returns>This.</returns>
 		public ValueBinding<T> BindAccessors(Func<T> getter, Action<T> setter)
 		{
-			// Both delegates are stored as given. The setter-only overloads below pass a null
+			// Both delegates are stored as given. BindSetter and BindNamedSetter below pass a null
 			// getter.
 			Store = new DelegateAccessor2<T>(getter, setter);
 			Reset();
@@ -462,7 +434,7 @@ namespace Mapping
 		/// </summary>
 		/// <param name="setter">A function that sets the value from this entry.</param>
 		/// <returns>This.</returns>
-		public ValueBinding<T> LayoutData(Action<T> setter)
+		public ValueBinding<T> BindSetter(Action<T> setter)
 		{
 			base.IsCompact(false);
 			// IsCompact(false) is called on the WizardPage base before a setter is bound without a
@@ -490,7 +462,7 @@ namespace Mapping
 		/// </summary>
 		/// <param name="setter">A function that sets the value to the bound object.</param>
 		/// <returns>This.</returns>
-		public ValueBinding<T> LayoutData(Action<string, T> setter)
+		public ValueBinding<T> BindNamedSetter(Action<string, T> setter)
 		{
 			base.IsCompact(false);
 			return BindNamedAccessors(null, setter, null);
