@@ -60,7 +60,7 @@ namespace Mapping
             klass = runtime.Execute(requests.mono_class_from_name(IntPtr.Zero, nameSpace ?? "", Name ?? ""));
             if (klass == IntPtr.Zero) return;
             if (needsVtable || fields.Any(f => f.Handle())) vtable = runtime.Execute(requests.mono_class_vtable(runtime.Execute(requests.mono_domain_get()), klass));
-            foreach (FieldMember field in fields) ((Native.NativeObject)field).SetHandle(runtime.Execute(requests.mono_class_get_field_from_name(klass, ((NamedMember)field).Handle())));
+            foreach (FieldMember field in fields) field.SetHandle(runtime.Execute(requests.mono_class_get_field_from_name(klass, ((NamedMember)field).Handle())));
             foreach (PropertyMember property in properties) property.SetHandle(runtime.Execute(requests.mono_class_get_property_from_name(klass, property.Handle())));
             foreach (MethodMember method in methods) ((Native.NativeObject)method).SetHandle(runtime.Execute(requests.mono_class_get_method_from_name(klass, ((NamedMember)method).Handle(), method.Handle())));
         }

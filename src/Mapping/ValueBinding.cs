@@ -91,7 +91,7 @@ namespace Mapping
 		{
 			// The target getter is taken from the parent, so this overload needs the entry to have
 			// a parent already.
-			return BindSource(((ControlBase)this).GetParent().ValueFactory, bind);
+			return BindSource(GetParent().ValueFactory, bind);
 		}
 
 		/// <summary>
@@ -123,7 +123,7 @@ namespace Mapping
 		{
 			// Same parent requirement as the resolver overload above. The getter is the parent's
 			// ValueFactory.
-			return BindDelegate(((ControlBase)this).GetParent().ValueFactory, bind);
+			return BindDelegate(GetParent().ValueFactory, bind);
 		}
 
 		/// <summary>
@@ -170,11 +170,11 @@ namespace Mapping
 			// still uses the parent's getter.
 			if (getter == null)
 			{
-				getter = ((ControlBase)this).GetParent().ValueFactory;
+				getter = GetParent().ValueFactory;
 			}
 			if (type == null)
 			{
-				type = ((ControlBase)this).GetParent().GetValueType();
+				type = GetParent().GetValueType();
 			}
 			if (name == null)
 			{
@@ -262,11 +262,11 @@ namespace Mapping
 		{
 			if (getter == null)
 			{
-				getter = ((ControlBase)this).GetParent().ValueFactory;
+				getter = GetParent().ValueFactory;
 			}
 			if (type == null)
 			{
-				type = ((ControlBase)this).GetParent().GetValueType();
+				type = GetParent().GetValueType();
 			}
 			if (name == null)
 			{
@@ -329,7 +329,7 @@ namespace Mapping
 			// parent's ValueFactory in BindIndexedField or BindIndexedResolver.
 			if (type == null)
 			{
-				type = ((ControlBase)this).GetParent().GetValueType();
+				type = GetParent().GetValueType();
 			}
 			if (name == null)
 			{
@@ -388,7 +388,7 @@ namespace Mapping
 		{
 			if (getter == null)
 			{
-				getter = ((ControlBase)this).GetParent().ValueFactory;
+				getter = GetParent().ValueFactory;
 			}
 			// A dynamic index hands IndexGetter over instead of a number. Otherwise GetIndex() is
 			// evaluated once, at bind time, and that fixed number (for example 3) is what ToField
@@ -407,7 +407,7 @@ namespace Mapping
 		{
 			if (getter == null)
 			{
-				getter = ((ControlBase)this).GetParent().ValueFactory;
+				getter = GetParent().ValueFactory;
 			}
 			// Uses the same dynamic-or-fixed split as BindIndexedField, but the resolver's result
 			// goes to BindDelegate as a data container.
