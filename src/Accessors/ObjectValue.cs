@@ -54,7 +54,7 @@ namespace Accessors
         /// </summary>
         public object ConvertTo(Type type) => IsBoxed() ? UnboxTo(type) : typeof(ObjectValue).GetMethod(nameof(ToValue)).MakeGenericMethod(type).Invoke(this, null);
         public string GetStringValue() => GetDomain().ReadMarshalled(GetHandle());
-        public ManagedObject AsObject(TypeDescriptor2 klass = null) => new ClassObject(GetDomain(), klass, GetHandle());
+        public ManagedObject AsObject(ClassDescriptor klass = null) => new ClassObject(GetDomain(), klass, GetHandle());
         public T ToManagedObject<T>() where T : ManagedObject, new()
         {
             var managedObject = new T();

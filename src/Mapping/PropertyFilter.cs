@@ -1,6 +1,6 @@
 /*
  * A FilterRule that tests one public property of each row against a stored value. The constructor
- * finds the property by reflection and chooses the predicate from the Stage value. Values below 5
+ * finds the property by reflection and chooses the predicate from the operator. Values below 5
  * compare through CompareTo or Equals, Stopped searches for a substring, and Closed matches a
  * regular expression. Every predicate passes all rows while the ignore flag is set. The value, the
  * empty value and the ignore flag can change after construction without rebuilding the predicate.
@@ -18,7 +18,7 @@ namespace Mapping
     {
         private readonly string propertyName = null;
         private readonly PropertyInfo property;
-        private readonly Stage filterOperator;
+        private readonly FilterOperator filterOperator;
         /// <summary>
         /// Read on each match, so SetValue takes effect at the next ApplyFilters without building a
         /// new filter.
@@ -35,7 +35,7 @@ namespace Mapping
 
         public PropertyInfo Property => property;
 
-        public Stage GetOperator()
+        public FilterOperator GetOperator()
         {
             return filterOperator;
         }
@@ -66,24 +66,23 @@ namespace Mapping
         }
 
         /// <summary>
-        /// Hides the base method. Through a PropertyFilter reference it sets the ignore flag. The
-        /// constructor's isNot, and calls through a FilterRule reference, set the inversion that
-        /// IsInverted reads.
+        /// Sets the ignore flag. The constructor's isNot goes to FilterRule.SetInverted, the
+        /// inversion that IsInverted reads.
         /// </summary>
-        public new void SetInverted(bool value)
+        public void SetIgnoreValue(bool value)
         {
             ignoreValue = value;
         }
 
         public bool IsComparison()
         {
-            return (int)GetOperator() < 5;
+            return GetOperator() < FilterOperator.Stopped;
         }
 
-        public PropertyFilter(Type type, string propertyName, Stage stage, object argument, object emptyValue = null, bool isNot = false)
+        public PropertyFilter(Type type, string propertyName, FilterOperator filterOperator, object argument, object emptyValue = null, bool isNot = false)
         {
             this.propertyName = propertyName;
-            filterOperator = stage;
+            this.filterOperator = filterOperator;
             SetValue(argument);
             SetEmptyValue(emptyValue);
             base.SetInverted(isNot);
@@ -106,20 +105,20 @@ namespace Mapping
 
                 switch (GetOperator())
                 {
-                    case Stage.Initial:
-                        SetPredicate(new Predicate<object>(MatchesEqual));
+                    case FilterOperator.Initial:
+                        SetPredicate(MatchesEqual);
                         break;
-                    case Stage.Ready:
-                        SetPredicate(new Predicate<object>(MatchesLessOrEqual));
+                    case FilterOperator.Ready:
+                        SetPredicate(MatchesLessOrEqual);
                         break;
-                    case Stage.Paused:
-                        SetPredicate(new Predicate<object>(MatchesGreaterOrEqual));
+                    case FilterOperator.Paused:
+                        SetPredicate(MatchesGreaterOrEqual);
                         break;
-                    case Stage.Loading:
-                        SetPredicate(new Predicate<object>(MatchesLess));
+                    case FilterOperator.Loading:
+                        SetPredicate(MatchesLess);
                         break;
-                    case Stage.Running:
-                        SetPredicate(new Predicate<object>(MatchesGreater));
+                    case FilterOperator.Running:
+                        SetPredicate(MatchesGreater);
                         break;
                     default:
                         throw new InvalidOperationException(string.Format(Resources.StringTable.GetString366(), GetOperator()));
@@ -127,27 +126,27 @@ namespace Mapping
                 return;
             }
 
-            // Non-comparison stages other than Stopped and Closed leave the predicate null, which
+            // Non-comparison operators other than Stopped and Closed leave the predicate null, which
             // ApplyFilters treats as a failed match.
-            if (stage == Stage.Stopped)
+            if (filterOperator == FilterOperator.Stopped)
             {
                 if (!(argument is string))
                 {
                     throw new ArgumentException(Resources.StringTable.GetString367(), Resources.StringTable.GetString368());
                 }
 
-                SetPredicate(new Predicate<object>(MatchesText));
+                SetPredicate(MatchesText);
                 return;
             }
 
-            if (stage == Stage.Closed)
+            if (filterOperator == FilterOperator.Closed)
             {
                 if (!(argument is string))
                 {
                     throw new ArgumentException(Resources.StringTable.GetString367(), Resources.StringTable.GetString368());
                 }
 
-                SetPredicate(new Predicate<object>(MatchesPattern));
+                SetPredicate(MatchesPattern);
             }
         }
 
@@ -182,30 +181,30 @@ namespace Mapping
 
         private bool MatchesText(object item)
         {
-            var text = GetValue() as string;
-            if (IsIgnoreValue() || string.IsNullOrEmpty(text))
+            var filterText = GetValue() as string;
+            if (IsIgnoreValue() || string.IsNullOrEmpty(filterText))
             {
                 return true;
             }
 
-            var text2 = Property.GetValue(item)?.ToString();
+            var rowText = Property.GetValue(item)?.ToString();
             // Case-sensitive search of the value's string form, so filter "ab" matches "cab". An
             // empty filter passes every row, and an empty row value fails.
-            return !string.IsNullOrEmpty(text2) && (text2.IndexOf(text) != -1);
+            return !string.IsNullOrEmpty(rowText) && (rowText.IndexOf(filterText) != -1);
         }
 
         private bool MatchesPattern(object item)
         {
-            var input = GetValue() as string;
-            if (IsIgnoreValue() || string.IsNullOrEmpty(input))
+            var pattern = GetValue() as string;
+            if (IsIgnoreValue() || string.IsNullOrEmpty(pattern))
             {
                 return true;
             }
 
-            var input2 = Property.GetValue(item)?.ToString();
+            var rowText = Property.GetValue(item)?.ToString();
             // The filter text is the pattern. An invalid pattern throws from Regex.IsMatch during
             // filtering, not at construction.
-            return !string.IsNullOrEmpty(input2) && Regex.IsMatch(input2, input);
+            return !string.IsNullOrEmpty(rowText) && Regex.IsMatch(rowText, pattern);
         }
     }
 }

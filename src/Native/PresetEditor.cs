@@ -213,7 +213,7 @@ namespace Native
             FlowLayout column = new FlowLayout(LayoutDirection.Vertical);
             base.CurrentHost().AddContainer(column, 2);
             GridLayout grid = new GridLayout(2, 0, 0);
-            grid.AddColumn(1, 0);
+            grid.AddGrowableColumn(1, 0);
             column.AddContainer(grid, 0);
 
             for (int i = 0; i < 3; i++)
@@ -238,7 +238,7 @@ namespace Native
             SetNameBox(new TextBox());
             grid.AddControl(GetNameBox());
 
-            SectionPanel section = new SectionPanel(LayoutDirection.Horizontal, Palette.@as);
+            SectionPanel section = new SectionPanel(LayoutDirection.Horizontal, Palette.ButtonBar);
             section.Padding = new Padding { Top = 5 };
             column.AddContainer(section, 0);
 

@@ -220,12 +220,12 @@ namespace Security.Tests
         }
 
         [Theory]
-        [InlineData(Stage.Initial, new[] { "ammo" })]
-        [InlineData(Stage.Ready, new[] { "herb", "ammo" })]
-        [InlineData(Stage.Paused, new[] { "ammo", "herb2" })]
-        [InlineData(Stage.Loading, new[] { "herb" })]
-        [InlineData(Stage.Running, new[] { "herb2" })]
-        public void Each_Stage_comparison_lets_through_the_rows_it_names(Stage stage, string[] expected)
+        [InlineData(FilterOperator.Initial, new[] { "ammo" })]
+        [InlineData(FilterOperator.Ready, new[] { "herb", "ammo" })]
+        [InlineData(FilterOperator.Paused, new[] { "ammo", "herb2" })]
+        [InlineData(FilterOperator.Loading, new[] { "herb" })]
+        [InlineData(FilterOperator.Running, new[] { "herb2" })]
+        public void Each_FilterOperator_comparison_lets_through_the_rows_it_names(FilterOperator stage, string[] expected)
         {
             var list = new FilterableBindingList<Row>(Rows());
             list.Filters = new FilterRule[] { new PropertyFilter(typeof(Row), "Level", stage, 5) };
@@ -236,16 +236,16 @@ namespace Security.Tests
         public void Substring_and_pattern_stages_match_text_and_reject_what_they_cannot_test()
         {
             var list = new FilterableBindingList<Row>(Rows());
-            list.Filters = new FilterRule[] { new PropertyFilter(typeof(Row), "Name", Stage.Stopped, "mm") };
+            list.Filters = new FilterRule[] { new PropertyFilter(typeof(Row), "Name", FilterOperator.Stopped, "mm") };
             Assert.Equal(new[] { "ammo" }, Names(list));
-            list.Filters = new FilterRule[] { new PropertyFilter(typeof(Row), "Name", Stage.Closed, "^h.*\\d$") };
+            list.Filters = new FilterRule[] { new PropertyFilter(typeof(Row), "Name", FilterOperator.Closed, "^h.*\\d$") };
             Assert.Equal(new[] { "herb2" }, Names(list));
             // An inverted rule keeps the rows the test rejects.
-            list.Filters = new FilterRule[] { new PropertyFilter(typeof(Row), "Name", Stage.Stopped, "herb", null, true) };
+            list.Filters = new FilterRule[] { new PropertyFilter(typeof(Row), "Name", FilterOperator.Stopped, "herb", null, true) };
             Assert.Equal(new[] { "ammo" }, Names(list));
-            Assert.Throws<ArgumentException>(() => new PropertyFilter(typeof(Row), "Name", Stage.Stopped, 5));
-            Assert.Throws<MissingMemberException>(() => new PropertyFilter(typeof(Row), "Missing", Stage.Initial, 5));
-            Assert.Throws<InvalidOperationException>(() => new PropertyFilter(typeof(Form), "Controls", Stage.Initial, null));
+            Assert.Throws<ArgumentException>(() => new PropertyFilter(typeof(Row), "Name", FilterOperator.Stopped, 5));
+            Assert.Throws<MissingMemberException>(() => new PropertyFilter(typeof(Row), "Missing", FilterOperator.Initial, 5));
+            Assert.Throws<InvalidOperationException>(() => new PropertyFilter(typeof(Form), "Controls", FilterOperator.Initial, null));
         }
 
         [Fact]
@@ -265,11 +265,11 @@ namespace Security.Tests
             byName.Render(page.GetPage());
             byLevel.Render(page.GetPage());
             Assert.Null(byName.BuildValue());
-            byName.GetTable().SelectedIndex = 2;
+            byName.GetComboBox().SelectedIndex = 2;
             table.DefaultView.RowFilter = byName.BuildValue();
             Assert.Equal("ammo", table.DefaultView[0]["Name"]);
             Assert.Equal(1, table.DefaultView.Count);
-            byLevel.GetTable().SelectedIndex = 1;
+            byLevel.GetComboBox().SelectedIndex = 1;
             table.DefaultView.RowFilter = byLevel.BuildValue();
             Assert.Equal("herb", table.DefaultView[0]["Name"]);
             Assert.Equal(1, table.DefaultView.Count);
@@ -292,10 +292,10 @@ namespace Security.Tests
 
         static void Search(ChoiceEditor editor, string text, int pick = 0)
         {
-            editor.Origin.Text = text;
-            editor.Origin.Parent.Controls.OfType<Button>().Single(b => b.Text == Resources.StringTable.GetString30()).PerformClick();
+            editor.ComboBox.Text = text;
+            editor.ComboBox.Parent.Controls.OfType<Button>().Single(b => b.Text == Resources.StringTable.GetString30()).PerformClick();
             if (pick >= 0)
-                editor.Origin.SelectedIndex = pick;
+                editor.ComboBox.SelectedIndex = pick;
         }
 
         [Fact]
@@ -318,8 +318,8 @@ namespace Security.Tests
             using var form = Show(listBox, onList, onGrid, onTree, onCall);
             form.Controls.AddRange(new Control[] { listView, grid, tree });
 
-            Search(listBox.Padding, "herb", 1);
-            Assert.Equal(3, listBox.Items.SelectedIndex);
+            Search(listBox.ChoiceEditor, "herb", 1);
+            Assert.Equal(3, listBox.ListBox.SelectedIndex);
             Search(onList, "mm");
             Assert.Equal(new[] { 1 }, listView.SelectedIndices.Cast<int>());
             Search(onGrid, "ey");
@@ -335,13 +335,13 @@ namespace Security.Tests
         {
             var listBox = new ListBoxEditor(Choices);
             using var form = Show(listBox);
-            var editor = listBox.Padding;
+            var editor = listBox.ChoiceEditor;
             Search(editor, "herb", 1);
-            Assert.Equal(3, editor.CurrentSize);
+            Assert.Equal(3, editor.SelectedChoiceIndex);
             Search(editor, "zzz", -1);
             Assert.Empty(editor.MatchedIndices);
-            Assert.Equal(0, editor.Origin.Items.Count);
-            Assert.Equal(-1, editor.CurrentSize);
+            Assert.Equal(0, editor.ComboBox.Items.Count);
+            Assert.Equal(-1, editor.SelectedChoiceIndex);
         }
     }
 

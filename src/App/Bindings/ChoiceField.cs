@@ -17,7 +17,7 @@ public class ChoiceField : LabeledField
     private readonly ComboBox comboBox;
 
     public ChoiceField(Type f, string g, object values, string label = null, object emptyValue = null) 
-        : base(new PropertyFilter(f, g, Stage.Initial, emptyValue, emptyValue, false), label) 
+        : base(new PropertyFilter(f, g, FilterOperator.Initial, emptyValue, emptyValue, false), label) 
     {
         comboBox = new ComboBox { DataSource = new BindingSource { DataSource= values }, DropDownStyle = ComboBoxStyle.DropDownList };
         // For ObjectEntry lists, the value and display members come from the string table, so
@@ -29,7 +29,7 @@ public class ChoiceField : LabeledField
         }
     }
         
-    public new ComboBox GetDescriptor() => comboBox;
+    public ComboBox GetDescriptor() => comboBox;
 
     public override void Render(LayoutContainer f)
     {
@@ -39,9 +39,9 @@ public class ChoiceField : LabeledField
 
     public override void UpdateFilter()
     {
-        // Choosing the first entry sets the inverted flag to true and any other entry sets it to
+        // Choosing the first entry sets the ignore flag to true and any other entry sets it to
         // false; the selected value is stored in both cases.
-        base.GetDescriptor().SetInverted(GetDescriptor().SelectedIndex == 0);
-        base.GetDescriptor().SetValue(GetDescriptor().SelectedValue);
+        base.GetFilter().SetIgnoreValue(GetDescriptor().SelectedIndex == 0);
+        base.GetFilter().SetValue(GetDescriptor().SelectedValue);
     }
 }

@@ -16,12 +16,12 @@ public class TextField : LabeledField
     private readonly TextBox textBox;
 
     public TextField(Type f, string g, string label = null) 
-        : base(new PropertyFilter(f, g, Stage.Stopped, StringTable.GetString12(), StringTable.GetString12(), false), label) 
+        : base(new PropertyFilter(f, g, FilterOperator.Stopped, StringTable.GetString12(), StringTable.GetString12(), false), label) 
     {
         textBox = new TextBox();
     }
 
-    public new TextBox GetDescriptor() => textBox;
+    public TextBox GetDescriptor() => textBox;
 
     public override void Render(LayoutContainer f)
     {
@@ -30,8 +30,8 @@ public class TextField : LabeledField
     }
 
     /// <summary>
-    /// base.GetDescriptor is the PropertyFilter and GetDescriptor is the text box; an empty box
+    /// GetFilter is the PropertyFilter and GetDescriptor is the text box; an empty box
     /// still writes an empty string into the filter.
     /// </summary>
-    public override void UpdateFilter() => base.GetDescriptor().SetValue(GetDescriptor().Text);
+    public override void UpdateFilter() => base.GetFilter().SetValue(GetDescriptor().Text);
 }

@@ -12,7 +12,7 @@ using Native;
 
 namespace Mapping
 {
-    public class TypeDescriptor2
+    public class ClassDescriptor
     {
         private string nameSpace;
         private bool needsVtable;
@@ -24,24 +24,24 @@ namespace Mapping
 
         public string Name { get; set; }
 
-        public TypeDescriptor2 Parent { get; set; }
+        public ClassDescriptor Parent { get; set; }
 
-        public void SetNamespace(string f) => nameSpace = f;
+        public void SetNamespace(string value) => nameSpace = value;
 
-        public void SetNeedsVtable(bool f) => needsVtable = f;
+        public void SetNeedsVtable(bool value) => needsVtable = value;
 
         public FieldMember[] GetFields() => fields;
 
-        public void SetFields(FieldMember[] f) => fields = f;
+        public void SetFields(FieldMember[] value) => fields = value;
 
         public PropertyMember[] GetProperties() => properties;
 
-        public void SetProperties(PropertyMember[] f) => properties = f;
+        public void SetProperties(PropertyMember[] value) => properties = value;
 
-        public void SetMethods(MethodMember[] f) => methods = f;
+        public void SetMethods(MethodMember[] value) => methods = value;
 
         /// <summary>The class's vtable in the runtime, which static fields are reached through.</summary>
-        public IntPtr ValidateHandle() => vtable;
+        public IntPtr GetVtable() => vtable;
 
         public void ThrowIfUnbound()
         {
@@ -60,7 +60,7 @@ namespace Mapping
             klass = runtime.Execute(requests.mono_class_from_name(IntPtr.Zero, nameSpace ?? "", Name ?? ""));
             if (klass == IntPtr.Zero) return;
             if (needsVtable || fields.Any(f => f.Handle())) vtable = runtime.Execute(requests.mono_class_vtable(runtime.Execute(requests.mono_domain_get()), klass));
-            foreach (FieldMember field in fields) ((Native.NativeObject)field).SetHandle(runtime.Execute(requests.mono_class_get_field_from_name(klass, ((NamedMember)field).Handle())));
+            foreach (FieldMember field in fields) field.SetHandle(runtime.Execute(requests.mono_class_get_field_from_name(klass, ((NamedMember)field).Handle())));
             foreach (PropertyMember property in properties) property.SetHandle(runtime.Execute(requests.mono_class_get_property_from_name(klass, property.Handle())));
             foreach (MethodMember method in methods) ((Native.NativeObject)method).SetHandle(runtime.Execute(requests.mono_class_get_method_from_name(klass, ((NamedMember)method).Handle(), method.Handle())));
         }
