@@ -166,7 +166,7 @@ namespace Security.Tests
             {
                 Assert.True(memory.WriteAs(obj, table));
                 Assert.True(memory.WriteAs(table + IntPtr.Size, Marshal.GetFunctionPointerForDelegate(twice)));
-                Assert.Equal(42, memory.ReadULong<Twice>(obj, 1)(21));
+                Assert.Equal(42, memory.ReadVirtualFunction<Twice>(obj, 1)(21));
             }
             finally
             {

@@ -43,15 +43,15 @@ public class KernelMemoryAccessor : MemoryAccessor
     #region Delegates
 	
     /// <summary>
-    /// Reads the pointer at addr and adds offset pointer-sized slots, e.g. offset 3 adds 24 on
+    /// Reads the pointer at addr and adds slot pointer-sized slots, e.g. slot 3 adds 24 on
     /// 64-bit; the function pointer stored in that slot becomes the delegate target.
     /// </summary>
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
-    public TDelegate ReadULong<TDelegate>(IntPtr addr, int offset) where TDelegate : Delegate
+    public TDelegate ReadVirtualFunction<TDelegate>(IntPtr addr, int slot) where TDelegate : Delegate
     {
-		IntPtr num = ReadPointer(addr);
-		int d = offset * IntPtr.Size;
-		return Marshal.GetDelegateForFunctionPointer<TDelegate>(ReadPointer(num + d));
+		IntPtr vtable = ReadPointer(addr);
+		int slotOffset = slot * IntPtr.Size;
+		return Marshal.GetDelegateForFunctionPointer<TDelegate>(ReadPointer(vtable + slotOffset));
     }
     #endregion
 }
