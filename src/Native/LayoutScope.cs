@@ -11,7 +11,7 @@ namespace Native {
     public class LayoutScope : DisposableBase {
         private DialogBase owner = null!;
 
-        public new DialogBase IsDisposed() {
+        public DialogBase GetOwner() {
             return owner;
         }
 
@@ -25,7 +25,7 @@ namespace Native {
         }
 
         protected override void ReleaseResources(bool disposing) {
-            IsDisposed().EndScope();
+            GetOwner().EndScope();
         }
     }
 }
