@@ -449,13 +449,13 @@ namespace Native {
         public event ViewEventHandler? Hidden;
 
         public override bool TryApply() {
-            // Closing handlers can veto: when eventArgs.Owner() is true after they run, nothing is
+            // Closing handlers can veto: when eventArgs.IsVisible() is true after they run, nothing is
             // applied and false is returned.
             VisibilityHolder eventArgs = new(this);
 
             Closing?.Invoke(eventArgs);
 
-            if (eventArgs.Owner()) {
+            if (eventArgs.IsVisible()) {
                 return false;
             }
 
@@ -484,7 +484,7 @@ namespace Native {
 
             Hiding?.Invoke(eventArgs);
 
-            if (eventArgs.Owner()) {
+            if (eventArgs.IsVisible()) {
                 return false;
             }
 

@@ -1,15 +1,15 @@
 /*
- * Pairs a control with a visibility flag. Its Owner() returns the flag and hides the base Owner()
- * that returns the control, so the result depends on the type of the reference used.
+ * Pairs a control with a visibility flag. IsVisible() returns the flag, and the base Owner()
+ * returns the control.
  */
 using App.Codegen;
 
 namespace Native {
     public class VisibilityHolder : ControlHolder {
         private bool visible;
-        public VisibilityHolder(ControlBase f) : base(f) {
+        public VisibilityHolder(ControlBase control) : base(control) {
         }
-        public bool Owner() => visible;
-        public void Visible(bool f) => visible = f;
+        public bool IsVisible() => visible;
+        public void Visible(bool value) => visible = value;
     }
 }
