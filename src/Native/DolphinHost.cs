@@ -1,6 +1,6 @@
 /*
  * Wraps one ProcessAttacher, created in the constructor and never replaced. Its Attached and
- * Detaching notifications are raised again as ValueChanged and ValueUpdated, and the same
+ * Detaching notifications are raised again as its own Attached and Detaching, and the same
  * ProcessAttacher instance is passed to listeners. GetDocument hands that instance out to callers.
  */
 using System;
@@ -23,7 +23,7 @@ namespace Native
         private IntPtr _processWindowHandle;
         #endregion
 
-        public new IntPtr Inner
+        public IntPtr WindowHandle
         {
             get => _processWindowHandle;
             private set => _processWindowHandle = value;
@@ -32,12 +32,12 @@ namespace Native
         /// <summary>
         /// Attach時のイベント
         /// </summary>
-        public event DocumentHandler ValueChanged;
+        public event DocumentHandler Attached;
 
         /// <summary>
         /// Detach時のイベント
         /// </summary>
-        public event DocumentHandler ValueUpdated;
+        public event DocumentHandler Detaching;
 
         /// <summary>
         /// 常に実態にしておく。
@@ -48,8 +48,8 @@ namespace Native
             // The attacher is set before the handlers are subscribed. Because it is never
             // replaced, subscribing once here stays valid for the object's lifetime.
             base.SetInner(new ProcessAttacher());
-            base.Inner.Attached += new DocumentHandler(this.AttachSearchWindowHandle);
-            base.Inner.Detaching += new DocumentHandler(this.MissingWindowHandle);
+            base.Inner.Attached += new DocumentHandler(this.OnAttached);
+            base.Inner.Detaching += new DocumentHandler(this.OnDetaching);
         }
 
 
@@ -63,20 +63,20 @@ namespace Native
         /// <summary>
         /// Attachしたときにハンドルが取得したらイベントハンドルで呼び出される。
         /// </summary>
-        private void AttachSearchWindowHandle(ProcessAttacher process)
+        private void OnAttached(ProcessAttacher process)
         {
             // With no subscribers, the null-conditional call makes this a no-op.
-            ValueChanged?.Invoke(process);
+            Attached?.Invoke(process);
         }
         /// <exclude />
         /// <summary>
         /// Attachしたときにハンドルが消えたらイベントハンドルで呼び出される。
         /// </summary>
-        private void MissingWindowHandle(ProcessAttacher process)
+        private void OnDetaching(ProcessAttacher process)
         {
-            // Detaching maps to ValueUpdated with the same attacher, again skipped when nobody is
+            // Detaching is raised again with the same attacher, again skipped when nobody is
             // subscribed.
-            ValueUpdated?.Invoke(process);
+            Detaching?.Invoke(process);
         }
     }
 }

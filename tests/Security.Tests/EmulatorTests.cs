@@ -119,7 +119,7 @@ namespace Security.Tests
             Start(StringTable.GetString385(), "Dolphin").Map(0x80000000, new byte[] { 0, 0, 1, 2 });
             var window = new Gc();
             ProcessAttacher attached = null;
-            ((DolphinHost)window.PrimarySizer).ValueChanged += p => attached = p;
+            ((DolphinHost)window.PrimarySizer).Attached += p => attached = p;
             Open(window);
             Assert.Same(((DolphinHost)window.PrimarySizer).GetDocument(), attached);
             Assert.Equal(0x0102, window.PrimarySizer.ReadAs<int>((IntPtr)0x80000000));
