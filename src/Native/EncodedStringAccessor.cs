@@ -14,7 +14,7 @@ public class EncodedStringAccessor : ByteField
 {
 	private readonly Encoding encoding;
 
-	public Encoding GetTag()
+	public Encoding GetEncoding()
 	{
 		return encoding;
 	}
@@ -27,20 +27,19 @@ public class EncodedStringAccessor : ByteField
 
 	public string ReadString(NativeObject instance)
 	{
-		// The cast selects the base byte-array read, which returns length bytes from the field's
-		// address.
-		return DecodeBytes(((ScalarField<byte[]>)this).Resolve(instance));
+		// The byte-array read returns length bytes from the field's address.
+		return DecodeBytes(Resolve(instance));
 	}
 
 	public bool WriteString(NativeObject instance, string value)
 	{
 		// A suffix from the string table is appended before the text is encoded.
-		byte[] bytes = GetTag().GetBytes(value + StringTable.GetString155());
+		byte[] bytes = GetEncoding().GetBytes(value + StringTable.GetString155());
 		return Write(instance, bytes);
 	}
 
 	public virtual string DecodeBytes(byte[] bytes)
 	{
-		return Helpers.TrimAtNull(GetTag().GetString(bytes));
+		return Helpers.TrimAtNull(GetEncoding().GetString(bytes));
 	}
 }
