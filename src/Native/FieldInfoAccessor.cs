@@ -18,12 +18,12 @@ namespace Native
 	/// </summary>
 	public class FieldInfoAccessor : MemberAccessorBase, IValueAccessor<object>, IRecordSource
 	{
-		private readonly Func<object> baseResolver;
+		private readonly Func<object> instanceGetter;
 		private readonly FieldInfo fieldInfo;
 
 		public Func<object> GetInstanceGetter()
 		{
-			return baseResolver;
+			return instanceGetter;
 		}
 
 		public FieldInfo GetField()
@@ -31,9 +31,9 @@ namespace Native
 			return fieldInfo;
 		}
 
-		public FieldInfoAccessor(Func<object> baseResolver, FieldInfo fieldInfo)
+		public FieldInfoAccessor(Func<object> instanceGetter, FieldInfo fieldInfo)
 		{
-			this.baseResolver = baseResolver;
+			this.instanceGetter = instanceGetter;
 			this.fieldInfo = fieldInfo;
 		}
 
@@ -82,13 +82,13 @@ namespace Native
 			var instance = (NativeObject)GetInstance();
 			// Without IFieldTarget the pair stays all zero; the base is resolved only for a
 			// non-zero pointer on an IMemoryAccessor reader.
-			if (ResolveAccessor(instance) is IFieldTarget conformable) {
-				ret.SetAddress(conformable.GetPointer(instance));
+			if (ResolveAccessor(instance) is IFieldTarget fieldTarget) {
+				ret.SetAddress(fieldTarget.GetPointer(instance));
 			}
 
 			if (ret.GetAddress() != IntPtr.Zero) {
-				if (instance.MemoryReader is IMemoryAccessor com) {
-					ret.SetBaseAddress(ChainExtensions.ResolveAddress(com, ret.GetAddress()));
+				if (instance.MemoryReader is IMemoryAccessor memory) {
+					ret.SetBaseAddress(ChainExtensions.ResolveAddress(memory, ret.GetAddress()));
 				}
 			}
 

@@ -19,12 +19,12 @@ namespace Native
 	/// </summary>
 	public class GenericFieldAccessor<T0> : IValueAccessor<T0>, IRecordSource
 	{
-		private readonly Func<object> baseResolver;
+		private readonly Func<object> instanceGetter;
 		private readonly FieldInfo fieldInfo;
 
 		public Func<object> GetInstanceGetter()
 		{
-			return baseResolver;
+			return instanceGetter;
 		}
 
 		public FieldInfo GetField()
@@ -32,9 +32,9 @@ namespace Native
 			return fieldInfo;
 		}
 
-		public GenericFieldAccessor(Func<object> baseResolver, FieldInfo fieldInfo)
+		public GenericFieldAccessor(Func<object> instanceGetter, FieldInfo fieldInfo)
 		{
-			this.baseResolver = baseResolver;
+			this.instanceGetter = instanceGetter;
 			this.fieldInfo = fieldInfo;
 		}
 
@@ -53,8 +53,8 @@ namespace Native
 			var value = GetField().GetValue(instance);
 			// A null field value also fails this test, so an unset field throws
 			// InvalidOperationException, just as a resolver for another type does.
-			if (value is IResolver<T0> moiety) {
-				return moiety;
+			if (value is IResolver<T0> resolver) {
+				return resolver;
 			}
 
 			throw new InvalidOperationException(string.Format(StringTable.GetString321(), value,
@@ -80,13 +80,13 @@ namespace Native
 			var instance = (NativeObject)GetInstance();
 			// Without IFieldTarget the pair stays zero; a base address is added only for a
 			// non-zero pointer on an IMemoryAccessor reader.
-			if (ResolveAccessor(instance) is IFieldTarget conformable) {
-				pair.SetAddress(conformable.GetPointer(instance));
+			if (ResolveAccessor(instance) is IFieldTarget fieldTarget) {
+				pair.SetAddress(fieldTarget.GetPointer(instance));
 			}
 
 			if (pair.GetAddress() != IntPtr.Zero) {
-				if (instance.MemoryReader is IMemoryAccessor com) {
-					pair.SetBaseAddress(ChainExtensions.ResolveAddress(com, pair.GetAddress()));
+				if (instance.MemoryReader is IMemoryAccessor memory) {
+					pair.SetBaseAddress(ChainExtensions.ResolveAddress(memory, pair.GetAddress()));
 				}
 			}
 

@@ -17,23 +17,23 @@ namespace Native
 	/// </summary>
 	public class InterfaceAccessor<T0> : IValueAccessor<T0>, IRecordSource
 	{
-		private readonly Func<object> baseResolver;
-		private readonly IResolver<T0> typeBase;
+		private readonly Func<object> instanceGetter;
+		private readonly IResolver<T0> resolver;
 
 		public Func<object> GetInstanceGetter()
 		{
-			return baseResolver;
+			return instanceGetter;
 		}
 
 		public IResolver<T0> GetAccessor()
 		{
-			return typeBase;
+			return resolver;
 		}
 
-		public InterfaceAccessor(Func<object> baseResolver, IResolver<T0> target)
+		public InterfaceAccessor(Func<object> instanceGetter, IResolver<T0> target)
 		{
-			this.baseResolver = baseResolver;
-			typeBase = target;
+			this.instanceGetter = instanceGetter;
+			resolver = target;
 		}
 
 		public object GetInstance()
@@ -58,13 +58,13 @@ namespace Native
 			var instance = (NativeObject)GetInstance();
 			// A resolver that is not an IFieldTarget leaves both addresses zero; the base is
 			// resolved only for a non-zero pointer and an IMemoryAccessor reader.
-			if (GetAccessor() is IFieldTarget conformable) {
-				pair.SetAddress(conformable.GetPointer(instance));
+			if (GetAccessor() is IFieldTarget fieldTarget) {
+				pair.SetAddress(fieldTarget.GetPointer(instance));
 			}
 
 			if (pair.GetAddress() != IntPtr.Zero) {
-				if (instance.MemoryReader is IMemoryAccessor com) {
-					pair.SetBaseAddress(ChainExtensions.ResolveAddress(com, pair.GetAddress()));
+				if (instance.MemoryReader is IMemoryAccessor memory) {
+					pair.SetBaseAddress(ChainExtensions.ResolveAddress(memory, pair.GetAddress()));
 				}
 			}
 

@@ -13,20 +13,20 @@ namespace Native
 	/// </summary>
 	public class ObjectMemberAccessor : MemberAccessorBase, IValueAccessor<object>, IRecordSource
 	{
-		private readonly MemoryAccessor mng;
+		private readonly MemoryAccessor memory;
 		private readonly Func<IntPtr> ptrGetter;
 		private readonly Type valType;
 
 		public ObjectMemberAccessor(MemoryAccessor memory, Func<IntPtr> pointer, Type valType)
 		{
-			mng = memory;
+			this.memory = memory;
 			ptrGetter = pointer;
 			this.valType = valType;
 		}
 
 		public MemoryAccessor GetReader()
 		{
-			return mng;
+			return memory;
 		}
 
 		public Func<IntPtr> GetAddressGetter()

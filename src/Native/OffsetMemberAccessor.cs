@@ -1,7 +1,7 @@
 /*
  * Holds a reader, an address delegate, a value type, an offset and an optional offset array. Value
  * reads and writes an untyped value at the address the delegate returns, moved as a field is:
- * through the pointer path (Offsets), then by the offset (GetIndex).
+ * through the pointer path (Offsets), then by the offset (GetOffset).
  */
 using System;
 using App.Controls;
@@ -14,24 +14,24 @@ namespace Native
 	/// </summary>
 	public class OffsetMemberAccessor : MemberAccessorBase, IValueAccessor<object>, IRecordSource
 	{
-		private readonly MemoryAccessor mng;
+		private readonly MemoryAccessor memory;
 		private readonly Func<IntPtr> ptrGetter;
-		private readonly int myOffset;
+		private readonly int offset;
 		private readonly int[] offsets;
 		private readonly Type valType;
 
 		public OffsetMemberAccessor(MemoryAccessor memory, Func<IntPtr> pointer, Type valType, int offset = 0, int[] offsets = null)
 		{
-			mng = memory;
+			this.memory = memory;
 			ptrGetter = pointer;
-			myOffset = offset;
+			this.offset = offset;
 			this.offsets = offsets;
 			this.valType = valType;
 		}
 
 		public MemoryAccessor GetReader()
 		{
-			return mng;
+			return memory;
 		}
 
 		public Func<IntPtr> GetAddressGetter()
@@ -39,9 +39,9 @@ namespace Native
 			return ptrGetter;
 		}
 
-		public int GetIndex()
+		public int GetOffset()
 		{
-			return myOffset;
+			return offset;
 		}
 
 		public int[] Offsets => offsets;
@@ -51,7 +51,7 @@ namespace Native
 			return valType;
 		}
 
-		private IntPtr Target() => ChainExtensions.ResolveField(GetReader(), GetAddressGetter().Invoke(), offsets, myOffset);
+		private IntPtr Target() => ChainExtensions.ResolveField(GetReader(), GetAddressGetter().Invoke(), offsets, offset);
 
 		public override object Value
 		{

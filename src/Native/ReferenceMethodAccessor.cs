@@ -20,18 +20,18 @@ namespace Native
 	/// </summary>
 	public class ReferenceMethodAccessor : MemberAccessorBase, IValueAccessor<object>, IRecordSource
 	{
-		private readonly Func<object> baseResolver;
-		private readonly IDataContainer typeBase;
+		private readonly Func<object> instanceGetter;
+		private readonly IDataContainer container;
 		private readonly Type valType;
 
 		public Func<object> GetInstanceGetter()
 		{
-			return baseResolver;
+			return instanceGetter;
 		}
 
 		public IDataContainer GetAccessor()
 		{
-			return typeBase;
+			return container;
 		}
 
 		public Type GetValueType()
@@ -39,10 +39,10 @@ namespace Native
 			return valType;
 		}
 
-		public ReferenceMethodAccessor(Func<object> baseResolver, IDataContainer target)
+		public ReferenceMethodAccessor(Func<object> instanceGetter, IDataContainer target)
 		{
-			this.baseResolver = baseResolver;
-			typeBase = target;
+			this.instanceGetter = instanceGetter;
+			container = target;
 			var type = target.GetType();
 			try {
 				// First throws when no implemented generic interface matches IResolver<>, and that
@@ -75,15 +75,15 @@ namespace Native
 			var instance = (NativeObject)GetInstance();
 			// Only containers that also implement IFieldTarget supply a pointer; for any other
 			// container, both addresses stay zero.
-			if (GetAccessor() is IFieldTarget conformable) {
-				ret.SetAddress(conformable.GetPointer(instance));
+			if (GetAccessor() is IFieldTarget fieldTarget) {
+				ret.SetAddress(fieldTarget.GetPointer(instance));
 			}
 
 			// The base address is resolved only for a non-zero pointer, and only when the
 			// instance's reader is an IMemoryAccessor.
 			if (ret.GetAddress() != IntPtr.Zero) {
-				if (instance.MemoryReader is IMemoryAccessor com) {
-					ret.SetBaseAddress(ChainExtensions.ResolveAddress(com, ret.GetAddress()));
+				if (instance.MemoryReader is IMemoryAccessor memory) {
+					ret.SetBaseAddress(ChainExtensions.ResolveAddress(memory, ret.GetAddress()));
 				}
 			}
 

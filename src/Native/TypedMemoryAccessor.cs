@@ -14,18 +14,18 @@ namespace Native
 	public class TypedMemoryAccessor<T0> : IValueAccessor<T0>, IRecordSource
 		where T0 : struct
 	{
-		private readonly MemoryAccessor mng;
+		private readonly MemoryAccessor memory;
 		private readonly Func<IntPtr> ptrGetter;
 
 		public TypedMemoryAccessor(MemoryAccessor memory, Func<IntPtr> pointer)
 		{
-			mng = memory;
+			this.memory = memory;
 			ptrGetter = pointer;
 		}
 
 		public MemoryAccessor MemoryReader
 		{
-			get => mng;
+			get => memory;
 		}
 
 		public Func<IntPtr> AddressGetter

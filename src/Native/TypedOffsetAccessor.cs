@@ -1,7 +1,7 @@
 /*
  * Typed counterpart of OffsetMemberAccessor: it reads and writes a struct of type T0 at the
  * address the delegate returns on each call, moved as a field is: through the optional pointer
- * path (Offsets), then by the offset (GetIndex).
+ * path (Offsets), then by the offset (GetOffset).
  */
 using System;
 using App.Controls;
@@ -15,23 +15,23 @@ namespace Native
 	public class TypedOffsetAccessor<T0> : IValueAccessor<T0>, IRecordSource
 		where T0 : struct
 	{
-		private readonly MemoryAccessor mng;
+		private readonly MemoryAccessor memory;
 		private readonly Func<IntPtr> ptrGetter;
-		private readonly int myOffset;
+		private readonly int offset;
 		private readonly int[] offsets;
 
 		public TypedOffsetAccessor(MemoryAccessor memory, Func<IntPtr> pointer, int offset = 0, int[] offsets = null)
 		{
-			mng = memory;
+			this.memory = memory;
 			ptrGetter = pointer;
-			myOffset = offset;
+			this.offset = offset;
 			// Offsets stays null when none are given, so callers of Offsets must allow for null.
 			this.offsets = offsets;
 		}
 
 		public MemoryAccessor MemoryReader
 		{
-			get => mng;
+			get => memory;
 		}
 
 		public Func<IntPtr> AddressGetter
@@ -39,14 +39,14 @@ namespace Native
 			get => ptrGetter;
 		}
 
-		public int GetIndex()
+		public int GetOffset()
 		{
-			return myOffset;
+			return offset;
 		}
 
 		public int[] Offsets => offsets;
 
-		private IntPtr Target() => ChainExtensions.ResolveField(MemoryReader, AddressGetter.Invoke(), offsets, myOffset);
+		private IntPtr Target() => ChainExtensions.ResolveField(MemoryReader, AddressGetter.Invoke(), offsets, offset);
 
 		public T0 Read()
 		{
