@@ -22,13 +22,13 @@ namespace Native
         private bool nestedLayout;
 
         [System.Runtime.CompilerServices.SpecialName]
-        public new bool Control()
+        public bool IsNested()
         {
             return nestedLayout;
         }
 
         [System.Runtime.CompilerServices.SpecialName]
-        public new void IsCompact(bool value)
+        public void SetNested(bool value)
         {
             nestedLayout = value;
         }
@@ -37,7 +37,7 @@ namespace Native
         public FlaggedVectorEditor(string caption = null, string description = null, bool nested = false)
         {
             SetTexts(caption, description);
-            IsCompact(nested);
+            SetNested(nested);
         }
 
         protected override void Build()
@@ -47,7 +47,7 @@ namespace Native
             row.AddContainer(this.CurrentHost(), 0);
 
             LayoutContainer target;
-            if (Control())
+            if (IsNested())
             {
                 target = new FlowLayout(AppResources.Vertical);
                 this.CurrentHost().AddContainer(target);
