@@ -16,49 +16,49 @@ namespace Native
     public class NativeArray<T0> : ValueField<T0>, IField<T0>, IAddressResolver, IIndexedCollection<T0> where T0 : struct
     {
         private int count;
-        private int length;
-        public NativeArray(int f = 0, int[] g = null, string h = null, int i = 0, int j = 0) : base(f, g, h)
+        private int stride;
+        public NativeArray(int offset = 0, int[] offsets = null, string label = null, int count = 0, int stride = 0) : base(offset, offsets, label)
         {
-            SetCount(i);
+            SetCount(count);
             // A zero stride falls back to the struct's size, so an int array with no stride uses
             // 4.
-            Capacity(j != 0 ? j : SizeOfElement());
+            Capacity(stride != 0 ? stride : SizeOfElement());
         }
         public int GetCount() => count;
-        public void SetCount(int f) => count = f;
-        public int Length() => length;
-        public void Capacity(int f) => length = f;
+        public void SetCount(int value) => count = value;
+        public int Length() => stride;
+        public void Capacity(int value) => stride = value;
         int[] IIndexedCollection<T0>.Offsets { get => Path; set => Path = value; }
-        public new static int SizeOfElement() => Unsafe.SizeOf<T0>();
-        public new void Reserve(int f) { }
+        public static int SizeOfElement() => Unsafe.SizeOf<T0>();
+        public void Reserve(int f) { }
         /// <summary>
-        /// Element g lies at the base address plus stride times g; with stride 8, index 3 is 24
+        /// Element index lies at the base address plus stride times index; with stride 8, index 3 is 24
         /// bytes in.
         /// </summary>
-        public nint TryResolve(NativeObject f, num g) => ResolveAddress(f) + Length() * g;
+        public nint GetElementAddress(NativeObject instance, num index) => ResolveAddress(instance) + Length() * index;
 
         /// <summary>
         /// Reads GetCount elements from the base address in one call.
         /// </summary>
-        public T0[] ReadElements(NativeObject f) => f.MemoryReader.ReadArray<T0>(ResolveAddress(f), GetCount());
+        public T0[] ReadElements(NativeObject instance) => instance.MemoryReader.ReadArray<T0>(ResolveAddress(instance), GetCount());
 
-        public bool TryResolve(NativeObject f, T0[] array) => f.MemoryReader.WriteArrayReversed(ResolveAddress(f), array, 0);
-        public bool WriteValue2(NativeObject instance, T0 f)
+        public bool WriteElements(NativeObject instance, T0[] array) => instance.MemoryReader.WriteArrayReversed(ResolveAddress(instance), array, 0);
+        public bool Fill(NativeObject instance, T0 value)
         {
             // Builds an array of GetCount copies of one value and writes it in one call.
-            var w = new T0[GetCount()];
-            w.AsSpan().Fill(f);
-            return TryResolve(instance, w);
+            var array = new T0[GetCount()];
+            array.AsSpan().Fill(value);
+            return WriteElements(instance, array);
         }
-        public T0 GetElement(NativeObject instance, num f) => instance.MemoryReader.ReadAs<T0>(TryResolve(instance, f));
-        public bool SetElement(NativeObject instance, num f, T0 g) => instance.MemoryReader.WriteAs(TryResolve(instance, f), g);
-        public obj WriteValue2(NativeObject f, num g) => GetElement(f, g);
+        public T0 GetElement(NativeObject instance, num index) => instance.MemoryReader.ReadAs<T0>(GetElementAddress(instance, index));
+        public bool SetElement(NativeObject instance, num index, T0 value) => instance.MemoryReader.WriteAs(GetElementAddress(instance, index), value);
+        public obj GetBoxedElement(NativeObject instance, num index) => GetElement(instance, index);
         /// <summary>
         /// The boxed value is converted to T0 first; a value that cannot be converted makes
         /// Convert.ChangeType throw.
         /// </summary>
-        public bool SetBoxedElement(NativeObject f, num g, obj h) => SetElement(f, g, (T0)Convert.ChangeType(h, typeof(T0)));
-        public IDataContainer CreateElementView(num f) => new IndexedField<T0>(this, f);
-        public IDataContainer CreateView(Func<int> f) => new DynamicField<T0>(this, f);
+        public bool SetBoxedElement(NativeObject instance, num index, obj value) => SetElement(instance, index, (T0)Convert.ChangeType(value, typeof(T0)));
+        public IDataContainer CreateElementView(num index) => new IndexedField<T0>(this, index);
+        public IDataContainer CreateView(Func<int> index) => new DynamicField<T0>(this, index);
     }
 }
