@@ -25,12 +25,12 @@ namespace Native
             Capacity(stride != 0 ? stride : SizeOfElement());
         }
         public int GetCount() => count;
-        public void SetCount(int value) => count = value;
+        public void SetCount(int elementCount) => count = elementCount;
         public int Length() => stride;
-        public void Capacity(int value) => stride = value;
+        public void Capacity(int elementStride) => stride = elementStride;
         int[] IIndexedCollection<T0>.Offsets { get => Path; set => Path = value; }
-        public static int SizeOfElement() => Unsafe.SizeOf<T0>();
-        public void Reserve(int f) { }
+        public new static int SizeOfElement() => Unsafe.SizeOf<T0>();
+        public new void Reserve(int f) { }
         /// <summary>
         /// Element index lies at the base address plus stride times index; with stride 8, index 3 is 24
         /// bytes in.
@@ -43,21 +43,21 @@ namespace Native
         public T0[] ReadElements(NativeObject instance) => instance.MemoryReader.ReadArray<T0>(ResolveAddress(instance), GetCount());
 
         public bool WriteElements(NativeObject instance, T0[] array) => instance.MemoryReader.WriteArrayReversed(ResolveAddress(instance), array, 0);
-        public bool Fill(NativeObject instance, T0 value)
+        public bool Fill(NativeObject instance, T0 element)
         {
             // Builds an array of GetCount copies of one value and writes it in one call.
             var array = new T0[GetCount()];
-            array.AsSpan().Fill(value);
+            array.AsSpan().Fill(element);
             return WriteElements(instance, array);
         }
         public T0 GetElement(NativeObject instance, num index) => instance.MemoryReader.ReadAs<T0>(GetElementAddress(instance, index));
-        public bool SetElement(NativeObject instance, num index, T0 value) => instance.MemoryReader.WriteAs(GetElementAddress(instance, index), value);
+        public bool SetElement(NativeObject instance, num index, T0 element) => instance.MemoryReader.WriteAs(GetElementAddress(instance, index), element);
         public obj GetBoxedElement(NativeObject instance, num index) => GetElement(instance, index);
         /// <summary>
         /// The boxed value is converted to T0 first; a value that cannot be converted makes
         /// Convert.ChangeType throw.
         /// </summary>
-        public bool SetBoxedElement(NativeObject instance, num index, obj value) => SetElement(instance, index, (T0)Convert.ChangeType(value, typeof(T0)));
+        public bool SetBoxedElement(NativeObject instance, num index, obj element) => SetElement(instance, index, (T0)Convert.ChangeType(element, typeof(T0)));
         public IDataContainer CreateElementView(num index) => new IndexedField<T0>(this, index);
         public IDataContainer CreateView(Func<int> index) => new DynamicField<T0>(this, index);
     }

@@ -10,6 +10,6 @@ namespace Native {
         public VisibilityHolder(ControlBase control) : base(control) {
         }
         public bool IsVisible() => visible;
-        public void Visible(bool value) => visible = value;
+        public void Visible(bool isVisible) => visible = isVisible;
     }
 }
