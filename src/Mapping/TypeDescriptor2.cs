@@ -50,7 +50,7 @@ namespace Mapping
 
         /// <summary>The method of this name, and of this many parameters unless paramCount is -1.</summary>
         public MethodMember FindMethod(string name, int paramCount)
-            => methods.FirstOrDefault(m => ((NamedMember)m).Handle() == name && (paramCount == -1 || m.Handle() == paramCount)) ?? Parent?.FindMethod(name, paramCount);
+            => methods.FirstOrDefault(m => ((NamedMember)m).GetName() == name && (paramCount == -1 || m.GetParameterCount() == paramCount)) ?? Parent?.FindMethod(name, paramCount);
 
         /// <summary>Looks the class and its members up in the runtime; the vtable is made when the class needs one or has a static field.</summary>
         public void Bind(MonoRuntime runtime)
@@ -59,10 +59,10 @@ namespace Mapping
             MonoRequests requests = runtime.Is32Bit();
             klass = runtime.Execute(requests.mono_class_from_name(IntPtr.Zero, nameSpace ?? "", Name ?? ""));
             if (klass == IntPtr.Zero) return;
-            if (needsVtable || fields.Any(f => f.Handle())) vtable = runtime.Execute(requests.mono_class_vtable(runtime.Execute(requests.mono_domain_get()), klass));
-            foreach (FieldMember field in fields) ((Native.NativeObject)field).SetHandle(runtime.Execute(requests.mono_class_get_field_from_name(klass, ((NamedMember)field).Handle())));
-            foreach (PropertyMember property in properties) property.SetHandle(runtime.Execute(requests.mono_class_get_property_from_name(klass, property.Handle())));
-            foreach (MethodMember method in methods) ((Native.NativeObject)method).SetHandle(runtime.Execute(requests.mono_class_get_method_from_name(klass, ((NamedMember)method).Handle(), method.Handle())));
+            if (needsVtable || fields.Any(f => f.IsStatic())) vtable = runtime.Execute(requests.mono_class_vtable(runtime.Execute(requests.mono_domain_get()), klass));
+            foreach (FieldMember field in fields) ((Native.NativeObject)field).SetHandle(runtime.Execute(requests.mono_class_get_field_from_name(klass, ((NamedMember)field).GetName())));
+            foreach (PropertyMember property in properties) property.SetHandle(runtime.Execute(requests.mono_class_get_property_from_name(klass, property.GetName())));
+            foreach (MethodMember method in methods) ((Native.NativeObject)method).SetHandle(runtime.Execute(requests.mono_class_get_method_from_name(klass, ((NamedMember)method).GetName(), method.GetParameterCount())));
         }
     }
 

@@ -26,50 +26,50 @@ namespace Native
         /// arrays do.
         /// </summary>
         private num elementSize;
-        public ArrayObject(MonoRuntime f) : base() => SetDomain(f);
-        public new MonoRuntime Handle() => domain;
-        public void SetDomain(MonoRuntime f) => domain = f;
-        public new num ValidateHandle() => elementSize;
-        public void SetElementSize(num f) => elementSize = f;
-        public StructRequest<num> GetLength() => Handle().Is32Bit().mono_array_length(base.Handle());
-        public StructRequest<nint> GetElementAddress(num f)
+        public ArrayObject(MonoRuntime runtime) : base() => SetDomain(runtime);
+        public MonoRuntime GetDomain() => domain;
+        public void SetDomain(MonoRuntime runtime) => domain = runtime;
+        public num GetElementSize() => elementSize;
+        public void SetElementSize(num size) => elementSize = size;
+        public StructRequest<num> GetLength() => GetDomain().Is32Bit().mono_array_length(base.Handle());
+        public StructRequest<nint> GetElementAddress(num index)
         {
             // Negative indices count from the end: with 5 elements, -1 becomes 4. This costs an
             // extra length call.
-            if (f < 0) f += Count();
+            if (index < 0) index += Count();
             // A stored size wins, for example 4 for an int array; with no size set, the runtime's
             // pointer size is used instead.
-            var n = ValidateHandle() != 0 ? ValidateHandle() : Handle().GetPointerSize();
-            return Handle().Is32Bit().mono_array_addr_with_size(base.Handle(), n, (uint)f);
+            var size = GetElementSize() != 0 ? GetElementSize() : GetDomain().GetPointerSize();
+            return GetDomain().Is32Bit().mono_array_addr_with_size(base.Handle(), size, (uint)index);
         }
-        public num Count() => Handle().Execute<num>(GetLength());
-        public nint GetElementPointer(num f) => Handle().Execute<nint>(GetElementAddress(f));
-        public A GetElement<A>(num f) where A : struct => Handle().ReadAs<A>(GetElementPointer(f));
-        public bool SetElement2<A>(num f, A g) where A : struct => Handle().WriteAs(GetElementPointer(f), g);
-        public bool SetElement2(num f, nint g) => Handle().WriteAs(GetElementPointer(f), g);
+        public num Count() => GetDomain().Execute<num>(GetLength());
+        public nint GetElementPointer(num index) => GetDomain().Execute<nint>(GetElementAddress(index));
+        public T GetElement<T>(num index) where T : struct => GetDomain().ReadAs<T>(GetElementPointer(index));
+        public bool SetElement<T>(num index, T element) where T : struct => GetDomain().WriteAs(GetElementPointer(index), element);
+        public bool SetElement(num index, nint element) => GetDomain().WriteAs(GetElementPointer(index), element);
         /// <summary>
         /// Reads the pointer stored in the slot and wraps it; with no klass the wrapper has no
         /// descriptor, so calls by name on it yield null.
         /// </summary>
-        public ManagedObject SetElement2(num f, TypeDescriptor2 klass = null)
+        public ManagedObject GetObject(num index, TypeDescriptor2 klass = null)
         {
-            var k = GetElementPointer(f);
-            var j = Handle().ReadPointer(k);
-            return new ClassObject(Handle(), klass, j);
+            var slot = GetElementPointer(index);
+            var pointer = GetDomain().ReadPointer(slot);
+            return new ClassObject(GetDomain(), klass, pointer);
         }
-        public T GetObjectAs<T>(num f) where T : ManagedObject, new()
+        public T GetObjectAs<T>(num index) where T : ManagedObject, new()
         {
-            var k = GetElementPointer(f);
-            var j = Handle().ReadPointer(k);
-            var o = new T();
-            o.SetDomain(Handle());
-            o.SetHandle(j);
-            return o;
+            var slot = GetElementPointer(index);
+            var pointer = GetDomain().ReadPointer(slot);
+            var element = new T();
+            element.SetDomain(GetDomain());
+            element.SetHandle(pointer);
+            return element;
         }
         /// <summary>
         /// Stores the object's raw pointer into the slot.
         /// </summary>
-        public bool SetElement2(num f, ManagedObject g) => SetElement2(f, ((Native.NativeObject)g).Handle());
+        public bool SetElement(num index, ManagedObject element) => SetElement(index, ((Native.NativeObject)element).Handle());
     }
 }
 namespace Mapping
@@ -79,17 +79,17 @@ namespace Mapping
         /// <summary>
         /// The element size comes from the struct's own size.
         /// </summary>
-        public ValueArray(MonoRuntime f) : base(f) => base.SetElementSize(Unsafe.SizeOf<T0>());
+        public ValueArray(MonoRuntime runtime) : base(runtime) => base.SetElementSize(Unsafe.SizeOf<T0>());
         /// <summary>
-        /// Hides SetElementSize with an indexed read that returns element f.
+        /// An indexed read that returns element index.
         /// </summary>
-        public new T0 SetElementSize(num f) => GetElement<T0>(f);
-        public void SetElement2(num f, T0 g) => SetElement2<T0>(f, g);
+        public T0 GetElement(num index) => GetElement<T0>(index);
+        public void SetElement(num index, T0 element) => SetElement<T0>(index, element);
     }
     public class ObjectArray<T0> : ArrayObject where T0 : ManagedObject, new()
     {
-        public ObjectArray(MonoRuntime f) : base(f) { }
-        public new T0 SetElementSize(num f) => GetObjectAs<T0>(f);
-        public void SetElement2(num f, T0 g) => base.SetElement2(f, (ManagedObject)g);
+        public ObjectArray(MonoRuntime runtime) : base(runtime) { }
+        public T0 GetElement(num index) => GetObjectAs<T0>(index);
+        public void SetElement(num index, T0 element) => base.SetElement(index, (ManagedObject)element);
     }
 }

@@ -24,33 +24,33 @@ namespace Native
     public abstract class ManagedObject : Native.NativeObject
     {
         /// <summary>
-        /// The runtime that every call for this object goes through. It hides the base Handle, so
-        /// the raw object pointer is read through base.Handle() or a cast to NativeObject.
+        /// The runtime that every call for this object goes through; the raw object pointer is
+        /// read through Handle().
         /// </summary>
         private MonoRuntime domain;
         public abstract TypeDescriptor2 GetClassDescriptor();
-        public new MonoRuntime Handle() => domain;
-        public void SetDomain(MonoRuntime f) => domain = f;
-        public ManagedObject(MonoRuntime f, nint g)
+        public MonoRuntime GetDomain() => domain;
+        public void SetDomain(MonoRuntime runtime) => domain = runtime;
+        public ManagedObject(MonoRuntime runtime, nint handle)
         {
-            SetDomain(f);
-            SetHandle(g);
+            SetDomain(runtime);
+            SetHandle(handle);
         }
         /// <summary>
         /// Checks the class descriptor, not the object pointer, and checks nothing when there is no
         /// descriptor.
         /// </summary>
-        public new void ValidateHandle() => GetClassDescriptor()?.ThrowIfUnbound();
+        public void ValidateDescriptor() => GetClassDescriptor()?.ThrowIfUnbound();
         /// <summary>
         /// Builds a second wrapper of type T over the same runtime and pointer, so no object is
         /// created inside the game.
         /// </summary>
         public T CloneAs<T>() where T : ManagedObject, new()
         {
-            var t = new T();
-            t.SetDomain(Handle());
-            t.SetHandle(base.Handle());
-            return t;
+            var clone = new T();
+            clone.SetDomain(GetDomain());
+            clone.SetHandle(base.Handle());
+            return clone;
         }
         /// <summary>
         /// With no explicit name, the caller's member name is used, so a wrapper member named like
@@ -58,22 +58,22 @@ namespace Native
         /// missing.
         /// </summary>
         public BoundMethod BindMethod([CallerMemberName] str name = "") => GetClassDescriptor()?.FindMethod(name, -1)?.Bind(this);
-        public ObjectValue InvokeMethod(str f, params obj[] args)
+        public ObjectValue InvokeMethod(str name, params obj[] args)
         {
             // A missing method is logged and gives null instead of throwing; exceptions raised by
             // the called method come from MethodMember.Invoke.
-            var n = GetClassDescriptor()?.FindMethod(f, -1);
-            if (n == null)
+            var method = GetClassDescriptor()?.FindMethod(name, -1);
+            if (method == null)
             {
-                ConsoleLog.Error(GetClassDescriptor()?.Name + StringTable.GetString318() + f);
+                ConsoleLog.Error(GetClassDescriptor()?.Name + StringTable.GetString318() + name);
                 return null;
             }
-            return n.Invoke(this, args);
+            return method.Invoke(this, args);
         }
         /// <summary>
         /// The null array means the call carries no arguments.
         /// </summary>
-        public ObjectValue Call(str f) => InvokeMethod(f, (obj[])null);
+        public ObjectValue Call(str name) => InvokeMethod(name, (obj[])null);
     }
 }
 namespace Mapping
@@ -82,65 +82,65 @@ namespace Mapping
     {
         public readonly TypeDescriptor2 Descriptor;
         public override TypeDescriptor2 GetClassDescriptor() => Descriptor;
-        public ClassObject(MonoRuntime f, TypeDescriptor2 g, nint h) : base(f, h) => Descriptor = g;
+        public ClassObject(MonoRuntime runtime, TypeDescriptor2 descriptor, nint handle) : base(runtime, handle) => Descriptor = descriptor;
         public ClassObject() : this(null, null, IntPtr.Zero) { }
     }
     public abstract class ClassBinder : ManagedObject
     {
-        public ClassBinder(MonoRuntime f = null, nint g = new()) : base(f, g) { }
+        public ClassBinder(MonoRuntime runtime = null, nint handle = new()) : base(runtime, handle) { }
         /// <summary>
         /// Returns null for a type without ClassMappingAttribute. The descriptor it builds collects
         /// fields, properties and methods from attributes on public members, plus a parent
         /// descriptor inherited from the base class.
         /// </summary>
-        public static TypeDescriptor2 BuildClassDescriptor(Type f)
+        public static TypeDescriptor2 BuildClassDescriptor(Type type)
         {
-            if (!(Attribute.GetCustomAttribute(f, typeof(ClassMappingAttribute)) is ClassMappingAttribute g)) return null;
+            if (!(Attribute.GetCustomAttribute(type, typeof(ClassMappingAttribute)) is ClassMappingAttribute mapping)) return null;
             // A mapping with no Name takes the CLR type name.
-            var h = Helpers.OrDefault(g.Name, f.Name);
+            var name = Helpers.OrDefault(mapping.Name, type.Name);
             // A non-empty Namepath (the enclosing class) is put in front of the name, joined by the
             // runtime's nested-type separator.
-            if (!string.IsNullOrEmpty(g.Namepath)) h = g.Namepath + StringTable.GetString393() + h;
-            var i = new List<FieldMember>();
-            var j = new List<PropertyMember>();
-            var k = new List<MethodMember>();
-            foreach (var m in f.GetProperties())
+            if (!string.IsNullOrEmpty(mapping.Namepath)) name = mapping.Namepath + StringTable.GetString393() + name;
+            var fields = new List<FieldMember>();
+            var properties = new List<PropertyMember>();
+            var methods = new List<MethodMember>();
+            foreach (var property in type.GetProperties())
             {
                 // One property can add both a field entry and a property entry when it carries
                 // both attributes.
-                if (Attribute.GetCustomAttribute(m, typeof(PropertyBindingAttribute)) is PropertyBindingAttribute n)
+                if (Attribute.GetCustomAttribute(property, typeof(PropertyBindingAttribute)) is PropertyBindingAttribute binding)
                 {
-                    var field = new FieldMember(Helpers.OrDefault(n.Name, m.Name));
-                    field.SetStatic(n.Static);
-                    i.Add(field);
+                    var field = new FieldMember(Helpers.OrDefault(binding.Name, property.Name));
+                    field.SetStatic(binding.Static);
+                    fields.Add(field);
                 }
-                if (Attribute.GetCustomAttribute(m, typeof(PropertyNameAttribute)) is PropertyNameAttribute o) j.Add(new PropertyMember(Helpers.OrDefault(o.Name, m.Name)));
+                if (Attribute.GetCustomAttribute(property, typeof(PropertyNameAttribute)) is PropertyNameAttribute propertyName) properties.Add(new PropertyMember(Helpers.OrDefault(propertyName.Name, property.Name)));
             }
-            foreach (var m in f.GetMethods())
+            foreach (var clrMethod in type.GetMethods())
             {
-                if (Attribute.GetCustomAttribute(m, typeof(MethodBindingAttribute)) is MethodBindingAttribute p)
+                if (Attribute.GetCustomAttribute(clrMethod, typeof(MethodBindingAttribute)) is MethodBindingAttribute methodBinding)
                 {
-                    var method = new MethodMember(Helpers.OrDefault(p.Name, m.Name));
-                    method.SetCompile(p.Compile);
+                    var method = new MethodMember(Helpers.OrDefault(methodBinding.Name, clrMethod.Name));
+                    method.SetCompile(methodBinding.Compile);
                     // The parameter count is taken from the CLR method's own signature.
-                    method.SetParameterCount(m.GetParameters().Length);
-                    k.Add(method);
+                    method.SetParameterCount(clrMethod.GetParameters().Length);
+                    methods.Add(method);
                 }
             }
-            var l = f.BaseType;
-            TypeDescriptor2 q = null;
+            var baseType = type.BaseType;
+            TypeDescriptor2 parent = null;
             // The parent descriptor is read from the static Descriptor field of a concrete
             // ClassBinder base class. An abstract base, or a base outside ClassBinder, leaves
             // Parent null.
-            if (l != null && l.IsSubclassOf(typeof(ClassBinder)) && !l.IsAbstract) q = l.GetField(StringTable.GetString394())?.GetValue(null) as TypeDescriptor2;
-            var r = new TypeDescriptor2 { Name = h };
-            r.SetNamespace(g.Namespace);
-            r.SetNeedsVtable(g.NeedVtable);
-            r.Parent = q;
-            r.SetFields(i.ToArray());
-            r.SetProperties(j.ToArray());
-            r.SetMethods(k.ToArray());
-            return r;
+            if (baseType != null && baseType.IsSubclassOf(typeof(ClassBinder)) && !baseType.IsAbstract) parent = baseType.GetField(StringTable.GetString394())?.GetValue(null) as TypeDescriptor2;
+            var descriptor = new TypeDescriptor2 { Name = name };
+            descriptor.SetNamespace(mapping.Namespace);
+            descriptor.SetNeedsVtable(mapping.NeedVtable);
+            descriptor.Parent = parent;
+            descriptor.SetFields(fields.ToArray());
+            descriptor.SetProperties(properties.ToArray());
+            descriptor.SetMethods(methods.ToArray());
+            return descriptor;
         }
     }
 }

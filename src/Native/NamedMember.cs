@@ -21,13 +21,12 @@ namespace Native
     public class NamedMember : Native.NativeObject
     {
         private str name;
-        public NamedMember(str f) : base() => SetName(f);
+        public NamedMember(str name) : base() => SetName(name);
         /// <summary>
-        /// Hides the base Handle so that it returns the name; subclasses reach the native pointer
-        /// by casting to NativeObject.
+        /// The member's name; Handle() is its native member pointer.
         /// </summary>
-        public new str Handle() => name;
-        public void SetName(str f) => name = f;
+        public str GetName() => name;
+        public void SetName(str memberName) => name = memberName;
     }
 }
 namespace Mapping
@@ -35,71 +34,70 @@ namespace Mapping
     public class FieldMember : NamedMember
     {
         /// <summary>
-        /// Hidden behind Handle(), so inside FieldMember a bare Handle() means "this field is
-        /// static".
+        /// Read through IsStatic().
         /// </summary>
         private bool isStatic;
-        public FieldMember(str f) : base(f) { }
-        public new bool Handle() => isStatic;
-        public void SetStatic(bool f) => isStatic = f;
-        public virtual ManagedCall GetValue(ManagedObject f)
+        public FieldMember(str name) : base(name) { }
+        public bool IsStatic() => isStatic;
+        public void SetStatic(bool isStaticField) => isStatic = isStaticField;
+        public virtual ManagedCall GetValue(ManagedObject instance)
         {
             ValidateHandle();
             // Static fields go through the class handle taken from the descriptor, so the instance
             // pointer is checked only on the instance path.
-            if (Handle()) return f.Handle().Is32Bit().mono_field_static_get_value(f.GetClassDescriptor().ValidateHandle(), ((Native.NativeObject)this).Handle(), new ErrorOut());
-            ((Native.NativeObject)f).ValidateHandle();
-            return f.Handle().Is32Bit().mono_field_get_value(((Native.NativeObject)f).Handle(), ((Native.NativeObject)this).Handle(), new ErrorOut());
+            if (IsStatic()) return instance.GetDomain().Is32Bit().mono_field_static_get_value(instance.GetClassDescriptor().ValidateHandle(), ((Native.NativeObject)this).Handle(), new ErrorOut());
+            ((Native.NativeObject)instance).ValidateHandle();
+            return instance.GetDomain().Is32Bit().mono_field_get_value(((Native.NativeObject)instance).Handle(), ((Native.NativeObject)this).Handle(), new ErrorOut());
         }
-        public virtual ObjectRequest SetValue(ManagedObject f, obj value)
+        public virtual ObjectRequest SetValue(ManagedObject instance, obj value)
         {
             ValidateHandle();
-            if (Handle())
+            if (IsStatic())
             {
                 // In both branches the value travels to the runtime inside an ErrorOut holder.
                 var staticOut = new ErrorOut();
                 staticOut.Value(value);
-                return f.Handle().Is32Bit().mono_field_static_set_value(f.GetClassDescriptor().ValidateHandle(), ((Native.NativeObject)this).Handle(), staticOut);
+                return instance.GetDomain().Is32Bit().mono_field_static_set_value(instance.GetClassDescriptor().ValidateHandle(), ((Native.NativeObject)this).Handle(), staticOut);
             }
-            ((Native.NativeObject)f).ValidateHandle();
+            ((Native.NativeObject)instance).ValidateHandle();
             var instanceOut = new ErrorOut();
             instanceOut.Value(value);
-            return f.Handle().Is32Bit().mono_field_set_value(((Native.NativeObject)f).Handle(), ((Native.NativeObject)this).Handle(), instanceOut);
+            return instance.GetDomain().Is32Bit().mono_field_set_value(((Native.NativeObject)instance).Handle(), ((Native.NativeObject)this).Handle(), instanceOut);
         }
         /// <summary>
         /// Runs the read request and returns the wrapped result, which may be null.
         /// </summary>
-        public ObjectValue ReadNullable(ManagedObject f) => ((NativeSession)f.Handle()).Execute<ObjectValue>(GetValue(f));
+        public ObjectValue ReadNullable(ManagedObject instance) => ((NativeSession)instance.GetDomain()).Execute<ObjectValue>(GetValue(instance));
         /// <summary>
-        /// A null read gives null; otherwise the result is converted to A through ToValue.
+        /// A null read gives null; otherwise the result is converted to T through ToValue.
         /// </summary>
-        public Nullable<A> ReadNullable<A>(ManagedObject instance) where A : struct => ReadNullable(instance)?.ToValue<A>();
-        public T ReadAs<T>(ManagedObject f) where T : ManagedObject, new() => ReadNullable(f)?.ToManagedObject<T>();
-        public void WriteValue(ManagedObject f, obj value) => ((NativeSession)f.Handle()).Execute<VoidResult>(SetValue(f, value));
+        public Nullable<T> ReadNullable<T>(ManagedObject instance) where T : struct => ReadNullable(instance)?.ToValue<T>();
+        public T ReadAs<T>(ManagedObject instance) where T : ManagedObject, new() => ReadNullable(instance)?.ToManagedObject<T>();
+        public void WriteValue(ManagedObject instance, obj value) => ((NativeSession)instance.GetDomain()).Execute<VoidResult>(SetValue(instance, value));
     }
     public class PropertyMember : NamedMember
     {
-        public PropertyMember(str f) : base(f) { }
-        public ManagedCall GetValue(ManagedObject f)
+        public PropertyMember(str name) : base(name) { }
+        public ManagedCall GetValue(ManagedObject instance)
         {
             ValidateHandle();
             // Only the property handle is checked here, while SetValue also checks the instance
             // pointer.
-            return f.Handle().Is32Bit().mono_property_get_value(((Native.NativeObject)this).Handle(), ((Native.NativeObject)f).Handle(), default, default);
+            return instance.GetDomain().Is32Bit().mono_property_get_value(((Native.NativeObject)this).Handle(), ((Native.NativeObject)instance).Handle(), default, default);
         }
-        public ObjectRequest SetValue(ManagedObject f, obj value)
+        public ObjectRequest SetValue(ManagedObject instance, obj value)
         {
-            ((Native.NativeObject)f).ValidateHandle();
+            ((Native.NativeObject)instance).ValidateHandle();
             ValidateHandle();
-            return f.Handle().Is32Bit().mono_property_set_value(((Native.NativeObject)this).Handle(), ((Native.NativeObject)f).Handle(), new ArgumentHolder(new obj[] { value }), default);
+            return instance.GetDomain().Is32Bit().mono_property_set_value(((Native.NativeObject)this).Handle(), ((Native.NativeObject)instance).Handle(), new ArgumentHolder(new obj[] { value }), default);
         }
-        public ObjectValue ReadNullable(ManagedObject f) => f.Handle().Execute<ObjectValue>(GetValue(f));
-        public Nullable<A> ReadNullable<A>(ManagedObject instance) where A : struct => ReadNullable(instance)?.ToValue<A>();
-        public T ReadAs<T>(ManagedObject f) where T : ManagedObject, new() => ReadNullable(f)?.ToManagedObject<T>();
-        public void WriteValue(ManagedObject f, obj value)
+        public ObjectValue ReadNullable(ManagedObject instance) => instance.GetDomain().Execute<ObjectValue>(GetValue(instance));
+        public Nullable<T> ReadNullable<T>(ManagedObject instance) where T : struct => ReadNullable(instance)?.ToValue<T>();
+        public T ReadAs<T>(ManagedObject instance) where T : ManagedObject, new() => ReadNullable(instance)?.ToManagedObject<T>();
+        public void WriteValue(ManagedObject instance, obj value)
         {
             // Runs the write only when SetValue returned a request.
-            if (SetValue(f, value) is { } v) f.Handle().Execute<VoidResult>(v);
+            if (SetValue(instance, value) is { } request) instance.GetDomain().Execute<VoidResult>(request);
         }
     }
     public class MethodMember : NamedMember
@@ -107,22 +105,21 @@ namespace Mapping
         private num parameterCount;
         private bool compile;
         private nint nativeHandle;
-        public MethodMember(str f) : base(f) { }
+        public MethodMember(str name) : base(name) { }
         /// <summary>
-        /// Handle and ValidateHandle are hidden here to return the parameter count and the compile
-        /// flag.
+        /// The parameter count and the compile flag are read through GetParameterCount and
+        /// GetCompile.
         /// </summary>
-        public new num Handle() => parameterCount;
-        public void SetParameterCount(num f) => parameterCount = f;
-        public new bool ValidateHandle() => compile;
-        public void SetCompile(bool f) => compile = f;
+        public num GetParameterCount() => parameterCount;
+        public void SetParameterCount(num count) => parameterCount = count;
+        public bool GetCompile() => compile;
+        public void SetCompile(bool compileMethod) => compile = compileMethod;
         public nint GetNativeHandle() => nativeHandle;
-        public new void SetHandle(nint f) => nativeHandle = f;
-        public BoundMethod Bind(ManagedObject f) => new(f, this);
-        public ManagedCall InvokeRaw(ManagedObject f, obj[] args, ErrorOut exc = null)
+        public void SetNativeHandle(nint handle) => nativeHandle = handle;
+        public BoundMethod Bind(ManagedObject instance) => new(instance, this);
+        public ManagedCall InvokeRaw(ManagedObject instance, obj[] args, ErrorOut exc = null)
         {
-            // Checks the native method pointer through the base class, because ValidateHandle in
-            // this class returns the compile flag.
+            // Checks the native method pointer.
             base.ValidateHandle();
             if (args != null)
             {
@@ -130,55 +127,55 @@ namespace Mapping
                 // handles, strings are passed through the runtime's SetWindowTitle, and other
                 // values stay as they are. For example, {obj, "x", 5} becomes {obj's pointer, the
                 // converted "x", 5}.
-                for (num h = 0; h < args.Length; h++)
+                for (num index = 0; index < args.Length; index++)
                 {
-                    var i = args[h];
-                    switch (i)
+                    var arg = args[index];
+                    switch (arg)
                     {
-                        case Native.NativeObject j:
-                            args[h] = j.Handle();
+                        case Native.NativeObject nativeObject:
+                            args[index] = nativeObject.Handle();
                             break;
-                        case str k:
-                            args[h] = f.Handle().SetWindowTitle(k);
+                        case str text:
+                            args[index] = instance.GetDomain().SetWindowTitle(text);
                             break;
                     }
                 }
             }
-            var g = new ArgumentHolder(args);
+            var arguments = new ArgumentHolder(args);
             // Only builds the call; nothing runs until the request is executed.
-            return f.Handle().Is32Bit().mono_runtime_invoke(((Native.NativeObject)this).Handle(), ((Native.NativeObject)f).Handle(), g, exc);
+            return instance.GetDomain().Is32Bit().mono_runtime_invoke(((Native.NativeObject)this).Handle(), ((Native.NativeObject)instance).Handle(), arguments, exc);
         }
-        public ObjectValue Invoke(ManagedObject f, params obj[] args)
+        public ObjectValue Invoke(ManagedObject instance, params obj[] args)
         {
             ErrorOut exc = new();
-            var v = InvokeRaw(f, args, exc);
-            var s = f.Handle().Execute<ObjectValue>(v);
+            var call = InvokeRaw(instance, args, exc);
+            var result = instance.GetDomain().Execute<ObjectValue>(call);
             // The call runs first, then the exception slot is read. A nonzero pointer means the
             // managed method threw. Its message, fetched from the runtime, goes into a
             // BuildException together with the member's name.
             var exception = exc.ResolveResult(null).ToValue<nint>();
             if (exception != IntPtr.Zero)
             {
-                var msg = f.Handle().Is64BitProcess(exception);
-                throw new BuildException(StringTable.GetString395() + base.Handle() + StringTable.GetString396() + msg);
+                var msg = instance.GetDomain().Is64BitProcess(exception);
+                throw new BuildException(StringTable.GetString395() + base.GetName() + StringTable.GetString396() + msg);
             }
-            return s;
+            return result;
         }
-        public ObjectValue InvokeNoArgs(ManagedObject f) => Invoke(f, (obj[])null);
-        public ObjectValue[] InvokeAll(ManagedObject f, IEnumerable<obj[]> action)
+        public ObjectValue InvokeNoArgs(ManagedObject instance) => Invoke(instance, (obj[])null);
+        public ObjectValue[] InvokeAll(ManagedObject instance, IEnumerable<obj[]> action)
         {
             var exc = new ErrorOut();
             // Every call is built before any of them runs, and all of them share one ErrorOut,
             // then the whole batch is sent at once. Only that single exception slot is checked
             // afterwards.
-            var calls = action.Select(args => InvokeRaw(f, args, exc)).ToArray();
-            var results = f.Handle().InvokeWithSetup<ObjectValue>(calls);
+            var calls = action.Select(args => InvokeRaw(instance, args, exc)).ToArray();
+            var results = instance.GetDomain().InvokeWithSetup<ObjectValue>(calls);
             // Unlike Invoke, this path accepts a null result from the exception slot.
             var exception = exc.ResolveResult(null)?.ToValue<nint>();
             if (exception.HasValue && exception.Value != IntPtr.Zero)
             {
-                var msg = f.Handle().Is64BitProcess(exception.Value);
-                throw new BuildException(StringTable.GetString395() + base.Handle() + StringTable.GetString396() + msg);
+                var msg = instance.GetDomain().Is64BitProcess(exception.Value);
+                throw new BuildException(StringTable.GetString395() + base.GetName() + StringTable.GetString396() + msg);
             }
             return results;
         }

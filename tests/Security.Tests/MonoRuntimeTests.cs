@@ -91,7 +91,7 @@ namespace Security.Tests
             obj.SetHandle(MonoExports.Pin(player));
         }
 
-        FieldMember Field(string name) => PlayerObject.Descriptor.GetFields().Single(f => ((NamedMember)f).Handle() == name);
+        FieldMember Field(string name) => PlayerObject.Descriptor.GetFields().Single(f => ((NamedMember)f).GetName() == name);
 
         [Fact]
         public void F1_fields_properties_and_methods_by_name()
@@ -141,15 +141,15 @@ namespace Security.Tests
         {
             var scores = Field("scores").ReadNullable(obj).ToValueArray<int>();
             Assert.Equal(3, scores.Count());
-            Assert.Equal(2, scores.SetElementSize(1));
+            Assert.Equal(2, scores.GetElement(1));
             Assert.Equal(3, scores.GetElement<int>(-1));
-            scores.SetElement2(1, 9);
+            scores.SetElement(1, 9);
             Assert.Equal(9, player.scores[1]);
 
             var items = Field("items").ReadNullable(obj).ToObjectArray<ClassObject>();
-            Assert.Same(player.items[1], MonoExports.Target(((Native.NativeObject)items.SetElementSize(1)).Handle()));
+            Assert.Same(player.items[1], MonoExports.Target(((Native.NativeObject)items.GetElement(1)).Handle()));
             var swap = new ClassObject(runtime, null, MonoExports.Pin(new UnityEngine.Object { name = "c" }));
-            items.SetElement2(0, swap);
+            items.SetElement(0, swap);
             Assert.Equal("c", player.items[0].name);
         }
 
@@ -172,9 +172,9 @@ namespace Security.Tests
             Assert.Equal("Player", d.Name);
             // A mapping without a Name takes the class's own name.
             Assert.Equal(nameof(UnityBehaviour), UnityBehaviour.Descriptor.Name);
-            Assert.Equal(new[] { "count", "hp", "title", "scores", "items" }, d.GetFields().Select(f => ((NamedMember)f).Handle()));
-            Assert.True(d.GetFields()[0].Handle());
-            Assert.Equal(1, d.FindMethod("Heal", 1).Handle());
+            Assert.Equal(new[] { "count", "hp", "title", "scores", "items" }, d.GetFields().Select(f => ((NamedMember)f).GetName()));
+            Assert.True(d.GetFields()[0].IsStatic());
+            Assert.Equal(1, d.FindMethod("Heal", 1).GetParameterCount());
             Assert.Null(d.FindMethod("Heal", 2));
 
             Assert.Same(d, HeroObject.Descriptor.Parent);
