@@ -69,7 +69,7 @@ namespace Native
         /// <summary>
         /// Stores the object's raw pointer into the slot.
         /// </summary>
-        public bool SetElement(num index, ManagedObject element) => SetElement(index, ((Native.NativeObject)element).Handle());
+        public bool SetElement(num index, ManagedObject element) => SetElement(index, element.Handle());
     }
 }
 namespace Mapping

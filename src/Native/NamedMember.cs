@@ -45,9 +45,9 @@ namespace Mapping
             ValidateHandle();
             // Static fields go through the class handle taken from the descriptor, so the instance
             // pointer is checked only on the instance path.
-            if (IsStatic()) return instance.GetDomain().Is32Bit().mono_field_static_get_value(instance.GetClassDescriptor().ValidateHandle(), ((Native.NativeObject)this).Handle(), new ErrorOut());
-            ((Native.NativeObject)instance).ValidateHandle();
-            return instance.GetDomain().Is32Bit().mono_field_get_value(((Native.NativeObject)instance).Handle(), ((Native.NativeObject)this).Handle(), new ErrorOut());
+            if (IsStatic()) return instance.GetDomain().Is32Bit().mono_field_static_get_value(instance.GetClassDescriptor().ValidateHandle(), Handle(), new ErrorOut());
+            instance.ValidateHandle();
+            return instance.GetDomain().Is32Bit().mono_field_get_value(instance.Handle(), Handle(), new ErrorOut());
         }
         public virtual ObjectRequest SetValue(ManagedObject instance, obj value)
         {
@@ -57,23 +57,23 @@ namespace Mapping
                 // In both branches the value travels to the runtime inside an ErrorOut holder.
                 var staticOut = new ErrorOut();
                 staticOut.Value(value);
-                return instance.GetDomain().Is32Bit().mono_field_static_set_value(instance.GetClassDescriptor().ValidateHandle(), ((Native.NativeObject)this).Handle(), staticOut);
+                return instance.GetDomain().Is32Bit().mono_field_static_set_value(instance.GetClassDescriptor().ValidateHandle(), Handle(), staticOut);
             }
-            ((Native.NativeObject)instance).ValidateHandle();
+            instance.ValidateHandle();
             var instanceOut = new ErrorOut();
             instanceOut.Value(value);
-            return instance.GetDomain().Is32Bit().mono_field_set_value(((Native.NativeObject)instance).Handle(), ((Native.NativeObject)this).Handle(), instanceOut);
+            return instance.GetDomain().Is32Bit().mono_field_set_value(instance.Handle(), Handle(), instanceOut);
         }
         /// <summary>
         /// Runs the read request and returns the wrapped result, which may be null.
         /// </summary>
-        public ObjectValue ReadNullable(ManagedObject instance) => ((NativeSession)instance.GetDomain()).Execute<ObjectValue>(GetValue(instance));
+        public ObjectValue ReadNullable(ManagedObject instance) => instance.GetDomain().Execute<ObjectValue>(GetValue(instance));
         /// <summary>
         /// A null read gives null; otherwise the result is converted to T through ToValue.
         /// </summary>
         public Nullable<T> ReadNullable<T>(ManagedObject instance) where T : struct => ReadNullable(instance)?.ToValue<T>();
         public T ReadAs<T>(ManagedObject instance) where T : ManagedObject, new() => ReadNullable(instance)?.ToManagedObject<T>();
-        public void WriteValue(ManagedObject instance, obj value) => ((NativeSession)instance.GetDomain()).Execute<VoidResult>(SetValue(instance, value));
+        public void WriteValue(ManagedObject instance, obj value) => instance.GetDomain().Execute<VoidResult>(SetValue(instance, value));
     }
     public class PropertyMember : NamedMember
     {
@@ -83,13 +83,13 @@ namespace Mapping
             ValidateHandle();
             // Only the property handle is checked here, while SetValue also checks the instance
             // pointer.
-            return instance.GetDomain().Is32Bit().mono_property_get_value(((Native.NativeObject)this).Handle(), ((Native.NativeObject)instance).Handle(), default, default);
+            return instance.GetDomain().Is32Bit().mono_property_get_value(Handle(), instance.Handle(), default, default);
         }
         public ObjectRequest SetValue(ManagedObject instance, obj value)
         {
-            ((Native.NativeObject)instance).ValidateHandle();
+            instance.ValidateHandle();
             ValidateHandle();
-            return instance.GetDomain().Is32Bit().mono_property_set_value(((Native.NativeObject)this).Handle(), ((Native.NativeObject)instance).Handle(), new ArgumentHolder(new obj[] { value }), default);
+            return instance.GetDomain().Is32Bit().mono_property_set_value(Handle(), instance.Handle(), new ArgumentHolder(new obj[] { value }), default);
         }
         public ObjectValue ReadNullable(ManagedObject instance) => instance.GetDomain().Execute<ObjectValue>(GetValue(instance));
         public Nullable<T> ReadNullable<T>(ManagedObject instance) where T : struct => ReadNullable(instance)?.ToValue<T>();
@@ -143,7 +143,7 @@ namespace Mapping
             }
             var arguments = new ArgumentHolder(args);
             // Only builds the call; nothing runs until the request is executed.
-            return instance.GetDomain().Is32Bit().mono_runtime_invoke(((Native.NativeObject)this).Handle(), ((Native.NativeObject)instance).Handle(), arguments, exc);
+            return instance.GetDomain().Is32Bit().mono_runtime_invoke(Handle(), instance.Handle(), arguments, exc);
         }
         public ObjectValue Invoke(ManagedObject instance, params obj[] args)
         {
