@@ -26,7 +26,7 @@ public interface IIndexedCollection<T> : IResolver<T>
 	int[] Offsets { get; set; }
 }
 
-/// <summary>Marks the static field objects NativeObject.GetFields2 collects.</summary>
+/// <summary>Marks the static field objects NativeObject.GetFields collects.</summary>
 public interface IFieldMarker
 {
 }

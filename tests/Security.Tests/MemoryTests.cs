@@ -207,7 +207,7 @@ namespace Security.Tests
             Assert.Equal((ushort)3, Hero.Items.CreateElementView(2).Read(hero));
             var sub = Hero.Link.Resolve(hero);
             Assert.Equal(7, Sub.Level.Resolve(sub));
-            Assert.Contains((IFieldMarker)Hero.Health, hero.GetFields2());
+            Assert.Contains((IFieldMarker)Hero.Health, hero.GetFields());
 
             var copy = (Hero)hero.CloneAndRebase();
             Assert.True(copy == hero);
