@@ -48,7 +48,7 @@ namespace Editors
             SetOptional(StringTable.GetString433());
             CheckBox checkBox = new CheckBox();
             checkBox.CheckedChanged += new EventHandler(OnCheckedChanged);
-            LayoutData(checkBox);
+            SetControl(checkBox);
         }
 
         private void OnCheckedChanged(object sender, EventArgs e)
@@ -90,7 +90,7 @@ namespace Editors
             return CheckBox.Checked;
         }
 
-        public override void LayoutData(object data)
+        public override void LoadValue(object data)
         {
             // Any convertible value works, for example 1 becomes true and 0 becomes false.
             CheckBox.Checked = (bool)Convert.ChangeType(data, typeof(bool));
@@ -101,7 +101,7 @@ namespace Editors
             return !CheckBox.Enabled;
         }
 
-        public override void LayoutData(bool value)
+        public override void SetReadOnly(bool value)
         {
             // Locking disables the box because CheckBox has no ReadOnly property; ShowsButtons
             // reads the same state back as !Enabled.

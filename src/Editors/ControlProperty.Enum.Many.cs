@@ -83,7 +83,7 @@ namespace Editors
             SetTexts(label, labelText);
             if (useSubtitleComboBox)
             {
-                LayoutData(new SubtitleComboBox
+                SetControl(new SubtitleComboBox
                 {
                     Margin = Padding.Empty,
                     DropDownStyle = ComboBoxStyle.DropDownList
@@ -91,7 +91,7 @@ namespace Editors
             }
             else
             {
-                LayoutData(new ComboBox
+                SetControl(new ComboBox
                 {
                     Margin = Padding.Empty,
                     DropDownStyle = ComboBoxStyle.DropDownList

@@ -96,7 +96,7 @@ namespace Editors
                     Text = StringTable.GetString30()
                 };
                 button.Click += new EventHandler(Show);
-                ((WizardPage)this).CurrentHost().InsertControl(1, button, 0, LabelAlignment.Right);
+                ((WizardPage)this).GetHost().InsertControl(1, button, 0, LabelAlignment.Right);
             }
         }
 
@@ -119,7 +119,7 @@ namespace Editors
             return ComboBox.SelectedIndex;
         }
 
-        public override void LayoutData(object data)
+        public override void LoadValue(object data)
         {
             // ComboBox throws for an index below -1 or at or beyond the item count, so the model
             // value must fit the current list.

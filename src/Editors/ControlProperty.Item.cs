@@ -43,7 +43,7 @@ namespace Editors
             SetTexts(label, labelText);
             if (useSubtitleComboBox)
             {
-                LayoutData(new SubtitleComboBox
+                SetControl(new SubtitleComboBox
                 {
                     Margin = Padding.Empty,
                     DropDownStyle = ComboBoxStyle.DropDownList
@@ -51,7 +51,7 @@ namespace Editors
             }
             else
             {
-                LayoutData(new ComboBox
+                SetControl(new ComboBox
                 {
                     Margin = Padding.Empty,
                     DropDownStyle = ComboBoxStyle.DropDownList

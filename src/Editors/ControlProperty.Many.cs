@@ -23,7 +23,7 @@ namespace Editors
             SetTexts(label, labelText);
             // Names the control property that the base binds in Arrange.
             SetOptional(StringTable.GetString434());
-            LayoutData(new TextBox
+            SetControl(new TextBox
             {
                 Margin = Padding.Empty,
                 AutoSize = false
@@ -37,7 +37,7 @@ namespace Editors
             return TextBox.ReadOnly;
         }
 
-        public override void LayoutData(bool value)
+        public override void SetReadOnly(bool value)
         {
             TextBox.ReadOnly = value;
         }
@@ -47,7 +47,7 @@ namespace Editors
             return TextBox.Text;
         }
 
-        public override void LayoutData(object data)
+        public override void LoadValue(object data)
         {
             // A null value clears the text instead of throwing; other values are shown through
             // ToString.

@@ -23,7 +23,7 @@ namespace Editors
         {
             SetTexts(label, labelText);
             SetOptional(StringTable.GetString25());
-            LayoutData(new NumericUpDown
+            SetControl(new NumericUpDown
             {
                 AutoSize = false,
                 Margin = Padding.Empty,
@@ -38,7 +38,7 @@ namespace Editors
             return NumericBox.ReadOnly;
         }
 
-        public override void LayoutData(bool value)
+        public override void SetReadOnly(bool value)
         {
             NumericBox.ReadOnly = value;
             // ReadOnly only stops typing; the spin buttons and arrow keys still step the value,
@@ -52,7 +52,7 @@ namespace Editors
             return NumericBox.Value;
         }
 
-        public override void LayoutData(object data)
+        public override void LoadValue(object data)
         {
             // Convert.ChangeType accepts any convertible value, so a byte 5 becomes 5m and a
             // string "12" becomes 12m.

@@ -13,7 +13,7 @@ namespace Editors
         public SimpleComboBinding(string label = null, string labelText = null, string[] choices = null)
             : base(label, labelText)
         {
-            LayoutData(new ComboBox
+            SetControl(new ComboBox
             {
                 Margin = Padding.Empty,
                 DropDownStyle = ComboBoxStyle.DropDownList

@@ -73,11 +73,11 @@ namespace Native {
 
         public WeakReference<DialogBase>? SelfReference { get; set; }
 
-        public new bool LayoutData() {
+        public bool IsExpanded() {
             return expand;
         }
 
-        public new void IsCompact(bool value) {
+        public void SetExpanded(bool value) {
             expand = value;
         }
 
@@ -262,19 +262,17 @@ namespace Native {
         }
 
         public void AttachStandardButtons(LayoutContainer container, bool addFileButtons, bool addValueButton) {
-            // The casts select ControlBase's HandleApply and HandleCancel, because the versions
-            // declared in this class hide them with new and load or save files instead.
             WinFormsExtensions.CreateButtons(container, new (string, EventHandler)[] {
-                (ErrorMessages.ApplyText(), new EventHandler(((ControlBase)this).HandleApply)),
-                (ErrorMessages.CancelText(), new EventHandler(((ControlBase)this).HandleCancel)),
+                (ErrorMessages.ApplyText(), new EventHandler(HandleApply)),
+                (ErrorMessages.CancelText(), new EventHandler(HandleCancel)),
             }, 0, false);
 
             if (addFileButtons) {
-                // Save is wired to this class's HandleCancel, which writes the values to a file,
-                // and Load to HandleApply, which reads them back.
+                // Save is wired to SaveValuesToFile, which writes the values to a file, and Load to
+                // LoadValuesFromFile, which reads them back.
                 WinFormsExtensions.CreateButtons(container, new (string, EventHandler)[] {
-                    (ErrorMessages.SaveText(), new EventHandler(HandleCancel)),
-                    (ErrorMessages.LoadText(), new EventHandler(HandleApply)),
+                    (ErrorMessages.SaveText(), new EventHandler(SaveValuesToFile)),
+                    (ErrorMessages.LoadText(), new EventHandler(LoadValuesFromFile)),
                 }, 0, false);
             }
 
@@ -352,7 +350,7 @@ namespace Native {
                                 value = JsonHelper.ToObject(element);
                             }
 
-                            page.LayoutData(value);
+                            page.LoadValue(value);
                         }
                     } catch (Exception exception) {
                         ConsoleLog.Error(exception);
@@ -394,7 +392,7 @@ namespace Native {
             }
         }
 
-        public new void HandleApply(object? sender, EventArgs e) {
+        public void LoadValuesFromFile(object? sender, EventArgs e) {
             // The file helper's result is used only when it is non-null; a null result leaves
             // every option unchanged.
             if (WinFormsExtensions.LoadFromFile<Dictionary<string, object?>>(null) is { } dictionary) {
@@ -402,7 +400,7 @@ namespace Native {
             }
         }
 
-        public new void HandleCancel(object? sender, EventArgs e) {
+        public void SaveValuesToFile(object? sender, EventArgs e) {
             Dictionary<string, object?> dictionary = [];
 
             SaveValues(dictionary);

@@ -43,24 +43,24 @@ namespace Native
         protected override void Build()
         {
             LayoutContainer row = AddRow(null, LabelAlignment.Expand, false);
-            LayoutData(new FlowLayout(AppResources.Horizontal));
-            row.AddContainer(this.CurrentHost(), 0);
+            SetHost(new FlowLayout(AppResources.Horizontal));
+            row.AddContainer(this.GetHost(), 0);
 
             LayoutContainer target;
             if (IsNested())
             {
                 target = new FlowLayout(AppResources.Vertical);
-                this.CurrentHost().AddContainer(target);
+                this.GetHost().AddContainer(target);
             }
             else
             {
-                target = this.CurrentHost();
+                target = this.GetHost();
             }
 
             for (int index = 0; index < 3; index++)
             {
                 // Each input accepts the whole int range with six decimal places. A vector
-                // component outside that range makes the Value setter in LayoutData throw.
+                // component outside that range makes the Value setter in LoadValue throw.
                 NumericUpDown input = new NumericUpDown
                 {
                     Minimum = int.MinValue,
@@ -71,12 +71,12 @@ namespace Native
                 };
                 input.KeyDown += OnKeyDown;
                 target.AddControl(input);
-                // Storing the input here is what lets ReadValue and LayoutData reach it.
+                // Storing the input here is what lets ReadValue and LoadValue reach it.
                 this.TryApply()[index] = input;
             }
-            AddButtons(this.CurrentHost(), 2);
+            AddButtons(this.GetHost(), 2);
 
-            LayoutData(this.TryApply()[0]);
+            SetControl(this.TryApply()[0]);
             // Only the middle input gets side margins, which leaves a 5 pixel gap on each side of
             // Y.
             this.TryApply()[1].Margin = new Padding { Left = 5, Right = 5 };  // 坐标数字之间的间距

@@ -33,7 +33,7 @@ namespace Native
     {
         /// <summary>
         /// The field is readonly, so the ListBox always stays bound to this one instance.
-        /// LayoutData clears and refills it instead of assigning a new list.
+        /// SetItems clears and refills it instead of assigning a new list.
         /// </summary>
         private readonly BindingList<PresetItem> items = new BindingList<PresetItem>();  // 管理信息
 
@@ -68,7 +68,7 @@ namespace Native
             return filePath;
         }
         [System.Runtime.CompilerServices.SpecialName]
-        public new void SetOptional(string value)
+        public void SetFilePath(string value)
         {
             filePath = value;
         }
@@ -80,12 +80,12 @@ namespace Native
         private string currentFile;
 
         [System.Runtime.CompilerServices.SpecialName]
-        public new string CurrentHost()
+        public string GetCurrentFile()
         {
             return currentFile;
         }
         [System.Runtime.CompilerServices.SpecialName]
-        private void SetCurrentHost(string value)
+        private void SetCurrentFile(string value)
         {
             currentFile = value;
         }
@@ -96,7 +96,7 @@ namespace Native
         private string directory;
 
         [System.Runtime.CompilerServices.SpecialName]
-        public new string LayoutData()
+        public string GetDirectory()
         {
             return directory;
         }
@@ -130,7 +130,7 @@ namespace Native
         private ListChoiceDialog choiceDialog;
 
         [System.Runtime.CompilerServices.SpecialName]
-        public new ListChoiceDialog BuildControls()
+        public ListChoiceDialog GetChoiceDialog()
         {
             return choiceDialog;
         }
@@ -196,7 +196,7 @@ namespace Native
         {
             SetTexts(caption, description);
             Labels = labels ?? defaultLabels;  // XYZ标题
-            SetOptional(filePath);
+            SetFilePath(filePath);
         }
 
         #region Control框架添加方法
@@ -204,14 +204,12 @@ namespace Native
         protected override void Build()
         {
             LayoutContainer row = AddRow(null, LabelAlignment.Expand, false);
-            LayoutData(new FlowLayout(AppResources.Horizontal));
+            SetHost(new FlowLayout(AppResources.Horizontal));
 
-            // base.CurrentHost() is the base class's layout container, while the CurrentHost
-            // declared in this class returns the preset file path.
-            row.AddContainer(base.CurrentHost());
+            row.AddContainer(base.GetHost());
 
             FlowLayout column = new FlowLayout(AppResources.Vertical);
-            base.CurrentHost().AddContainer(column, 2);
+            base.GetHost().AddContainer(column, 2);
             GridLayout grid = new GridLayout(2, 0, 0);
             grid.AddColumn(1, 0);
             column.AddContainer(grid, 0);
@@ -300,9 +298,9 @@ namespace Native
             GetItemList().SelectedIndexChanged += OnSelectedIndexChanged;
             GetItemList().KeyDown += OnListKeyDown;  // 快捷键
 
-            base.CurrentHost().AddControl(GetItemList());
+            base.GetHost().AddControl(GetItemList());
 
-            LayoutData(TryApply()[0]);
+            SetControl(TryApply()[0]);
         }
 
         #endregion
@@ -310,7 +308,7 @@ namespace Native
         /// <summary>
         /// 添加管理信息
         /// </summary>
-        public void LayoutData(PresetItem[] values)
+        public void SetItems(PresetItem[] values)
         {
             // A null array leaves the list untouched, and an empty array clears it. Events are
             // paused while refilling, so the bound ListBox gets one reset notice instead of one
@@ -373,9 +371,9 @@ namespace Native
 
         private void OnLoadFromFileClick(object sender, EventArgs e)  // 从配置文件加载
         {
-            // A null result leaves the current list as it is, because LayoutData ignores null.
+            // A null result leaves the current list as it is, because SetItems ignores null.
             PresetItem[] loaded = WinFormsExtensions.LoadFromFile<PresetItem[]>(null);
-            LayoutData(loaded);
+            SetItems(loaded);
         }
 
         private void OnCopyClick(object sender, EventArgs e)  // 复制原始数据（value）
@@ -394,10 +392,10 @@ namespace Native
             string[] array = text.Trim(' ', '(', ')', '<', '>').Replace(StringTable.GetString57(), StringTable.GetString12()).Split(',');
             try
             {
-                // All three parses run before LayoutData is called. An unparsable number, or fewer
+                // All three parses run before LoadValue is called. An unparsable number, or fewer
                 // than three parts, fails before any input is written, and the error is only
                 // logged to standard error.
-                LayoutData(new Vector3(float.Parse(array[0]), float.Parse(array[1]), float.Parse(array[2])));
+                LoadValue(new Vector3(float.Parse(array[0]), float.Parse(array[1]), float.Parse(array[2])));
             }
             catch (Exception ex)
             {
@@ -447,7 +445,7 @@ namespace Native
                     // Each index entry names a preset file relative to the index file's directory.
                     Entries = JsonHelper.LoadJson<PresetFile[]>(GetFilePath());
                 }
-                if (BuildControls() == null)
+                if (GetChoiceDialog() == null)
                 {
                     ListChoiceDialog dialog = new ListChoiceDialog
                     {
@@ -460,20 +458,20 @@ namespace Native
                     SetChoiceDialog(dialog);
                 }
                 // A result of -1 skips loading; any other value picks that entry.
-                int index = BuildControls().BuildButtons();
+                int index = GetChoiceDialog().BuildButtons();
                 if (index != -1)
                 {
                     PresetFile preset = Entries[index];
                     // The picked preset becomes the target of OnSavePresetClick.
-                    SetCurrentHost(Path.Combine(LayoutData(), preset.FileName));
+                    SetCurrentFile(Path.Combine(GetDirectory(), preset.FileName));
                     // A preset's items are read from disk the first time it is picked, and later
                     // picks reuse the array cached on its PresetFile until OnSavePresetClick
                     // writes the file and drops that cache.
                     if (preset.Items == null)
                     {
-                        preset.Items = JsonHelper.LoadJson<PresetItem[]>(CurrentHost());
+                        preset.Items = JsonHelper.LoadJson<PresetItem[]>(GetCurrentFile());
                     }
-                    LayoutData(preset.Items);
+                    SetItems(preset.Items);
                 }
             }
         }
@@ -482,15 +480,15 @@ namespace Native
         {
             // A preset must first be picked through the select button; otherwise an error message
             // is written and nothing is saved.
-            if (CurrentHost() is null)
+            if (GetCurrentFile() is null)
             {
                 Console.Error.WriteLine(ErrorMessages.B());
                 return;
             }
             // Writes the whole current list to the picked preset's file.
-            JsonHelper.SaveJson(CurrentHost(), Items, null);
+            JsonHelper.SaveJson(GetCurrentFile(), Items, null);
             // Picking this preset again reads the file just written, not the items cached before.
-            foreach (PresetFile preset in Entries.Where(entry => Path.Combine(LayoutData(), entry.FileName) == CurrentHost()))
+            foreach (PresetFile preset in Entries.Where(entry => Path.Combine(GetDirectory(), entry.FileName) == GetCurrentFile()))
             {
                 preset.Items = null;
             }
@@ -506,7 +504,7 @@ namespace Native
             {
                 PresetItem item = Items[selectedIndex];
                 GetNameBox().Text = item.Name;
-                LayoutData(item.Value);
+                LoadValue(item.Value);
             }
         }
 

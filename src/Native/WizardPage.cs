@@ -25,22 +25,22 @@ namespace Native {
 
         public Control? Control() => control;
 
-        public void LayoutData(Control? value) => control = value;
+        public void SetControl(Control? value) => control = value;
 
-        public new LayoutContainer? CurrentHost() => host;
+        public LayoutContainer? GetHost() => host;
 
-        public void LayoutData(LayoutContainer? value) => host = value;
+        public void SetHost(LayoutContainer? value) => host = value;
 
-        public new bool LayoutData() => readable;
+        public bool IsReadable() => readable;
 
-        public virtual void LayoutData(bool readOnly) {
+        public virtual void SetReadOnly(bool readOnly) {
         }
 
         public virtual bool ShowsButtons() => false;
 
         public virtual object? GetValue() => null;
 
-        public virtual void LayoutData(object? value) {
+        public virtual void LoadValue(object? value) {
         }
 
         public virtual object? Context {
@@ -67,7 +67,7 @@ namespace Native {
         private void Place() {
             LayoutContainer row = AddRow();
             row.AddControl(Control(), 1);
-            LayoutData(row);
+            SetHost(row);
             AddButtons(row);
         }
 
@@ -78,7 +78,7 @@ namespace Native {
         }
 
         protected void AttachControl(Control value) {
-            LayoutData(value);
+            SetControl(value);
             Place();
         }
 

@@ -121,16 +121,16 @@ namespace Security.Tests
                 }
             }
             // Null clears the object drop-down's choice, and the object label keeps its text.
-            objects.LayoutData((object)5);
+            objects.LoadValue((object)5);
             Assert.Equal(1, objects.ComboBox.SelectedIndex);
-            objects.LayoutData((object)null);
+            objects.LoadValue((object)null);
             Assert.Equal(-1, objects.ComboBox.SelectedIndex);
-            objectLabel.LayoutData((object)5);
-            objectLabel.LayoutData((object)null);
+            objectLabel.LoadValue((object)5);
+            objectLabel.LoadValue((object)null);
             Assert.Equal("five", objectLabel.Control().Text);
             Assert.Equal("ff", hex.TextInput.Text);
             Assert.Equal("9", number.NumericInput.Text);
-            number.LayoutData(true);
+            number.SetReadOnly(true);
             Assert.False(number.NumericInput.Enabled);
             Assert.Equal("five", named.ComboBox.Text);
             Assert.Equal("five", label.Control().Text);
@@ -237,9 +237,9 @@ namespace Security.Tests
             var text = HealthPage(out _);
             try
             {
-                using (DialogDriver.AnswerFileDialog(path)) host.HandleCancel(null, EventArgs.Empty);
+                using (DialogDriver.AnswerFileDialog(path)) host.SaveValuesToFile(null, EventArgs.Empty);
                 text.TextInput.Text = "7";
-                using (DialogDriver.AnswerFileDialog(path)) host.HandleApply(null, EventArgs.Empty);
+                using (DialogDriver.AnswerFileDialog(path)) host.LoadValuesFromFile(null, EventArgs.Empty);
                 Assert.Equal("100", text.TextInput.Text);
             }
             finally
@@ -289,7 +289,7 @@ namespace Security.Tests
                     choice.BindPointer((IntPtr)S, 8);
                 }
             }
-            var browse = choice.CurrentHost().OfType<ControlItem>().Select(i => i.Control).OfType<Button>().Single();
+            var browse = choice.GetHost().OfType<ControlItem>().Select(i => i.Control).OfType<Button>().Single();
             DialogDriver.Answer(dialog =>
             {
                 DialogDriver.Descendants(dialog).OfType<TextBox>().Single().Text = "c11";

@@ -54,7 +54,7 @@ namespace App.Bindings
                 // binding is only logged, which also skips the next call.
                 Control().DataBindings.Add(LayoutData(), CurrentHost(), Caption(), formattingEnabled: true);
                 // In the shown subclasses this makes the control read-only, or disables it.
-                LayoutData(true);
+                SetReadOnly(true);
             }
             catch (Exception ex)
             {
@@ -64,7 +64,7 @@ namespace App.Bindings
 
         public override bool TryApply()
         {
-            if (!base.LayoutData())
+            if (!base.IsReadable())
             {
                 return false;
             }

@@ -79,7 +79,7 @@ namespace App.Bindings
         }
 
         /// <summary>
-        /// LayoutData() reads hasFooter; base.LayoutData() is needed to reach DialogBase's expand
+        /// LayoutData() reads hasFooter; base.IsExpanded() reaches DialogBase's expand
         /// flag.
         /// </summary>
         public new bool LayoutData()
@@ -272,7 +272,7 @@ namespace App.Bindings
 
         protected LayoutContainer CreateLayout()
         {
-            return ControlBase.CreateGrid(GetIsCaching(), base.LayoutData(), GetCachedValue());
+            return ControlBase.CreateGrid(GetIsCaching(), base.IsExpanded(), GetCachedValue());
         }
     }
 }

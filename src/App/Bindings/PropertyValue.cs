@@ -31,7 +31,7 @@ namespace App.Bindings
 			return result;
 		}
 
-		public override void LayoutData(object value)
+		public override void LoadValue(object value)
 		{
 			SetOptional((T0)Convert.ChangeType(value, typeof(T0)));
 		}
@@ -40,7 +40,7 @@ namespace App.Bindings
 
 		public override bool TryApply()
 		{
-			bool result = !LayoutData();
+			bool result = !IsReadable();
 			bool result2;
 			if (result)
 			{

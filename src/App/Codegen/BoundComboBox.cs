@@ -2,7 +2,7 @@
  * Drop-down field whose entries come from an array of FlagItem<T0>. The constructor creates a
  * plain or subtitle ComboBox, locked to DropDownList, and then assigns Items. That assignment
  * binds the array and builds the Choices text array. Build then sets the value, display and
- * subtitle member names. ReadValue and LayoutData move the selected value out and in as T0.
+ * subtitle member names. ReadValue and LoadValue move the selected value out and in as T0.
  */
 #pragma warning disable 1591
 
@@ -29,14 +29,14 @@ namespace App.Codegen
 			// list-only style, so the user can only pick an existing entry.
 			if (disable)
 			{
-				((WizardPage)this).LayoutData(new Annotations.SubtitleComboBox() {
+				((WizardPage)this).SetControl(new Annotations.SubtitleComboBox() {
 					Margin = Padding.Empty,
 					DropDownStyle = ComboBoxStyle.DropDownList
 				});
 			}
 			else
 			{
-				((WizardPage)this).LayoutData(new ComboBox() {
+				((WizardPage)this).SetControl(new ComboBox() {
 					Margin = Padding.Empty,
 					DropDownStyle = ComboBoxStyle.DropDownList
 				});

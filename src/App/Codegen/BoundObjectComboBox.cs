@@ -1,6 +1,6 @@
 /*
  * Same drop-down field as the generic version, but over ObjectEntry items whose values can be of
- * any type. Assigning Items also records the runtime type of the first entry's value. LayoutData
+ * any type. Assigning Items also records the runtime type of the first entry's value. LoadValue
  * converts incoming values to that type before selecting, so a boxed int can still select an entry
  * whose values are longs.
  */
@@ -37,12 +37,12 @@ namespace App.Codegen
 			: base(name, desc)
 		{
 			if (disable)
-				((WizardPage)this).LayoutData(new Annotations.SubtitleComboBox() {
+				((WizardPage)this).SetControl(new Annotations.SubtitleComboBox() {
 					Margin = Padding.Empty,
 					DropDownStyle = ComboBoxStyle.DropDownList
 				});
 			else
-				((WizardPage)this).LayoutData(new ComboBox() {
+				((WizardPage)this).SetControl(new ComboBox() {
 					Margin = Padding.Empty,
 					DropDownStyle = ComboBoxStyle.DropDownList
 				});

@@ -36,7 +36,7 @@ namespace App.Codegen
 				Margin = Padding.Empty
 			};
 			button.Click += OnButtonClick;
-			LayoutData(button);
+			SetControl(button);
 		}
 
 		private void OnButtonClick(object sender, EventArgs e)
@@ -48,10 +48,10 @@ namespace App.Codegen
 		protected override void Build()
 		{
 			Arrange();
-			// The button gets a row of its own, and that row is handed to LayoutData.
+			// The button gets a row of its own, and that row is handed to SetHost.
 			LayoutContainer p = AddRow(null, LabelAlignment.Left, false);
 			p.AddControl(Control());
-			LayoutData(p);
+			SetHost(p);
 		}
 
 		/// <inheritdoc />

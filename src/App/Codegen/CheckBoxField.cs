@@ -46,7 +46,7 @@ namespace App.Codegen
 				Margin = Padding.Empty
 			};
 			checkBox.CheckedChanged += OnCheckedChanged;
-			LayoutData(checkBox);
+			SetControl(checkBox);
 			// UseBorderTextLabel always implies NoText, so a captioned check box also commits on
 			// every click.
 			if (useBorderTextLabel)
@@ -126,7 +126,7 @@ namespace App.Codegen
 		}
 
 		/// <inheritdoc />
-		public override void LayoutData(bool value)
+		public override void SetReadOnly(bool value)
 		{
 			GetCheckBox().Enabled = !value;
 		}

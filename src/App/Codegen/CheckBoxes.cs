@@ -112,14 +112,14 @@ namespace App.Codegen
 		protected override void Build()
 		{
 			LayoutContainer h1 = AddRow(null, LabelAlignment.Stretch, false);
-			((WizardPage)this).LayoutData(new FlowLayout(AppResources.Horizontal));
-			h1.AddContainer(this.CurrentHost());
+			((WizardPage)this).SetHost(new FlowLayout(AppResources.Horizontal));
+			h1.AddContainer(this.GetHost());
 			LayoutContainer h2;
 			// A nonzero column count lays the boxes out in a GridLayout with that many columns; 0
 			// keeps them on one horizontal flow.
 			if (GetColumns() == 0) h2 = new FlowLayout(AppResources.Horizontal);
 			else h2 = new GridLayout(0, GetColumns(), 10, 0);
-			CurrentHost().AddContainer(h2, 1, LabelAlignment.Stretch);
+			GetHost().AddContainer(h2, 1, LabelAlignment.Stretch);
 			// The array is sized from GetItemCount, so index i lines up with the flag that the
 			// subclasses' LayoutData(int i) returns for the same i.
 			CheckBoxes = new CheckBox[GetItemCount()];
@@ -133,7 +133,7 @@ namespace App.Codegen
 				if(!string.IsNullOrEmpty(Hints?.ElementAt(i))) WinFormsExtensions.SetTooltip(checkBox, Hints[i]);
 			}
 			FlowLayout buttons = new FlowLayout(AppResources.Horizontal);
-			CurrentHost().AddContainer(buttons, 0, LabelAlignment.Default);
+			GetHost().AddContainer(buttons, 0, LabelAlignment.Default);
 			// The buttons row is added even when select-all and select-none are off, so AddButtons
 			// always gets a container.
 			if (GetShowButtons())
@@ -154,7 +154,7 @@ namespace App.Codegen
 				buttons.AddControl(selectNone, 0);
 			}
 			AddButtons(buttons, 2);
-			((WizardPage)this).LayoutData(CheckBoxes.FirstOrDefault());
+			((WizardPage)this).SetControl(CheckBoxes.FirstOrDefault());
 		}
 
 		private void SelectAll(object sender, EventArgs e)

@@ -50,7 +50,7 @@ namespace App.Codegen
 		{
 			// DropDownList prevents free typing, so the value is always a listed index, or -1 when
 			// nothing is selected.
-			LayoutData(new ComboBox
+			SetControl(new ComboBox
 			{
 				Margin = Padding.Empty,
 				DropDownStyle = ComboBoxStyle.DropDownList

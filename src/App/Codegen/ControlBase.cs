@@ -94,7 +94,7 @@ namespace App.Codegen {
         /// <summary>
         /// Picks or builds the container that holds one labelled row in the parent's container, and
         /// returns it so the caller can add its control next to the label. With h set, a new
-        /// horizontal flow is always used. Otherwise the parent's LayoutData() flag decides between
+        /// horizontal flow is always used. Otherwise the parent's IsExpanded() flag decides between
         /// adding to the parent's grid or flow and using a new vertical flow.
         /// </summary>
         protected LayoutContainer AddRow(string? text = null, LabelAlignment g = LabelAlignment.Default, bool h = false) {
@@ -106,7 +106,7 @@ namespace App.Codegen {
             if (h) {
                 l = new FlowLayout(AppResources.Horizontal);
                 j.AddContainer(l);
-            } else if (i.LayoutData()) {
+            } else if (i.IsExpanded()) {
                 // In a grid the row is the grid itself, and the label only gains the Expand flag.
                 if (j is global::App.Controls2.GridLayout) {
                     g |= LabelAlignment.Expand;
@@ -140,8 +140,8 @@ namespace App.Codegen {
                     Margin = Padding.Empty,
                 };
 
-                // Labels are right-aligned only when the parent's LayoutData() is true.
-                if (i.LayoutData()) {
+                // Labels are right-aligned only when the parent's IsExpanded() is true.
+                if (i.IsExpanded()) {
                     r.TextAlign = System.Drawing.ContentAlignment.MiddleRight;
                 }
 

@@ -98,7 +98,7 @@ namespace App.Codegen
 				if (flag2)
 				{
 					// If the combo box is not found in the host layout, no button is added.
-					int num = CurrentHost().IndexOfControl(Control());
+					int num = GetHost().IndexOfControl(Control());
 					bool flag3 = num != -1;
 					if (flag3)
 					{
@@ -111,7 +111,7 @@ namespace App.Codegen
 						button.Click += OnBrowseClick;
 						// The button is inserted at num + 1 so that it sits directly after the
 						// combo box.
-						CurrentHost().InsertControl(num + 1, button, 0, LabelAlignment.Right);
+						GetHost().InsertControl(num + 1, button, 0, LabelAlignment.Right);
 					}
 				}
 			}

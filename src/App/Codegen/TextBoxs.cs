@@ -23,10 +23,10 @@ namespace App.Codegen
 		}
 
 		/// <summary>
-		/// Empty override, so the bool LayoutData call in the constructor leaves these fields
+		/// Empty override, so the SetReadOnly call in the constructor leaves these fields
 		/// unchanged.
 		/// </summary>
-		public override void LayoutData(bool value)
+		public override void SetReadOnly(bool value)
 		{
 		}
 
@@ -34,7 +34,7 @@ namespace App.Codegen
 			string desc = null)
 		{
 			SetTexts(name, desc);
-			((WizardPage)this).LayoutData(true);
+			((WizardPage)this).SetReadOnly(true);
 		}
 
 		protected override void Build()

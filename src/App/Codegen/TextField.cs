@@ -23,7 +23,7 @@ namespace App.Codegen
 			DefaultText(ErrorMessages.DefaultValue());
 			// Makes the text box read-only, so ShowsButtons() is true and TryCancel never writes
 			// back.
-			LayoutData(true);
+			SetReadOnly(true);
 		}
 	}
 }

@@ -32,7 +32,7 @@ namespace App.Controls
 			SetTexts(name, tooltip);
 			// AutoSize is turned off, and the range is widened to the full Int32 span so that any
 			// int can be shown.
-			LayoutData(new NumericUpDown
+			SetControl(new NumericUpDown
 			{
 				AutoSize = false,
 				Margin = Padding.Empty,
@@ -65,7 +65,7 @@ namespace App.Controls
 		}
 
 		/// <inheritdoc />
-		public override void LayoutData(bool readOnly)
+		public override void SetReadOnly(bool readOnly)
 		{
 			NumericInput.ReadOnly = readOnly;
 			// ReadOnly only stops typing; the spin buttons and arrow keys still step the value,

@@ -35,7 +35,7 @@ namespace App.Controls
 		}
 
 		/// <inheritdoc />
-		public override void LayoutData(object value)
+		public override void LoadValue(object value)
 		{
 			WriteValue((T)Convert.ChangeType(value, typeof(T)));
 		}
@@ -55,7 +55,7 @@ namespace App.Controls
 		/// <inheritdoc />
 		public override bool TryApply()
 		{
-			bool result = !LayoutData();
+			bool result = !IsReadable();
 			bool result2;
 			if (result)
 			{

@@ -44,7 +44,7 @@ namespace App.Controls
 		public TextBinding(string name = null, string tooltip = null)
 		{
 			SetTexts(name, tooltip);
-			LayoutData(new TextBox
+			SetControl(new TextBox
 			{
 				Margin = Padding.Empty,
 				AutoSize = false,
@@ -106,7 +106,7 @@ namespace App.Controls
 		}
 
 		/// <inheritdoc />
-		public override void LayoutData(bool readOnly)
+		public override void SetReadOnly(bool readOnly)
 		{
 			TextInput.ReadOnly = readOnly;
 		}

@@ -23,7 +23,7 @@ namespace App.Controls
 		}
 
 		/// <inheritdoc />
-		public override void LayoutData(object value)
+		public override void LoadValue(object value)
 		{
 			// Convert.ChangeType turns, for example, the string "12" into 12 when T is int. A
 			// value it cannot convert throws.
@@ -39,9 +39,9 @@ namespace App.Controls
 		/// <inheritdoc />
 		public override bool TryApply()
 		{
-			// Returns false when the parameterless LayoutData() check fails, when Store is null,
+			// Returns false when the IsReadable() check fails, when Store is null,
 			// or when reading or writing throws. A thrown exception is logged.
-			bool result = !LayoutData();
+			bool result = !IsReadable();
 			bool result2;
 			if (result)
 			{
