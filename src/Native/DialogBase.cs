@@ -277,7 +277,7 @@ namespace Native {
             }
 
             if (addValueButton) {
-                WinFormsExtensions.CreateButton(container, ErrorMessages.ValueText(), ViewPasteInputClick, 0, StringTable.GetString12(), false);
+                WinFormsExtensions.CreateButton(container, ErrorMessages.ValueText(), OnValueButtonClick, 0, StringTable.GetString12(), false);
             }
         }
 
@@ -408,7 +408,7 @@ namespace Native {
             WinFormsExtensions.TrySaveToFile(dictionary, null, null);
         }
 
-        private void ViewPasteInputClick(object? sender, EventArgs e) {
+        private void OnValueButtonClick(object? sender, EventArgs e) {
             // One input dialog is created on first use and then shared by every dialog instance.
             inputDialog ??= new();
 
@@ -438,20 +438,20 @@ namespace Native {
             }
         }
 
-        public event CancelEventHandler? Closing;
+        public event CancelEventHandler? Refreshing;
 
-        public event CancelEventHandler? Hiding;
+        public event CancelEventHandler? Writing;
 
-        public event ViewEventHandler? Closed;
+        public event ViewEventHandler? Refreshed;
 
-        public event ViewEventHandler? Hidden;
+        public event ViewEventHandler? Written;
 
         public override bool TryApply() {
-            // Closing handlers can veto: when eventArgs.IsVisible() is true after they run, nothing is
+            // Refreshing handlers can veto: when eventArgs.IsVisible() is true after they run, nothing is
             // applied and false is returned.
             VisibilityHolder eventArgs = new(this);
 
-            Closing?.Invoke(eventArgs);
+            Refreshing?.Invoke(eventArgs);
 
             if (eventArgs.IsVisible()) {
                 return false;
@@ -472,7 +472,7 @@ namespace Native {
                 SetIsCaching(false);
             }
 
-            Closed?.Invoke(eventArgs);
+            Refreshed?.Invoke(eventArgs);
 
             return true;
         }
@@ -480,7 +480,7 @@ namespace Native {
         public override bool TryCancel() {
             VisibilityHolder eventArgs = new(this);
 
-            Hiding?.Invoke(eventArgs);
+            Writing?.Invoke(eventArgs);
 
             if (eventArgs.IsVisible()) {
                 return false;
@@ -498,7 +498,7 @@ namespace Native {
                 SetIsCaching(false);
             }
 
-            Hidden?.Invoke(new ControlHolder(this));
+            Written?.Invoke(new ControlHolder(this));
 
             return true;
         }

@@ -189,7 +189,7 @@ namespace Security.Tests
                     text.BindPointer((IntPtr)S);
                 }
             }
-            host.Closing += e => e.Visible(true);
+            host.Refreshing += e => e.Visible(true);
             text.Store.Write(42);
             Assert.False(host.TryApply());
             Assert.Equal("100", text.TextInput.Text);
