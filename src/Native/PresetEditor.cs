@@ -268,22 +268,22 @@ namespace Native
                 }, 0, false);
             }
 
-            Button button = new Button
+            Button moveUpButton = new Button
             {
                 Text = StringTable.GetString339(),  // 前移
                 Margin = WinFormsExtensions.ButtonMargin
             };
-            Button button2 = new Button
+            Button moveDownButton = new Button
             {
                 Text = StringTable.GetString340(),  // 后移
                 Margin = WinFormsExtensions.ButtonMargin
             };
-            button.Click += OnMoveUpClick;
-            button2.Click += OnMoveDownClick;
-            WinFormsExtensions.SetTooltip(button, ErrorMessages.u() + StringTable.GetString341());  // 前移
-            WinFormsExtensions.SetTooltip(button2, ErrorMessages.U() + StringTable.GetString342());  // 后移
-            section.AddControl(button, 0);
-            section.AddControl(button2, 0);
+            moveUpButton.Click += OnMoveUpClick;
+            moveDownButton.Click += OnMoveDownClick;
+            WinFormsExtensions.SetTooltip(moveUpButton, ErrorMessages.u() + StringTable.GetString341());  // 前移
+            WinFormsExtensions.SetTooltip(moveDownButton, ErrorMessages.U() + StringTable.GetString342());  // 后移
+            section.AddControl(moveUpButton, 0);
+            section.AddControl(moveDownButton, 0);
 
             // Binding to Items makes the ListBox show whatever the BindingList holds, using the
             // member named by the string table entry as the display text.
@@ -389,13 +389,13 @@ namespace Native
             // Spaces, parentheses and angle brackets are trimmed from both ends. The string-table
             // replacement is then applied and the rest is split on commas. For example, "<1.5, 2,
             // 3>" trims to "1.5, 2, 3". Parts after the third are ignored.
-            string[] array = text.Trim(' ', '(', ')', '<', '>').Replace(StringTable.GetString57(), StringTable.GetString12()).Split(',');
+            string[] parts = text.Trim(' ', '(', ')', '<', '>').Replace(StringTable.GetString57(), StringTable.GetString12()).Split(',');
             try
             {
                 // All three parses run before LoadValue is called. An unparsable number, or fewer
                 // than three parts, fails before any input is written, and the error is only
                 // logged to standard error.
-                LoadValue(new Vector3(float.Parse(array[0]), float.Parse(array[1]), float.Parse(array[2])));
+                LoadValue(new Vector3(float.Parse(parts[0]), float.Parse(parts[1]), float.Parse(parts[2])));
             }
             catch (Exception ex)
             {
