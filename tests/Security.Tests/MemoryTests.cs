@@ -215,7 +215,7 @@ namespace Security.Tests
             Assert.Equal((IntPtr)(S + 0x60), copy.Address);
             copy.SetIndexedAddress(1, (IntPtr)(S - 0x60));
             Assert.Equal(hero.Address, copy.Address);
-            Assert.StartsWith("5A000000", hero.ReadString());
+            Assert.StartsWith("5A000000", hero.ReadHex());
         }
 
         [Fact] // B6
