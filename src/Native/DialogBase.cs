@@ -73,11 +73,11 @@ namespace Native {
 
         public WeakReference<DialogBase>? SelfReference { get; set; }
 
-        public new bool LayoutData() {
+        public bool IsExpanded() {
             return expand;
         }
 
-        public new void IsCompact(bool value) {
+        public void SetExpanded(bool value) {
             expand = value;
         }
 
@@ -262,24 +262,22 @@ namespace Native {
         }
 
         public void AttachStandardButtons(LayoutContainer container, bool addFileButtons, bool addValueButton) {
-            // The casts select ControlBase's HandleApply and HandleCancel, because the versions
-            // declared in this class hide them with new and load or save files instead.
             WinFormsExtensions.CreateButtons(container, new (string, EventHandler)[] {
-                (ErrorMessages.ApplyText(), new EventHandler(((ControlBase)this).HandleApply)),
-                (ErrorMessages.CancelText(), new EventHandler(((ControlBase)this).HandleCancel)),
+                (ErrorMessages.ApplyText(), new EventHandler(HandleApply)),
+                (ErrorMessages.CancelText(), new EventHandler(HandleCancel)),
             }, 0, false);
 
             if (addFileButtons) {
-                // Save is wired to this class's HandleCancel, which writes the values to a file,
-                // and Load to HandleApply, which reads them back.
+                // Save is wired to SaveValuesToFile, which writes the values to a file, and Load to
+                // LoadValuesFromFile, which reads them back.
                 WinFormsExtensions.CreateButtons(container, new (string, EventHandler)[] {
-                    (ErrorMessages.SaveText(), new EventHandler(HandleCancel)),
-                    (ErrorMessages.LoadText(), new EventHandler(HandleApply)),
+                    (ErrorMessages.SaveText(), new EventHandler(SaveValuesToFile)),
+                    (ErrorMessages.LoadText(), new EventHandler(LoadValuesFromFile)),
                 }, 0, false);
             }
 
             if (addValueButton) {
-                WinFormsExtensions.CreateButton(container, ErrorMessages.ValueText(), ViewPasteInputClick, 0, StringTable.GetString12(), false);
+                WinFormsExtensions.CreateButton(container, ErrorMessages.ValueText(), OnValueButtonClick, 0, StringTable.GetString12(), false);
             }
         }
 
@@ -352,7 +350,7 @@ namespace Native {
                                 value = JsonHelper.ToObject(element);
                             }
 
-                            page.LayoutData(value);
+                            page.LoadValue(value);
                         }
                     } catch (Exception exception) {
                         ConsoleLog.Error(exception);
@@ -394,7 +392,7 @@ namespace Native {
             }
         }
 
-        public new void HandleApply(object? sender, EventArgs e) {
+        public void LoadValuesFromFile(object? sender, EventArgs e) {
             // The file helper's result is used only when it is non-null; a null result leaves
             // every option unchanged.
             if (WinFormsExtensions.LoadFromFile<Dictionary<string, object?>>(null) is { } dictionary) {
@@ -402,7 +400,7 @@ namespace Native {
             }
         }
 
-        public new void HandleCancel(object? sender, EventArgs e) {
+        public void SaveValuesToFile(object? sender, EventArgs e) {
             Dictionary<string, object?> dictionary = [];
 
             SaveValues(dictionary);
@@ -410,7 +408,7 @@ namespace Native {
             WinFormsExtensions.TrySaveToFile(dictionary, null, null);
         }
 
-        private void ViewPasteInputClick(object? sender, EventArgs e) {
+        private void OnValueButtonClick(object? sender, EventArgs e) {
             // One input dialog is created on first use and then shared by every dialog instance.
             inputDialog ??= new();
 
@@ -440,22 +438,22 @@ namespace Native {
             }
         }
 
-        public event CancelEventHandler? Closing;
+        public event CancelEventHandler? Refreshing;
 
-        public event CancelEventHandler? Hiding;
+        public event CancelEventHandler? Writing;
 
-        public event ViewEventHandler? Closed;
+        public event ViewEventHandler? Refreshed;
 
-        public event ViewEventHandler? Hidden;
+        public event ViewEventHandler? Written;
 
         public override bool TryApply() {
-            // Closing handlers can veto: when eventArgs.Owner() is true after they run, nothing is
+            // Refreshing handlers can veto: when eventArgs.IsVisible() is true after they run, nothing is
             // applied and false is returned.
             VisibilityHolder eventArgs = new(this);
 
-            Closing?.Invoke(eventArgs);
+            Refreshing?.Invoke(eventArgs);
 
-            if (eventArgs.Owner()) {
+            if (eventArgs.IsVisible()) {
                 return false;
             }
 
@@ -474,7 +472,7 @@ namespace Native {
                 SetIsCaching(false);
             }
 
-            Closed?.Invoke(eventArgs);
+            Refreshed?.Invoke(eventArgs);
 
             return true;
         }
@@ -482,9 +480,9 @@ namespace Native {
         public override bool TryCancel() {
             VisibilityHolder eventArgs = new(this);
 
-            Hiding?.Invoke(eventArgs);
+            Writing?.Invoke(eventArgs);
 
-            if (eventArgs.Owner()) {
+            if (eventArgs.IsVisible()) {
                 return false;
             }
 
@@ -500,7 +498,7 @@ namespace Native {
                 SetIsCaching(false);
             }
 
-            Hidden?.Invoke(new ControlHolder(this));
+            Written?.Invoke(new ControlHolder(this));
 
             return true;
         }

@@ -22,13 +22,13 @@ namespace Native
         private bool nestedLayout;
 
         [System.Runtime.CompilerServices.SpecialName]
-        public new bool Control()
+        public bool IsNested()
         {
             return nestedLayout;
         }
 
         [System.Runtime.CompilerServices.SpecialName]
-        public new void IsCompact(bool value)
+        public void SetNested(bool value)
         {
             nestedLayout = value;
         }
@@ -37,30 +37,30 @@ namespace Native
         public FlaggedVectorEditor(string caption = null, string description = null, bool nested = false)
         {
             SetTexts(caption, description);
-            IsCompact(nested);
+            SetNested(nested);
         }
 
         protected override void Build()
         {
             LayoutContainer row = AddRow(null, LabelAlignment.Expand, false);
-            LayoutData(new FlowLayout(LayoutDirection.Horizontal));
-            row.AddContainer(this.CurrentHost(), 0);
+            SetHost(new FlowLayout(LayoutDirection.Horizontal));
+            row.AddContainer(this.GetHost(), 0);
 
             LayoutContainer target;
-            if (Control())
+            if (IsNested())
             {
                 target = new FlowLayout(LayoutDirection.Vertical);
-                this.CurrentHost().AddContainer(target);
+                this.GetHost().AddContainer(target);
             }
             else
             {
-                target = this.CurrentHost();
+                target = this.GetHost();
             }
 
             for (int index = 0; index < 3; index++)
             {
                 // Each input accepts the whole int range with six decimal places. A vector
-                // component outside that range makes the Value setter in LayoutData throw.
+                // component outside that range makes the Value setter in LoadValue throw.
                 NumericUpDown input = new NumericUpDown
                 {
                     Minimum = int.MinValue,
@@ -71,12 +71,12 @@ namespace Native
                 };
                 input.KeyDown += OnKeyDown;
                 target.AddControl(input);
-                // Storing the input here is what lets ReadValue and LayoutData reach it.
+                // Storing the input here is what lets ReadValue and LoadValue reach it.
                 this.TryApply()[index] = input;
             }
-            AddButtons(this.CurrentHost(), 2);
+            AddButtons(this.GetHost(), 2);
 
-            LayoutData(this.TryApply()[0]);
+            SetControl(this.TryApply()[0]);
             // Only the middle input gets side margins, which leaves a 5 pixel gap on each side of
             // Y.
             this.TryApply()[1].Margin = new Padding { Left = 5, Right = 5 };  // 坐标数字之间的间距

@@ -166,7 +166,7 @@ namespace Security.Tests
             {
                 Assert.True(memory.WriteAs(obj, table));
                 Assert.True(memory.WriteAs(table + IntPtr.Size, Marshal.GetFunctionPointerForDelegate(twice)));
-                Assert.Equal(42, memory.ReadULong<Twice>(obj, 1)(21));
+                Assert.Equal(42, memory.ReadVirtualFunction<Twice>(obj, 1)(21));
             }
             finally
             {
@@ -207,7 +207,7 @@ namespace Security.Tests
             Assert.Equal((ushort)3, Hero.Items.CreateElementView(2).Read(hero));
             var sub = Hero.Link.Resolve(hero);
             Assert.Equal(7, Sub.Level.Resolve(sub));
-            Assert.Contains((IFieldMarker)Hero.Health, hero.GetFields2());
+            Assert.Contains((IFieldMarker)Hero.Health, hero.GetFields());
 
             var copy = (Hero)hero.CloneAndRebase();
             Assert.True(copy == hero);
@@ -215,7 +215,7 @@ namespace Security.Tests
             Assert.Equal((IntPtr)(S + 0x60), copy.Address);
             copy.SetIndexedAddress(1, (IntPtr)(S - 0x60));
             Assert.Equal(hero.Address, copy.Address);
-            Assert.StartsWith("5A000000", hero.ReadString());
+            Assert.StartsWith("5A000000", hero.ReadHex());
         }
 
         [Fact] // B6
