@@ -56,8 +56,7 @@ namespace App.Codegen
 		/// </summary>
 		public static void CheckStaticField(Type type, string fieldName)
 		{
-			Type type2 = typeof(NativeObject);
-			if (!GeneralExtensions.IsSubtypeOf(type, type2))
+			if (!GeneralExtensions.IsSubtypeOf(type, typeof(NativeObject)))
 			{
 				throw new ArgumentException(string.Format(StringTable.GetString212(), type, StringTable.GetString213()));
 			}
@@ -67,8 +66,8 @@ namespace App.Codegen
 				// Reads the field's current value and takes its first generic argument, so the
 				// value must be non-null and of a generic type; a value generic over ushort prints
 				// the name mapped to ushort.
-				Type type3 = fieldInfo.GetValue(null).GetType().GetGenericArguments()[0];
-				Console.WriteLine(DictionaryExtensions.GetOrFallback(TypeNames, type3, type3.Name));
+				Type elementType = fieldInfo.GetValue(null).GetType().GetGenericArguments()[0];
+				Console.WriteLine(DictionaryExtensions.GetOrFallback(TypeNames, elementType, elementType.Name));
 			}
 		}
 	}
