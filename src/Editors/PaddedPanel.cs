@@ -21,7 +21,7 @@ namespace Editors {
         /// stretching are always turned off.
         /// </summary>
         public PaddedPanel(string? g = null, string? r = null, bool s = true) {
-            this.LayoutData(g);
+            this.Caption(g);
             this.DefaultText(r);
             this.SetShowContent(s);
             this.SetHasFooter(false);

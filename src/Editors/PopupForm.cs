@@ -31,7 +31,7 @@ namespace Editors {
         public BaseDialog LayoutData() => ((DialogBase)this).GetHostControl() as BaseDialog;
 
         public PopupForm(string? g = null, string? r = null) {
-            this.LayoutData(g);
+            this.Caption(g);
             this.DefaultText(r);
         }
 

@@ -32,7 +32,7 @@ namespace Editors
 
         public TabPageDialog(string key, string text, int rowCount = 1, bool autoScroll = false, bool hasHeader = false, bool hasFooter = true, bool hasSidebar = false, bool showContent = true)
         {
-            LayoutData(key);
+            Caption(key);
             DefaultText(text);
             SetRowCount(rowCount);
             // IsCompact and SetIsCaching set autoScroll and hasHeader here.

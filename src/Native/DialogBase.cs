@@ -3,7 +3,7 @@
  * getter, and drive them as a group. A dialog is built between BeginScope and EndScope, which push
  * it onto ControlBase.HostStack and pop it off again, and suspend its host control's layout in
  * between. Each child copies its parent's ValueFactory when constructed, so its values resolve
- * through the parent's ResolveValue and cache. TryApply, TryCancel and ApplyLayout reach every
+ * through the parent's ResolveValue and cache. TryApply, TryCancel and ApplyNumber reach every
  * child, and SaveValues and LoadValues map named children onto nested dictionaries written to or
  * read from JSON files.
  */
@@ -436,7 +436,7 @@ namespace Native {
                     value = -value;
                 }
 
-                ApplyLayout(value, isSigned);
+                ApplyNumber(value, isSigned);
             }
         }
 
@@ -524,9 +524,9 @@ namespace Native {
         /// Passes the number and sign flag to every child; DialogBase children forward it further
         /// down the tree.
         /// </summary>
-        public override void ApplyLayout(int value, bool signed) {
+        public override void ApplyNumber(int value, bool signed) {
             foreach (ControlBase widget in Children) {
-                widget.ApplyLayout(value, signed);
+                widget.ApplyNumber(value, signed);
             }
         }
     }

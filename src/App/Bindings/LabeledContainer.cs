@@ -27,7 +27,7 @@ namespace App.Bindings {
             this.DefaultText(g);
         }
         public LabeledContainer(string g, string h) {
-            this.LayoutData(g);
+            this.Caption(g);
             this.DefaultText(h);
         }
 
@@ -50,7 +50,7 @@ namespace App.Bindings {
             this.DefaultText(g);
         }
         public TabbedContainer(string g, string h) {
-            this.LayoutData(g);
+            this.Caption(g);
             this.DefaultText(h);
         }
 

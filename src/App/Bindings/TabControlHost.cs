@@ -23,7 +23,7 @@ namespace App.Bindings
 
         public TabControlHost(TabControl tabControl, MemoryAccessor? handler)
         {
-            LayoutData(handler);
+            Accessor(handler);
             SetHostControl(tabControl);
             tabControl.HandleDestroyed += TabControlHandleDestroyed;
         }

@@ -73,7 +73,7 @@ namespace App.Bindings {
 
         public TabHostControl() { }
         public TabHostControl(string q, string r, bool s = false, bool t = false, bool u = false) {
-            this.LayoutData(q);
+            this.Caption(q);
             this.DefaultText(r);
             this.IsCompact(s);
             this.SetIsCaching(t);

@@ -37,16 +37,16 @@ namespace App.Codegen {
         /// <summary>
         /// This string overload sets the caption, not the accessor.
         /// </summary>
-        public void LayoutData(string g) => caption = g;
+        public void Caption(string value) => caption = value;
         private string defaultText;
         public string DefaultText() => defaultText;
-        public void DefaultText(string g) => defaultText = g;
-        private MemoryAccessor layoutData;
-        public MemoryAccessor LayoutData() => layoutData;
-        public void LayoutData(MemoryAccessor g) => layoutData = g;
+        public void DefaultText(string value) => defaultText = value;
+        private MemoryAccessor accessor;
+        public MemoryAccessor Accessor() => accessor;
+        public void Accessor(MemoryAccessor value) => accessor = value;
         private bool isCompact;
         public bool IsCompact() => isCompact;
-        public void IsCompact(bool g) => isCompact = g;
+        public void IsCompact(bool value) => isCompact = value;
 
         /// <summary>
         /// Weak, so a child does not keep its parent alive.
@@ -62,28 +62,28 @@ namespace App.Codegen {
                 return null;
             }
 
-            ParentRef.TryGetTarget(out var g);
+            ParentRef.TryGetTarget(out var parent);
 
-            return g;
+            return parent;
         }
 
         public ControlBase() {
-            var g = CurrentHost();
+            var host = CurrentHost();
 
-            if (g != null) {
-                g.AddChild(this);
+            if (host != null) {
+                host.AddChild(this);
 
-                if (LayoutData() == null) {
+                if (Accessor() == null) {
                     // The child takes the host's MemoryAccessor when it has none of its own.
-                    this.LayoutData(((ControlBase)g).LayoutData());
+                    this.Accessor(host.Accessor());
                 }
 
-                ParentRef = g.SelfReference;
+                ParentRef = host.SelfReference;
             }
         }
-        protected void SetTexts(string? g = null, string? h = null) {
-            this.LayoutData(g);
-            this.DefaultText(h);
+        protected void SetTexts(string? caption = null, string? defaultText = null) {
+            this.Caption(caption);
+            this.DefaultText(defaultText);
         }
         public abstract void Reset();
         public virtual void Initialize() {
@@ -93,39 +93,39 @@ namespace App.Codegen {
 
         /// <summary>
         /// Picks or builds the container that holds one labelled row in the parent's container, and
-        /// returns it so the caller can add its control next to the label. With h set, a new
+        /// returns it so the caller can add its control next to the label. With newRow set, a new
         /// horizontal flow is always used. Otherwise the parent's LayoutData() flag decides between
         /// adding to the parent's grid or flow and using a new vertical flow.
         /// </summary>
-        protected LayoutContainer AddRow(string? text = null, LabelAlignment g = LabelAlignment.Default, bool h = false) {
-            var i = GetParent();
+        protected LayoutContainer AddRow(string? text = null, LabelAlignment alignment = LabelAlignment.Default, bool newRow = false) {
+            var parent = GetParent();
 
-            var j = i.GetContainer();
-            var l = j;
+            var container = parent.GetContainer();
+            var row = container;
 
-            if (h) {
-                l = new FlowLayout(AppResources.Horizontal);
-                j.AddContainer(l);
-            } else if (i.LayoutData()) {
+            if (newRow) {
+                row = new FlowLayout(AppResources.Horizontal);
+                container.AddContainer(row);
+            } else if (parent.LayoutData()) {
                 // In a grid the row is the grid itself, and the label only gains the Expand flag.
-                if (j is global::App.Controls2.GridLayout) {
-                    g |= LabelAlignment.Expand;
-                } else if (j is FlowLayout p && p.IsVertical) {
-                    var s = new FlowLayout(AppResources.Horizontal);
+                if (container is global::App.Controls2.GridLayout) {
+                    alignment |= LabelAlignment.Expand;
+                } else if (container is FlowLayout flow && flow.IsVertical) {
+                    var line = new FlowLayout(AppResources.Horizontal);
 
-                    s.Padding = new Padding {
+                    line.Padding = new Padding {
                         Bottom = 5,
                     };
 
-                    l = s;
-                    j.AddContainer(l, 0);
+                    row = line;
+                    container.AddContainer(row, 0);
                 }
             } else {
-                l = new FlowLayout(AppResources.Vertical);
-                j?.AddContainer(l, 0);
+                row = new FlowLayout(AppResources.Vertical);
+                container?.AddContainer(row, 0);
                 // Vertical stacking drops vertical centring and lets the label expand instead.
-                g &= ~LabelAlignment.CenterVertical;
-                g |= LabelAlignment.Expand;
+                alignment &= ~LabelAlignment.CenterVertical;
+                alignment |= LabelAlignment.Expand;
             }
 
             // Only null falls back to DefaultText(). An empty string is kept and produces a
@@ -135,25 +135,25 @@ namespace App.Codegen {
             }
 
             if (!String.IsNullOrEmpty(text)) {
-                var r = new System.Windows.Forms.Label() {
+                var label = new System.Windows.Forms.Label() {
                     Text = text,
                     Margin = Padding.Empty,
                 };
 
                 // Labels are right-aligned only when the parent's LayoutData() is true.
-                if (i.LayoutData()) {
-                    r.TextAlign = System.Drawing.ContentAlignment.MiddleRight;
+                if (parent.LayoutData()) {
+                    label.TextAlign = System.Drawing.ContentAlignment.MiddleRight;
                 }
 
-                l.AddControl(r, 0, g);
+                row.AddControl(label, 0, alignment);
             } else {
-                l.AddItem(new SpacerControl(0, 0, 0, LabelAlignment.Fill));
+                row.AddItem(new SpacerControl(0, 0, 0, LabelAlignment.Fill));
             }
 
-            return l;
+            return row;
         }
 
-        public virtual void ApplyLayout(int g, bool h) {
+        public virtual void ApplyNumber(int value, bool add) {
         }
 
         /// <summary>
@@ -163,11 +163,11 @@ namespace App.Codegen {
             this.TryCancel();
         }
 
-        public void HandleApply(object? sender, EventArgs g) {
+        public void HandleApply(object? sender, EventArgs e) {
             this.TryApply();
         }
 
-        public void HandleCancel(object? sender, EventArgs g) {
+        public void HandleCancel(object? sender, EventArgs e) {
             this.TryCancel();
         }
 
@@ -182,31 +182,31 @@ namespace App.Codegen {
         }
 
         /// <summary>
-        /// With g false, a vertical flow is returned and h and i are ignored. With g true, a grid
-        /// with i columns is made and AddColumn is called for each listed index with 0. When h is
-        /// set the count doubles and only odd indices are listed, so i = 3 gives six columns with
-        /// 1, 3 and 5 passed.
+        /// With grid false, a vertical flow is returned and doubled and columns are ignored. With
+        /// grid true, a grid with the given columns is made and AddColumn is called for each listed
+        /// index with 0. When doubled is set the count doubles and only odd indices are listed, so
+        /// columns = 3 gives six columns with 1, 3 and 5 passed.
         /// </summary>
-        public static LayoutContainer CreateGrid(bool g, bool h, int i = 0) {
-            if (g) {
-                IEnumerable<int> j;
-                if (h) {
-                    // Enumerable.Range receives i before it is doubled, so the lazy sequence still
-                    // yields i values when the loop below enumerates it.
-                    j = Enumerable.Range(0, i).Select(x => x * 2 + 1);
+        public static LayoutContainer CreateGrid(bool grid, bool doubled, int columns = 0) {
+            if (grid) {
+                IEnumerable<int> indices;
+                if (doubled) {
+                    // Enumerable.Range receives columns before it is doubled, so the lazy sequence
+                    // still yields that many values when the loop below enumerates it.
+                    indices = Enumerable.Range(0, columns).Select(x => x * 2 + 1);
 
-                    i = i * 2;
+                    columns = columns * 2;
                 } else {
-                    j = Enumerable.Range(0, i);
+                    indices = Enumerable.Range(0, columns);
                 }
 
-                var l = new global::Mapping.GridLayout(0, i, 10, 10);
+                var layout = new global::Mapping.GridLayout(0, columns, 10, 10);
 
-                foreach (var q in j) {
-                    l.AddColumn(q, 0);
+                foreach (var index in indices) {
+                    layout.AddColumn(index, 0);
                 }
 
-                return l;
+                return layout;
             } else {
                 return new FlowLayout(AppResources.Vertical);
             }
@@ -214,11 +214,11 @@ namespace App.Codegen {
     }
 
     public class ControlHolder {
-        public ControlHolder(ControlBase? f) {
-            this.Owner(f);
+        public ControlHolder(ControlBase? owner) {
+            this.Owner(owner);
         }
         public ControlBase? Owner() => owner;
-        public void Owner(ControlBase? f) => owner = f;
+        public void Owner(ControlBase? value) => owner = value;
         private ControlBase? owner;
     }
 }

@@ -19,7 +19,7 @@ namespace App.Codegen
 		/// </summary>
 		public TextField() : base(null, null)
 		{
-			((ControlBase)this).LayoutData(StringTable.GetString207());
+			Caption(StringTable.GetString207());
 			DefaultText(ErrorMessages.DefaultValue());
 			// Makes the text box read-only, so ShowsButtons() is true and TryCancel never writes
 			// back.

@@ -1,7 +1,7 @@
 /*
  * Base for entries whose control both shows and edits a value, with ReadValue and WriteValue
  * converting between the control and T. TryApply copies the store's value into the control, and
- * TryCancel copies the control's value into the store. ApplyLayout either adds to the shown number
+ * TryCancel copies the control's value into the store. ApplyNumber either adds to the shown number
  * or replaces it.
  */
 using Mapping;
@@ -126,7 +126,7 @@ namespace App.Controls
 			return result2;
 		}
 
-		public override void ApplyLayout(int value, bool isAdd)
+		public override void ApplyNumber(int value, bool isAdd)
 		{
 			if (isAdd)
 			{

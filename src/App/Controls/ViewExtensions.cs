@@ -14,7 +14,7 @@ namespace App.Controls
 	{
 		public static ValueBinding<T0> BindPointer<T0>(this ValueBinding<T0> self, Func<IntPtr> getter, int index = 0, int[] offsets = null) where T0 : struct
 		{
-			self.Store = new TypedOffsetAccessor<T0>(((ControlBase)self).LayoutData(), getter, index, offsets);
+			self.Store = new TypedOffsetAccessor<T0>(self.Accessor(), getter, index, offsets);
 			self.Reset();
 			return self;
 		}
