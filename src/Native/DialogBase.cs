@@ -73,7 +73,7 @@ namespace Native {
 
         public WeakReference<DialogBase>? SelfReference { get; set; }
 
-        public new bool LayoutData() {
+        public bool LayoutData() {
             return expand;
         }
 

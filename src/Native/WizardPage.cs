@@ -31,7 +31,7 @@ namespace Native {
 
         public void LayoutData(LayoutContainer? value) => host = value;
 
-        public new bool LayoutData() => readable;
+        public bool LayoutData() => readable;
 
         public virtual void LayoutData(bool readOnly) {
         }

@@ -116,7 +116,7 @@ namespace App.Controls
 			return Label;
 		}
 
-		public new void LayoutData(string value)
+		public void LayoutData(string value)
 		{
 			// Label is stored and is also shown as the text box's tooltip.
 			WinFormsExtensions.SetTooltip(TextInput, Label = value);
