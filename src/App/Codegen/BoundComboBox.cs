@@ -58,9 +58,9 @@ namespace App.Codegen
 
 				items = value;
 				object source;
-				// When Caption() is true the array is wrapped in a BindingSource; otherwise it is
-				// bound directly.
-				if (!Caption())
+				// When GetUsesBindingSource() is true the array is wrapped in a BindingSource;
+				// otherwise it is bound directly.
+				if (!GetUsesBindingSource())
 				{
 					source = value;
 				}

@@ -68,7 +68,7 @@ namespace App.Codegen
 				}
 
 				object source;
-				if (!Caption())
+				if (!GetUsesBindingSource())
 				{
 					source = value;
 				}

@@ -1,7 +1,7 @@
 /*
  * Drop-down list entry whose value is the selected index converted to T. The choice strings are
- * bound as the combo box's data source, and they are wrapped in a BindingSource when Caption() is
- * true.
+ * bound as the combo box's data source, and they are wrapped in a BindingSource when
+ * GetUsesBindingSource() is true.
  */
 using System;
 using System.Windows.Forms;
@@ -28,11 +28,11 @@ namespace App.Codegen
 				// The null check covers a setter call made while no combo box is installed.
 				if (comboBox != null)
 				{
-					// The wrap mode is read at assignment time. Changing SetOptional later takes
-					// effect only when Choices is assigned again, and choices passed to the
+					// The wrap mode is read at assignment time. Changing SetUsesBindingSource later
+					// takes effect only when Choices is assigned again, and choices passed to the
 					// constructor are always wrapped because the base constructor sets the flag to
 					// true.
-					comboBox.DataSource = Caption() ? new BindingSource
+					comboBox.DataSource = GetUsesBindingSource() ? new BindingSource
 					{
 						DataSource = value
 					} : (object)value;

@@ -2,8 +2,8 @@
  * Base for combo-box entries whose choice list comes from subclasses. After the normal build, it
  * hooks key handling. When browsing is allowed and there are more than ten choices, it also
  * inserts a browse button right after the combo box, and that button opens a shared
- * ListSearchDialog. AllowBrowse is read by GetAutoLayout() and set by IsCompact. UsesBindingSource
- * is read by Caption() and set by SetOptional.
+ * ListSearchDialog. AllowBrowse is read by GetAllowBrowse() and set by SetAllowBrowse.
+ * UsesBindingSource is read by GetUsesBindingSource() and set by SetUsesBindingSource.
  */
 using Annotations;
 using App.Bindings;
@@ -35,36 +35,32 @@ namespace App.Codegen
 			}
 		}
 
-		public bool GetAutoLayout()
+		public bool GetAllowBrowse()
 		{
 			return AllowBrowse;
 		}
 
-		public new void IsCompact(bool value)
+		public void SetAllowBrowse(bool value)
 		{
 			AllowBrowse = value;
 		}
 
-		public new bool Caption()
+		public bool GetUsesBindingSource()
 		{
 			return UsesBindingSource;
 		}
 
-		public new void SetOptional(bool value)
+		public void SetUsesBindingSource(bool value)
 		{
 			UsesBindingSource = value;
 		}
 
-		/// <summary>
-		/// This static member hides the inherited instance DefaultText(). Inside this class,
-		/// base.DefaultText() is needed to reach the entry's own text.
-		/// </summary>
-		public static new ListSearchDialog DefaultText()
+		public static ListSearchDialog GetBrowseDialog()
 		{
 			return BrowseDialog;
 		}
 
-		public static void LayoutData(ListSearchDialog value)
+		public static void SetBrowseDialog(ListSearchDialog value)
 		{
 			BrowseDialog = value;
 		}
@@ -88,19 +84,15 @@ namespace App.Codegen
 		{
 			base.Build();
 			Control().KeyDown += OnKeyDown;
-			bool flag = GetAutoLayout();
-			if (flag)
+			if (GetAllowBrowse())
 			{
-				string[] nq = Choices;
 				// A null list compares as false. Only a list of 11 or more entries gets the
 				// button; exactly 10 does not.
-				bool flag2 = nq?.Length > 10;
-				if (flag2)
+				if (Choices?.Length > 10)
 				{
 					// If the combo box is not found in the host layout, no button is added.
-					int num = CurrentHost().IndexOfControl(Control());
-					bool flag3 = num != -1;
-					if (flag3)
+					int index = CurrentHost().IndexOfControl(Control());
+					if (index != -1)
 					{
 						Button button = new Button
 						{
@@ -109,9 +101,9 @@ namespace App.Codegen
 							Size = WizardPage.ButtonSize
 						};
 						button.Click += OnBrowseClick;
-						// The button is inserted at num + 1 so that it sits directly after the
+						// The button is inserted at index + 1 so that it sits directly after the
 						// combo box.
-						CurrentHost().InsertControl(num + 1, button, 0, LabelAlignment.Right);
+						CurrentHost().InsertControl(index + 1, button, 0, LabelAlignment.Right);
 					}
 				}
 			}
@@ -124,21 +116,19 @@ namespace App.Codegen
 		/// <param name="e">The <see cref="T:System.EventArgs" /> instance containing the event data.</param>
 		private void OnBrowseClick(object sender, EventArgs e)
 		{
-			bool flag = Choices == null;
-			if (!flag)
+			if (Choices != null)
 			{
 				// The dialog is created on first use and then reused. Because it is a static field
 				// of a generic class, one dialog exists per closed type, so SelectableField<int>
 				// and SelectableField<object> each get their own.
-				bool flag2 = SelectableField<T>.DefaultText() == null;
-				if (flag2)
+				if (GetBrowseDialog() == null)
 				{
-					SelectableField<T>.LayoutData(new ListSearchDialog());
+					SetBrowseDialog(new ListSearchDialog());
 				}
 				// The shared dialog takes this entry's own default text before it is shown for
 				// this combo box.
-				SelectableField<T>.DefaultText().Text = base.DefaultText();
-				SelectableField<T>.DefaultText().ChooseItem(ComboBox, Choices);
+				GetBrowseDialog().Text = DefaultText();
+				GetBrowseDialog().ChooseItem(ComboBox, Choices);
 			}
 		}
 
