@@ -1,7 +1,7 @@
 /*
  * Dropdown binding over an array of FlagItem<T> values, with an optional SubtitleComboBox. Setting
  * DataItems binds the array to the combo and fills Items with each element's GetLabel text, which
- * the search dialog uses. Label arrays are cached in ComboDefaults.DefaultItemLimit by item array,
+ * the search dialog uses. Label arrays are cached in ComboDefaults.ItemTextCache by item array,
  * so fields over the same array reuse one label list.
  */
 using Annotations;
@@ -50,14 +50,14 @@ namespace Editors
                 comboBox.DataSource = dataSource;
                 // On a cache miss, labels are built in element order, so label i describes item i
                 // and a search result's position lines up with SelectedIndex.
-                if (!(ComboDefaults.DefaultItemLimit.Lookup(value) is string[] array))
+                if (!(ComboDefaults.ItemTextCache.Lookup(value) is string[] array))
                 {
                     array = new string[value.Length];
                     for (int i = 0; i < array.Length; i++)
                     {
                         array[i] = value[i].Description;
                     }
-                    ComboDefaults.DefaultItemLimit.Set(value, array);
+                    ComboDefaults.ItemTextCache.Set(value, array);
                 }
                 // The labels go only to Items, for the search dialog; the combo itself displays
                 // through DisplayMember.

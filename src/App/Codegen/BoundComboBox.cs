@@ -73,7 +73,7 @@ namespace App.Codegen
 				base.ComboBox.DataSource = source;
 				// The cache is queried with the array as key; on a miss, one GetText() per entry
 				// fills it, so a 3-item array yields a 3-string Choices.
-				string[] strings = ComboDefaults.DefaultItemLimit.Lookup(value) as string[];
+				string[] strings = ComboDefaults.ItemTextCache.Lookup(value) as string[];
 				if (strings == null)
 				{
 					strings = new string[value.Length];
@@ -82,7 +82,7 @@ namespace App.Codegen
 						strings[i] = value[i].Description;
 					}
 
-					ComboDefaults.DefaultItemLimit.Set(value, strings);
+					ComboDefaults.ItemTextCache.Set(value, strings);
 				}
 
 				Choices = strings;

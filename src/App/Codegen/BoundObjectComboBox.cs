@@ -79,7 +79,7 @@ namespace App.Codegen
 					};
 				}
 				base.ComboBox.DataSource = source;
-				string[] strings = ComboDefaults.DefaultItemLimit.Lookup(value) as string[];
+				string[] strings = ComboDefaults.ItemTextCache.Lookup(value) as string[];
 				if (strings == null)
 				{
 					strings = new string[value.Length];
@@ -88,7 +88,7 @@ namespace App.Codegen
 						strings[i] = value[i].Description;
 					}
 
-					ComboDefaults.DefaultItemLimit.Set(value, strings);
+					ComboDefaults.ItemTextCache.Set(value, strings);
 				}
 
 				Choices = strings;

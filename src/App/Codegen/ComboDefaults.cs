@@ -7,6 +7,6 @@ namespace App.Codegen
 {
 	internal static class ComboDefaults
 	{
-		public static readonly BoundedHistory DefaultItemLimit = new BoundedHistory(10);
+		public static readonly BoundedHistory ItemTextCache = new BoundedHistory(10);
 	}
 }

@@ -129,7 +129,7 @@ namespace App.Codegen
 				}
 
 				items = value;
-				string[] strings = ComboDefaults.DefaultItemLimit.Lookup(value) as string[];
+				string[] strings = ComboDefaults.ItemTextCache.Lookup(value) as string[];
 				if (strings == null)
 				{
 					strings = new string[value.Length];
@@ -138,7 +138,7 @@ namespace App.Codegen
 						strings[i] = value[i].Description;
 					}
 
-					ComboDefaults.DefaultItemLimit.Set(value, strings);
+					ComboDefaults.ItemTextCache.Set(value, strings);
 				}
 
 				DisplayTexts = strings;
@@ -236,7 +236,7 @@ namespace App.Codegen
 					// its value.
 					SetElementType(items[0].GetValue()?.GetType());
 				}
-				string[] strings = ComboDefaults.DefaultItemLimit.Lookup(value) as string[];
+				string[] strings = ComboDefaults.ItemTextCache.Lookup(value) as string[];
 				if (strings == null)
 				{
 					strings = new string[value.Length];
@@ -245,7 +245,7 @@ namespace App.Codegen
 						strings[i] = value[i].Description;
 					}
 
-					ComboDefaults.DefaultItemLimit.Set(value, strings);
+					ComboDefaults.ItemTextCache.Set(value, strings);
 				}
 
 				DisplayTexts = strings;
