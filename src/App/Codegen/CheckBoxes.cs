@@ -47,7 +47,7 @@ namespace App.Codegen
 		/// <summary>
 		/// Sets the column count; 0 means a single horizontal flow instead of a grid.
 		/// </summary>
-		public void LayoutData(int value)
+		public void SetColumns(int value)
 		{
 			columns = value;
 		}
@@ -57,7 +57,7 @@ namespace App.Codegen
 			return showButtons;
 		}
 
-		public void IsCompact(bool value)
+		public void SetShowButtons(bool value)
 		{
 			showButtons = value;
 		}
@@ -70,13 +70,13 @@ namespace App.Codegen
 			string[] labels = null,
 			T0[] flags = null,
 			int columns = 0,
-			bool def = false)
+			bool showButtons = false)
 		{
 			SetTexts(name, desc);
 			Labels = labels;
 			Flags = flags;
-			LayoutData(columns);
-			IsCompact(def);
+			SetColumns(columns);
+			SetShowButtons(showButtons);
 		}
 
 		/// <summary>
@@ -111,17 +111,17 @@ namespace App.Codegen
 
 		protected override void Build()
 		{
-			LayoutContainer h1 = AddRow(null, LabelAlignment.Stretch, false);
+			LayoutContainer row = AddRow(null, LabelAlignment.Stretch, false);
 			((WizardPage)this).LayoutData(new FlowLayout(AppResources.Horizontal));
-			h1.AddContainer(this.CurrentHost());
-			LayoutContainer h2;
+			row.AddContainer(this.CurrentHost());
+			LayoutContainer boxes;
 			// A nonzero column count lays the boxes out in a GridLayout with that many columns; 0
 			// keeps them on one horizontal flow.
-			if (GetColumns() == 0) h2 = new FlowLayout(AppResources.Horizontal);
-			else h2 = new GridLayout(0, GetColumns(), 10, 0);
-			CurrentHost().AddContainer(h2, 1, LabelAlignment.Stretch);
+			if (GetColumns() == 0) boxes = new FlowLayout(AppResources.Horizontal);
+			else boxes = new GridLayout(0, GetColumns(), 10, 0);
+			CurrentHost().AddContainer(boxes, 1, LabelAlignment.Stretch);
 			// The array is sized from GetItemCount, so index i lines up with the flag that the
-			// subclasses' LayoutData(int i) returns for the same i.
+			// subclasses' GetFlag(int i) returns for the same i.
 			CheckBoxes = new CheckBox[GetItemCount()];
 			for (int i = 0; i < GetItemCount(); i++)
 			{
@@ -129,7 +129,7 @@ namespace App.Codegen
 					Text = GetItemText(i)
 				};
 				CheckBoxes[i] = checkBox;
-				h2.AddControl(checkBox, 0, LabelAlignment.Default);
+				boxes.AddControl(checkBox, 0, LabelAlignment.Default);
 				if(!string.IsNullOrEmpty(Hints?.ElementAt(i))) WinFormsExtensions.SetTooltip(checkBox, Hints[i]);
 			}
 			FlowLayout buttons = new FlowLayout(AppResources.Horizontal);
@@ -197,14 +197,14 @@ namespace App.Codegen
 			string[] labels = null,
 			T0[] flags = null,
 			int columns = 0,
-			bool def = false,
+			bool showButtons = false,
 			Mapping.FlagItem<T0>[] dataSource = null)
-			: base(name, desc, labels, flags, columns, def)
+			: base(name, desc, labels, flags, columns, showButtons)
 		{
 			Items = dataSource;
 		}
 
-		public T0 LayoutData(int i)
+		public T0 GetFlag(int i)
 		{
 			if (Flags != null)
 			{
@@ -230,7 +230,7 @@ namespace App.Codegen
 			{
 				if (CheckBoxes[i].Checked)
 				{
-					result |= LayoutData(i).ToInt64(null);
+					result |= GetFlag(i).ToInt64(null);
 				}
 			}
 			return BitUtility.Cast<long, T0>(result);
@@ -244,7 +244,7 @@ namespace App.Codegen
 				// A box is checked when its flag shares any bit with the value. Value 6 checks the
 				// boxes for 2 and 4 but not 1, and a multi-bit flag shows checked even if only
 				// part of it is set.
-				CheckBoxes[i].Checked = (value & LayoutData(i).ToInt64(null)) != 0;
+				CheckBoxes[i].Checked = (value & GetFlag(i).ToInt64(null)) != 0;
 			}
 		}
 
@@ -262,14 +262,14 @@ namespace App.Codegen
 			string[] labels = null,
 			object[] flags = null,
 			int columns = 0,
-			bool def = false,
+			bool showButtons = false,
 			Mapping.ObjectEntry[] dataSource = null)
-			: base(name, desc, labels, flags, columns, def)
+			: base(name, desc, labels, flags, columns, showButtons)
 		{
 			Items = dataSource;
 		}
 
-		public object LayoutData(int i)
+		public object GetFlag(int i)
 		{
 			if (Flags != null)
 			{
@@ -281,7 +281,7 @@ namespace App.Codegen
 			}
 			else
 			{
-				// Default flags are boxed ints, which is why ReadValue and LayoutData reach them
+				// Default flags are boxed ints, which is why ReadValue and WriteValue reach them
 				// through IConvertible.
 				return 1 << i;
 			}
@@ -294,7 +294,7 @@ namespace App.Codegen
 			{
 				if (CheckBoxes[i].Checked)
 				{
-					result |= ((IConvertible)LayoutData(i)).ToInt64(null);
+					result |= ((IConvertible)GetFlag(i)).ToInt64(null);
 				}
 			}
 			// The result is always returned as a boxed long, whatever type the flags had.
@@ -306,7 +306,7 @@ namespace App.Codegen
 			long value = ((IConvertible)obj).ToInt64(null);
 			for (int i = 0; i < CheckBoxes.Length; i++)
 			{
-				CheckBoxes[i].Checked = (value & ((IConvertible)LayoutData(i)).ToInt64(null)) != 0;
+				CheckBoxes[i].Checked = (value & ((IConvertible)GetFlag(i)).ToInt64(null)) != 0;
 			}
 		}
 
