@@ -3,8 +3,8 @@
  * it. ReadOnlyTextBase builds a read-only TextBox. ChoiceLabel indexes a string array by the
  * value's integer form. The lookup labels search FlagItem or ObjectEntry arrays for the entry
  * whose value equals the stored one and show its text. Assigning Items builds DisplayTexts through
- * the shared text cache, and the constructor's match flag chooses binary search over a linear
- * scan.
+ * the shared text cache, and the constructor's binarySearch flag chooses binary search over a
+ * linear scan.
  */
 #pragma warning disable 1591
 
@@ -89,8 +89,8 @@ namespace App.Codegen
 		private Mapping.FlagItem<T0>[] items;
 		private string[] displayTexts;
 		/// <summary>
-		/// Set from the constructor's match argument through IsCompact; false means a linear
-		/// Array.Find.
+		/// Set from the constructor's binarySearch argument through SetUseBinarySearch; false means
+		/// a linear Array.Find.
 		/// </summary>
 		private bool useBinarySearch = false;
 
@@ -101,21 +101,21 @@ namespace App.Codegen
 			return useBinarySearch;
 		}
 
-		public void IsCompact(bool bl)
+		public void SetUseBinarySearch(bool value)
 		{
-			useBinarySearch = bl;
+			useBinarySearch = value;
 		}
 
 		public LookupLabel(string name = null,
 			string desc = null,
 			Mapping.FlagItem<T0>[] dataSource = null,
-			bool match = false)
+			bool binarySearch = false)
 			: base(name, desc)
 		{
 			// Items is assigned before the search mode, and a null dataSource throws from the
 			// setter.
 			Items = dataSource;
-			IsCompact(match);
+			SetUseBinarySearch(binarySearch);
 		}
 
 		public Mapping.FlagItem<T0>[] Items
@@ -199,12 +199,12 @@ namespace App.Codegen
 
 		public string[] DisplayTexts { get => displayTexts; set => displayTexts = value; }
 
-		public bool Caption()
+		public bool GetUseBinarySearch()
 		{
 			return useBinarySearch;
 		}
 
-		public void IsCompact(bool value)
+		public void SetUseBinarySearch(bool value)
 		{
 			useBinarySearch = value;
 		}
@@ -212,11 +212,11 @@ namespace App.Codegen
 		public ObjectLookupLabel(string name = null,
 			string desc = null,
 			Mapping.ObjectEntry[] dataSource = null,
-			bool match = false)
+			bool binarySearch = false)
 			: base(name, desc)
 		{
 			Items = dataSource;
-			IsCompact(match);
+			SetUseBinarySearch(binarySearch);
 		}
 
 		public Mapping.ObjectEntry[] Items
@@ -272,8 +272,8 @@ namespace App.Codegen
 			}
 			else
 			{
-				// Same search choice as LookupLabel; here Caption() reads the binary-search flag.
-				if (Caption() && item is IComparable comparable)
+				// Same search choice as LookupLabel.
+				if (GetUseBinarySearch() && item is IComparable comparable)
 				{
 					match = Utilities.Helpers.BinarySearchValue(Items, comparable, g => (IComparable) g.GetValue());
 				}
