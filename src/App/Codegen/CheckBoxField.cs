@@ -1,6 +1,6 @@
 /*
- * Boolean entry shown as a CheckBox. With NoText set, every user toggle is written to the store at
- * once through TryCancel and is reverted if that write fails. SuppressCheckedChanged keeps
+ * Boolean entry shown as a CheckBox. With ApplyOnChange set, every user toggle is written to the
+ * store at once through TryCancel and is reverted if that write fails. SuppressCheckedChanged keeps
  * programmatic changes from triggering the same write. With UseBorderTextLabel set, the check box
  * carries the caption itself and is added directly to the parent's layout.
  */
@@ -17,9 +17,9 @@ namespace App.Codegen
 	/// <seealso cref="T:App.Controls.ReadWriteBinding`1" />
 	public class CheckBoxField : ReadWriteBinding<bool>
 	{
-		public bool GetInitialChecked()
+		public bool GetApplyOnChange()
 		{
-			return NoText;
+			return ApplyOnChange;
 		}
 
 		public bool GetUseCaption()
@@ -37,8 +37,8 @@ namespace App.Codegen
 		/// </summary>
 		/// <param name="name">The name.</param>
 		/// <param name="tooltip">The tooltip.</param>
-		/// <param name="noText">Whether the check box should not show text.</param>
-		public CheckBoxField(string name = null, string tooltip = null, bool noText = false, bool useBorderTextLabel = false)
+		/// <param name="applyOnChange">Whether each toggle is written to the store at once.</param>
+		public CheckBoxField(string name = null, string tooltip = null, bool applyOnChange = false, bool useBorderTextLabel = false)
 		{
 			SetTexts(name, tooltip);
 			CheckBox checkBox = new CheckBox
@@ -47,23 +47,22 @@ namespace App.Codegen
 			};
 			checkBox.CheckedChanged += OnCheckedChanged;
 			LayoutData(checkBox);
-			// UseBorderTextLabel always implies NoText, so a captioned check box also commits on
-			// every click.
+			// UseBorderTextLabel always implies ApplyOnChange, so a captioned check box also commits
+			// on every click.
 			if (useBorderTextLabel)
 			{
-				noText = true;
+				applyOnChange = true;
 			}
-			NoText = noText;
+			ApplyOnChange = applyOnChange;
 			UseBorderTextLabel = useBorderTextLabel;
 		}
 
 		private void OnCheckedChanged(object sender, EventArgs e)
 		{
-			// Only user changes made while NoText is set are committed here. When TryCancel
+			// Only user changes made while ApplyOnChange is set are committed here. When TryCancel
 			// returns false, the box is flipped back; for example, a click to checked whose write
 			// fails leaves the box unchecked.
-			bool flag = GetInitialChecked() && !SuppressCheckedChanged && !TryCancel();
-			if (flag)
+			if (GetApplyOnChange() && !SuppressCheckedChanged && !TryCancel())
 			{
 				// The flag stops the flip from re-entering this handler through CheckedChanged.
 				SuppressCheckedChanged = true;
@@ -76,8 +75,7 @@ namespace App.Codegen
 		/// <inheritdoc />
 		protected override void Build()
 		{
-			bool flag = !GetUseCaption();
-			if (flag)
+			if (!GetUseCaption())
 			{
 				base.Build();
 				return;
@@ -87,15 +85,14 @@ namespace App.Codegen
 			Arrange();
 			GetCheckBox().Text = DefaultText();
 			GetCheckBox().Margin = new Padding(5, 0, 5, 0);
-			((ControlBase)this).GetParent().GetContainer().AddControl(GetCheckBox(), 0, LabelAlignment.Left);
+			GetParent().GetContainer().AddControl(GetCheckBox(), 0, LabelAlignment.Left);
 		}
 
 		/// <inheritdoc />
 		public override void Cancel()
 		{
 			// The base Cancel runs only while the box is checked.
-			bool @checked = GetCheckBox().Checked;
-			if (@checked)
+			if (GetCheckBox().Checked)
 			{
 				base.Cancel();
 			}
@@ -131,7 +128,7 @@ namespace App.Codegen
 			GetCheckBox().Enabled = !value;
 		}
 
-		private readonly bool NoText;
+		private readonly bool ApplyOnChange;
 
 		private readonly bool UseBorderTextLabel;
 
