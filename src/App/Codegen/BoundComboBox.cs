@@ -2,7 +2,7 @@
  * Drop-down field whose entries come from an array of FlagItem<T0>. The constructor creates a
  * plain or subtitle ComboBox, locked to DropDownList, and then assigns Items. That assignment
  * binds the array and builds the Choices text array. Build then sets the value, display and
- * subtitle member names. ReadValue and LayoutData move the selected value out and in as T0.
+ * subtitle member names. ReadValue and WriteValue move the selected value out and in as T0.
  */
 #pragma warning disable 1591
 
@@ -22,12 +22,12 @@ namespace App.Codegen
 		public BoundComboBox(string name = null,
 			string desc = null,
 			Mapping.FlagItem<T0>[] dataSource = null,
-			bool disable = false)
+			bool subtitles = false)
 			: base(name, desc)
 		{
-			// disable picks the SubtitleComboBox variant; both variants get zero margin and a
+			// subtitles picks the SubtitleComboBox variant; both variants get zero margin and a
 			// list-only style, so the user can only pick an existing entry.
-			if (disable)
+			if (subtitles)
 			{
 				((WizardPage)this).LayoutData(new Annotations.SubtitleComboBox() {
 					Margin = Padding.Empty,

@@ -1,6 +1,6 @@
 /*
  * Same drop-down field as the generic version, but over ObjectEntry items whose values can be of
- * any type. Assigning Items also records the runtime type of the first entry's value. LayoutData
+ * any type. Assigning Items also records the runtime type of the first entry's value. WriteValue
  * converts incoming values to that type before selecting, so a boxed int can still select an entry
  * whose values are longs.
  */
@@ -23,9 +23,9 @@ namespace App.Codegen
 			return elementType;
 		}
 
-		private void SetElementType(System.Type g)
+		private void SetElementType(System.Type type)
 		{
-			elementType = g;
+			elementType = type;
 		}
 
 		public override string[] Choices { get => choices; set => choices = value; }
@@ -33,10 +33,10 @@ namespace App.Codegen
 		public BoundObjectComboBox(string name = null,
 			string desc = null,
 			Mapping.ObjectEntry[] dataSource = null,
-			bool disable = false)
+			bool subtitles = false)
 			: base(name, desc)
 		{
-			if (disable)
+			if (subtitles)
 				((WizardPage)this).LayoutData(new Annotations.SubtitleComboBox() {
 					Margin = Padding.Empty,
 					DropDownStyle = ComboBoxStyle.DropDownList

@@ -55,8 +55,7 @@ namespace App.Codegen
 				Margin = Padding.Empty,
 				DropDownStyle = ComboBoxStyle.DropDownList
 			});
-			bool flag = choices != null;
-			if (flag)
+			if (choices != null)
 			{
 				Choices = choices;
 			}
