@@ -49,9 +49,9 @@ namespace App.Codegen
 		{
 			Arrange();
 			// The button gets a row of its own, and that row is handed to LayoutData.
-			LayoutContainer p = AddRow(null, LabelAlignment.Left, false);
-			p.AddControl(Control());
-			LayoutData(p);
+			LayoutContainer row = AddRow(null, LabelAlignment.Left, false);
+			row.AddControl(Control());
+			LayoutData(row);
 		}
 
 		/// <inheritdoc />
