@@ -29,14 +29,14 @@ namespace App.Codegen
 			// list-only style, so the user can only pick an existing entry.
 			if (subtitles)
 			{
-				((WizardPage)this).LayoutData(new Annotations.SubtitleComboBox() {
+				LayoutData(new Annotations.SubtitleComboBox() {
 					Margin = Padding.Empty,
 					DropDownStyle = ComboBoxStyle.DropDownList
 				});
 			}
 			else
 			{
-				((WizardPage)this).LayoutData(new ComboBox() {
+				LayoutData(new ComboBox() {
 					Margin = Padding.Empty,
 					DropDownStyle = ComboBoxStyle.DropDownList
 				});

@@ -37,12 +37,12 @@ namespace App.Codegen
 			: base(name, desc)
 		{
 			if (subtitles)
-				((WizardPage)this).LayoutData(new Annotations.SubtitleComboBox() {
+				LayoutData(new Annotations.SubtitleComboBox() {
 					Margin = Padding.Empty,
 					DropDownStyle = ComboBoxStyle.DropDownList
 				});
 			else
-				((WizardPage)this).LayoutData(new ComboBox() {
+				LayoutData(new ComboBox() {
 					Margin = Padding.Empty,
 					DropDownStyle = ComboBoxStyle.DropDownList
 				});

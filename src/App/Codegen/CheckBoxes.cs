@@ -112,7 +112,7 @@ namespace App.Codegen
 		protected override void Build()
 		{
 			LayoutContainer row = AddRow(null, LabelAlignment.Stretch, false);
-			((WizardPage)this).LayoutData(new FlowLayout(AppResources.Horizontal));
+			LayoutData(new FlowLayout(AppResources.Horizontal));
 			row.AddContainer(this.CurrentHost());
 			LayoutContainer boxes;
 			// A nonzero column count lays the boxes out in a GridLayout with that many columns; 0
@@ -154,7 +154,7 @@ namespace App.Codegen
 				buttons.AddControl(selectNone, 0);
 			}
 			AddButtons(buttons, 2);
-			((WizardPage)this).LayoutData(CheckBoxes.FirstOrDefault());
+			LayoutData(CheckBoxes.FirstOrDefault());
 		}
 
 		private void SelectAll(object sender, EventArgs e)

@@ -34,7 +34,7 @@ namespace App.Codegen
 			string desc = null)
 		{
 			SetTexts(name, desc);
-			((WizardPage)this).LayoutData(true);
+			LayoutData(true);
 		}
 
 		protected override void Build()
