@@ -45,7 +45,7 @@ namespace Editors
         public CheckBoxBinding(string label = null, string labelText = null)
         {
             SetTexts(label, labelText);
-            SetOptional(StringTable.GetString433());
+            SetControlProperty(StringTable.GetString433());
             CheckBox checkBox = new CheckBox();
             checkBox.CheckedChanged += new EventHandler(OnCheckedChanged);
             LayoutData(checkBox);

@@ -82,7 +82,7 @@ namespace Editors
         public ComboBoxBinding(string label = null, string labelText = null)
         {
             SetTexts(label, labelText);
-            SetOptional(StringTable.GetString435());
+            SetControlProperty(StringTable.GetString435());
         }
 
         protected override void Build()

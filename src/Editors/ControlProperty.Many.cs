@@ -22,7 +22,7 @@ namespace Editors
         {
             SetTexts(label, labelText);
             // Names the control property that the base binds in Arrange.
-            SetOptional(StringTable.GetString434());
+            SetControlProperty(StringTable.GetString434());
             LayoutData(new TextBox
             {
                 Margin = Padding.Empty,

@@ -22,7 +22,7 @@ namespace Editors
         public NumericBinding(string label = null, string labelText = null)
         {
             SetTexts(label, labelText);
-            SetOptional(StringTable.GetString25());
+            SetControlProperty(StringTable.GetString25());
             LayoutData(new NumericUpDown
             {
                 AutoSize = false,

@@ -20,7 +20,7 @@ namespace Editors
             base.Arrange();
             // Must follow base.Arrange, which adds the binding that is looked up here by property
             // name.
-            Binding binding = Control().DataBindings[LayoutData()];
+            Binding binding = Control().DataBindings[GetControlProperty()];
             binding.Format += new ConvertEventHandler(FormatValue);
             binding.Parse += new ConvertEventHandler(ParseValue);
         }

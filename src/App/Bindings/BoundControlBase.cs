@@ -1,8 +1,8 @@
 /*
  * Base for input fields that bind a WinForms control property to a member of a model object. The
  * model comes from the parent's data source provider at construction. Arrange binds the control
- * property named through SetOptional to the member named by Caption. TryApply then tells notifying
- * models that the member changed.
+ * property named through SetControlProperty to the member named by Caption. TryApply then tells
+ * notifying models that the member changed.
  */
 using App.Codegen;
 using App.Controls2;
@@ -18,7 +18,7 @@ namespace App.Bindings
 
         private string _propertyName;
 
-        public new object CurrentHost()
+        public object GetBoundValue()
         {
             return _boundValue;
         }
@@ -28,12 +28,12 @@ namespace App.Bindings
             _boundValue = value;
         }
 
-        public new string LayoutData()
+        public string GetControlProperty()
         {
             return _propertyName;
         }
 
-        protected new void SetOptional(string value)
+        protected void SetControlProperty(string value)
         {
             _propertyName = value;
         }
@@ -42,7 +42,7 @@ namespace App.Bindings
         {
             // The null-conditional calls leave the host null when there is no parent or no
             // provider.
-            SetBoundValue(((ControlBase)this).GetParent()?.ValueFactory?.Invoke());
+            SetBoundValue(GetParent()?.ValueFactory?.Invoke());
         }
 
         protected override void Arrange()
@@ -52,7 +52,7 @@ namespace App.Bindings
             {
                 // Formatting is enabled so Format and Parse handlers can convert values; a failed
                 // binding is only logged, which also skips the next call.
-                Control().DataBindings.Add(LayoutData(), CurrentHost(), Caption(), formattingEnabled: true);
+                Control().DataBindings.Add(GetControlProperty(), GetBoundValue(), Caption(), formattingEnabled: true);
                 // In the shown subclasses this makes the control read-only, or disables it.
                 LayoutData(true);
             }
@@ -70,7 +70,7 @@ namespace App.Bindings
             }
             // Only NotifyingObject hosts get the PropertyChanged call for Caption; other hosts are
             // left as they are.
-            if (CurrentHost() is NotifyingObject notifyingObject)
+            if (GetBoundValue() is NotifyingObject notifyingObject)
             {
                 notifyingObject.RaisePropertyChanged(Caption());
             }
