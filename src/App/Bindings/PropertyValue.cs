@@ -1,6 +1,6 @@
 /*
- * Base for entries backed by an abstract Value property instead of an accessor. CurrentHost()
- * reads the control and SetOptional writes it. TryApply copies Value into the control, and
+ * Base for entries backed by an abstract Value property instead of an accessor. ReadControl()
+ * reads the control and WriteControl writes it. TryApply copies Value into the control, and
  * TryCancel copies a non-null control value back into Value.
  */
 using App.Controls;
@@ -14,7 +14,7 @@ namespace App.Bindings
 	{
 		public abstract T0 Value { get; set; }
 
-		public new abstract T0 CurrentHost();
+		public abstract T0 ReadControl();
 
 		public override object GetValue()
 		{
@@ -22,7 +22,7 @@ namespace App.Bindings
 			try
 			{
 				// EmptyValueException means blank input, which yields null.
-				result = CurrentHost();
+				result = ReadControl();
 			}
 			catch (EmptyValueException)
 			{
@@ -33,18 +33,18 @@ namespace App.Bindings
 
 		public override void LayoutData(object value)
 		{
-			SetOptional((T0)Convert.ChangeType(value, typeof(T0)));
+			WriteControl((T0)Convert.ChangeType(value, typeof(T0)));
 		}
 
-		public abstract void SetOptional(T0 value);
+		public abstract void WriteControl(T0 value);
 
 		public override bool TryApply()
 		{
-			bool result = !LayoutData();
-			bool result2;
-			if (result)
+			bool notReadable = !LayoutData();
+			bool result;
+			if (notReadable)
 			{
-				result2 = false;
+				result = false;
 			}
 			else
 			{
@@ -52,50 +52,49 @@ namespace App.Bindings
 				{
 					// No null check is made on Value. Any failure, including one thrown by the
 					// Value getter, is logged and reported as false.
-					SetOptional(Value);
-					result2 = true;
+					WriteControl(Value);
+					result = true;
 				}
-				catch (Exception value)
+				catch (Exception exception)
 				{
-					ConsoleLog.Error(value);
-					result2 = false;
+					ConsoleLog.Error(exception);
+					result = false;
 				}
 			}
-			return result2;
+			return result;
 		}
 
 		public override bool TryCancel()
 		{
 			// Entries whose ShowsButtons() is true never write back to Value.
-			bool result = ShowsButtons();
-			bool result2;
-			if (result)
+			bool readOnly = ShowsButtons();
+			bool result;
+			if (readOnly)
 			{
-				result2 = false;
+				result = false;
 			}
 			else
 			{
 				try
 				{
-					T0 t = CurrentHost();
-					bool flag = t != null;
-					if (flag)
+					T0 read = ReadControl();
+					if (read != null)
 					{
-						Value = t;
-						result2 = true;
-						return result2;
+						Value = read;
+						result = true;
+						return result;
 					}
 				}
 				catch (EmptyValueException)
 				{
 				}
-				catch (Exception value)
+				catch (Exception exception)
 				{
-					ConsoleLog.Error(value);
+					ConsoleLog.Error(exception);
 				}
-				result2 = false;
+				result = false;
 			}
-			return result2;
+			return result;
 		}
 	}
 }
