@@ -164,10 +164,10 @@ namespace Security.Tests
                 var page = new TabPageDialog("p", "Page");
                 using (page.Scope)
                 {
-                    var label = FormBuilder.SetOptional("label");
+                    var label = FormBuilder.AddLabel("label");
                     var button = FormBuilder.AddButton("go", null);
                     var list = FormBuilder.AddListBox(new[] { "a", "b" });
-                    var stepper = FormBuilder.AddPanel(page.GetContainer(), 9, 3);
+                    var stepper = FormBuilder.AddNumericStepper(page.GetContainer(), 9, 3);
                     Assert.All(new Control[] { label, button, list }, c => Assert.Same(page.GetTabPage(), c.Parent));
                     Assert.Equal(3, stepper.Items);
                     stepper.StepUp();

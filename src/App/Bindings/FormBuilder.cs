@@ -32,7 +32,7 @@ namespace App.Bindings
 
 		public override object Context { get => null; set { } }
 
-		public static Label SetOptional(string label)
+		public static Label AddLabel(string label)
 		{
 			Label newLabel = new Label() {
 				Text = label
@@ -41,7 +41,7 @@ namespace App.Bindings
 			return newLabel;
 		}
 
-		public static void SetTexts(string label, string text)
+		public static void AddLabeledText(string label, string text)
 		{
 			LayoutContainer panel = ControlBase.CurrentHost().GetContainer();
 			// In a grid, the label and the text go in two cells, right- and left-aligned so they
@@ -93,13 +93,13 @@ namespace App.Bindings
 			}
 		}
 
-		public static Mapping.NumericStepper AddPanel(LayoutContainer panel, int buttonStep, int columns = 1, bool addClickHandler = true)
+		public static Mapping.NumericStepper AddNumericStepper(LayoutContainer panel, int maximum, int initialValue = 1, bool showButtons = true)
 		{
 			// The stepper is created for the given panel's own host and added to that panel, not
 			// to the current host's container.
-			Mapping.NumericStepper noItemsParseField = new Mapping.NumericStepper(panel.Host, buttonStep, columns, addClickHandler);
-			panel.AddContainer(noItemsParseField, 0);
-			return noItemsParseField;
+			Mapping.NumericStepper stepper = new Mapping.NumericStepper(panel.Host, maximum, initialValue, showButtons);
+			panel.AddContainer(stepper, 0);
+			return stepper;
 		}
 
 		public static ListBox AddListBox(LayoutContainer panel, string[] choices, System.EventHandler onChanged = null)
