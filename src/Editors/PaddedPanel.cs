@@ -25,7 +25,7 @@ namespace Editors {
             this.DefaultText(r);
             this.SetShowContent(s);
             this.SetHasFooter(false);
-            this.SetStretchFooter(false);
+            this.SetFileButtons(false);
         }
 
         protected override void CreateControl() {

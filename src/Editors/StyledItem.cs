@@ -30,11 +30,11 @@ namespace Editors {
                 this.SetRowCount(2);
                 this.SetShowContent(true);
                 this.SetHasFooter(true);
-                this.SetStretchFooter(false);
-                this.SetFooterVisible(false);
+                this.SetFileButtons(false);
+                this.SetValueButton(false);
 
                 if (s == ItemKind.TwoColumnCompact) {
-                    this.IsCompact(true);
+                    this.SetAutoScroll(true);
                 }
             }
         }

@@ -35,9 +35,9 @@ namespace Editors
             Caption(key);
             DefaultText(text);
             SetRowCount(rowCount);
-            // IsCompact and SetIsCaching set autoScroll and hasHeader here.
-            IsCompact(autoScroll);
-            SetIsCaching(hasHeader);
+            // SetAutoScroll and SetHasHeader set autoScroll and hasHeader here.
+            SetAutoScroll(autoScroll);
+            SetHasHeader(hasHeader);
             SetHasFooter(hasFooter);
             SetHasSidebar(hasSidebar);
             SetShowContent(showContent);
@@ -48,12 +48,12 @@ namespace Editors
             // The parent must host a tab control.
             if (((ControlBase)this).GetParent() is ITabHost host)
             {
-                // AutoScroll comes from GetHostControl(), which is the autoScroll flag, and the
+                // AutoScroll comes from GetAutoScroll(), which is the autoScroll flag, and the
                 // page takes the tab control's size.
                 PageTab page = new(AppResources.Vertical)
                 {
                     Text = DefaultText(),
-                    AutoScroll = GetHostControl(),
+                    AutoScroll = GetAutoScroll(),
                     Size = host.TabControl().Size,
                 };
 

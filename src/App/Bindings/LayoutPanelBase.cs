@@ -2,8 +2,7 @@
  * Builds a dialog page from flags. ArrangeLayout can wrap everything in a scrolling PagePanel,
  * then adds a header row, the body from ArrangeBody and a footer with the standard buttons, in
  * that order. ArrangeBody creates the grid that becomes the dialog's container, with an optional
- * sidebar beside it. The flag accessors hide DialogBase members of the same names with new, so
- * calls made through a DialogBase reference still reach the base members.
+ * sidebar beside it.
  */
 using System.Windows.Forms;
 using Annotations;
@@ -51,38 +50,37 @@ namespace App.Bindings
         private LayoutContainer sidebar = null!;
 
         /// <summary>
-        /// Within this class GetHostControl() returns the autoScroll flag, and IsCompact(bool)
-        /// below sets it.
+        /// GetAutoScroll() returns the autoScroll flag, and SetAutoScroll(bool) below sets it.
         /// </summary>
-        public new bool GetHostControl()
+        public bool GetAutoScroll()
         {
             return autoScroll;
         }
 
-        public new void IsCompact(bool value)
+        public void SetAutoScroll(bool value)
         {
             autoScroll = value;
         }
 
         /// <summary>
-        /// CurrentHost() reads and SetIsCaching(bool) writes hasHeader; DialogBase's caching switch
+        /// GetHasHeader() reads and SetHasHeader(bool) writes hasHeader; DialogBase's caching switch
         /// is left untouched.
         /// </summary>
-        public new bool CurrentHost()
+        public bool GetHasHeader()
         {
             return hasHeader;
         }
 
-        public new void SetIsCaching(bool value)
+        public void SetHasHeader(bool value)
         {
             hasHeader = value;
         }
 
         /// <summary>
-        /// LayoutData() reads hasFooter; base.LayoutData() is needed to reach DialogBase's expand
+        /// GetHasFooter() reads hasFooter; base.LayoutData() is DialogBase's expand
         /// flag.
         /// </summary>
-        public new bool LayoutData()
+        public bool GetHasFooter()
         {
             return hasFooter;
         }
@@ -92,7 +90,7 @@ namespace App.Bindings
             hasFooter = value;
         }
 
-        public new bool IsCompact()
+        public bool GetHasSidebar()
         {
             return hasSidebar;
         }
@@ -102,7 +100,7 @@ namespace App.Bindings
             hasSidebar = value;
         }
 
-        public new bool GetIsCaching()
+        public bool GetShowContent()
         {
             return showContent;
         }
@@ -113,34 +111,34 @@ namespace App.Bindings
         }
 
         /// <summary>
-        /// GetParent() reads fileButtons, set by SetStretchFooter, and GetValueType() reads
-        /// valueButton, set by SetFooterVisible. Both are passed to AttachStandardButtons.
+        /// GetFileButtons() reads fileButtons, set by SetFileButtons, and GetValueButton() reads
+        /// valueButton, set by SetValueButton. Both are passed to AttachStandardButtons.
         /// </summary>
-        public new bool GetParent()
+        public bool GetFileButtons()
         {
             return fileButtons;
         }
 
-        public void SetStretchFooter(bool value)
+        public void SetFileButtons(bool value)
         {
             fileButtons = value;
         }
 
-        public new bool GetValueType()
+        public bool GetValueButton()
         {
             return valueButton;
         }
 
-        public void SetFooterVisible(bool value)
+        public void SetValueButton(bool value)
         {
             valueButton = value;
         }
 
         /// <summary>
-        /// GetCachedValue() reads rowCount, which defaults to 1, and GetInputDialog() returns the
+        /// GetRowCount() reads rowCount, which defaults to 1, and GetBody() returns the
         /// scrolling body.
         /// </summary>
-        public new int GetCachedValue()
+        public int GetRowCount()
         {
             return rowCount;
         }
@@ -150,7 +148,7 @@ namespace App.Bindings
             rowCount = value;
         }
 
-        public new PagePanel GetInputDialog()
+        public PagePanel GetBody()
         {
             return body;
         }
@@ -194,7 +192,7 @@ namespace App.Bindings
         {
             LayoutContainer content;
 
-            if (GetHostControl())
+            if (GetAutoScroll())
             {
                 SetBody(new PagePanel(AppResources.Vertical) { Margin = Padding.Empty });
 
@@ -204,16 +202,16 @@ namespace App.Bindings
                 if (container.Host is ContainerBinding binding)
                 {
                     binding.SetPage(null);
-                    container.Host.Controls.Add(GetInputDialog());
-                    GetInputDialog().Size = container.Host.Size;
-                    GetInputDialog().Anchor = AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right;
+                    container.Host.Controls.Add(GetBody());
+                    GetBody().Size = container.Host.Size;
+                    GetBody().Anchor = AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right;
                 }
                 else
                 {
-                    container.AddControl(GetInputDialog());
+                    container.AddControl(GetBody());
                 }
 
-                content = GetInputDialog().GetPage();
+                content = GetBody().GetPage();
                 ((FlowLayout)content).FlowDirection = AppResources.Vertical;
             }
             else
@@ -222,7 +220,7 @@ namespace App.Bindings
             }
 
             // The header is added before the body, at weight 0, with 8 pixels of padding.
-            if (CurrentHost())
+            if (GetHasHeader())
             {
                 LayoutContainer headerPanel = new FlowLayout(AppResources.Horizontal);
                 headerPanel.Padding = new Padding(8);
@@ -232,7 +230,7 @@ namespace App.Bindings
 
             ArrangeBody(content);
 
-            if (LayoutData())
+            if (GetHasFooter())
             {
                 if (GetFooter() == null)
                 {
@@ -244,7 +242,7 @@ namespace App.Bindings
                 content.AddContainer(GetFooter()!, 0);
                 // The footer's standard buttons always include Apply and Cancel; the file and
                 // value buttons depend on the two flags.
-                AttachStandardButtons(GetFooter()!, GetParent(), GetValueType());
+                AttachStandardButtons(GetFooter()!, GetFileButtons(), GetValueButton());
             }
         }
 
@@ -257,7 +255,7 @@ namespace App.Bindings
 
             // With a sidebar, the body shares a horizontal row with it, and the sidebar comes
             // first at weight 0.
-            if (IsCompact())
+            if (GetHasSidebar())
             {
                 FlowLayout row = new(AppResources.Horizontal);
                 SetSidebar(new FlowLayout(AppResources.Horizontal));
@@ -272,7 +270,7 @@ namespace App.Bindings
 
         protected LayoutContainer CreateLayout()
         {
-            return ControlBase.CreateGrid(GetIsCaching(), base.LayoutData(), GetCachedValue());
+            return ControlBase.CreateGrid(GetShowContent(), base.LayoutData(), GetRowCount());
         }
     }
 }
