@@ -35,7 +35,7 @@ namespace Editors {
 
             this.SetHostControl(g);
 
-            var t = CurrentHost() ?? ((ControlBase)this).GetParent()?.GetContainer();
+            var t = CurrentHost() ?? GetParent()?.GetContainer();
 
             // Unlike ScrollablePanel, a missing target does not end the method, so the layout is
             // still arranged inside the unplaced box.
@@ -51,8 +51,7 @@ namespace Editors {
         public override void EndScope() {
             base.EndScope();
 
-            // The cast makes the call resolve to DialogBase's GetHostControl.
-            if (((DialogBase)this).GetHostControl() is PageGroupBox g) {
+            if (GetHostControl() is PageGroupBox g) {
 
                 g.MinimumSize = g.GetPage().Measure();
             }

@@ -28,7 +28,7 @@ namespace Editors {
         /// <summary>
         /// Returns the host control as a BaseDialog, or null before CreateControl has set it.
         /// </summary>
-        public BaseDialog LayoutData() => ((DialogBase)this).GetHostControl() as BaseDialog;
+        public BaseDialog LayoutData() => GetHostControl() as BaseDialog;
 
         public PopupForm(string? g = null, string? r = null) {
             this.Caption(g);
@@ -43,7 +43,7 @@ namespace Editors {
                 this.CurrentHost().AddControl(g, 0);
             }
 
-            var h = ((ControlBase)this).GetParent();
+            var h = GetParent();
 
             var i = h != null ? h.GetHostControl().TopLevelControl : Application.OpenForms.Count > 0 ? Application.OpenForms[Application.OpenForms.Count - 1] : null;
 
@@ -82,14 +82,14 @@ namespace Editors {
         /// Shows the dialog without blocking the caller.
         /// </summary>
         public void IsCompact() {
-            ((DialogBase)this).GetHostControl()?.Show();
+            GetHostControl()?.Show();
         }
 
         /// <summary>
         /// Shows the dialog modally.
         /// </summary>
         public void GetIsCaching() {
-            (((DialogBase)this).GetHostControl() as Form)?.ShowDialog();
+            (GetHostControl() as Form)?.ShowDialog();
         }
     }
 

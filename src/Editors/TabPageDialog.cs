@@ -21,9 +21,7 @@ namespace Editors
     {
         public TabPage? GetTabPage()
         {
-            // The cast reaches DialogBase's GetHostControl, which LayoutPanelBase hides with a
-            // version that returns the autoScroll flag.
-            return ((DialogBase)this).GetHostControl() as TabPage;
+            return GetHostControl() as TabPage;
         }
 
         public TabPageDialog()
@@ -46,7 +44,7 @@ namespace Editors
         protected override void CreateControl()
         {
             // The parent must host a tab control.
-            if (((ControlBase)this).GetParent() is ITabHost host)
+            if (GetParent() is ITabHost host)
             {
                 // AutoScroll comes from GetAutoScroll(), which is the autoScroll flag, and the
                 // page takes the tab control's size.
@@ -65,7 +63,7 @@ namespace Editors
                 return;
             }
 
-            throw new Exception(string.Format(StringTable.GetString450(), ((ControlBase)this).GetParent()));
+            throw new Exception(string.Format(StringTable.GetString450(), GetParent()));
         }
 
         /// <summary>
