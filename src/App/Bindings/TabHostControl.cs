@@ -16,52 +16,52 @@ using System.Windows.Forms;
 
 namespace App.Bindings {
     public class TabHostControl : DialogBase, ITabHost, IDisplayable {
-        public bool GetHostControl() => showHeader;
-        public void IsCompact(bool q) => showHeader = q;
+        public bool GetShowHeader() => showHeader;
+        public void SetShowHeader(bool value) => showHeader = value;
         /// <summary>
-        /// Read through GetHostControl(); when true, CreateControl puts a horizontal header panel
+        /// Read through GetShowHeader(); when true, CreateControl puts a horizontal header panel
         /// with padding 8 into the layout.
         /// </summary>
         private bool showHeader;
-        public bool CurrentHost() => showButtonBar;
-        public void SetIsCaching(bool q) => showButtonBar = q;
+        public bool GetShowButtonBar() => showButtonBar;
+        public void SetShowButtonBar(bool value) => showButtonBar = value;
         /// <summary>
-        /// Starts true, but the five-argument constructor overwrites it with its t argument, whose
-        /// default is false, so new TabHostControl("a", "b") has no button bar while the
+        /// Starts true, but the five-argument constructor overwrites it with its buttonBar argument,
+        /// whose default is false, so new TabHostControl("a", "b") has no button bar while the
         /// parameterless constructor keeps one.
         /// </summary>
         private bool showButtonBar = true;
-        public bool LayoutData() => showSidePanel;
-        public void HasSidebar(bool q) => showSidePanel = q;
+        public bool GetShowSidePanel() => showSidePanel;
+        public void SetShowSidePanel(bool value) => showSidePanel = value;
         /// <summary>
-        /// When true, CreateControl puts the tab control next to FooterPanel in a horizontal row
+        /// When true, CreateControl puts the tab control next to SidePanel in a horizontal row
         /// instead of adding it on its own.
         /// </summary>
         private bool showSidePanel;
-        public bool IsCompact() => buttonOption1;
-        public void HasTitle(bool q) => buttonOption1 = q;
+        public bool GetFileButtons() => fileButtons;
+        public void SetFileButtons(bool value) => fileButtons = value;
         /// <summary>
-        /// Passed together with buttonOption2 as the two flags of AttachStandardButtons.
+        /// Passed together with valueButton as the two flags of AttachStandardButtons.
         /// </summary>
-        private bool buttonOption1;
-        public bool GetIsCaching() => buttonOption2;
-        public void HasBorder(bool q) => buttonOption2 = q;
-        private bool buttonOption2;
+        private bool fileButtons;
+        public bool GetValueButton() => valueButton;
+        public void SetValueButton(bool value) => valueButton = value;
+        private bool valueButton;
         public LayoutContainer HeaderPanel() => headerPanel;
-        private void SetHeaderPanel(LayoutContainer q) => headerPanel = q;
+        private void SetHeaderPanel(LayoutContainer value) => headerPanel = value;
         private LayoutContainer headerPanel;
-        public LayoutContainer SidebarPanel() => sidebarPanel;
-        private void SetSidebarPanel(LayoutContainer q) => sidebarPanel = q;
+        public LayoutContainer ButtonBar() => buttonBar;
+        private void SetButtonBar(LayoutContainer value) => buttonBar = value;
         /// <summary>
         /// Created in CreateControl only if it is still null; it then receives the standard
         /// buttons.
         /// </summary>
-        private LayoutContainer sidebarPanel;
-        public LayoutContainer FooterPanel() => footerPanel;
-        private void SetFooterPanel(LayoutContainer q) => footerPanel = q;
-        private LayoutContainer footerPanel;
+        private LayoutContainer buttonBar;
+        public LayoutContainer SidePanel() => sidePanel;
+        private void SetSidePanel(LayoutContainer value) => sidePanel = value;
+        private LayoutContainer sidePanel;
         public System.Windows.Forms.TabControl TabControl() => tabControl;
-        private void SetTabControl(System.Windows.Forms.TabControl q) => tabControl = q;
+        private void SetTabControl(System.Windows.Forms.TabControl value) => tabControl = value;
         private System.Windows.Forms.TabControl? tabControl;
         /// <summary>
         /// Returns the host control only when it is a TabPage; when the bare tab control is the
@@ -72,90 +72,90 @@ namespace App.Bindings {
         public event Action<TabPage>? SelectedTabChanged;
 
         public TabHostControl() { }
-        public TabHostControl(string q, string r, bool s = false, bool t = false, bool u = false) {
-            this.Caption(q);
-            this.DefaultText(r);
-            this.IsCompact(s);
-            this.SetIsCaching(t);
+        public TabHostControl(string key, string text, bool header = false, bool buttonBar = false, bool u = false) {
+            this.Caption(key);
+            this.DefaultText(text);
+            this.SetShowHeader(header);
+            this.SetShowButtonBar(buttonBar);
         }
 
         protected override void CreateControl() {
-            DialogBase q = GetParent();
+            DialogBase parent = GetParent();
 
             this.SetTabControl(new System.Windows.Forms.TabControl());
 
             // Decides whether this host becomes a page of the parent's tab control or is added to
             // the parent's layout container.
-            var r = q is ITabHost;
-            // The wrapping layout s is built only when there is a header or a button bar;
+            var inTabHost = parent is ITabHost;
+            // The wrapping layout is built only when there is a header or a button bar;
             // otherwise the bare tab control is placed.
-            if (GetHostControl() || CurrentHost()) {
-                LayoutContainer s = null;
-                if (r) {
+            if (GetShowHeader() || GetShowButtonBar()) {
+                LayoutContainer layout = null;
+                if (inTabHost) {
                     // The PageTab's vertical page holds the header, tabs and buttons together
                     // inside one tab of the parent.
-                    var t = new PageTab(AppResources.Vertical) { Text = DefaultText() };
-                    SetHostControl(t);
-                    s = t.GetPage();
-                    (q as ITabHost)?.TabControl().Controls.Add(t);
+                    var page = new PageTab(AppResources.Vertical) { Text = DefaultText() };
+                    SetHostControl(page);
+                    layout = page.GetPage();
+                    (parent as ITabHost)?.TabControl().Controls.Add(page);
                 } else {
-                    s = new FlowLayout(AppResources.Vertical);
-                    q.GetContainer().AddContainer(s);
+                    layout = new FlowLayout(AppResources.Vertical);
+                    parent.GetContainer().AddContainer(layout);
                     // Without a parent tab host, the tab control itself becomes the host control,
-                    // even though it sits inside the new flow s.
+                    // even though it sits inside the new flow layout.
                     SetHostControl(TabControl());
                 }
 
-                if (GetHostControl()) {
-                    var u = new FlowLayout(AppResources.Horizontal) {
+                if (GetShowHeader()) {
+                    var header = new FlowLayout(AppResources.Horizontal) {
                         Padding = new Padding(8)
                     };
-                    this.SetHeaderPanel(u);
+                    this.SetHeaderPanel(header);
 
-                    s.AddContainer(HeaderPanel(), 0);
+                    layout.AddContainer(HeaderPanel(), 0);
                 }
 
-                if (LayoutData()) {
-                    var u = new FlowLayout(AppResources.Horizontal);
+                if (GetShowSidePanel()) {
+                    var row = new FlowLayout(AppResources.Horizontal);
 
-                    this.SetFooterPanel(new FlowLayout(AppResources.Horizontal));
+                    this.SetSidePanel(new FlowLayout(AppResources.Horizontal));
 
-                    u.AddContainer(FooterPanel(), 0);
-                    u.AddControl(TabControl());
+                    row.AddContainer(SidePanel(), 0);
+                    row.AddControl(TabControl());
 
-                    s.AddContainer(u);
+                    layout.AddContainer(row);
                 } else {
-                    s.AddControl(TabControl());
+                    layout.AddControl(TabControl());
                 }
 
-                if (CurrentHost()) {
-                    if (SidebarPanel() == null) {
-                        var u = new FlowLayout(AppResources.Horizontal);
+                if (GetShowButtonBar()) {
+                    if (ButtonBar() == null) {
+                        var bar = new FlowLayout(AppResources.Horizontal);
 
-                        u.Padding = new Padding(8);
+                        bar.Padding = new Padding(8);
 
-                        this.SetSidebarPanel(u);
+                        this.SetButtonBar(bar);
                     }
 
-                    // The sidebar and its buttons are attached after the tab control is already in
-                    // s.
-                    s.AddContainer(SidebarPanel(), 0);
-                    this.AttachStandardButtons(SidebarPanel(), IsCompact(), GetIsCaching());
+                    // The button bar and its buttons are attached after the tab control is already
+                    // in layout.
+                    layout.AddContainer(ButtonBar(), 0);
+                    this.AttachStandardButtons(ButtonBar(), GetFileButtons(), GetValueButton());
                 }
-            } else if (r) {
+            } else if (inTabHost) {
                 // Simple nested case: a plain TabPage sized like the new tab control, with the tab
                 // control docked to fill it.
-                TabPage u = new TabPage {
+                TabPage tabPage = new TabPage {
                     Text = DefaultText(),
                     Size = TabControl().Size,
                 };
-                SetHostControl(u);
+                SetHostControl(tabPage);
                 TabControl().Dock = DockStyle.Fill;
-                u.Controls.Add(TabControl());
-                (q as ITabHost).TabControl().Controls.Add(u);
+                tabPage.Controls.Add(TabControl());
+                (parent as ITabHost).TabControl().Controls.Add(tabPage);
             } else {
                 this.SetHostControl(TabControl());
-                q.GetContainer()?.AddControl(TabControl());
+                parent.GetContainer()?.AddControl(TabControl());
             }
 
             // Subscribed last, so that every later tab switch raises SelectedTabChanged again.
@@ -174,16 +174,16 @@ namespace App.Bindings {
             base.EndScope();
         }
 
-        private void OnTabSelected(object? sender, EventArgs q) {
+        private void OnTabSelected(object? sender, EventArgs e) {
             NotifySelectedTab();
         }
 
         private void NotifySelectedTab() {
-            var q = this.TabControl()?.SelectedTab;
+            var tab = this.TabControl()?.SelectedTab;
 
             // No event is raised while the tab control has no selected tab.
-            if (q != null) {
-                this.SelectedTabChanged?.Invoke(q);
+            if (tab != null) {
+                this.SelectedTabChanged?.Invoke(tab);
             }
         }
     }
