@@ -10,48 +10,48 @@ using Native;
 
 namespace App.Bindings {
     public class ScrollablePanel : DialogBase {
-        public LayoutContainer GetHostControl() => container;
-        public void SetContainer(LayoutContainer g) => container = g;
+        public LayoutContainer GetTarget() => container;
+        public void SetTarget(LayoutContainer target) => container = target;
         /// <summary>
         /// Holds where the group box goes. It is separate from the base content container that
-        /// GetContainer() returns, and SetContainer on this type writes here.
+        /// GetContainer() returns, and SetTarget writes here.
         /// </summary>
         private LayoutContainer container;
-        public AppResources CurrentHost() => rootStyle;
-        public void RootStyle(AppResources g) => rootStyle = g;
+        public AppResources GetRootStyle() => rootStyle;
+        public void SetRootStyle(AppResources style) => rootStyle = style;
         private AppResources rootStyle;
         protected override void CreateControl() {
-            var g = new PageGroupBox(AppResources.Vertical, true) {
+            var box = new PageGroupBox(AppResources.Vertical, true) {
                 Text = DefaultText(),
             };
 
-            this.SetHostControl(g);
+            this.SetHostControl(box);
 
             // Content supplied beforehand is moved into the box's page; otherwise the page itself
             // becomes the content container.
             if (GetContainer() != null) {
-                g.GetPage()?.AddContainer(GetContainer());
+                box.GetPage()?.AddContainer(GetContainer());
             } else {
-                base.SetContainer(g.GetPage());
+                base.SetContainer(box.GetPage());
             }
 
-            var r = GetHostControl() ?? GetParent()?.GetContainer();
+            var target = GetTarget() ?? GetParent()?.GetContainer();
 
             // With neither a target nor a parent container, the box is left unplaced.
-            if (r == null) {
+            if (target == null) {
                 return;
             }
 
-            r.AddControl(g, 0);
+            target.AddControl(box, 0);
         }
         public override void EndScope() {
             base.EndScope();
 
-            if (base.GetHostControl() is PageGroupBox g) {
+            if (base.GetHostControl() is PageGroupBox box) {
 
                 // Runs after base.EndScope, so the page already holds its children when it is
                 // measured.
-                g.MinimumSize = g.GetPage().Measure();
+                box.MinimumSize = box.GetPage().Measure();
             }
         }
     }
