@@ -14,8 +14,8 @@ namespace App.Bindings {
         /// <summary>
         /// Returns the layout container, not a control.
         /// </summary>
-        public LayoutContainer GetHostControl() => GetContainer();
-        public void SetContainer(LayoutContainer g) => base.SetContainer(g);
+        public LayoutContainer GetLayout() => GetContainer();
+        public void SetContainer(LayoutContainer container) => base.SetContainer(container);
     }
 
     public class LabeledContainer : DialogBase {
@@ -23,12 +23,12 @@ namespace App.Bindings {
         /// Sets only the display text, which AddRow later uses as the row label; the two-string
         /// form also sets the caption.
         /// </summary>
-        public LabeledContainer(string g) {
-            this.DefaultText(g);
+        public LabeledContainer(string text) {
+            this.DefaultText(text);
         }
-        public LabeledContainer(string g, string h) {
-            this.Caption(g);
-            this.DefaultText(h);
+        public LabeledContainer(string key, string text) {
+            this.Caption(key);
+            this.DefaultText(text);
         }
 
         protected override void CreateControl() {
@@ -36,32 +36,32 @@ namespace App.Bindings {
 
             // Passing null makes AddRow label the row with DefaultText(); an empty display text
             // gives a spacer instead of a label.
-            var g = this.AddRow(null, LabelAlignment.Default);
+            var row = this.AddRow(null, LabelAlignment.Default);
 
-            g.AddContainer(GetContainer());
+            row.AddContainer(GetContainer());
 
             // The row's Host becomes this control's host control.
-            this.SetHostControl(g.Host);
+            this.SetHostControl(row.Host);
         }
     }
 
     public class TabbedContainer : DialogBase {
-        public TabbedContainer(string g) {
-            this.DefaultText(g);
+        public TabbedContainer(string text) {
+            this.DefaultText(text);
         }
-        public TabbedContainer(string g, string h) {
-            this.Caption(g);
-            this.DefaultText(h);
+        public TabbedContainer(string key, string text) {
+            this.Caption(key);
+            this.DefaultText(text);
         }
 
         protected override void CreateControl() {
             this.SetContainer(new SectionPanel(AppResources.Horizontal, Palette.SectionBackground));
 
-            var g = this.AddRow(null, LabelAlignment.Default);
+            var row = this.AddRow(null, LabelAlignment.Default);
 
-            g.AddContainer(GetContainer());
+            row.AddContainer(GetContainer());
 
-            this.SetHostControl(g.Host);
+            this.SetHostControl(row.Host);
         }
     }
 }
