@@ -14,32 +14,32 @@ public class CheckBoxField : DataField
 
     public CheckBox CheckBox => Control as CheckBox;
 
-    public new bool GetContextTarget() => fillRow;
+    public bool GetFillRow() => fillRow;
 
-    public void SetFillRow(bool f) => fillRow = f;
+    public void SetFillRow(bool fill) => fillRow = fill;
 
-    public CheckBoxField(string f, string g, bool h = true)
-        : base(f, g) 
+    public CheckBoxField(string fieldName, string labelText, bool fillRow = true)
+        : base(fieldName, labelText) 
     {
-        SetFillRow(h);
+        SetFillRow(fillRow);
     }
 
-    internal override void SetContext(WidgetPanel f)
+    internal override void SetContext(WidgetPanel panel)
     {
-        base.SetContext(f);
+        base.SetContext(panel);
         if (Binding == null)
             return;
 
-        var g = new CheckBox();
-        g.DataBindings.Add(StringTable.GetString433(), Binding.GetBoundObject(), base.GetFieldName());
-        // GetContextTarget here is this class's fillRow flag, true by default: the box then goes
+        var checkBox = new CheckBox();
+        checkBox.DataBindings.Add(StringTable.GetString433(), Binding.GetBoundObject(), base.GetFieldName());
+        // GetFillRow here is this class's fillRow flag, true by default: the box then goes
         // straight into the panel's layout with no caption row, while false builds a captioned row
         // through AssignControl.
-        if (GetContextTarget())
+        if (GetFillRow())
         {
-            AttachControl(g);
+            AttachControl(checkBox);
             return;
         }
-        AssignControl(g);
+        AssignControl(checkBox);
     }
 }

@@ -14,30 +14,30 @@ public class ComboBoxField : DataField
 
     public ComboBox ComboBox => Control as ComboBox;
 
-    public new string[] GetContextTarget() => choices;
+    public string[] GetChoices() => choices;
 
-    public void SetChoices(string[] f) => choices = f;
+    public void SetChoices(string[] list) => choices = list;
 
-    public ComboBoxField(string f, string g, string[] h)
-        : base(f, g)
+    public ComboBoxField(string fieldName, string labelText, string[] choices)
+        : base(fieldName, labelText)
     {
-        SetChoices(h);
+        SetChoices(choices);
     }
 
-    internal override void SetContext(WidgetPanel f)
+    internal override void SetContext(WidgetPanel panel)
     {
-        base.SetContext(f);
+        base.SetContext(panel);
         if (Binding == null)
             return;
 
-        // GetContextTarget here returns the choices, while BuildRow still reads the caption
+        // GetChoices here returns the choices, while BuildRow still reads the caption
         // through DataField's own GetContextTarget; the default ComboBox style also accepts typed
         // text.
         // Its own binding context makes the combo read its data source at once: Mono pushes a
         // binding when the control joins a form, before the combo has read its data source from
         // the form's context, and an index then fails as out of range.
-        var g = new ComboBox { BindingContext = new BindingContext(), DataSource = GetContextTarget(), Margin = Padding.Empty };
-        AssignControl(g);
-        g.DataBindings.Add(StringTable.GetString435(), Binding.GetBoundObject(), base.GetFieldName());
+        var comboBox = new ComboBox { BindingContext = new BindingContext(), DataSource = GetChoices(), Margin = Padding.Empty };
+        AssignControl(comboBox);
+        comboBox.DataBindings.Add(StringTable.GetString435(), Binding.GetBoundObject(), base.GetFieldName());
     }
 }

@@ -12,19 +12,19 @@ public class NumericField : DataField
 {
     public NumericUpDown NumericUpDown => Control as NumericUpDown;
 
-    public NumericField(string f, string g)
-        : base(f, g) 
+    public NumericField(string fieldName, string labelText)
+        : base(fieldName, labelText) 
     {
     }
 
-    internal override void SetContext(WidgetPanel f)
+    internal override void SetContext(WidgetPanel panel)
     {
-        base.SetContext(f);
+        base.SetContext(panel);
         if (Binding == null)
             return;
 
-        var g = new NumericUpDown { Margin = Padding.Empty };
-        g.DataBindings.Add(StringTable.GetString25(), Binding.GetBoundObject(), base.GetFieldName());
-        AssignControl(g);
+        var numericUpDown = new NumericUpDown { Margin = Padding.Empty };
+        numericUpDown.DataBindings.Add(StringTable.GetString25(), Binding.GetBoundObject(), base.GetFieldName());
+        AssignControl(numericUpDown);
     }
 }

@@ -12,19 +12,19 @@ public class TextBoxField : DataField
 {
     public TextBox TextBox => Control as TextBox;
 
-    public TextBoxField(string f, string g)
-        : base(f, g)
+    public TextBoxField(string fieldName, string labelText)
+        : base(fieldName, labelText)
     {
     }
 
-    internal override void SetContext(WidgetPanel f)
+    internal override void SetContext(WidgetPanel panel)
     {
-        base.SetContext(f);
+        base.SetContext(panel);
         if (Binding == null)
             return;
 
-        var g = new TextBox { Margin = Padding.Empty };
-        g.DataBindings.Add(StringTable.GetString434(), Binding.GetBoundObject(), base.GetFieldName());
-        AssignControl(g);
+        var textBox = new TextBox { Margin = Padding.Empty };
+        textBox.DataBindings.Add(StringTable.GetString434(), Binding.GetBoundObject(), base.GetFieldName());
+        AssignControl(textBox);
     }
 }
