@@ -14,17 +14,17 @@ namespace App.Bindings;
 
 public class LayoutPanel : WidgetPanel
 {
-    public LayoutPanel(BoundObject f = null, LayoutContainer g = null, bool h = false, Size i = default) : base(f, g, h, i)
+    public LayoutPanel(BoundObject binding = null, LayoutContainer layout = null, bool h = false, Size labelSize = default) : base(binding, layout, h, labelSize)
     {
     }
 
-    internal override void SetContext(WidgetPanel p)
+    internal override void SetContext(WidgetPanel parent)
     {
-        base.SetContext(p);
-        WidgetPanel r = ((WidgetBase)this).GetContextTarget();
-        if (r == null)
+        base.SetContext(parent);
+        WidgetPanel context = ((WidgetBase)this).GetContextTarget();
+        if (context == null)
             throw new NullReferenceException(string.Format(StringTable.GetString361(), GetType()));
         SetLayout(new FlowLayout(AppResources.Horizontal));
-        r.GetContextTarget()?.AddContainer(GetContextTarget(), 0);
+        context.GetContextTarget()?.AddContainer(GetContextTarget(), 0);
     }
 }
