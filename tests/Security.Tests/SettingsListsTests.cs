@@ -178,16 +178,16 @@ namespace Security.Tests
             form.Show();
             fields.RenderWithEnterKey(page.GetPage(), (s, e) => { fields.InitializeAll(); list.Filters = fields.ToValueArray(); });
 
-            text.GetDescriptor().Text = "herb";
-            Press(text.GetDescriptor(), Keys.Return);
+            text.GetTextBox().Text = "herb";
+            Press(text.GetTextBox(), Keys.Return);
             Assert.Equal(new[] { "herb", "herb2" }, Names(list));
-            kind.GetDescriptor().SelectedIndex = 2;
-            Press(text.GetDescriptor(), Keys.Return);
+            kind.GetComboBox().SelectedIndex = 2;
+            Press(text.GetTextBox(), Keys.Return);
             Assert.Equal(new[] { "herb2" }, Names(list));
             Assert.Equal(1, grid.RowCount - (grid.AllowUserToAddRows ? 1 : 0));
 
-            text.GetDescriptor().Text = "";
-            Press(text.GetDescriptor(), Keys.Return);
+            text.GetTextBox().Text = "";
+            Press(text.GetTextBox(), Keys.Return);
             ((System.ComponentModel.IBindingList)list).ApplySort(System.ComponentModel.TypeDescriptor.GetProperties(typeof(Row))["Level"], System.ComponentModel.ListSortDirection.Descending);
             Assert.Equal(new[] { "herb2", "ammo" }, Names(list));
             list.ClearFilters();
@@ -208,11 +208,11 @@ namespace Security.Tests
             form.Show();
             kind.Apply(page.GetPage());
             var fields = new IStateMachine[] { kind };
-            kind.GetDescriptor().SelectedIndex = 1;
+            kind.GetComboBox().SelectedIndex = 1;
             fields.InitializeAll();
             list.Filters = fields.ToValueArray();
             Assert.Equal(new[] { "herb" }, Names(list));
-            kind.GetDescriptor().SelectedIndex = 0;
+            kind.GetComboBox().SelectedIndex = 0;
             fields.InitializeAll();
             list.Filters = fields.ToValueArray();
             Assert.Equal(3, list.Count);

@@ -16,32 +16,32 @@ public class ChoiceField : LabeledField
 {
     private readonly ComboBox comboBox;
 
-    public ChoiceField(Type f, string g, object values, string label = null, object emptyValue = null) 
-        : base(new PropertyFilter(f, g, Stage.Initial, emptyValue, emptyValue, false), label) 
+    public ChoiceField(Type type, string propertyName, object values, string label = null, object emptyValue = null) 
+        : base(new PropertyFilter(type, propertyName, Stage.Initial, emptyValue, emptyValue, false), label) 
     {
         comboBox = new ComboBox { DataSource = new BindingSource { DataSource= values }, DropDownStyle = ComboBoxStyle.DropDownList };
         // For ObjectEntry lists, the value and display members come from the string table, so
         // SelectedValue is the entry's member rather than the entry; other lists yield the item
         // itself.
         if (values is IList<ObjectEntry>) {
-            GetDescriptor().ValueMember = StringTable.GetString25();
-            GetDescriptor().DisplayMember = StringTable.GetString24();
+            GetComboBox().ValueMember = StringTable.GetString25();
+            GetComboBox().DisplayMember = StringTable.GetString24();
         }
     }
         
-    public new ComboBox GetDescriptor() => comboBox;
+    public ComboBox GetComboBox() => comboBox;
 
-    public override void Apply(LayoutContainer f)
+    public override void Apply(LayoutContainer container)
     {
-        RenderLabel(f);
-        f.AddControl(GetDescriptor());
+        RenderLabel(container);
+        container.AddControl(GetComboBox());
     }
 
     public override void Reset()
     {
         // Choosing the first entry sets the inverted flag to true and any other entry sets it to
         // false; the selected value is stored in both cases.
-        base.GetDescriptor().SetInverted(GetDescriptor().SelectedIndex == 0);
-        base.GetDescriptor().SetValue(GetDescriptor().SelectedValue);
+        base.GetDescriptor().SetInverted(GetComboBox().SelectedIndex == 0);
+        base.GetDescriptor().SetValue(GetComboBox().SelectedValue);
     }
 }

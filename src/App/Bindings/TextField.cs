@@ -15,23 +15,23 @@ public class TextField : LabeledField
 {
     private readonly TextBox textBox;
 
-    public TextField(Type f, string g, string label = null) 
-        : base(new PropertyFilter(f, g, Stage.Stopped, StringTable.GetString12(), StringTable.GetString12(), false), label) 
+    public TextField(Type type, string propertyName, string label = null) 
+        : base(new PropertyFilter(type, propertyName, Stage.Stopped, StringTable.GetString12(), StringTable.GetString12(), false), label) 
     {
         textBox = new TextBox();
     }
 
-    public new TextBox GetDescriptor() => textBox;
+    public TextBox GetTextBox() => textBox;
 
-    public override void Apply(LayoutContainer f)
+    public override void Apply(LayoutContainer container)
     {
-        RenderLabel(f);
-        f.AddControl(GetDescriptor());
+        RenderLabel(container);
+        container.AddControl(GetTextBox());
     }
 
     /// <summary>
-    /// base.GetDescriptor is the PropertyFilter and GetDescriptor is the text box; an empty box
+    /// base.GetDescriptor is the PropertyFilter and GetTextBox is the text box; an empty box
     /// still writes an empty string into the filter.
     /// </summary>
-    public override void Reset() => base.GetDescriptor().SetValue(GetDescriptor().Text);
+    public override void Reset() => base.GetDescriptor().SetValue(GetTextBox().Text);
 }

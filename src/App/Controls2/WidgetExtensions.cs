@@ -23,7 +23,7 @@ public static class WidgetExtensions
             item.Apply(panel);
             if (onFilter != null)
                 if (item is TextField textField)
-                    textField.GetDescriptor().KeyDown += (object sender, KeyEventArgs e) =>
+                    textField.GetTextBox().KeyDown += (object sender, KeyEventArgs e) =>
                     {
                         if (e.KeyCode == Keys.Return)
                         {
