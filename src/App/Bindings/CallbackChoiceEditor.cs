@@ -1,6 +1,6 @@
 /*
  * A choice editor that passes the chosen entry's position in Choices to a callback exposed through
- * Items. With no callback, selections do nothing.
+ * Callback. With no callback, selections do nothing.
  */
 using System;
 using Mapping;
@@ -11,7 +11,7 @@ public class CallbackChoiceEditor : ChoiceEditor
 {
 	private Action<int> callback;
 
-	public new Action<int> Items => callback;
+	public Action<int> Callback => callback;
 
 	public void SetCallback(Action<int> value)
 	{
@@ -26,6 +26,6 @@ public class CallbackChoiceEditor : ChoiceEditor
 
 	protected override void OnChoiceChanged(object? sender, EventArgs e)
 	{
-		Items?.Invoke(CurrentSize);
+		Callback?.Invoke(CurrentSize);
 	}
 }

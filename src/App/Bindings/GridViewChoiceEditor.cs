@@ -12,7 +12,7 @@ public class GridViewChoiceEditor : ChoiceEditor
 {
 	private DataGridView gridView;
 
-	public new DataGridView Items => gridView;
+	public DataGridView GridView => gridView;
 
 	public void SetGridView(DataGridView value)
 	{
@@ -27,11 +27,11 @@ public class GridViewChoiceEditor : ChoiceEditor
 
 	protected override void OnChoiceChanged(object? sender, EventArgs e)
 	{
-		if (Items != null)
+		if (GridView != null)
 		{
 			int rowIndex = CurrentSize;
-			Items.FirstDisplayedScrollingRowIndex = rowIndex;
-			Items.Rows[rowIndex].Selected = true;
+			GridView.FirstDisplayedScrollingRowIndex = rowIndex;
+			GridView.Rows[rowIndex].Selected = true;
 		}
 	}
 }

@@ -12,7 +12,7 @@ public class ListBoxChoiceEditor : ChoiceEditor
 {
 	private ListBox listBox;
 
-	public new ListBox Items => listBox;
+	public ListBox ListBox => listBox;
 
 	public void SetListBox(ListBox value)
 	{
@@ -27,9 +27,9 @@ public class ListBoxChoiceEditor : ChoiceEditor
 
 	protected override void OnChoiceChanged(object? sender, EventArgs e)
 	{
-		if (Items != null)
+		if (ListBox != null)
 		{
-			Items.SelectedIndex = CurrentSize;
+			ListBox.SelectedIndex = CurrentSize;
 		}
 	}
 }

@@ -12,7 +12,7 @@ public class ListViewChoiceEditor : ChoiceEditor
 {
 	private ListView listView;
 
-	public new ListView Items => listView;
+	public ListView ListView => listView;
 
 	public void SetListView(ListView value)
 	{
@@ -28,7 +28,7 @@ public class ListViewChoiceEditor : ChoiceEditor
 	protected override void OnChoiceChanged(object? sender, EventArgs e)
 	{
 		// When no list view is set, the null-conditional yields null and the selection is ignored.
-		ListViewItem listViewItem = Items?.Items[CurrentSize];
+		ListViewItem listViewItem = ListView?.Items[CurrentSize];
 		if (listViewItem != null)
 		{
 			listViewItem.Selected = true;

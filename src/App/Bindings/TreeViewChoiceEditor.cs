@@ -15,7 +15,7 @@ public class TreeViewChoiceEditor : ChoiceEditor
 
 	private TreeNode[] nodes;
 
-	public new TreeView Items => treeView;
+	public TreeView TreeView => treeView;
 
 	public void SetTreeView(TreeView value)
 	{
@@ -42,9 +42,9 @@ public class TreeViewChoiceEditor : ChoiceEditor
 
 	protected override void OnChoiceChanged(object? sender, EventArgs e)
 	{
-		if (Items != null && Nodes != null)
+		if (TreeView != null && Nodes != null)
 		{
-			Items.SelectedNode = Nodes[CurrentSize];
+			TreeView.SelectedNode = Nodes[CurrentSize];
 		}
 	}
 }
