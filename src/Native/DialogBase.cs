@@ -416,7 +416,7 @@ namespace Native {
 
             if (inputDialog.ShowDialog() == DialogResult.OK) {
                 // build the integer from the user based on their selections.
-                string input = inputDialog.GetOptions().Text.ToLower();
+                string input = inputDialog.GetNumberBox().Text.ToLower();
                 // Signed is requested only when the box is checked and the text starts with a plus
                 // or minus sign.
                 bool isSigned = inputDialog.GetCheckBox().Checked && (GeneralExtensions.StartsWithChar(input, '+') || GeneralExtensions.StartsWithChar(input, '-'));

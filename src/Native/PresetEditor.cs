@@ -460,7 +460,7 @@ namespace Native
                     SetChoiceDialog(dialog);
                 }
                 // A result of -1 skips loading; any other value picks that entry.
-                int index = BuildControls().BuildButtons();
+                int index = BuildControls().ShowChoice();
                 if (index != -1)
                 {
                     PresetFile preset = Entries[index];

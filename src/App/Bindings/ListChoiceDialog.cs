@@ -41,6 +41,6 @@ namespace App.Bindings
         /// <summary>
         /// Shows the dialog and returns the index of the chosen entry, or -1 when none is chosen.
         /// </summary>
-        public int BuildButtons() => ShowDialog() == DialogResult.OK ? list.SelectedIndex : -1;
+        public int ShowChoice() => ShowDialog() == DialogResult.OK ? list.SelectedIndex : -1;
     }
 }

@@ -10,7 +10,7 @@ namespace App.Bindings
 {
     public class TextInputDialog : PageForm
     {
-        private readonly TextBox options = new TextBox();
+        private readonly TextBox numberBox = new TextBox();
 
         private readonly CheckBox checkBox = new CheckBox();
 
@@ -18,12 +18,12 @@ namespace App.Bindings
         {
             Button ok = new Button { DialogResult = DialogResult.OK, Text = "OK" };
             AcceptButton = ok;
-            GetPage().AddControl(options, 0);
+            GetPage().AddControl(numberBox, 0);
             GetPage().AddControl(checkBox, 0);
             GetPage().AddControl(ok, 0);
         }
 
-        public TextBox GetOptions() => options;
+        public TextBox GetNumberBox() => numberBox;
 
         public CheckBox GetCheckBox() => checkBox;
     }
