@@ -17,7 +17,7 @@ namespace App.Bindings
 
         private bool isEnabled = true;
 
-        public void SetIsEnabled(bool f) => isEnabled = f;
+        public void SetIsEnabled(bool enabled) => isEnabled = enabled;
 
         public override bool IsReadOnly() => isEnabled;
 
@@ -59,11 +59,11 @@ namespace App.Bindings
 
         public bool GetChecked() => isChecked;
 
-        public void SetChecked(bool f) => isChecked = f;
+        public void SetChecked(bool on) => isChecked = on;
 
         public CheckBox GetCheckBox() => checkBox;
 
-        public void SetCheckBox(CheckBox f) => checkBox = f;
+        public void SetCheckBox(CheckBox box) => checkBox = box;
     }
 
     public class DataItem : NamedItem
