@@ -188,7 +188,7 @@ namespace Security.Tests
             var block = new byte[0x800];
             block[0] = 0xAB;
             Start(StringTable.GetString406(), "VirtuaNES", true).Map(7877316, handles).Map(7918317, block);
-            var host = new VirtuaNesHost2();
+            var host = new VirtuaNesHost();
             Assert.True(host.IsReadOnly());
             Assert.Equal(new[] { 0x1000, 0x2000, 0x3000, 0x4000, 0x5000 }, new[] { host.Inner, host.ChildHandle, host.VideoHandle, host.AudioHandle, host.InputHandle }.Select(p => (int)p));
             Assert.Equal(0xAB, host.MemoryReader.Data[0]);

@@ -1,6 +1,6 @@
 /*
  * Five pointers an emulator keeps side by side, read in one piece: int for a 32-bit emulator,
- * IntPtr for a 64-bit one (VirtuaNesHost2).
+ * IntPtr for a 64-bit one (VirtuaNesHost).
  */
 using System.Runtime.InteropServices;
 

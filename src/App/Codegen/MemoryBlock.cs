@@ -1,5 +1,5 @@
 /*
- * The block of guest memory VirtuaNesHost2 reads in one marshalled piece: the NES's 2 KiB of work RAM.
+ * The block of guest memory VirtuaNesHost reads in one marshalled piece: the NES's 2 KiB of work RAM.
  */
 using System.Runtime.InteropServices;
 

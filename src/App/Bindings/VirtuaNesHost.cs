@@ -15,7 +15,7 @@ namespace App.Bindings
     /// <summary>
     /// ゲームシステムの定義
     /// </summary>
-    public class VirtuaNesHost2 : HostEmulator
+    public class VirtuaNesHost : HostEmulator
     {
         #region メンバー変数
         public const string VirtuaNesWindowClass = "VirtuaNESwndclass";
