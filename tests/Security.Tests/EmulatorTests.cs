@@ -76,7 +76,7 @@ namespace Security.Tests
             Assert.Equal("VisualBoyAdvance-M 2.1.4", window.GetTitle());
             Assert.Equal("#314 VisualBoyAdvance-M 2.1.4 p", Status(forms[0]));
             var host = (VisualBoyAdvanceHost)((RemoteMemoryWrapper<HostEmulator>)window.PrimarySizer).Inner;
-            Assert.Equal(77, window.PrimarySizer.ReadAs<int>(host.Inner));
+            Assert.Equal(77, window.PrimarySizer.ReadAs<int>(host.WorkRamAddress));
 
             emulators[0].Exit();
             StartWithRam(new NoGbaDebuggerHost(null), 5);
@@ -97,7 +97,7 @@ namespace Security.Tests
             var window = Open(new Nds());
             Assert.Equal("DeSmuME", window.GetTitle());
             var host = (DeSmuMEHost)((RemoteMemoryWrapper<HostEmulator>)window.PrimarySizer).Inner;
-            Assert.Equal(9, window.PrimarySizer.ReadAs<int>(host.Inner));
+            Assert.Equal(9, window.PrimarySizer.ReadAs<int>(host.WorkRamAddress));
         }
 
         [Fact]
@@ -147,13 +147,13 @@ namespace Security.Tests
                 .Map(0x60030 + 297576, Pointer(0x70000)).Map(0x70000, stage);
             var host = new NestopiaHost();
             Assert.True(host.IsReadOnly());
-            Assert.Equal((IntPtr)0x60060, host.Inner);
-            Assert.Equal((IntPtr)0x80000, host.ChildHandle);
+            Assert.Equal((IntPtr)0x60060, host.StartupAddress);
+            Assert.Equal((IntPtr)0x80000, host.BaseAddress);
             Assert.Equal(new uint[] { 1, 2, 3, 4 }, host.ScratchBuffer);
 
             emulator.Exit();
             Assert.False(host.IsReadOnly());
-            Assert.Equal(IntPtr.Zero, host.Inner);
+            Assert.Equal(IntPtr.Zero, host.StartupAddress);
             Pointer(5000).CopyTo(head, 12);
             Start(StringTable.GetString407(), "NES").Map(Module + 1774388, Pointer(0x10000)).Map(0x10000, Pointer(0x20000)).Map(0x20000, head);
             Assert.Throws<InvalidOperationException>(() => host.IsReadOnly());
@@ -190,8 +190,8 @@ namespace Security.Tests
             Start(StringTable.GetString406(), "VirtuaNES", true).Map(7877316, handles).Map(7918317, block);
             var host = new VirtuaNesHost();
             Assert.True(host.IsReadOnly());
-            Assert.Equal(new[] { 0x1000, 0x2000, 0x3000, 0x4000, 0x5000 }, new[] { host.Inner, host.ChildHandle, host.VideoHandle, host.AudioHandle, host.InputHandle }.Select(p => (int)p));
-            Assert.Equal(0xAB, host.MemoryReader.Data[0]);
+            Assert.Equal(new[] { 0x1000, 0x2000, 0x3000, 0x4000, 0x5000 }, new[] { host.StartupAddress, host.CheckData1Address, host.DataStartAddress, host.CheckData2Address, host.CheckData3Address }.Select(p => (int)p));
+            Assert.Equal(0xAB, host.GameData.Data[0]);
         }
     }
 }

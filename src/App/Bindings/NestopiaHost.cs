@@ -2,7 +2,7 @@
  * Finds the game's memory inside the attached emulator process by following a pointer chain from
  * the module base to a table of 12-byte entries, then scanning that table for the entry whose
  * first int equals 536. The matching entry yields three results kept on the instance: an address
- * (Inner), a second pointer (ChildHandle) and four uints in ScratchBuffer. IsReadOnly must run
+ * (StartupAddress), a second pointer (BaseAddress) and four uints in ScratchBuffer. IsReadOnly must run
  * before these are read, and it clears them first, so a failed attach or a table with no match
  * leaves all of them zero.
  */
@@ -27,7 +27,7 @@ namespace App.Bindings
 
         private IntPtr _gameStartupAdr = IntPtr.Zero;
 
-        private IntPtr _gameDolphinBase = IntPtr.Zero;
+        private IntPtr _gameBaseAdr = IntPtr.Zero;
 
         /// <summary>
         /// Always four elements; ReadSpan fills it from index 0, so the read overwrites the whole
@@ -41,7 +41,7 @@ namespace App.Bindings
         /// <summary>
         /// ゲーム起動アドレスを取得します。
         /// </summary>
-        public new IntPtr Inner
+        public IntPtr StartupAddress
         {
             get => _gameStartupAdr;
             private set => _gameStartupAdr = value;
@@ -50,10 +50,10 @@ namespace App.Bindings
         /// <summary>
         /// ゲームベースアドレスを取得します。
         /// </summary>
-        public IntPtr ChildHandle
+        public IntPtr BaseAddress
         {
-            get => _gameDolphinBase;
-            private set => _gameDolphinBase = value;
+            get => _gameBaseAdr;
+            private set => _gameBaseAdr = value;
         }
 
         public uint[] ScratchBuffer
@@ -76,8 +76,8 @@ namespace App.Bindings
         {
             // Results are cleared before attaching, so values from an earlier process never
             // survive a failed or unmatched search.
-            Inner = IntPtr.Zero;
-            ChildHandle = IntPtr.Zero;
+            StartupAddress = IntPtr.Zero;
+            BaseAddress = IntPtr.Zero;
             new Span<uint>(ScratchBuffer).Fill(0u);
 
             if (base.Inner == null || !base.Inner.Attach(StringTable.GetString407(), null))
@@ -102,12 +102,12 @@ namespace App.Bindings
                 if(ReadAs<int>(CurPtr) == 536)
                 {
                     IntPtr add = base.Inner.ResolvePointerPath(CurPtr, new int[] { 4, 0, 0, 48 });
-                    Inner = add + 48;
+                    StartupAddress = add + 48;
                     // The two offsets add up to 297576 bytes past the resolved address; the
-                    // pointer read there becomes the source for ChildHandle (at +80) and
+                    // pointer read there becomes the source for BaseAddress (at +80) and
                     // ScratchBuffer (at +4).
                     IntPtr StageOffset = ((MemoryAccessor)base.Inner).ReadPointer(add + 2664 + 294912);
-                    ChildHandle = ((MemoryAccessor)base.Inner).ReadPointer(StageOffset + 80);
+                    BaseAddress = ((MemoryAccessor)base.Inner).ReadPointer(StageOffset + 80);
                     base.Inner.ReadSpan<uint>(StageOffset + 4, ScratchBuffer, 0);
                     break;
                 }

@@ -1,7 +1,7 @@
 /*
  * Attaches to the emulator window, matches its title text against a pattern, and picks a fixed
  * start address from capture group 1 and the target's bitness. The base address is derived from
- * that start. Both results are kept in Inner and ChildHandle.
+ * that start. Both results are kept in StartupAddress and BaseAddress.
  */
 using System;
 using System.Text.RegularExpressions;
@@ -26,7 +26,7 @@ namespace App.Bindings
         /// <summary>
         /// ゲーム起動アドレスを取得します。
         /// </summary>
-        public new IntPtr Inner
+        public IntPtr StartupAddress
         {
             get => _gameStartupPtr;
             private set => _gameStartupPtr = value;
@@ -35,7 +35,7 @@ namespace App.Bindings
         /// <summary>
         /// ゲームベースアドレスを取得します。
         /// </summary>
-        public IntPtr ChildHandle
+        public IntPtr BaseAddress
         {
             get => _gameBaseAdr;
             private set => _gameBaseAdr = value;
@@ -61,48 +61,48 @@ namespace App.Bindings
                 return false;
             }
             bool ret = base.Inner.Attach(StringTable.GetString410(), null);
-            // Inner is reset even when the attach fails, but ChildHandle keeps its previous value
+            // StartupAddress is reset even when the attach fails, but BaseAddress keeps its previous value
             // in that case.
-            Inner = IntPtr.Zero;
+            StartupAddress = IntPtr.Zero;
             if (ret)
             {
                 string longPath = base.Inner.WindowText;
                 Match m = Regex.Match(longPath, StringTable.GetString411());
-                // If the pattern does not match, Inner stays zero and the check below throws.
+                // If the pattern does not match, StartupAddress stays zero and the check below throws.
                 if (m.Success)
                 {
                     if (base.Inner.Is32Bit)
                     {
                         if (m.Groups[1].Value == StringTable.GetString412())
                         {
-                            Inner = new IntPtr(11878408);
+                            StartupAddress = new IntPtr(11878408);
                         }
                         else
                         {
-                            Inner = IntPtr.Zero;
+                            StartupAddress = IntPtr.Zero;
                         }
                     }
                     else
                     {
                         if (m.Groups[1].Value == StringTable.GetString412())
                         {
-                            Inner = new IntPtr(14454704);
+                            StartupAddress = new IntPtr(14454704);
                         }
                         else
                         {
-                            Inner = IntPtr.Zero;
+                            StartupAddress = IntPtr.Zero;
                         }
                     }
                 }
                 // The exception is raised only after a successful attach, and its message ends
                 // with the full window text. A failed attach returns false instead of throwing.
-                if (Inner == IntPtr.Zero)
+                if (StartupAddress == IntPtr.Zero)
                 {
                     throw new ApplicationException(StringTable.GetString413() + longPath);
                 }
                 // The offset is 0x8800000. For example, 11878408 + 142606336 gives a base of
                 // 154484744.
-                ChildHandle = Inner + 142606336;
+                BaseAddress = StartupAddress + 142606336;
             }
             return ret;
         }

@@ -34,7 +34,7 @@ namespace App.Bindings
         /// <summary>
         /// ゲーム起動アドレスを取得します。
         /// </summary>
-        public new IntPtr Inner
+        public IntPtr StartupAddress
         {
             get => _gameStartupPtr;
             private set => _gameStartupPtr = value;
@@ -42,7 +42,7 @@ namespace App.Bindings
         /// <summary>
         /// ゲームチェックデータ1を取得します。
         /// </summary>
-        public IntPtr ChildHandle
+        public IntPtr CheckData1Address
         {
             get => _gameCheckData1Ptr;
             private set => _gameCheckData1Ptr = value;
@@ -50,7 +50,7 @@ namespace App.Bindings
         /// <summary>
         /// ゲームデータ開始アドレスを取得します。
         /// </summary>
-        public IntPtr VideoHandle
+        public IntPtr DataStartAddress
         {
             get => _gameDataStartupPtr;
             private set => _gameDataStartupPtr = value;
@@ -58,7 +58,7 @@ namespace App.Bindings
         /// <summary>
         /// ゲームチェックデータ2を取得します。
         /// </summary>
-        public IntPtr AudioHandle
+        public IntPtr CheckData2Address
         {
             get => _gameCheckData2Ptr;
             private set => _gameCheckData2Ptr = value;
@@ -66,7 +66,7 @@ namespace App.Bindings
         /// <summary>
         /// ゲームチェックデータ3を取得します。
         /// </summary>
-        public IntPtr InputHandle
+        public IntPtr CheckData3Address
         {
             get => _gameCheckData3Ptr;
             private set => _gameCheckData3Ptr = value;
@@ -74,7 +74,7 @@ namespace App.Bindings
         /// <summary>
         /// ゲームデータを取得します。
         /// </summary>
-        public MemoryBlock MemoryReader
+        public MemoryBlock GameData
         {
             get => _gameDataPtr;
             private set => _gameDataPtr = value;
@@ -101,17 +101,17 @@ namespace App.Bindings
             // The ternary builds only the chosen address. The 64-bit one does not fit in 32 bits,
             // so creating that IntPtr requires this program to run as a 64-bit process; otherwise
             // the constructor throws OverflowException.
-            MemoryReader = base.Inner.ReadMarshalled<MemoryBlock>(new IntPtr(base.Inner.Is32Bit ? 7918317L : 5374915305L));
+            GameData = base.Inner.ReadMarshalled<MemoryBlock>(new IntPtr(base.Inner.Is32Bit ? 7918317L : 5374915305L));
             if (base.Inner.Is32Bit)
             {
                 // For a 32-bit target each int field is widened into an IntPtr.
                 HandleSet<int> data = default(HandleSet<int>);
                 base.Inner.WriteAs<HandleSet<int>>(new IntPtr(7877316L), ref data);
-                this.Inner = new IntPtr(data.Handle1);
-                this.ChildHandle = new IntPtr(data.Handle2);
-                this.VideoHandle = new IntPtr(data.Handle3);
-                this.AudioHandle = new IntPtr(data.Handle4);
-                this.InputHandle = new IntPtr(data.Handle5);
+                this.StartupAddress = new IntPtr(data.Handle1);
+                this.CheckData1Address = new IntPtr(data.Handle2);
+                this.DataStartAddress = new IntPtr(data.Handle3);
+                this.CheckData2Address = new IntPtr(data.Handle4);
+                this.CheckData3Address = new IntPtr(data.Handle5);
             }
             else
             {
@@ -119,11 +119,11 @@ namespace App.Bindings
                 // order as the 32-bit branch.
                 HandleSet<IntPtr> data = default(HandleSet<IntPtr>);
                 base.Inner.WriteAs<HandleSet<IntPtr>>(new IntPtr(5374841496L), ref data);
-                this.Inner = data.Handle1;
-                this.ChildHandle = data.Handle2;
-                this.VideoHandle = data.Handle3;
-                this.AudioHandle = data.Handle4;
-                this.InputHandle = data.Handle5;
+                this.StartupAddress = data.Handle1;
+                this.CheckData1Address = data.Handle2;
+                this.DataStartAddress = data.Handle3;
+                this.CheckData2Address = data.Handle4;
+                this.CheckData3Address = data.Handle5;
             }
             return true;
         }

@@ -24,17 +24,17 @@ namespace App.Bindings
         public virtual int WorkRamPointer => 0x2A8E00;
 
         /// <summary>The work RAM's address in the emulator</summary>
-        public new IntPtr Inner { get; private set; }
+        public IntPtr WorkRamAddress { get; private set; }
 
         public override bool IsReadOnly()
         {
-            Inner = IntPtr.Zero;
+            WorkRamAddress = IntPtr.Zero;
             if (base.Inner == null || !base.Inner.Attach(null, WindowTitle))
             {
                 return false;
             }
-            Inner = base.Inner.ReadPointer(base.Inner.ModuleHandle + WorkRamPointer);
-            return Inner != IntPtr.Zero;
+            WorkRamAddress = base.Inner.ReadPointer(base.Inner.ModuleHandle + WorkRamPointer);
+            return WorkRamAddress != IntPtr.Zero;
         }
     }
 
