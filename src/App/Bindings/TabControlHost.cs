@@ -21,9 +21,9 @@ namespace App.Bindings
         /// </summary>
         public TabControl? TabControl() => GetHostControl() as TabControl;
 
-        public TabControlHost(TabControl tabControl, MemoryAccessor? handler)
+        public TabControlHost(TabControl tabControl, MemoryAccessor? accessor)
         {
-            Accessor(handler);
+            Accessor(accessor);
             SetHostControl(tabControl);
             tabControl.HandleDestroyed += TabControlHandleDestroyed;
         }
