@@ -4,7 +4,7 @@
 namespace Editors {
     public class DefaultPopupForm : PopupForm {
         public DefaultPopupForm() : base(null, null) {
-            this.SetShowContent(false);
+            this.SetUseGrid(false);
         }
     }
 }

@@ -23,7 +23,7 @@ namespace Editors {
         public PaddedPanel(string? g = null, string? r = null, bool s = true) {
             this.Caption(g);
             this.DefaultText(r);
-            this.SetShowContent(s);
+            this.SetUseGrid(s);
             this.SetHasFooter(false);
             this.SetFileButtons(false);
         }

@@ -18,7 +18,7 @@ namespace Editors {
             // A row count above one turns the content on unless y is set. For t = 2 and y = false
             // the content is shown; for t = 1 the base setting stays.
             if (t > 1 && !y) {
-                this.SetShowContent(true);
+                this.SetUseGrid(true);
             }
         }
         public StyledItem(string r, ItemKind s) {
@@ -27,8 +27,8 @@ namespace Editors {
             // Both two-column kinds give two rows and a footer that exists but is hidden and not
             // stretched; other kinds set only the text.
             if (s == ItemKind.TwoColumn || s == ItemKind.TwoColumnCompact) {
-                this.SetRowCount(2);
-                this.SetShowContent(true);
+                this.SetColumnCount(2);
+                this.SetUseGrid(true);
                 this.SetHasFooter(true);
                 this.SetFileButtons(false);
                 this.SetValueButton(false);

@@ -28,17 +28,17 @@ namespace Editors
         {
         }
 
-        public TabPageDialog(string key, string text, int rowCount = 1, bool autoScroll = false, bool hasHeader = false, bool hasFooter = true, bool hasSidebar = false, bool showContent = true)
+        public TabPageDialog(string key, string text, int columnCount = 1, bool autoScroll = false, bool hasHeader = false, bool hasFooter = true, bool hasSidebar = false, bool useGrid = true)
         {
             Caption(key);
             DefaultText(text);
-            SetRowCount(rowCount);
+            SetColumnCount(columnCount);
             // SetAutoScroll and SetHasHeader set autoScroll and hasHeader here.
             SetAutoScroll(autoScroll);
             SetHasHeader(hasHeader);
             SetHasFooter(hasFooter);
             SetHasSidebar(hasSidebar);
-            SetShowContent(showContent);
+            SetUseGrid(useGrid);
         }
 
         protected override void CreateControl()

@@ -26,13 +26,13 @@ namespace App.Bindings
 
         private bool hasSidebar;
 
-        private bool showContent = true;
+        private bool useGrid = true;
 
         private bool fileButtons;
 
         private bool valueButton;
 
-        private int rowCount = 1;
+        private int columnCount = 1;
 
         /// <summary>
         /// Assigned only by ArrangeLayout when autoScroll is on; until then it is null.
@@ -100,14 +100,14 @@ namespace App.Bindings
             hasSidebar = value;
         }
 
-        public bool GetShowContent()
+        public bool GetUseGrid()
         {
-            return showContent;
+            return useGrid;
         }
 
-        public void SetShowContent(bool value)
+        public void SetUseGrid(bool value)
         {
-            showContent = value;
+            useGrid = value;
         }
 
         /// <summary>
@@ -135,17 +135,17 @@ namespace App.Bindings
         }
 
         /// <summary>
-        /// GetRowCount() reads rowCount, which defaults to 1, and GetBody() returns the
+        /// GetColumnCount() reads columnCount, which defaults to 1, and GetBody() returns the
         /// scrolling body.
         /// </summary>
-        public int GetRowCount()
+        public int GetColumnCount()
         {
-            return rowCount;
+            return columnCount;
         }
 
-        public void SetRowCount(int value)
+        public void SetColumnCount(int value)
         {
-            rowCount = value;
+            columnCount = value;
         }
 
         public PagePanel GetBody()
@@ -270,7 +270,7 @@ namespace App.Bindings
 
         protected LayoutContainer CreateLayout()
         {
-            return ControlBase.CreateGrid(GetShowContent(), base.LayoutData(), GetRowCount());
+            return ControlBase.CreateGrid(GetUseGrid(), base.LayoutData(), GetColumnCount());
         }
     }
 }
