@@ -37,7 +37,7 @@ namespace Editors {
 
             var t = CurrentHost() ?? GetParent()?.GetContainer();
 
-            // Unlike ScrollablePanel, a missing target does not end the method, so the layout is
+            // Unlike GroupBoxPanel, a missing target does not end the method, so the layout is
             // still arranged inside the unplaced box.
             if (t != null) {
                 t.AddControl(g, 0);

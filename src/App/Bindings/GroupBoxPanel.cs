@@ -9,7 +9,7 @@ using App.Controls2;
 using Native;
 
 namespace App.Bindings {
-    public class ScrollablePanel : DialogBase {
+    public class GroupBoxPanel : DialogBase {
         public LayoutContainer GetTarget() => container;
         public void SetTarget(LayoutContainer target) => container = target;
         /// <summary>
