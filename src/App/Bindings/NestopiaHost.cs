@@ -85,15 +85,15 @@ namespace App.Bindings
                 return false;
             }
             
-            IntPtr StartPtr = ((MemoryAccessor)base.Inner).ReadPointer(((MemoryAccessor)base.Inner).ReadPointer(base.Inner.ModuleHandle + 1774388)) + 4;
+            IntPtr StartPtr = base.Inner.ReadPointer(base.Inner.ReadPointer(base.Inner.ModuleHandle + 1774388)) + 4;
             // The entry count sits 8 bytes past the table start; anything above 4096 throws
             // instead of scanning an implausible range.
-            int Max = ((MemoryAccessor)base.Inner).ReadPointer(StartPtr + 8).ToInt32();
+            int Max = base.Inner.ReadPointer(StartPtr + 8).ToInt32();
             if (Max > 4096)
             {
                 throw new InvalidOperationException(ErrorMessages.TooManyEntries());
             }
-            IntPtr CurPtr = ((MemoryAccessor)base.Inner).ReadPointer(StartPtr);
+            IntPtr CurPtr = base.Inner.ReadPointer(StartPtr);
 
             // Entries are 12 bytes apart. If no entry matches, the loop just ends and the method
             // still returns true with all results zero.
@@ -106,8 +106,8 @@ namespace App.Bindings
                     // The two offsets add up to 297576 bytes past the resolved address; the
                     // pointer read there becomes the source for BaseAddress (at +80) and
                     // ScratchBuffer (at +4).
-                    IntPtr StageOffset = ((MemoryAccessor)base.Inner).ReadPointer(add + 2664 + 294912);
-                    BaseAddress = ((MemoryAccessor)base.Inner).ReadPointer(StageOffset + 80);
+                    IntPtr StageOffset = base.Inner.ReadPointer(add + 2664 + 294912);
+                    BaseAddress = base.Inner.ReadPointer(StageOffset + 80);
                     base.Inner.ReadSpan<uint>(StageOffset + 4, ScratchBuffer, 0);
                     break;
                 }
