@@ -109,10 +109,10 @@ namespace App.Codegen
 			return (T0) base.ComboBox.SelectedValue;
 		}
 
-		public override void WriteValue(T0 t)
+		public override void WriteValue(T0 item)
 		{
-			// The ComboBox selects the entry whose value member equals t.
-			base.ComboBox.SelectedValue = t;
+			// The ComboBox selects the entry whose value member equals item.
+			base.ComboBox.SelectedValue = item;
 		}
 	}
 }

@@ -165,11 +165,11 @@ namespace App.Codegen
 				// each entry's value is cast to IComparable for the comparison.
 				if (GetUseBinarySearch() && item is IComparable comparable)
 				{
-					match = Utilities.Helpers.BinarySearchValue(Items, comparable, g => (IComparable) g.GetValue());
+					match = Utilities.Helpers.BinarySearchValue(Items, comparable, entry => (IComparable) entry.GetValue());
 				}
 				else
 				{
-					match = Array.Find(Items, g => g.GetValue().Equals(item));
+					match = Array.Find(Items, entry => entry.GetValue().Equals(item));
 				}
 			}
 			// With no match the previous text stays on screen.
@@ -275,11 +275,11 @@ namespace App.Codegen
 				// Same search choice as LookupLabel.
 				if (GetUseBinarySearch() && item is IComparable comparable)
 				{
-					match = Utilities.Helpers.BinarySearchValue(Items, comparable, g => (IComparable) g.GetValue());
+					match = Utilities.Helpers.BinarySearchValue(Items, comparable, entry => (IComparable) entry.GetValue());
 				}
 				else
 				{
-					match = Array.Find(Items, g => g.GetValue().Equals(item));
+					match = Array.Find(Items, entry => entry.GetValue().Equals(item));
 				}
 			}
 			if (match != null)
