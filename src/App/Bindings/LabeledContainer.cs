@@ -45,11 +45,11 @@ namespace App.Bindings {
         }
     }
 
-    public class TabbedContainer : DialogBase {
-        public TabbedContainer(string text) {
+    public class SectionContainer : DialogBase {
+        public SectionContainer(string text) {
             this.DefaultText(text);
         }
-        public TabbedContainer(string key, string text) {
+        public SectionContainer(string key, string text) {
             this.Caption(key);
             this.DefaultText(text);
         }
