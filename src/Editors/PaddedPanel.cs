@@ -21,11 +21,11 @@ namespace Editors {
         /// stretching are always turned off.
         /// </summary>
         public PaddedPanel(string? g = null, string? r = null, bool s = true) {
-            this.LayoutData(g);
+            this.Caption(g);
             this.DefaultText(r);
-            this.SetShowContent(s);
+            this.SetUseGrid(s);
             this.SetHasFooter(false);
-            this.SetStretchFooter(false);
+            this.SetFileButtons(false);
         }
 
         protected override void CreateControl() {
@@ -35,9 +35,9 @@ namespace Editors {
 
             this.SetHostControl(g);
 
-            var t = CurrentHost() ?? ((ControlBase)this).GetParent()?.GetContainer();
+            var t = CurrentHost() ?? GetParent()?.GetContainer();
 
-            // Unlike ScrollablePanel, a missing target does not end the method, so the layout is
+            // Unlike GroupBoxPanel, a missing target does not end the method, so the layout is
             // still arranged inside the unplaced box.
             if (t != null) {
                 t.AddControl(g, 0);
@@ -51,8 +51,7 @@ namespace Editors {
         public override void EndScope() {
             base.EndScope();
 
-            // The cast makes the call resolve to DialogBase's GetHostControl.
-            if (((DialogBase)this).GetHostControl() is PageGroupBox g) {
+            if (GetHostControl() is PageGroupBox g) {
 
                 g.MinimumSize = g.GetPage().Measure();
             }

@@ -21,39 +21,37 @@ namespace Editors
     {
         public TabPage? GetTabPage()
         {
-            // The cast reaches DialogBase's GetHostControl, which LayoutPanelBase hides with a
-            // version that returns the autoScroll flag.
-            return ((DialogBase)this).GetHostControl() as TabPage;
+            return GetHostControl() as TabPage;
         }
 
         public TabPageDialog()
         {
         }
 
-        public TabPageDialog(string key, string text, int rowCount = 1, bool autoScroll = false, bool hasHeader = false, bool hasFooter = true, bool hasSidebar = false, bool showContent = true)
+        public TabPageDialog(string key, string text, int columnCount = 1, bool autoScroll = false, bool hasHeader = false, bool hasFooter = true, bool hasSidebar = false, bool useGrid = true)
         {
-            LayoutData(key);
+            Caption(key);
             DefaultText(text);
-            SetRowCount(rowCount);
-            // IsCompact and SetIsCaching set autoScroll and hasHeader here.
-            IsCompact(autoScroll);
-            SetIsCaching(hasHeader);
+            SetColumnCount(columnCount);
+            // SetAutoScroll and SetHasHeader set autoScroll and hasHeader here.
+            SetAutoScroll(autoScroll);
+            SetHasHeader(hasHeader);
             SetHasFooter(hasFooter);
             SetHasSidebar(hasSidebar);
-            SetShowContent(showContent);
+            SetUseGrid(useGrid);
         }
 
         protected override void CreateControl()
         {
             // The parent must host a tab control.
-            if (((ControlBase)this).GetParent() is ITabHost host)
+            if (GetParent() is ITabHost host)
             {
-                // AutoScroll comes from GetHostControl(), which is the autoScroll flag, and the
+                // AutoScroll comes from GetAutoScroll(), which is the autoScroll flag, and the
                 // page takes the tab control's size.
                 PageTab page = new(LayoutDirection.Vertical)
                 {
                     Text = DefaultText(),
-                    AutoScroll = GetHostControl(),
+                    AutoScroll = GetAutoScroll(),
                     Size = host.TabControl().Size,
                 };
 
@@ -65,7 +63,7 @@ namespace Editors
                 return;
             }
 
-            throw new Exception(string.Format(StringTable.GetString450(), ((ControlBase)this).GetParent()));
+            throw new Exception(string.Format(StringTable.GetString450(), GetParent()));
         }
 
         /// <summary>

@@ -458,7 +458,7 @@ namespace Native
                     SetChoiceDialog(dialog);
                 }
                 // A result of -1 skips loading; any other value picks that entry.
-                int index = GetChoiceDialog().BuildButtons();
+                int index = GetChoiceDialog().ShowChoice();
                 if (index != -1)
                 {
                     PresetFile preset = Entries[index];

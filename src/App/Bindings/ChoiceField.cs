@@ -16,32 +16,32 @@ public class ChoiceField : LabeledField
 {
     private readonly ComboBox comboBox;
 
-    public ChoiceField(Type f, string g, object values, string label = null, object emptyValue = null) 
-        : base(new PropertyFilter(f, g, FilterOperator.Initial, emptyValue, emptyValue, false), label) 
+    public ChoiceField(Type type, string propertyName, object values, string label = null, object emptyValue = null) 
+        : base(new PropertyFilter(type, propertyName, FilterOperator.Initial, emptyValue, emptyValue, false), label) 
     {
         comboBox = new ComboBox { DataSource = new BindingSource { DataSource= values }, DropDownStyle = ComboBoxStyle.DropDownList };
         // For ObjectEntry lists, the value and display members come from the string table, so
         // SelectedValue is the entry's member rather than the entry; other lists yield the item
         // itself.
         if (values is IList<ObjectEntry>) {
-            GetDescriptor().ValueMember = StringTable.GetString25();
-            GetDescriptor().DisplayMember = StringTable.GetString24();
+            GetComboBox().ValueMember = StringTable.GetString25();
+            GetComboBox().DisplayMember = StringTable.GetString24();
         }
     }
         
-    public ComboBox GetDescriptor() => comboBox;
+    public ComboBox GetComboBox() => comboBox;
 
-    public override void Render(LayoutContainer f)
+    public override void Render(LayoutContainer container)
     {
-        RenderLabel(f);
-        f.AddControl(GetDescriptor());
+        RenderLabel(container);
+        container.AddControl(GetComboBox());
     }
 
     public override void UpdateFilter()
     {
         // Choosing the first entry sets the ignore flag to true and any other entry sets it to
         // false; the selected value is stored in both cases.
-        base.GetFilter().SetIgnoreValue(GetDescriptor().SelectedIndex == 0);
-        base.GetFilter().SetValue(GetDescriptor().SelectedValue);
+        base.GetFilter().SetIgnoreValue(GetComboBox().SelectedIndex == 0);
+        base.GetFilter().SetValue(GetComboBox().SelectedValue);
     }
 }

@@ -15,23 +15,23 @@ public class TextField : LabeledField
 {
     private readonly TextBox textBox;
 
-    public TextField(Type f, string g, string label = null) 
-        : base(new PropertyFilter(f, g, FilterOperator.Stopped, StringTable.GetString12(), StringTable.GetString12(), false), label) 
+    public TextField(Type type, string propertyName, string label = null) 
+        : base(new PropertyFilter(type, propertyName, FilterOperator.Stopped, StringTable.GetString12(), StringTable.GetString12(), false), label) 
     {
         textBox = new TextBox();
     }
 
-    public TextBox GetDescriptor() => textBox;
+    public TextBox GetTextBox() => textBox;
 
-    public override void Render(LayoutContainer f)
+    public override void Render(LayoutContainer container)
     {
-        RenderLabel(f);
-        f.AddControl(GetDescriptor());
+        RenderLabel(container);
+        container.AddControl(GetTextBox());
     }
 
     /// <summary>
-    /// GetFilter is the PropertyFilter and GetDescriptor is the text box; an empty box
+    /// GetFilter is the PropertyFilter and GetTextBox is the text box; an empty box
     /// still writes an empty string into the filter.
     /// </summary>
-    public override void UpdateFilter() => base.GetFilter().SetValue(GetDescriptor().Text);
+    public override void UpdateFilter() => base.GetFilter().SetValue(GetTextBox().Text);
 }

@@ -22,21 +22,21 @@ namespace App.Codegen
 		public BoundComboBox(string name = null,
 			string desc = null,
 			Mapping.FlagItem<T0>[] dataSource = null,
-			bool disable = false)
+			bool subtitles = false)
 			: base(name, desc)
 		{
-			// disable picks the SubtitleComboBox variant; both variants get zero margin and a
+			// subtitles picks the SubtitleComboBox variant; both variants get zero margin and a
 			// list-only style, so the user can only pick an existing entry.
-			if (disable)
+			if (subtitles)
 			{
-				((WizardPage)this).SetControl(new Annotations.SubtitleComboBox() {
+				SetControl(new Annotations.SubtitleComboBox() {
 					Margin = Padding.Empty,
 					DropDownStyle = ComboBoxStyle.DropDownList
 				});
 			}
 			else
 			{
-				((WizardPage)this).SetControl(new ComboBox() {
+				SetControl(new ComboBox() {
 					Margin = Padding.Empty,
 					DropDownStyle = ComboBoxStyle.DropDownList
 				});
@@ -58,9 +58,9 @@ namespace App.Codegen
 
 				items = value;
 				object source;
-				// When Caption() is true the array is wrapped in a BindingSource; otherwise it is
-				// bound directly.
-				if (!Caption())
+				// When GetUsesBindingSource() is true the array is wrapped in a BindingSource;
+				// otherwise it is bound directly.
+				if (!GetUsesBindingSource())
 				{
 					source = value;
 				}
@@ -73,7 +73,7 @@ namespace App.Codegen
 				base.ComboBox.DataSource = source;
 				// The cache is queried with the array as key; on a miss, one GetText() per entry
 				// fills it, so a 3-item array yields a 3-string Choices.
-				string[] strings = ComboDefaults.DefaultItemLimit.Lookup(value) as string[];
+				string[] strings = ComboDefaults.ItemTextCache.Lookup(value) as string[];
 				if (strings == null)
 				{
 					strings = new string[value.Length];
@@ -82,7 +82,7 @@ namespace App.Codegen
 						strings[i] = value[i].Description;
 					}
 
-					ComboDefaults.DefaultItemLimit.Set(value, strings);
+					ComboDefaults.ItemTextCache.Set(value, strings);
 				}
 
 				Choices = strings;
@@ -109,10 +109,10 @@ namespace App.Codegen
 			return (T0) base.ComboBox.SelectedValue;
 		}
 
-		public override void WriteValue(T0 t)
+		public override void WriteValue(T0 item)
 		{
-			// The ComboBox selects the entry whose value member equals t.
-			base.ComboBox.SelectedValue = t;
+			// The ComboBox selects the entry whose value member equals item.
+			base.ComboBox.SelectedValue = item;
 		}
 	}
 }

@@ -23,9 +23,9 @@ namespace App.Codegen
 			return elementType;
 		}
 
-		private void SetElementType(System.Type g)
+		private void SetElementType(System.Type type)
 		{
-			elementType = g;
+			elementType = type;
 		}
 
 		public override string[] Choices { get => choices; set => choices = value; }
@@ -33,16 +33,16 @@ namespace App.Codegen
 		public BoundObjectComboBox(string name = null,
 			string desc = null,
 			Mapping.ObjectEntry[] dataSource = null,
-			bool disable = false)
+			bool subtitles = false)
 			: base(name, desc)
 		{
-			if (disable)
-				((WizardPage)this).SetControl(new Annotations.SubtitleComboBox() {
+			if (subtitles)
+				SetControl(new Annotations.SubtitleComboBox() {
 					Margin = Padding.Empty,
 					DropDownStyle = ComboBoxStyle.DropDownList
 				});
 			else
-				((WizardPage)this).SetControl(new ComboBox() {
+				SetControl(new ComboBox() {
 					Margin = Padding.Empty,
 					DropDownStyle = ComboBoxStyle.DropDownList
 				});
@@ -68,7 +68,7 @@ namespace App.Codegen
 				}
 
 				object source;
-				if (!Caption())
+				if (!GetUsesBindingSource())
 				{
 					source = value;
 				}
@@ -79,7 +79,7 @@ namespace App.Codegen
 					};
 				}
 				base.ComboBox.DataSource = source;
-				string[] strings = ComboDefaults.DefaultItemLimit.Lookup(value) as string[];
+				string[] strings = ComboDefaults.ItemTextCache.Lookup(value) as string[];
 				if (strings == null)
 				{
 					strings = new string[value.Length];
@@ -88,7 +88,7 @@ namespace App.Codegen
 						strings[i] = value[i].Description;
 					}
 
-					ComboDefaults.DefaultItemLimit.Set(value, strings);
+					ComboDefaults.ItemTextCache.Set(value, strings);
 				}
 
 				Choices = strings;
