@@ -30,7 +30,7 @@ namespace Accessors
         public bool Write(NativeObject instance, T value) => TryResolve(instance, value);
 
         /// <summary>Writes a pointer into the field.</summary>
-        public bool WriteValue2(NativeObject instance, IntPtr value) => instance.MemoryReader.WriteAs(ResolveAddress(instance), value);
+        public bool WriteValue2(NativeObject instance, IntPtr value) => instance.MemoryReader.WritePointer(ResolveAddress(instance), value);
 
         object IDataContainer.Read(NativeObject instance) => Resolve(instance);
 

@@ -46,7 +46,7 @@ namespace Native
         public nint GetElementPointer(num f) => Handle().Execute<nint>(GetElementAddress(f));
         public A GetElement<A>(num f) where A : struct => Handle().ReadAs<A>(GetElementPointer(f));
         public bool SetElement2<A>(num f, A g) where A : struct => Handle().WriteAs(GetElementPointer(f), g);
-        public bool SetElement2(num f, nint g) => Handle().WriteAs(GetElementPointer(f), g);
+        public bool SetElement2(num f, nint g) => Handle().WritePointer(GetElementPointer(f), g);
         /// <summary>
         /// Reads the pointer stored in the slot and wraps it; with no klass the wrapper has no
         /// descriptor, so calls by name on it yield null.

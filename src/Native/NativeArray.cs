@@ -42,7 +42,7 @@ namespace Native
         /// </summary>
         public T0[] ReadElements(NativeObject f) => f.MemoryReader.ReadArray<T0>(ResolveAddress(f), GetCount());
 
-        public bool TryResolve(NativeObject f, T0[] array) => f.MemoryReader.WriteArrayReversed(ResolveAddress(f), array, 0);
+        public bool TryResolve(NativeObject f, T0[] array) => f.MemoryReader.WriteArray(ResolveAddress(f), array, 0);
         public bool WriteValue2(NativeObject instance, T0 f)
         {
             // Builds an array of GetCount copies of one value and writes it in one call.

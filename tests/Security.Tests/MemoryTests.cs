@@ -124,7 +124,7 @@ namespace Security.Tests
         {
             var at = (IntPtr)S;
             Assert.Equal(100, attacher.ReadAs<int>(at));
-            Assert.Equal(100L, attacher.WriteAs(at, 4));
+            Assert.Equal(100L, attacher.ReadLong(at, 4));
             Assert.True(attacher.WriteLong(at, 250, 2));
             Assert.Equal(250UL, attacher.ReadULong(at, 2));
             Assert.Equal((IntPtr)Second, attacher.ReadPointer(at + 0x18));
@@ -164,8 +164,8 @@ namespace Security.Tests
             IntPtr table = Marshal.AllocHGlobal(16), obj = Marshal.AllocHGlobal(8);
             try
             {
-                Assert.True(memory.WriteAs(obj, table));
-                Assert.True(memory.WriteAs(table + IntPtr.Size, Marshal.GetFunctionPointerForDelegate(twice)));
+                Assert.True(memory.WritePointer(obj, table));
+                Assert.True(memory.WritePointer(table + IntPtr.Size, Marshal.GetFunctionPointerForDelegate(twice)));
                 Assert.Equal(42, memory.ReadULong<Twice>(obj, 1)(21));
             }
             finally
@@ -185,8 +185,8 @@ namespace Security.Tests
             Assert.True(dolphin.WriteAs<int>(at, 0x12345678));
             Assert.Equal(new byte[] { 0x12, 0x34, 0x56, 0x78 }, attacher.ReadByteArray(at, 4));
             Assert.Equal(0x12345678, dolphin.ReadAs<int>(at));
-            Assert.Equal(0x1234, dolphin.WriteAs(at, 2));
-            Assert.True(dolphin.WriteArrayReversed(at, new ushort[] { 0x0102, 0x0304 }));
+            Assert.Equal(0x1234, dolphin.ReadLong(at, 2));
+            Assert.True(dolphin.WriteArray(at, new ushort[] { 0x0102, 0x0304 }));
             Assert.Equal(new byte[] { 1, 2, 3, 4 }, attacher.ReadByteArray(at, 4));
             Assert.Equal(new ushort[] { 0x0102, 0x0304 }, dolphin.ReadArray<ushort>(at, 2));
             Assert.Equal(new byte[] { 1, 2, 3, 4 }, dolphin.ReadByteArray(at, 4));

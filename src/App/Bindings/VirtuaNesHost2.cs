@@ -106,7 +106,7 @@ namespace App.Bindings
             {
                 // For a 32-bit target each int field is widened into an IntPtr.
                 HandleSet<int> data = default(HandleSet<int>);
-                base.Inner.WriteAs<HandleSet<int>>(new IntPtr(7877316L), ref data);
+                base.Inner.ReadStruct<HandleSet<int>>(new IntPtr(7877316L), ref data);
                 this.Inner = new IntPtr(data.Handle1);
                 this.ChildHandle = new IntPtr(data.Handle2);
                 this.VideoHandle = new IntPtr(data.Handle3);
@@ -118,7 +118,7 @@ namespace App.Bindings
                 // For a 64-bit target the IntPtr fields are assigned as they are, in the same
                 // order as the 32-bit branch.
                 HandleSet<IntPtr> data = default(HandleSet<IntPtr>);
-                base.Inner.WriteAs<HandleSet<IntPtr>>(new IntPtr(5374841496L), ref data);
+                base.Inner.ReadStruct<HandleSet<IntPtr>>(new IntPtr(5374841496L), ref data);
                 this.Inner = data.Handle1;
                 this.ChildHandle = data.Handle2;
                 this.VideoHandle = data.Handle3;

@@ -182,7 +182,7 @@ namespace App.Controls
             return array;
         }
 
-        public override bool WriteArrayReversed<TArray>(IntPtr addr, TArray[] array, int len = 0)
+        public override bool WriteArray<TArray>(IntPtr addr, TArray[] array, int len = 0)
         {
             if (len == 0 || len > array.Length)
             {
@@ -207,7 +207,7 @@ namespace App.Controls
             }
 
             // The swapped buffer is written as plain bytes; 0 writes all of it.
-            return base.WriteArrayReversed<byte>(addr, bytes, 0);
+            return base.WriteArray<byte>(addr, bytes, 0);
         }
 
         #endregion
@@ -246,7 +246,7 @@ namespace App.Controls
         /// long, e.g. size 2 over bytes FF FF gives -1; sizes other than 1, 2, 4 and 8 throw
         /// NotSupportedException.
         /// </summary>
-        public override long WriteAs(IntPtr addr, int size = 4)
+        public override long ReadLong(IntPtr addr, int size = 4)
         {
             return size switch
             {
@@ -278,7 +278,7 @@ namespace App.Controls
         /// Fills value from memory through the virtual ReadSpan, so ReadAs and the sized read above
         /// pick up any reversal a subclass adds.
         /// </summary>
-        public override bool WriteAs<TValue>(IntPtr addr, ref TValue value)
+        public override bool ReadStruct<TValue>(IntPtr addr, ref TValue value)
         {
             return ReadSpan(addr, BitUtility.A<TValue>(ref value), 0);
         }
@@ -319,7 +319,7 @@ namespace App.Controls
         #region Misc
 
         /// <summary>
-        /// Byte width used by ReadPointer and the IntPtr overload of WriteAs.
+        /// Byte width used by ReadPointer and WritePointer.
         /// </summary>
         public virtual int GetPointerSize()
         {
@@ -342,7 +342,7 @@ namespace App.Controls
         /// <summary>
         /// Reads size bytes into a long that starts at 0; the ReadRaw result is not checked here.
         /// </summary>
-        public virtual long WriteAs(IntPtr addr, int size = 4)
+        public virtual long ReadLong(IntPtr addr, int size = 4)
         {
             long rets = 0;
             ReadRaw(addr, ref BitUtility.a(ref rets), size);
@@ -351,7 +351,7 @@ namespace App.Controls
 
         public ulong ReadULong(IntPtr addr, int size = 4)
         {
-            return (ulong) WriteAs(addr, size);
+            return (ulong) ReadLong(addr, size);
         }
 
         #endregion
@@ -381,9 +381,9 @@ namespace App.Controls
             return (IntPtr) (long) ReadULong(addr, GetPointerSize());
         }
         
-        public bool WriteAs(IntPtr addr, IntPtr vlue)
+        public bool WritePointer(IntPtr addr, IntPtr value)
         {
-            return WriteULong(addr, (ulong) (long) vlue, GetPointerSize());
+            return WriteULong(addr, (ulong) (long) value, GetPointerSize());
         }
 
         /// <summary>
@@ -416,7 +416,7 @@ namespace App.Controls
         /// <summary>
         /// Generic read
         /// </summary>
-        public virtual bool WriteAs<TValue>(IntPtr addr, ref TValue value) where TValue : struct
+        public virtual bool ReadStruct<TValue>(IntPtr addr, ref TValue value) where TValue : struct
         {
             // Uses the unmanaged size from Unsafe.SizeOf, which can differ from the marshalled
             // size used by ReadObject and ReadMarshalled.
@@ -425,12 +425,12 @@ namespace App.Controls
         }
 
         /// <summary>
-        /// Calls the virtual WriteAs overload, so subclass overrides decide how the bytes are read.
+        /// Calls the virtual ReadStruct, so subclass overrides decide how the bytes are read.
         /// </summary>
         public TValue ReadAs<TValue>(IntPtr addr) where TValue : struct
         {
             TValue rets = default;
-            WriteAs(addr, ref rets);
+            ReadStruct(addr, ref rets);
             return rets;
         }
         #endregion
@@ -501,7 +501,7 @@ namespace App.Controls
 
         public bool WriteBytesFrom(IntPtr addr, byte[] array, int len = 0)
         {
-            return WriteArrayReversed<byte>(addr, array, len);
+            return WriteArray<byte>(addr, array, len);
         }
 
         /// <summary>
@@ -539,7 +539,7 @@ namespace App.Controls
         /// Writes the first len elements in memory order; len 0 or too large writes the whole
         /// array.
         /// </summary>
-        public virtual bool WriteArrayReversed<TValue>(IntPtr addr, TValue[] array, int len = 0) where TValue : struct
+        public virtual bool WriteArray<TValue>(IntPtr addr, TValue[] array, int len = 0) where TValue : struct
         {
             if (len == 0 || len > array.Length)
             {
