@@ -23,7 +23,7 @@ namespace Editors
 
         public new void SetIsEnabled(bool f) => isEnabled = f;
 
-        public override bool IsReadOnly() => isEnabled;
+        public override bool TryAttach() => isEnabled;
 
         /// <summary>Runs the request in the game and gives its result.</summary>
         public T Execute<T>(StructRequest<T> request)

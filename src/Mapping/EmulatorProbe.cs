@@ -1,6 +1,6 @@
 /*
  * Detects the running emulator. ValidateSettings builds each supported emulator type in turn from
- * the host's current inner object and keeps the first one whose IsReadOnly is true, titling the
+ * the host's current inner object and keeps the first one whose TryAttach is true, titling the
  * window with its name. Each rejected candidate is cleared from the host again. If none qualifies,
  * a fallback title is set and validation fails.
  */
@@ -48,7 +48,7 @@ namespace Mapping
                 if (gL != null)
                 {
                     f.SetInner(gL);
-                    if (gL.IsReadOnly())
+                    if (gL.TryAttach())
                     {
                         SetTitle(gL.EmulatorName);
                         return true;

@@ -27,7 +27,7 @@ namespace Mapping
                 if (Activator.CreateInstance(type, args) is HostEmulator process)
                 {
                     host.SetInner(process);
-                    if (process.IsReadOnly())
+                    if (process.TryAttach())
                     {
                         SetTitle(process.EmulatorName);
                         return true;

@@ -1,6 +1,6 @@
 /*
  * Base of the emulator hosts: the memory of the emulator's process, read through the ProcessAttacher
- * it wraps (Inner). Each host attaches to its emulator in IsReadOnly, locates the guest memory there
+ * it wraps (Inner). Each host attaches to its emulator in TryAttach, locates the guest memory there
  * and names its emulator. A host made in place of an earlier one lets that one's process go.
  */
 using App.Controls;

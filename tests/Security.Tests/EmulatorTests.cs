@@ -104,7 +104,7 @@ namespace Security.Tests
         public void E1_a_gba_window_with_no_emulator_is_not_attached_and_closes_quietly()
         {
             var window = Open(new Gba());
-            Assert.False(window.PrimarySizer.IsReadOnly());
+            Assert.False(window.PrimarySizer.TryAttach());
             var stderr = Console.Error;
             var log = new System.IO.StringWriter();
             Console.SetError(log);
@@ -146,26 +146,26 @@ namespace Security.Tests
                 .Map(0x20000, head).Map(0x30000, table).Map(0x40000, Pointer(0x50000)).Map(0x50000, Pointer(0x60000))
                 .Map(0x60030 + 297576, Pointer(0x70000)).Map(0x70000, stage);
             var host = new NestopiaHost();
-            Assert.True(host.IsReadOnly());
+            Assert.True(host.TryAttach());
             Assert.Equal((IntPtr)0x60060, host.Inner);
             Assert.Equal((IntPtr)0x80000, host.ChildHandle);
             Assert.Equal(new uint[] { 1, 2, 3, 4 }, host.ScratchBuffer);
 
             emulator.Exit();
-            Assert.False(host.IsReadOnly());
+            Assert.False(host.TryAttach());
             Assert.Equal(IntPtr.Zero, host.Inner);
             Pointer(5000).CopyTo(head, 12);
             Start(StringTable.GetString407(), "NES").Map(Module + 1774388, Pointer(0x10000)).Map(0x10000, Pointer(0x20000)).Map(0x20000, head);
-            Assert.Throws<InvalidOperationException>(() => host.IsReadOnly());
+            Assert.Throws<InvalidOperationException>(() => host.TryAttach());
         }
 
         [Fact]
         public void E5_pcsx2_records_its_module_and_guest_memory_bases()
         {
             var host = new Ps2();
-            Assert.False(host.IsReadOnly());
+            Assert.False(host.TryAttach());
             Start(StringTable.GetString408(), StringTable.GetString409());
-            Assert.True(host.IsReadOnly());
+            Assert.True(host.TryAttach());
             Assert.Equal((IntPtr)(Module + 0x828000), host.ModuleBase);
             Assert.Equal((IntPtr)0x20000000, host.Guest);
         }
@@ -174,9 +174,9 @@ namespace Security.Tests
         public void E6_ppsspp_reports_a_window_title_its_pattern_does_not_know()
         {
             var host = new PpssppHost();
-            Assert.False(host.IsReadOnly());
+            Assert.False(host.TryAttach());
             Start(StringTable.GetString410(), "PPSSPP v1.4");
-            var e = Assert.Throws<ApplicationException>(() => host.IsReadOnly());
+            var e = Assert.Throws<ApplicationException>(() => host.TryAttach());
             Assert.Equal(StringTable.GetString413() + "PPSSPP v1.4", e.Message);
         }
 
@@ -189,7 +189,7 @@ namespace Security.Tests
             block[0] = 0xAB;
             Start(StringTable.GetString406(), "VirtuaNES", true).Map(7877316, handles).Map(7918317, block);
             var host = new VirtuaNesHost2();
-            Assert.True(host.IsReadOnly());
+            Assert.True(host.TryAttach());
             Assert.Equal(new[] { 0x1000, 0x2000, 0x3000, 0x4000, 0x5000 }, new[] { host.Inner, host.ChildHandle, host.VideoHandle, host.AudioHandle, host.InputHandle }.Select(p => (int)p));
             Assert.Equal(0xAB, host.MemoryReader.Data[0]);
         }

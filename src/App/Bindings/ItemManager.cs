@@ -19,7 +19,7 @@ namespace App.Bindings
 
         public void SetIsEnabled(bool f) => isEnabled = f;
 
-        public override bool IsReadOnly() => isEnabled;
+        public override bool TryAttach() => isEnabled;
 
         public void AddItem(NamedItem item) => items[item.Name] = item;
 

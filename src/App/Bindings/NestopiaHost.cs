@@ -2,7 +2,7 @@
  * Finds the game's memory inside the attached emulator process by following a pointer chain from
  * the module base to a table of 12-byte entries, then scanning that table for the entry whose
  * first int equals 536. The matching entry yields three results kept on the instance: an address
- * (Inner), a second pointer (ChildHandle) and four uints in ScratchBuffer. IsReadOnly must run
+ * (Inner), a second pointer (ChildHandle) and four uints in ScratchBuffer. TryAttach must run
  * before these are read, and it clears them first, so a failed attach or a table with no match
  * leaves all of them zero.
  */
@@ -72,7 +72,7 @@ namespace App.Bindings
         /// <summary>
         /// ゲームハンドルを検索する。
         /// </summary>
-        public override bool IsReadOnly()
+        public override bool TryAttach()
         {
             // Results are cleared before attaching, so values from an earlier process never
             // survive a failed or unmatched search.

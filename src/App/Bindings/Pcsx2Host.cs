@@ -24,7 +24,7 @@ namespace App.Bindings
 
         #region メソッド
         /// <exclude />
-        public override bool IsReadOnly()
+        public override bool TryAttach()
         {
             if (Inner == null || !Inner.Attach(StringTable.GetString408(), StringTable.GetString409()))
             {

@@ -54,7 +54,7 @@ namespace App.Bindings
         /// <summary>
         /// ゲームハンドルを検索する。
         /// </summary>
-        public override bool IsReadOnly()
+        public override bool TryAttach()
         {
             if (base.Inner == null)
             {

@@ -91,7 +91,7 @@ namespace App.Bindings
         /// <summary>
         /// ゲームハンドルを検索する。
         /// </summary>
-        public override bool IsReadOnly()
+        public override bool TryAttach()
         {
             if (base.Inner == null || !base.Inner.Attach(StringTable.GetString406(), null))
             {

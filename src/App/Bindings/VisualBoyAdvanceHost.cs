@@ -26,7 +26,7 @@ namespace App.Bindings
         /// <summary>The work RAM's address in the emulator</summary>
         public new IntPtr Inner { get; private set; }
 
-        public override bool IsReadOnly()
+        public override bool TryAttach()
         {
             Inner = IntPtr.Zero;
             if (base.Inner == null || !base.Inner.Attach(null, WindowTitle))

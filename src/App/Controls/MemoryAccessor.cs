@@ -326,7 +326,7 @@ namespace App.Controls
             return IntPtr.Size;
         }
 
-        public virtual bool IsReadOnly()
+        public virtual bool TryAttach()
         {
             return false;
         }

@@ -19,7 +19,7 @@ public class RemoteMemoryWrapper<T> : MemoryAccessor where T : MemoryAccessor
 
 	public override int GetPointerSize() => Inner.GetPointerSize();
 
-	public override bool IsReadOnly() => Inner?.IsReadOnly() ?? false;
+	public override bool TryAttach() => Inner?.TryAttach() ?? false;
 
 	public override void Reset() => Inner?.Reset();
 }

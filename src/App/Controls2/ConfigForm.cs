@@ -176,7 +176,7 @@ namespace App.Controls2
 
         protected virtual bool ValidateSettings()
         {
-            if(PrimarySizer?.IsReadOnly() ?? false) return true;
+            if(PrimarySizer?.TryAttach() ?? false) return true;
             return CreateSettings?.Attach(GetTitle(), GetSubtitle()) ?? false;
         }
 
