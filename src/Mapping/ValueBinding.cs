@@ -452,7 +452,7 @@ namespace Mapping
 		{
 			// Both delegates are stored as given. The setter-only overloads below pass a null
 			// getter.
-			Store = new DelegateAccessor2<T>(getter, setter);
+			Store = new DelegateValueAccessor<T>(getter, setter);
 			Reset();
 			return this;
 		}

@@ -319,7 +319,7 @@ namespace Security.Tests
             var keyed = new IndirectPropertyAccessor<int>(() => model, "k");
             keyed.Write(3);
             Assert.Equal(3, model.GetValue("k"));
-            var plain = ObjectDelegateAccessor.Create(new DelegateAccessor2<int>(() => keyed.Read() + 1, v => keyed.Write(v)));
+            var plain = ObjectDelegateAccessor.Create(new DelegateValueAccessor<int>(() => keyed.Read() + 1, v => keyed.Write(v)));
             Assert.Equal(4, plain.Read());
         }
 

@@ -23,12 +23,12 @@ namespace App.Controls
     /// Adapts a getter and setter delegate pair to IValueAccessor; neither delegate is checked for
     /// null, so a missing one fails only when Read or Write invokes it.
     /// </summary>
-    public class DelegateAccessor2<T> : IValueAccessor<T>
+    public class DelegateValueAccessor<T> : IValueAccessor<T>
     {
         private readonly Func<T> _getter;
         private readonly Action<T> _setter;
 
-        public DelegateAccessor2(Func<T> getter, Action<T> setter)
+        public DelegateValueAccessor(Func<T> getter, Action<T> setter)
         {
             _getter = getter;
             _setter = setter;
@@ -42,7 +42,7 @@ namespace App.Controls
         public void Write(T v) => SetterAction(v);
     }
     
-    public class ObjectDelegateAccessor : DelegateAccessor2<object>
+    public class ObjectDelegateAccessor : DelegateValueAccessor<object>
     {
         public ObjectDelegateAccessor(Func<object> getter, Action<object> setter) : base(getter, setter)
         {
@@ -76,9 +76,9 @@ namespace App.Controls
         private readonly Action<string, T> _setter;
         private string _name;
         
-        public NamedAccessor(string prop, Func<string, T> getter, Action<string, T> setter)
+        public NamedAccessor(string name, Func<string, T> getter, Action<string, T> setter)
         {
-            SetName(prop);
+            SetName(name);
             _getter = getter;
             _setter = setter;
         }
@@ -171,12 +171,11 @@ namespace App.Controls
             {
                 bytes = bytes.Slice(0, len * size);
             }
-            // f always equals i, so each slice is one element of size bytes reversed in place;
-            // e.g. two shorts stored as 01 02 03 04 become 02 01 04 03.
-            for (int i = 0, f = 0; i < bytes.Length; i += size)
+            // Each slice is one element of size bytes reversed in place; e.g. two shorts stored as
+            // 01 02 03 04 become 02 01 04 03.
+            for (int i = 0; i < bytes.Length; i += size)
             {
-                f = i;
-                bytes.Slice(f, i + size - f).Reverse();
+                bytes.Slice(i, size).Reverse();
             }
 
             return array;
@@ -195,15 +194,15 @@ namespace App.Controls
                 return false;
             }
 
-            var type = Unsafe.SizeOf<TArray>();
+            var size = Unsafe.SizeOf<TArray>();
             // Copies the first len elements into a separate byte buffer so swapping leaves the
             // caller's array untouched.
-            var bytes = new byte[type * len];
+            var bytes = new byte[size * len];
             Unsafe.CopyBlock(ref bytes[0], ref BitUtility.A<TArray>(array), (uint) bytes.Length);
 
-            for (var i = 0; i < bytes.Length; i += type)
+            for (var i = 0; i < bytes.Length; i += size)
             {
-                Array.Reverse(bytes, i, type);
+                Array.Reverse(bytes, i, size);
             }
 
             // The swapped buffer is written as plain bytes; 0 writes all of it.
@@ -307,12 +306,12 @@ namespace App.Controls
         /// <summary>
         /// Read
         /// </summary>
-        public abstract bool ReadRaw(IntPtr p, ref byte bits, int offset);
+        public abstract bool ReadRaw(IntPtr address, ref byte buffer, int count);
 
         /// <summary>
         /// Write
         /// </summary>
-        public abstract bool WriteRaw(IntPtr p, ref byte bits, int offset);
+        public abstract bool WriteRaw(IntPtr address, ref byte buffer, int count);
 
         #endregion
 
@@ -439,8 +438,8 @@ namespace App.Controls
 
         public virtual bool WriteStruct<TValue>(IntPtr addr, ref TValue value) where TValue : struct
         {
-            int type = Unsafe.SizeOf<TValue>();
-            return WriteRaw(addr, ref BitUtility.a(ref value), type);
+            int size = Unsafe.SizeOf<TValue>();
+            return WriteRaw(addr, ref BitUtility.a(ref value), size);
         }
 
         public bool WriteAs<TValue>(IntPtr addr, TValue value) where TValue : struct

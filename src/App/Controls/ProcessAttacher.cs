@@ -115,7 +115,7 @@ public class ProcessAttacher : MemoryAccessor, IMemoryAccessor
 
 	public override int GetPointerSize() => Is32Bit ? 4 : 8;
 
-	public override bool ReadRaw(IntPtr p, ref byte bits, int offset) => Kernel32.ReadProcessMemory(processHandle, p, ref bits, (IntPtr)offset, out _);
+	public override bool ReadRaw(IntPtr address, ref byte buffer, int count) => Kernel32.ReadProcessMemory(processHandle, address, ref buffer, (IntPtr)count, out _);
 
-	public override bool WriteRaw(IntPtr p, ref byte bits, int offset) => Kernel32.WriteProcessMemory(processHandle, p, ref bits, (IntPtr)offset, out _);
+	public override bool WriteRaw(IntPtr address, ref byte buffer, int count) => Kernel32.WriteProcessMemory(processHandle, address, ref buffer, (IntPtr)count, out _);
 }

@@ -13,9 +13,9 @@ public class RemoteMemoryWrapper<T> : MemoryAccessor where T : MemoryAccessor
 
 	public void SetInner(T inner) => Inner = inner;
 
-	public override bool ReadRaw(IntPtr p, ref byte bits, int offset) => Inner.ReadRaw(p, ref bits, offset);
+	public override bool ReadRaw(IntPtr address, ref byte buffer, int count) => Inner.ReadRaw(address, ref buffer, count);
 
-	public override bool WriteRaw(IntPtr p, ref byte bits, int offset) => Inner.WriteRaw(p, ref bits, offset);
+	public override bool WriteRaw(IntPtr address, ref byte buffer, int count) => Inner.WriteRaw(address, ref buffer, count);
 
 	public override int GetPointerSize() => Inner.GetPointerSize();
 
