@@ -18,7 +18,7 @@ public class BitFieldAccessor<T0> : ValueField<T0> where T0 : struct, IConvertib
 
 	private readonly ulong mask;
 
-	public int Length()
+	public int GetShift()
 	{
 		return shift;
 	}
@@ -28,7 +28,7 @@ public class BitFieldAccessor<T0> : ValueField<T0> where T0 : struct, IConvertib
 		return width;
 	}
 
-	public int GetTag()
+	public int GetByteCount()
 	{
 		return byteCount;
 	}
@@ -51,7 +51,7 @@ public class BitFieldAccessor<T0> : ValueField<T0> where T0 : struct, IConvertib
 	public override T0 Resolve(NativeObject instance)
 	{
 		// Example: a stored value of 0xA5 with shift 4 and width 3 gives (0xA5 >> 4) & 7 = 2.
-		return BitUtility.Cast<ulong, T0>((instance.MemoryReader.ReadULong(ResolveAddress(instance), GetTag()) >> Length()) & GetMask());
+		return BitUtility.Cast<ulong, T0>((instance.MemoryReader.ReadULong(ResolveAddress(instance), GetByteCount()) >> GetShift()) & GetMask());
 	}
 
 	public override bool TryResolve(NativeObject instance, T0 value)
@@ -59,7 +59,7 @@ public class BitFieldAccessor<T0> : ValueField<T0> where T0 : struct, IConvertib
 		IntPtr address = ResolveAddress(instance);
 		// Clears the field's bits, then ORs in the new value masked to width. With shift 4 and
 		// width 3, stored value 0xA5 and new value 5 give (0xA5 & ~0x70) | 0x50 = 0xD5.
-		ulong bits = (instance.MemoryReader.ReadULong(address, GetTag()) & ~(GetMask() << Length())) | ((value.ToUInt64(null) & GetMask()) << Length());
-		return instance.MemoryReader.WriteULong(address, bits, GetTag());
+		ulong bits = (instance.MemoryReader.ReadULong(address, GetByteCount()) & ~(GetMask() << GetShift())) | ((value.ToUInt64(null) & GetMask()) << GetShift());
+		return instance.MemoryReader.WriteULong(address, bits, GetByteCount());
 	}
 }
