@@ -19,7 +19,7 @@ public class ForwardingAccessor<T> : ProjectionAccessor<T>, IIndexedCollection<T
 	public IIndexedCollection<T> GetTag()
 	{
 		// The constructor accepts only an IIndexedCollection, so this cast never yields null.
-		return base.GetTag() as IIndexedCollection<T>;
+		return base.GetSource() as IIndexedCollection<T>;
 	}
 
 	public int Length()

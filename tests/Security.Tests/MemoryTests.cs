@@ -232,12 +232,12 @@ namespace Security.Tests
         [Fact] // B7
         public void ProjectionsShowAndWriteBack()
         {
-            var plus = AccessorFactory.CreateWithReadPreset(Hero.Health, 10);
+            var plus = AccessorFactory.CreateOffset(Hero.Health, 10);
             Assert.Equal(110, plus.Resolve(hero));
             Assert.True(plus.TryResolve(hero, 50));
             Assert.Equal(40, Hero.Health.Resolve(hero));
-            Assert.Equal(80, AccessorFactory.CreateWithWritePreset(Hero.Health, 2).Resolve(hero));
-            var complement = AccessorFactory.CreateWithCopyPreset(Hero.Health, 100);
+            Assert.Equal(80, AccessorFactory.CreateScaled(Hero.Health, 2).Resolve(hero));
+            var complement = AccessorFactory.CreateComplement(Hero.Health, 100);
             Assert.Equal(60, complement.Resolve(hero));
             complement.TryResolve(hero, 75);
             Assert.Equal(25, Hero.Health.Resolve(hero));
@@ -247,11 +247,11 @@ namespace Security.Tests
         public void ForwardedProjectionsOverAnArrayFieldFollowItsOffsets()
         {
             var levels = new NativeArray<int>(0, new[] { 0x18 }, "levels", 2);
-            var plus = ForwardingFactory.CreateWithReadForward(levels, 10);
+            var plus = ForwardingFactory.CreateOffset(levels, 10);
             Assert.Equal(17, plus.Resolve(hero));
             Assert.True(plus.TryResolve(hero, 50));
             Assert.Equal(40, attacher.ReadAs<int>((IntPtr)Second));
-            var times = ForwardingFactory.CreateWithWriteForward(levels, 2);
+            var times = ForwardingFactory.CreateScaled(levels, 2);
             Assert.Equal(80, times.Resolve(hero));
             Assert.True(times.TryResolve(hero, 30));
             Assert.Equal(15, levels.GetElement(hero, 0));

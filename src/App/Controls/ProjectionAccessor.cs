@@ -1,6 +1,6 @@
 /*
  * Wraps another field and transforms values on the way out with the projection and on the way in
- * with Preset; when either is null, the value passes unchanged.
+ * with Inverse; when either is null, the value passes unchanged.
  */
 using System;
 using Mapping;
@@ -14,26 +14,26 @@ public class ProjectionAccessor<T0> : TypedField<T0>
 
 	private readonly Func<T0, T0> projection;
 
-	private readonly Func<T0, T0> preset;
+	private readonly Func<T0, T0> inverse;
 
-	public Func<T0, T0> Preset
+	public Func<T0, T0> Inverse
 	{
 		get
 		{
-			return preset;
+			return inverse;
 		}
 	}
 
-	public ProjectionAccessor(IResolver<T0> source, Func<T0, T0> projection, Func<T0, T0> preset = null)
+	public ProjectionAccessor(IResolver<T0> source, Func<T0, T0> projection, Func<T0, T0> inverse = null)
 	{
 		this.source = source;
 		this.projection = projection;
-		this.preset = preset;
+		this.inverse = inverse;
 		// Takes its name from the source field.
 		SetName(source.GetName());
 	}
 
-	public IResolver<T0> GetTag()
+	public IResolver<T0> GetSource()
 	{
 		return source;
 	}
@@ -45,7 +45,7 @@ public class ProjectionAccessor<T0> : TypedField<T0>
 
 	public override T0 Resolve(NativeObject instance)
 	{
-		T0 value = GetTag().Resolve(instance);
+		T0 value = GetSource().Resolve(instance);
 		if (GetProjection() == null)
 		{
 			return value;
@@ -55,8 +55,8 @@ public class ProjectionAccessor<T0> : TypedField<T0>
 
 	public override bool TryResolve(NativeObject instance, T0 value)
 	{
-		// Preset runs before the write, so pairing it with the inverse of the projection makes a
+		// Inverse runs before the write, so pairing it with the inverse of the projection makes a
 		// written value read back as written.
-		return GetTag().TryResolve(instance, (Preset != null) ? Preset(value) : value);
+		return GetSource().TryResolve(instance, (Inverse != null) ? Inverse(value) : value);
 	}
 }
