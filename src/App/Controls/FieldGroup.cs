@@ -35,7 +35,7 @@ public class FieldGroup : IEquatable<FieldGroup>
 	/// Takes part in equality and hashing, so a derived type that overrides it never equals a plain
 	/// FieldGroup with the same contents.
 	/// </summary>
-	protected virtual Type ValueType => typeof(FieldGroup);
+	protected virtual Type RuntimeType => typeof(FieldGroup);
 
 	public string GetName()
 	{
@@ -98,8 +98,7 @@ public class FieldGroup : IEquatable<FieldGroup>
 		// Child groups take precedence: when Groups is set, this group's Items are not assigned.
 		if (Groups != null)
 		{
-			FieldGroup[] childGroups = Groups;
-			foreach (FieldGroup group in childGroups)
+			foreach (FieldGroup group in Groups)
 			{
 				group.ApplyOffsets(path);
 			}
@@ -110,8 +109,7 @@ public class FieldGroup : IEquatable<FieldGroup>
 			{
 				return;
 			}
-			OffsetFieldBase[] fields = Items;
-			foreach (OffsetFieldBase field in fields)
+			foreach (OffsetFieldBase field in Items)
 			{
 				// Every item in the group receives the same path.
 				field.Path = path;
@@ -163,7 +161,7 @@ public class FieldGroup : IEquatable<FieldGroup>
 
 	public override int GetHashCode()
 	{
-		return ((((EqualityComparer<Type>.Default.GetHashCode(ValueType) * -1521134295) + EqualityComparer<string>.Default.GetHashCode(name)) * -1521134295 + EqualityComparer<int[]>.Default.GetHashCode(offsets)) * -1521134295 + EqualityComparer<OffsetFieldBase[]>.Default.GetHashCode(items)) * -1521134295 + EqualityComparer<FieldGroup[]>.Default.GetHashCode(groups);
+		return ((((EqualityComparer<Type>.Default.GetHashCode(RuntimeType) * -1521134295) + EqualityComparer<string>.Default.GetHashCode(name)) * -1521134295 + EqualityComparer<int[]>.Default.GetHashCode(offsets)) * -1521134295 + EqualityComparer<OffsetFieldBase[]>.Default.GetHashCode(items)) * -1521134295 + EqualityComparer<FieldGroup[]>.Default.GetHashCode(groups);
 	}
 
 	public override bool Equals(object obj)
@@ -178,7 +176,7 @@ public class FieldGroup : IEquatable<FieldGroup>
 			// Arrays are compared with the default comparer, which checks references, so two
 			// groups whose offset arrays have equal contents but are separate arrays are not
 			// equal.
-			if (other is not null && ValueType == other.ValueType && EqualityComparer<string>.Default.Equals(name, other.name) && EqualityComparer<int[]>.Default.Equals(offsets, other.offsets) && EqualityComparer<OffsetFieldBase[]>.Default.Equals(items, other.items))
+			if (other is not null && RuntimeType == other.RuntimeType && EqualityComparer<string>.Default.Equals(name, other.name) && EqualityComparer<int[]>.Default.Equals(offsets, other.offsets) && EqualityComparer<OffsetFieldBase[]>.Default.Equals(items, other.items))
 			{
 				return EqualityComparer<FieldGroup[]>.Default.Equals(groups, other.groups);
 			}
