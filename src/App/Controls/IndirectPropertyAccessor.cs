@@ -33,10 +33,10 @@ namespace App.Controls
 			key = value;
 		}
 
-		public IndirectPropertyAccessor(Func<object> @base, string path)
+		public IndirectPropertyAccessor(Func<object> instanceGetter, string key)
 		{
-			SetInstanceGetter(@base);
-			SetKey(path);
+			SetInstanceGetter(instanceGetter);
+			SetKey(key);
 		}
 
 		public object GetInstance()
@@ -59,7 +59,7 @@ namespace App.Controls
 
 	public class ObjectIndirectAccessor : IndirectPropertyAccessor<object>
 	{
-		public ObjectIndirectAccessor(Func<object> @base, string path) : base(@base, path)
+		public ObjectIndirectAccessor(Func<object> instanceGetter, string key) : base(instanceGetter, key)
 		{
 		}
 	}

@@ -24,37 +24,37 @@ namespace App.Controls
 			return fieldName;
 		}
 
-		public FieldInfo GetField2()
+		public FieldInfo GetField()
 		{
 			return field;
 		}
 
-		public NamedFieldAccessor(object @base, string fieldName)
+		public NamedFieldAccessor(object instance, string fieldName)
 		{
 			// Type.GetField(string) finds only public fields, instance or static, so a non-public
 			// field name throws MissingMemberException here.
-			var field = @base.GetType().GetField(fieldName);
-			instance = @base;
+			var field = instance.GetType().GetField(fieldName);
+			this.instance = instance;
 			this.fieldName = fieldName;
-			this.field = field ?? throw new MissingMemberException(string.Format(StringTable.GetString200(), @base, fieldName));
+			this.field = field ?? throw new MissingMemberException(string.Format(StringTable.GetString200(), instance, fieldName));
 		}
 
 		public T0 Read()
 		{
 			// A value that is not a T0 throws InvalidCastException, and a null value throws when
 			// T0 is a non-nullable value type.
-			return (T0)GetField2().GetValue(GetInstance());
+			return (T0)GetField().GetValue(GetInstance());
 		}
 
 		public void Write(T0 value)
 		{
-			GetField2().SetValue(GetInstance(), value);
+			GetField().SetValue(GetInstance(), value);
 		}
 	}
 
 	public class ObjectFieldAccessor : NamedFieldAccessor<object>
 	{
-		public ObjectFieldAccessor(object @base, string fieldName) : base(@base, fieldName)
+		public ObjectFieldAccessor(object instance, string fieldName) : base(instance, fieldName)
 		{
 		}
 	}

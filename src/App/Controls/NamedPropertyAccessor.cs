@@ -25,11 +25,11 @@ namespace App.Controls
 			return property;
 		}
 
-		public NamedPropertyAccessor(object @base, string propertyName)
+		public NamedPropertyAccessor(object instance, string propertyName)
 		{
-			var property = ReflectionExtensions.FindProperty(@base.GetType(), propertyName, null);
-			instance = @base;
-			this.property = property ?? throw new MissingMemberException(string.Format(StringTable.GetString195(), @base,
+			var property = ReflectionExtensions.FindProperty(instance.GetType(), propertyName, null);
+			this.instance = instance;
+			this.property = property ?? throw new MissingMemberException(string.Format(StringTable.GetString195(), instance,
 				propertyName));
 		}
 
@@ -47,7 +47,7 @@ namespace App.Controls
 
 	public class ObjectPropertyAccessor : NamedPropertyAccessor<object>
 	{
-		public ObjectPropertyAccessor(object @base, string propertyName) : base(@base, propertyName)
+		public ObjectPropertyAccessor(object instance, string propertyName) : base(instance, propertyName)
 		{
 		}
 	}
