@@ -25,16 +25,15 @@ namespace App.Controls
 		/// </summary>
 		/// <param name="names">The names to create <see cref="T:App.Controls.NamedTextBinding" /> instances for.</param>
 		/// <returns>The instances created.</returns>
-		public static IEnumerable<NamedTextBinding> LayoutData(params string[] names)
+		public static IEnumerable<NamedTextBinding> FromNames(params string[] names)
 		{
 			// The iterator is lazy. Entries are created only while the result is enumerated, fresh
 			// instances are made on each enumeration, and a null names array throws only at that
 			// point.
-			string[] array = names;
 			int i = 0;
-			while (i < array.Length)
+			while (i < names.Length)
 			{
-				string name = array[i];
+				string name = names[i];
 				yield return new NamedTextBinding(name, null);
 				i++;
 			}
