@@ -8,33 +8,33 @@ namespace App.Controls
 {
 	public struct PointerPair
 	{
-		private IntPtr pUnk;
-		private IntPtr pBase;
+		private IntPtr address;
+		private IntPtr baseAddress;
 
-		public PointerPair(IntPtr pStdIUnknown = default, IntPtr pIBase = default) : this()
+		public PointerPair(IntPtr address = default, IntPtr baseAddress = default) : this()
 		{
-			SetAddress(pStdIUnknown);
-			SetBaseAddress(pIBase);
+			SetAddress(address);
+			SetBaseAddress(baseAddress);
 		}
 
 		public IntPtr GetAddress()
 		{
-			return pUnk;
+			return address;
 		}
 
-		public void SetAddress(IntPtr pStdIUnknown)
+		public void SetAddress(IntPtr address)
 		{
-			pUnk = pStdIUnknown;
+			this.address = address;
 		}
 
 		public IntPtr GetBaseAddress()
 		{
-			return pBase;
+			return baseAddress;
 		}
 
-		public void SetBaseAddress(IntPtr pIBase)
+		public void SetBaseAddress(IntPtr baseAddress)
 		{
-			pBase = pIBase;
+			this.baseAddress = baseAddress;
 		}
 	}
 }
