@@ -1,7 +1,7 @@
 /*
  * Wraps one ProcessAttacher, created in the constructor and never replaced. Its Attached and
  * Detaching notifications are raised again as ValueChanged and ValueUpdated, and the same
- * ProcessAttacher instance is passed to listeners. GetDocument hands that instance out to callers.
+ * ProcessAttacher instance is passed to listeners. GetProcess hands that instance out to callers.
  */
 using System;
 using App.Controls;
@@ -11,7 +11,7 @@ namespace Native
     /// <summary>
     /// Dolphin用の処理
     /// </summary>
-    public class DolphinHost : ByteOrderReverser<ProcessAttacher>, IDocumentSource
+    public class DolphinHost : ByteOrderReverser<ProcessAttacher>, IProcessSource
     {
         public const string DolphinTitle = "Dolphin";
 
@@ -32,12 +32,12 @@ namespace Native
         /// <summary>
         /// Attach時のイベント
         /// </summary>
-        public event DocumentHandler ValueChanged;
+        public event ProcessEventHandler ValueChanged;
 
         /// <summary>
         /// Detach時のイベント
         /// </summary>
-        public event DocumentHandler ValueUpdated;
+        public event ProcessEventHandler ValueUpdated;
 
         /// <summary>
         /// 常に実態にしておく。
@@ -48,13 +48,13 @@ namespace Native
             // The attacher is set before the handlers are subscribed. Because it is never
             // replaced, subscribing once here stays valid for the object's lifetime.
             base.SetInner(new ProcessAttacher());
-            base.Inner.Attached += new DocumentHandler(this.AttachSearchWindowHandle);
-            base.Inner.Detaching += new DocumentHandler(this.MissingWindowHandle);
+            base.Inner.Attached += new ProcessEventHandler(this.AttachSearchWindowHandle);
+            base.Inner.Detaching += new ProcessEventHandler(this.MissingWindowHandle);
         }
 
 
         /// <exclude />
-        public ProcessAttacher GetDocument()
+        public ProcessAttacher GetProcess()
         {
             return base.Inner;
         }

@@ -7,7 +7,7 @@ using App.Controls;
 
 namespace Native
 {
-    public abstract class HostEmulator : RemoteMemoryWrapper<ProcessAttacher>, IDocumentSource
+    public abstract class HostEmulator : RemoteMemoryWrapper<ProcessAttacher>, IProcessSource
     {
         protected HostEmulator() : this(null)
         {
@@ -21,6 +21,6 @@ namespace Native
 
         public abstract string EmulatorName { get; }
 
-        public ProcessAttacher GetDocument() => Inner;
+        public ProcessAttacher GetProcess() => Inner;
     }
 }

@@ -121,7 +121,7 @@ namespace Security.Tests
             ProcessAttacher attached = null;
             ((DolphinHost)window.PrimarySizer).ValueChanged += p => attached = p;
             Open(window);
-            Assert.Same(((DolphinHost)window.PrimarySizer).GetDocument(), attached);
+            Assert.Same(((DolphinHost)window.PrimarySizer).GetProcess(), attached);
             Assert.Equal(0x0102, window.PrimarySizer.ReadAs<int>((IntPtr)0x80000000));
             // Reading two of three shorts leaves the third as it was.
             var shorts = new short[] { 9, 9, 0x0304 };

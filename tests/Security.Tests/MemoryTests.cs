@@ -180,7 +180,7 @@ namespace Security.Tests
         public void BigEndianHostSwapsEachValue()
         {
             var dolphin = new DolphinHost();
-            Assert.True(dolphin.GetDocument().Attach(cls, title));
+            Assert.True(dolphin.GetProcess().Attach(cls, title));
             var at = (IntPtr)Second;
             Assert.True(dolphin.WriteAs<int>(at, 0x12345678));
             Assert.Equal(new byte[] { 0x12, 0x34, 0x56, 0x78 }, attacher.ReadByteArray(at, 4));

@@ -3,7 +3,7 @@
  * its process, and reads and writes that process's memory. It knows the window's thread, whether
  * the process is 32-bit, its main module's base and its window text, tells whether the process
  * still runs, and raises Attached on attaching and Detaching when the process is let go or found
- * gone. DocumentHandler is the event type; IDocumentSource hands out the attacher a host wraps.
+ * gone. ProcessEventHandler is the event type; IProcessSource hands out the attacher a host wraps.
  */
 using System;
 using System.Text;
@@ -11,11 +11,11 @@ using Lib.PInvoke;
 
 namespace App.Controls;
 
-public delegate void DocumentHandler(ProcessAttacher process);
+public delegate void ProcessEventHandler(ProcessAttacher process);
 
-public interface IDocumentSource
+public interface IProcessSource
 {
-	ProcessAttacher GetDocument();
+	ProcessAttacher GetProcess();
 }
 
 public class ProcessAttacher : MemoryAccessor, IMemoryAccessor
@@ -25,13 +25,13 @@ public class ProcessAttacher : MemoryAccessor, IMemoryAccessor
 
 	private IntPtr processHandle;
 
-	public event DocumentHandler Attached;
+	public event ProcessEventHandler Attached;
 
-	public event DocumentHandler Detaching;
+	public event ProcessEventHandler Detaching;
 
-	public void AddAttached(DocumentHandler handler) => Attached += handler;
+	public void AddAttached(ProcessEventHandler handler) => Attached += handler;
 
-	public void AddDetaching(DocumentHandler handler) => Detaching += handler;
+	public void AddDetaching(ProcessEventHandler handler) => Detaching += handler;
 
 	public IntPtr WindowHandle { get; private set; }
 

@@ -70,8 +70,8 @@ namespace App.Controls2
             ProcessAttacher data = CreateSettings;
             if (data != null)
             {
-                data.AddAttached(new DocumentHandler(OnHostAttached));
-                data.AddDetaching(new DocumentHandler(OnHostReady));
+                data.AddAttached(new ProcessEventHandler(OnHostAttached));
+                data.AddDetaching(new ProcessEventHandler(OnHostReady));
             }
 
             base.HostForm().Shown += OnShown;
@@ -82,7 +82,7 @@ namespace App.Controls2
             get
             {
                 if (PrimarySizer is ProcessAttacher config) return config;
-                if (PrimarySizer is IDocumentSource extended) return extended.GetDocument();
+                if (PrimarySizer is IProcessSource extended) return extended.GetProcess();
                 return null;
             }
         }
