@@ -88,7 +88,7 @@ namespace Native
 
 			if (ret.GetAddress() != IntPtr.Zero) {
 				if (instance.MemoryReader is IMemoryAccessor com) {
-					ret.SetBaseAddress(ChainExtensions.ResolveAddress(com, ret.GetAddress()));
+					ret.SetBaseAddress(ChainExtensions.RelativeToModule(com, ret.GetAddress()));
 				}
 			}
 

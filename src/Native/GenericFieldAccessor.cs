@@ -86,7 +86,7 @@ namespace Native
 
 			if (pair.GetAddress() != IntPtr.Zero) {
 				if (instance.MemoryReader is IMemoryAccessor com) {
-					pair.SetBaseAddress(ChainExtensions.ResolveAddress(com, pair.GetAddress()));
+					pair.SetBaseAddress(ChainExtensions.RelativeToModule(com, pair.GetAddress()));
 				}
 			}
 

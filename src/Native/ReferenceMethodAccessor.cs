@@ -83,7 +83,7 @@ namespace Native
 			// instance's reader is an IMemoryAccessor.
 			if (ret.GetAddress() != IntPtr.Zero) {
 				if (instance.MemoryReader is IMemoryAccessor com) {
-					ret.SetBaseAddress(ChainExtensions.ResolveAddress(com, ret.GetAddress()));
+					ret.SetBaseAddress(ChainExtensions.RelativeToModule(com, ret.GetAddress()));
 				}
 			}
 

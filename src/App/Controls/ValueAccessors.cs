@@ -48,7 +48,7 @@ public interface IMemoryAccessor
 public static class ChainExtensions
 {
 	/// <summary>The address relative to the main module's base, as a trainer notes it down.</summary>
-	public static IntPtr ResolveAddress(IMemoryAccessor memory, IntPtr address) => (IntPtr)((long)address - (long)memory.ModuleHandle);
+	public static IntPtr RelativeToModule(IMemoryAccessor memory, IntPtr address) => (IntPtr)((long)address - (long)memory.ModuleHandle);
 
 	/// <summary>The address offset bytes from address, behind the pointer path first when there is one.</summary>
 	public static IntPtr ResolveField(MemoryAccessor memory, IntPtr address, int[] path, int offset)
@@ -56,7 +56,7 @@ public static class ChainExtensions
 
 	/// <summary>The pointer report of an address: with its place relative to the main module when the memory knows that.</summary>
 	public static PointerPair Fetch(MemoryAccessor memory, IntPtr address)
-		=> new PointerPair(address, memory is IMemoryAccessor com ? ResolveAddress(com, address) : IntPtr.Zero);
+		=> new PointerPair(address, memory is IMemoryAccessor module ? RelativeToModule(module, address) : IntPtr.Zero);
 }
 
 public interface IKeyValueStore
