@@ -72,14 +72,14 @@ namespace Native
                 input.KeyDown += OnKeyDown;
                 target.AddControl(input);
                 // Storing the input here is what lets ReadValue and LayoutData reach it.
-                this.TryApply()[index] = input;
+                this.GetInputs()[index] = input;
             }
             AddButtons(this.CurrentHost(), 2);
 
-            LayoutData(this.TryApply()[0]);
+            LayoutData(this.GetInputs()[0]);
             // Only the middle input gets side margins, which leaves a 5 pixel gap on each side of
             // Y.
-            this.TryApply()[1].Margin = new Padding { Left = 5, Right = 5 };  // 坐标数字之间的间距
+            this.GetInputs()[1].Margin = new Padding { Left = 5, Right = 5 };  // 坐标数字之间的间距
         }
     }
 }

@@ -231,7 +231,7 @@ namespace Native
                 };
                 input.KeyDown += OnKeyDown;
                 grid.AddControl(input);  // 列1：数字
-                TryApply()[i] = input;
+                GetInputs()[i] = input;
             }
             // A fourth grid row pairs a label with the name box that add and update read.
             grid.AddControl(new Label { Text = ErrorMessages.V(), TextAlign = ContentAlignment.MiddleRight }, 0);
@@ -302,7 +302,7 @@ namespace Native
 
             base.CurrentHost().AddControl(GetItemList());
 
-            LayoutData(TryApply()[0]);
+            LayoutData(GetInputs()[0]);
         }
 
         #endregion

@@ -195,8 +195,8 @@ namespace App.Controls
         public void RefreshEditor()
         {
             // The null check lets the controller work without an editor. The editor reads the
-            // position from memory (VectorEditor hides TryApply with its inputs, hence the cast).
-            ((ReadWriteBinding<Vector3>)GetEditor())?.TryApply();
+            // position from memory.
+            GetEditor()?.TryApply();
         }
     }
 }

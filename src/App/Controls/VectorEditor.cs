@@ -1,7 +1,7 @@
 /*
  * Base for editors that show a Vector3 as three NumericUpDown fields and convert between the
  * fields' decimals and the vector's floats. Subclasses create the fields and store them in the
- * array that TryApply returns.
+ * array that GetInputs returns.
  */
 using System.Windows.Forms;
 
@@ -18,7 +18,7 @@ namespace App.Controls
         private readonly NumericUpDown[] inputs = new NumericUpDown[3];  // X、Y、Z轴坐标
 
         [System.Runtime.CompilerServices.SpecialName]
-        public new NumericUpDown[] TryApply()
+        public NumericUpDown[] GetInputs()
         {
             return inputs;
         }
@@ -27,15 +27,15 @@ namespace App.Controls
         public override Vector3 ReadValue()  // 获取当前面板中的坐标值
         {
             // Narrowing each decimal to float rounds it to float precision.
-            return new Vector3((float)TryApply()[0].Value, (float)TryApply()[1].Value, (float)TryApply()[2].Value);
+            return new Vector3((float)GetInputs()[0].Value, (float)GetInputs()[1].Value, (float)GetInputs()[2].Value);
         }
 
         [System.Runtime.CompilerServices.SpecialName]
         public override void WriteValue(Vector3 value)
         {
-            TryApply()[0].Value = (decimal)value.X;
-            TryApply()[1].Value = (decimal)value.Y;
-            TryApply()[2].Value = (decimal)value.Z;
+            GetInputs()[0].Value = (decimal)value.X;
+            GetInputs()[1].Value = (decimal)value.Y;
+            GetInputs()[2].Value = (decimal)value.Z;
         }
 
         public object Components
