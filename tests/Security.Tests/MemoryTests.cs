@@ -361,7 +361,7 @@ namespace Security.Tests
             tools.SetPosition(new Vector3(4, 5, 6));
             tools.SwapWithRestorePoint();
             Assert.Equal(new Vector3(1, 2, 3), attacher.ReadMarshalled<Vector3>((IntPtr)(S + 8)));
-            tools.ApplyNextPosition();
+            tools.UndoSwap();
             Assert.Equal(new Vector3(4, 5, 6), tools.GetPosition());
             tools.StepUp();
             Assert.Equal(new Vector3(4, 5, 7), attacher.ReadMarshalled<Vector3>((IntPtr)(S + 8)));

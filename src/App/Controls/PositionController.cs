@@ -2,7 +2,7 @@
  * Moves an object's position through a source that reads and writes a Vector3. Every operation
  * goes through GetPosition and SetPosition, so a source must be set before any of them is called.
  * SaveRestorePoint records a point, SwapWithRestorePoint jumps there while remembering the prior
- * position, and ApplyNextPosition returns to that prior position. StepUp and StepDown shift only
+ * position, and UndoSwap returns to that prior position. StepUp and StepDown shift only
  * Z, by step sizes fixed at construction.
  */
 using System.Numerics;
@@ -146,7 +146,7 @@ namespace App.Controls
         /// <summary>
         /// 撤销
         /// </summary>
-        public void ApplyNextPosition()
+        public void UndoSwap()
         {
             // In the example above, this moves the object back from (1,2,3) to (4,5,6).
             // previousPosition is kept, so calling this again writes the same value.
@@ -161,7 +161,7 @@ namespace App.Controls
         /// </summary>
         public void RestorePosition()
         {
-            // Unlike the swap, this records nothing, so a later ApplyNextPosition returns to the
+            // Unlike the swap, this records nothing, so a later UndoSwap returns to the
             // position from the last swap.
             if (GetRestorePoint() != default(Vector3))
             {
