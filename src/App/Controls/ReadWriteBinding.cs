@@ -20,18 +20,16 @@ namespace App.Controls
 		/// <inheritdoc />
 		public override object GetValue()
 		{
-			object result;
 			try
 			{
 				// EmptyValueException marks a blank control, which reads as null instead of
 				// failing. Other exceptions propagate to the caller.
-				result = ReadValue();
+				return ReadValue();
 			}
 			catch (EmptyValueException)
 			{
-				result = null;
+				return null;
 			}
-			return result;
 		}
 
 		/// <inheritdoc />
@@ -55,33 +53,30 @@ namespace App.Controls
 		/// <inheritdoc />
 		public override bool TryApply()
 		{
-			bool result = !LayoutData();
-			bool result2;
-			if (result)
+			bool result;
+			if (!LayoutData())
 			{
-				result2 = false;
+				result = false;
 			}
 			else
 			{
 				try
 				{
-					bool flag = Store != null;
-					if (flag)
+					if (Store != null)
 					{
 						// The store is read first and its value is shown in the control. A null
 						// Store skips this and returns false.
 						WriteValue(Store.Read());
-						result2 = true;
-						return result2;
+						return true;
 					}
 				}
-				catch (Exception value)
+				catch (Exception ex)
 				{
-					ConsoleLog.Error(value);
+					ConsoleLog.Error(ex);
 				}
-				result2 = false;
+				result = false;
 			}
-			return result2;
+			return result;
 		}
 
 		/// <inheritdoc />
@@ -89,41 +84,37 @@ namespace App.Controls
 		{
 			// A control whose ShowsButtons() is true, such as a read-only text box, never writes
 			// back to the store.
-			bool result = ShowsButtons();
-			bool result2;
-			if (result)
+			bool result;
+			if (ShowsButtons())
 			{
-				result2 = false;
+				result = false;
 			}
 			else
 			{
 				try
 				{
-					bool flag = Store != null;
-					if (flag)
+					if (Store != null)
 					{
-						T t = ReadValue();
+						T value = ReadValue();
 						// A null read value is never written, so a reference-typed T cannot clear
 						// the bound value through this path.
-						bool flag2 = t != null;
-						if (flag2)
+						if (value != null)
 						{
-							Store.Write(t);
-							result2 = true;
-							return result2;
+							Store.Write(value);
+							return true;
 						}
 					}
 				}
 				catch (EmptyValueException)
 				{
 				}
-				catch (Exception value)
+				catch (Exception ex)
 				{
-					ConsoleLog.Error(value);
+					ConsoleLog.Error(ex);
 				}
-				result2 = false;
+				result = false;
 			}
-			return result2;
+			return result;
 		}
 
 		public override void ApplyLayout(int value, bool isAdd)

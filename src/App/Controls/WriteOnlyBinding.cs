@@ -41,31 +41,28 @@ namespace App.Controls
 		{
 			// Returns false when the parameterless LayoutData() check fails, when Store is null,
 			// or when reading or writing throws. A thrown exception is logged.
-			bool result = !LayoutData();
-			bool result2;
-			if (result)
+			bool result;
+			if (!LayoutData())
 			{
-				result2 = false;
+				result = false;
 			}
 			else
 			{
 				try
 				{
-					bool flag = Store != null;
-					if (flag)
+					if (Store != null)
 					{
 						WriteValue(Store.Read());
-						result2 = true;
-						return result2;
+						return true;
 					}
 				}
-				catch (Exception value)
+				catch (Exception ex)
 				{
-					ConsoleLog.Error(value);
+					ConsoleLog.Error(ex);
 				}
-				result2 = false;
+				result = false;
 			}
-			return result2;
+			return result;
 		}
 
 		/// <inheritdoc />
