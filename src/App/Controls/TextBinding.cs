@@ -1,8 +1,8 @@
 /*
  * Entry that shows T as text in a TextBox, converting with Convert.ChangeType on read and with
- * ToString on write. The read-only state maps directly to the text box's ReadOnly flag. IfNumeric
- * switches the entry from committing through buttons to committing on focus loss: no buttons are
- * added, and losing focus calls HandleCancel.
+ * ToString on write. The read-only state maps directly to the text box's ReadOnly flag.
+ * SetCommitOnFocusLoss switches the entry from committing through buttons to committing on focus
+ * loss: no buttons are added, and losing focus calls HandleCancel.
  */
 using Annotations;
 using System;
@@ -26,14 +26,14 @@ namespace App.Controls
 			}
 		}
 
-		public new bool Cancel()
+		public bool CommitsOnFocusLoss()
 		{
-			return IfNumeric;
+			return commitOnFocusLoss;
 		}
 
-		public new void IsCompact(bool value)
+		public void SetCommitOnFocusLoss(bool value)
 		{
-			IfNumeric = value;
+			commitOnFocusLoss = value;
 		}
 
 		/// <summary>
@@ -56,9 +56,8 @@ namespace App.Controls
 		/// <inheritdoc />
 		protected override void AddButtons(LayoutContainer menu, int minrows = 2)
 		{
-			// With IfNumeric set, no buttons are added at all.
-			bool flag = !Cancel();
-			if (flag)
+			// With commitOnFocusLoss set, no buttons are added at all.
+			if (!CommitsOnFocusLoss())
 			{
 				base.AddButtons(menu, minrows);
 			}
@@ -68,8 +67,7 @@ namespace App.Controls
 		protected override void Arrange()
 		{
 			base.Arrange();
-			bool flag = Cancel();
-			if (flag)
+			if (CommitsOnFocusLoss())
 			{
 				// Without buttons, losing focus is what triggers HandleCancel for this entry.
 				TextInput.LostFocus += HandleCancel;
@@ -80,8 +78,7 @@ namespace App.Controls
 		public override T ReadValue()
 		{
 			string text = TextInput.Text;
-			bool flag = string.IsNullOrWhiteSpace(text);
-			if (flag)
+			if (string.IsNullOrWhiteSpace(text))
 			{
 				// Blank or whitespace-only text raises EmptyValueException carrying Caption().
 				// GetValue and TryCancel treat that as having no value.
@@ -116,7 +113,7 @@ namespace App.Controls
 			return Label;
 		}
 
-		public new void LayoutData(string value)
+		public void SetLabel(string value)
 		{
 			// Label is stored and is also shown as the text box's tooltip.
 			WinFormsExtensions.SetTooltip(TextInput, Label = value);
@@ -129,10 +126,10 @@ namespace App.Controls
 		public static readonly Size DefaultSize = WinFormsExtensions.ScaleSize(new Size(80, 15));
 
 		/// <summary>
-		/// Read through Cancel() and set through IsCompact(bool). It decides whether buttons or
-		/// focus loss commit the value.
+		/// Read through CommitsOnFocusLoss() and set through SetCommitOnFocusLoss(bool). It decides
+		/// whether buttons or focus loss commit the value.
 		/// </summary>
-		private bool IfNumeric;
+		private bool commitOnFocusLoss;
 
 		public string Label;
 	}
