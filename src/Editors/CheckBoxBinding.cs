@@ -1,6 +1,6 @@
 /*
  * Checkbox field binding that shows locking by disabling the box. When the flag set through
- * IsCompact is on, each change of the check calls TryCancel at once. If that throws, the check is
+ * SetApplyOnChange is on, each change of the check calls TryCancel at once. If that throws, the check is
  * reverted and the error rethrown.
  */
 using App.Bindings;
@@ -13,8 +13,8 @@ namespace Editors
     public class CheckBoxBinding : BoundControlBase
     {
         /// <summary>
-        /// Set through IsCompact and read through GetChecked. It is false by default, so
-        /// OnCheckedChanged does nothing until it is turned on.
+        /// Set through SetApplyOnChange and read through AppliesOnChange. It is false by default,
+        /// so OnCheckedChanged does nothing until it is turned on.
         /// </summary>
         private bool _applyOnChange;
 
@@ -24,12 +24,12 @@ namespace Editors
         /// </summary>
         private bool _updating;
 
-        public bool GetChecked()
+        public bool AppliesOnChange()
         {
             return _applyOnChange;
         }
 
-        public new void IsCompact(bool value)
+        public void SetApplyOnChange(bool value)
         {
             _applyOnChange = value;
         }
@@ -53,7 +53,7 @@ namespace Editors
 
         private void OnCheckedChanged(object sender, EventArgs e)
         {
-            if (!GetChecked() || _updating)
+            if (!AppliesOnChange() || _updating)
             {
                 return;
             }
@@ -66,8 +66,7 @@ namespace Editors
             {
                 // Flips the box back to its previous state before rethrowing; the guard is still
                 // set, so this change does not reach TryCancel. It is cleared afterwards.
-                CheckBox checkBox = CheckBox;
-                checkBox.Checked = !checkBox.Checked;
+                CheckBox.Checked = !CheckBox.Checked;
                 _updating = false;
                 throw;
             }

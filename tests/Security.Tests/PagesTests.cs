@@ -408,7 +408,7 @@ namespace Security.Tests
         public void A_failed_write_flips_the_box_back_and_the_next_change_still_writes()
         {
             var box = new Failing();
-            box.IsCompact(true);
+            box.SetApplyOnChange(true);
             Assert.Throws<InvalidOperationException>(() => box.CheckBox.Checked = true);
             Assert.False(box.CheckBox.Checked);
             box.CheckBox.Checked = true;
