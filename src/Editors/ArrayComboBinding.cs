@@ -79,7 +79,7 @@ namespace Editors
                 _dataItems = value;
                 ComboBox comboBox = base.ComboBox;
                 object dataSource;
-                if (!IsCompact())
+                if (!UsesBindingSource())
                 {
                     dataSource = value;
                 }
@@ -87,7 +87,7 @@ namespace Editors
                 {
                     dataSource = new BindingSource
                     {
-                        DataSource = (object)value
+                        DataSource = value
                     };
                 }
                 comboBox.DataSource = dataSource;

@@ -1,8 +1,8 @@
 /*
  * Base for dropdown field bindings whose model value is the selected index. Subclasses supply the
  * control and the Items labels. Build adds key handling and, unless it is turned off through
- * IsCompact(false), a browse button. The button opens one ListSearchDialog shared by every
- * instance, created on first use, which picks an entry of Items into this combo box.
+ * SetShowBrowseButton(false), a browse button. The button opens one ListSearchDialog shared by
+ * every instance, created on first use, which picks an entry of Items into this combo box.
  */
 using Annotations;
 using App.Bindings;
@@ -38,12 +38,12 @@ namespace Editors
         /// Reads the browse-button flag, which must be set before Build runs; changing it
         /// afterwards neither adds nor removes the button.
         /// </summary>
-        public new bool LayoutData()
+        public bool ShowsBrowseButton()
         {
             return _showBrowseButton;
         }
 
-        public new void IsCompact(bool value)
+        public void SetShowBrowseButton(bool value)
         {
             _showBrowseButton = value;
         }
@@ -52,22 +52,22 @@ namespace Editors
         /// Reads the binding-source flag that subclasses check when assigning DataSource: true
         /// wraps their array in a BindingSource, false binds the raw array.
         /// </summary>
-        public new bool IsCompact()
+        public bool UsesBindingSource()
         {
             return _useBindingSource;
         }
 
-        public new void SetOptional(bool value)
+        public void SetUseBindingSource(bool value)
         {
             _useBindingSource = value;
         }
 
-        public new static ListSearchDialog BuildControls()
+        public static ListSearchDialog GetSearchDialog()
         {
             return _searchDialog;
         }
 
-        public static void SetSharedDataSource(ListSearchDialog value)
+        public static void SetSearchDialog(ListSearchDialog value)
         {
             _searchDialog = value;
         }
@@ -89,7 +89,7 @@ namespace Editors
         {
             base.Build();
             Control().KeyDown += new KeyEventHandler(OnKeyDown);
-            if (LayoutData())
+            if (ShowsBrowseButton())
             {
                 Button button = new Button
                 {
@@ -103,14 +103,14 @@ namespace Editors
         private void Show(object sender, EventArgs e)
         {
             // The shared dialog is created lazily on the first click from any field.
-            if (BuildControls() == null)
+            if (GetSearchDialog() == null)
             {
-                SetSharedDataSource(new ListSearchDialog());
+                SetSearchDialog(new ListSearchDialog());
             }
             // Retitled and given this combo and its Items on every click, because the other fields
             // reuse the same dialog.
-            BuildControls().Text = DefaultText();
-            BuildControls().ChooseItem(ComboBox, Items);
+            GetSearchDialog().Text = DefaultText();
+            GetSearchDialog().ChooseItem(ComboBox, Items);
         }
 
         public override object GetValue()

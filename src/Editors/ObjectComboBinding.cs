@@ -36,7 +36,7 @@ namespace Editors
                 _dataItems = value;
                 ComboBox comboBox = base.ComboBox;
                 object dataSource;
-                if (!IsCompact())
+                if (!UsesBindingSource())
                 {
                     dataSource = value;
                 }
@@ -44,7 +44,7 @@ namespace Editors
                 {
                     dataSource = new BindingSource
                     {
-                        DataSource = (object)value
+                        DataSource = value
                     };
                 }
                 comboBox.DataSource = dataSource;

@@ -38,7 +38,7 @@ namespace Editors
                 object dataSource;
                 // With the flag at its default true, the array goes in wrapped in a BindingSource;
                 // otherwise it becomes the DataSource directly.
-                if (!IsCompact())
+                if (!UsesBindingSource())
                 {
                     dataSource = value;
                 }
@@ -46,7 +46,7 @@ namespace Editors
                 {
                     dataSource = new BindingSource
                     {
-                        DataSource = (object)value
+                        DataSource = value
                     };
                 }
                 comboBox.DataSource = dataSource;
