@@ -1,6 +1,6 @@
 /*
  * Dropdown binding over an array of ObjectEntry values, with an optional SubtitleComboBox. Setting
- * DataItems binds the array and fills Items with each entry's GetLabel text for the search dialog.
+ * DataItems binds the array and fills Items with each entry's Description text for the search dialog.
  * Label arrays are cached per item array in a static BoundedHistory shared by every instance, so
  * building another field over the same array skips relabeling.
  */

@@ -1,6 +1,6 @@
 /*
  * Dropdown binding over an array of FlagItem<T> values, with an optional SubtitleComboBox. Setting
- * DataItems binds the array to the combo and fills Items with each element's GetLabel text, which
+ * DataItems binds the array to the combo and fills Items with each element's Description text, which
  * the search dialog uses. Label arrays are cached in ComboDefaults.DefaultItemLimit by item array,
  * so fields over the same array reuse one label list.
  */
