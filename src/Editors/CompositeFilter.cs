@@ -13,7 +13,7 @@ public class CompositeFilter : TypedField<bool>, IFilter, IResolver<bool>, IData
 {
 	private readonly IFilter[] fields;
 
-	public IFilter[] GetTag()
+	public IFilter[] GetFilters()
 	{
 		return fields;
 	}
@@ -31,9 +31,8 @@ public class CompositeFilter : TypedField<bool>, IFilter, IResolver<bool>, IData
 
 	public override bool Resolve(NativeObject instance)
 	{
-		IFilter[] array = GetTag();
 		// Stops at the first member that fails; an empty group matches.
-		foreach (IFilter field in array)
+		foreach (IFilter field in GetFilters())
 		{
 			if (!field.MatchesFilter(instance))
 			{
@@ -47,6 +46,6 @@ public class CompositeFilter : TypedField<bool>, IFilter, IResolver<bool>, IData
 	{
 		// The non-short-circuit & writes every member even after one fails; the result is true
 		// only if all writes succeed, and true for an empty group.
-		return GetTag().Aggregate(seed: true, (bool result, IFilter field) => result & field.MatchesFilterValue(instance, enable));
+		return GetFilters().Aggregate(seed: true, (bool result, IFilter field) => result & field.MatchesFilterValue(instance, enable));
 	}
 }

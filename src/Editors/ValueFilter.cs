@@ -24,7 +24,7 @@ public class ValueFilter<T0> : TypedField<bool>, IFilter, IResolver<bool>, IData
 
 	private bool inverted;
 
-	public IResolver<T0> GetTag()
+	public IResolver<T0> GetField()
 	{
 		return field;
 	}
@@ -83,7 +83,7 @@ public class ValueFilter<T0> : TypedField<bool>, IFilter, IResolver<bool>, IData
 	{
 		if (GetValue() != null)
 		{
-			return GetValue().Equals(GetTag().Resolve(instance));
+			return GetValue().Equals(GetField().Resolve(instance));
 		}
 		return false;
 	}
@@ -95,7 +95,7 @@ public class ValueFilter<T0> : TypedField<bool>, IFilter, IResolver<bool>, IData
 		{
 			if (enable)
 			{
-				return GetTag().TryResolve(instance, GetValue());
+				return GetField().TryResolve(instance, GetValue());
 			}
 			return false;
 		}
@@ -104,7 +104,7 @@ public class ValueFilter<T0> : TypedField<bool>, IFilter, IResolver<bool>, IData
 		{
 			if (IsPending())
 			{
-				this.DisabledValue = GetTag().Resolve(instance);
+				this.DisabledValue = GetField().Resolve(instance);
 				// Cleared so the original value is captured once and is not overwritten by the
 				// enabled value on a second enable.
 				SetPending(false);
@@ -119,7 +119,7 @@ public class ValueFilter<T0> : TypedField<bool>, IFilter, IResolver<bool>, IData
 		// false.
 		if (target != null)
 		{
-			return GetTag().TryResolve(instance, target);
+			return GetField().TryResolve(instance, target);
 		}
 		return false;
 	}

@@ -25,6 +25,6 @@ public class ByteArrayFilter : ValueFilter<byte[]>
 
 	public override bool Resolve(NativeObject instance)
 	{
-		return MemoryExtensions.SequenceEqual((ReadOnlySpan<byte>)GetValue(), (ReadOnlySpan<byte>)GetTag().Resolve(instance));
+		return MemoryExtensions.SequenceEqual((ReadOnlySpan<byte>)GetValue(), (ReadOnlySpan<byte>)GetField().Resolve(instance));
 	}
 }
