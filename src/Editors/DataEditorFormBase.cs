@@ -5,9 +5,9 @@ namespace Editors
 {
     public abstract class DataEditorFormBase : LayoutBuilder
     {
-        public new NativeSession IsRunning => PrimarySizer as NativeSession;
+        public NativeSession Session => PrimarySizer as NativeSession;
 
-        public MarshalBuffer Options => IsRunning.Context;
+        public MarshalBuffer Buffer => Session.Context;
 
         protected override MemoryAccessor CreateHost() => new NativeSession();
 

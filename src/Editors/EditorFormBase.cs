@@ -9,15 +9,15 @@ namespace Editors
         protected EditorFormBase()
         {
             SetTitle(StringTable.GetString461());
-            ((ItemManager)IsRunning).SetIsEnabled(false);
+            ((ItemManager)Runtime).SetIsEnabled(false);
         }
 
-        public new MonoRuntime IsRunning => PrimarySizer as MonoRuntime;
+        public MonoRuntime Runtime => PrimarySizer as MonoRuntime;
 
         protected override MemoryAccessor CreateHost()
         {
             MonoRuntime runtime = new MonoRuntime();
-            ((NativeSession)runtime).SetIsEnabled(true);
+            runtime.SetIsEnabled(true);
             return runtime;
         }
     }

@@ -226,7 +226,7 @@ namespace Security.Tests
             var editor = new Editor();
             using (var form = Show(editor))
                 Assert.Contains(DialogDriver.Descendants(form), c => c.Text == "#314 #461 p");
-            Assert.NotNull(editor.IsRunning);
+            Assert.NotNull(editor.Runtime);
             using (var form = Show(new Data()))
                 Assert.Contains(DialogDriver.Descendants(form), c => c.Text == "#314  p");
         }
