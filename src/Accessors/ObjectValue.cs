@@ -43,8 +43,8 @@ namespace Accessors
         /// Two steps: the runtime returns the address of the box's data, then the struct is read
         /// from that address.
         /// </summary>
-        public A Unbox<A>() where A : struct => GetDomain().ReadAs<A>(GetDomain().Execute<nint>(GetDomain().Is32Bit().mono_object_unbox(GetHandle())));
-        public obj UnboxTo(sys::Type f) => GetDomain().ReadObject(GetDomain().Execute<nint>(GetDomain().Is32Bit().mono_object_unbox(GetHandle())), f);
+        public A Unbox<A>() where A : struct => GetDomain().ReadAs<A>(GetDomain().Execute<nint>(GetDomain().GetRequests().mono_object_unbox(GetHandle())));
+        public obj UnboxTo(sys::Type f) => GetDomain().ReadObject(GetDomain().Execute<nint>(GetDomain().GetRequests().mono_object_unbox(GetHandle())), f);
         public A ToValue<A>() where A : struct
         {
             if (IsBoxed()) return Unbox<A>();
@@ -57,7 +57,7 @@ namespace Accessors
         /// When not boxed, the handle's own bits are taken as the type, as ToValue does.
         /// </summary>
         public obj ConvertTo(sys::Type f) => IsBoxed() ? UnboxTo(f) : typeof(ObjectValue).GetMethod(nameof(ToValue)).MakeGenericMethod(f).Invoke(this, null);
-        public str GetStringValue() => GetDomain().ReadMarshalled(GetHandle());
+        public str GetStringValue() => GetDomain().ReadManagedString(GetHandle());
         public ManagedObject AsObject(TypeDescriptor2 klass = null) => new ClassObject(GetDomain(), klass, GetHandle());
         public T ToManagedObject<T>() where T : ManagedObject, new()
         {

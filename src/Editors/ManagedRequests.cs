@@ -1,5 +1,5 @@
 /*
- * Requests for functions a game's Mono runtime exports, built by MonoRuntime.Is32Bit() and run by
+ * Requests for functions a game's Mono runtime exports, built by MonoRuntime.GetRequests() and run by
  * NativeSession.Execute. StructRequest gives the function's return value as T; ManagedCall gives an
  * ObjectValue, read from its out slot (a field's value) or from the returned object (boxed when of a
  * value type); ObjectRequest has no result. ErrorOut is a slot in the game's memory that a call

@@ -1,8 +1,8 @@
 /*
- * The Mono runtime of a Unity game, reached through a native session: Is32Bit() builds the
+ * The Mono runtime of a Unity game, reached through a native session: GetRequests() builds the
  * requests for the mono_* functions it exports, and the results come back as ObjectValues. Text
- * goes in as runtime strings (SetWindowTitle) and comes out of them (ReadMarshalled); a managed
- * exception's message is read from its Message property (Is64BitProcess).
+ * goes in as runtime strings (NewString) and comes out of them (ReadManagedString); a managed
+ * exception's message is read from its Message property (GetExceptionMessage).
  */
 using System;
 using System.Text;
@@ -13,16 +13,16 @@ namespace Editors
     {
         private readonly MonoRequests requests = new MonoRequests();
 
-        public MonoRequests Is32Bit() => requests;
+        public MonoRequests GetRequests() => requests;
 
         /// <summary>A string made in the runtime from text, as the handle of its object.</summary>
-        public object SetWindowTitle(string text) => Run(requests.mono_string_new(Run(requests.mono_domain_get()), text));
+        public object NewString(string text) => Run(requests.mono_string_new(Run(requests.mono_domain_get()), text));
 
         /// <summary>Text goes to a managed call as a runtime string.</summary>
-        public override IntPtr MarshalValue(object value) => base.MarshalValue(value is string text ? SetWindowTitle(text) : value);
+        public override IntPtr MarshalValue(object value) => base.MarshalValue(value is string text ? NewString(text) : value);
 
         /// <summary>The text of a runtime string: its length after the object header, then its UTF-16 characters.</summary>
-        public string ReadMarshalled(IntPtr text)
+        public string ReadManagedString(IntPtr text)
         {
             if (text == IntPtr.Zero) return null;
             IntPtr length = text + 2 * GetPointerSize();
@@ -30,10 +30,10 @@ namespace Editors
         }
 
         /// <summary>The message of a managed exception.</summary>
-        public string Is64BitProcess(IntPtr exception)
+        public string GetExceptionMessage(IntPtr exception)
         {
             IntPtr message = Run(requests.mono_class_get_property_from_name(Run(requests.mono_object_get_class(exception)), "Message"));
-            return ReadMarshalled(Run(requests.mono_property_get_value(message, exception, null, null)).GetHandle());
+            return ReadManagedString(Run(requests.mono_property_get_value(message, exception, null, null)).GetHandle());
         }
 
         /// <summary>Whether the object is a boxed value of a value type.</summary>

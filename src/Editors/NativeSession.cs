@@ -21,7 +21,7 @@ namespace Editors
 
         public MarshalBuffer Context { get; } = new MarshalBuffer(0x10000);
 
-        public new void SetIsEnabled(bool f) => isEnabled = f;
+        public new void SetIsEnabled(bool enabled) => isEnabled = enabled;
 
         public override bool TryAttach() => isEnabled;
 
@@ -33,7 +33,7 @@ namespace Editors
         }
 
         /// <summary>Runs the requests one after another in one go, all arguments marshalled into the buffer at once.</summary>
-        public T[] InvokeWithSetup<T>(StructRequest<T>[] requests)
+        public T[] ExecuteAll<T>(StructRequest<T>[] requests)
         {
             Context.Reset();
             return requests.Select(Run).ToArray();

@@ -56,7 +56,7 @@ namespace Mapping
         public void Bind(MonoRuntime runtime)
         {
             Parent?.Bind(runtime);
-            MonoRequests requests = runtime.Is32Bit();
+            MonoRequests requests = runtime.GetRequests();
             klass = runtime.Execute(requests.mono_class_from_name(IntPtr.Zero, nameSpace ?? "", Name ?? ""));
             if (klass == IntPtr.Zero) return;
             if (needsVtable || fields.Any(f => f.Handle())) vtable = runtime.Execute(requests.mono_class_vtable(runtime.Execute(requests.mono_domain_get()), klass));

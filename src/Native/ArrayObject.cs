@@ -31,7 +31,7 @@ namespace Native
         public void SetDomain(MonoRuntime f) => domain = f;
         public new num ValidateHandle() => elementSize;
         public void SetElementSize(num f) => elementSize = f;
-        public StructRequest<num> GetLength() => Handle().Is32Bit().mono_array_length(base.Handle());
+        public StructRequest<num> GetLength() => Handle().GetRequests().mono_array_length(base.Handle());
         public StructRequest<nint> GetElementAddress(num f)
         {
             // Negative indices count from the end: with 5 elements, -1 becomes 4. This costs an
@@ -40,7 +40,7 @@ namespace Native
             // A stored size wins, for example 4 for an int array; with no size set, the runtime's
             // pointer size is used instead.
             var n = ValidateHandle() != 0 ? ValidateHandle() : Handle().GetPointerSize();
-            return Handle().Is32Bit().mono_array_addr_with_size(base.Handle(), n, (uint)f);
+            return Handle().GetRequests().mono_array_addr_with_size(base.Handle(), n, (uint)f);
         }
         public num Count() => Handle().Execute<num>(GetLength());
         public nint GetElementPointer(num f) => Handle().Execute<nint>(GetElementAddress(f));

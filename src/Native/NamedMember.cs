@@ -47,9 +47,9 @@ namespace Mapping
             ValidateHandle();
             // Static fields go through the class handle taken from the descriptor, so the instance
             // pointer is checked only on the instance path.
-            if (Handle()) return f.Handle().Is32Bit().mono_field_static_get_value(f.GetClassDescriptor().ValidateHandle(), ((Native.NativeObject)this).Handle(), new ErrorOut());
+            if (Handle()) return f.Handle().GetRequests().mono_field_static_get_value(f.GetClassDescriptor().ValidateHandle(), ((Native.NativeObject)this).Handle(), new ErrorOut());
             ((Native.NativeObject)f).ValidateHandle();
-            return f.Handle().Is32Bit().mono_field_get_value(((Native.NativeObject)f).Handle(), ((Native.NativeObject)this).Handle(), new ErrorOut());
+            return f.Handle().GetRequests().mono_field_get_value(((Native.NativeObject)f).Handle(), ((Native.NativeObject)this).Handle(), new ErrorOut());
         }
         public virtual ObjectRequest SetValue(ManagedObject f, obj value)
         {
@@ -59,12 +59,12 @@ namespace Mapping
                 // In both branches the value travels to the runtime inside an ErrorOut holder.
                 var staticOut = new ErrorOut();
                 staticOut.Value(value);
-                return f.Handle().Is32Bit().mono_field_static_set_value(f.GetClassDescriptor().ValidateHandle(), ((Native.NativeObject)this).Handle(), staticOut);
+                return f.Handle().GetRequests().mono_field_static_set_value(f.GetClassDescriptor().ValidateHandle(), ((Native.NativeObject)this).Handle(), staticOut);
             }
             ((Native.NativeObject)f).ValidateHandle();
             var instanceOut = new ErrorOut();
             instanceOut.Value(value);
-            return f.Handle().Is32Bit().mono_field_set_value(((Native.NativeObject)f).Handle(), ((Native.NativeObject)this).Handle(), instanceOut);
+            return f.Handle().GetRequests().mono_field_set_value(((Native.NativeObject)f).Handle(), ((Native.NativeObject)this).Handle(), instanceOut);
         }
         /// <summary>
         /// Runs the read request and returns the wrapped result, which may be null.
@@ -85,13 +85,13 @@ namespace Mapping
             ValidateHandle();
             // Only the property handle is checked here, while SetValue also checks the instance
             // pointer.
-            return f.Handle().Is32Bit().mono_property_get_value(((Native.NativeObject)this).Handle(), ((Native.NativeObject)f).Handle(), default, default);
+            return f.Handle().GetRequests().mono_property_get_value(((Native.NativeObject)this).Handle(), ((Native.NativeObject)f).Handle(), default, default);
         }
         public ObjectRequest SetValue(ManagedObject f, obj value)
         {
             ((Native.NativeObject)f).ValidateHandle();
             ValidateHandle();
-            return f.Handle().Is32Bit().mono_property_set_value(((Native.NativeObject)this).Handle(), ((Native.NativeObject)f).Handle(), new ArgumentHolder(new obj[] { value }), default);
+            return f.Handle().GetRequests().mono_property_set_value(((Native.NativeObject)this).Handle(), ((Native.NativeObject)f).Handle(), new ArgumentHolder(new obj[] { value }), default);
         }
         public ObjectValue ReadNullable(ManagedObject f) => f.Handle().Execute<ObjectValue>(GetValue(f));
         public Nullable<A> ReadNullable<A>(ManagedObject instance) where A : struct => ReadNullable(instance)?.ToValue<A>();
@@ -127,7 +127,7 @@ namespace Mapping
             if (args != null)
             {
                 // Rewrites the caller's array in place. Wrapped objects become their native
-                // handles, strings are passed through the runtime's SetWindowTitle, and other
+                // handles, strings are passed through the runtime's NewString, and other
                 // values stay as they are. For example, {obj, "x", 5} becomes {obj's pointer, the
                 // converted "x", 5}.
                 for (num h = 0; h < args.Length; h++)
@@ -139,14 +139,14 @@ namespace Mapping
                             args[h] = j.Handle();
                             break;
                         case str k:
-                            args[h] = f.Handle().SetWindowTitle(k);
+                            args[h] = f.Handle().NewString(k);
                             break;
                     }
                 }
             }
             var g = new ArgumentHolder(args);
             // Only builds the call; nothing runs until the request is executed.
-            return f.Handle().Is32Bit().mono_runtime_invoke(((Native.NativeObject)this).Handle(), ((Native.NativeObject)f).Handle(), g, exc);
+            return f.Handle().GetRequests().mono_runtime_invoke(((Native.NativeObject)this).Handle(), ((Native.NativeObject)f).Handle(), g, exc);
         }
         public ObjectValue Invoke(ManagedObject f, params obj[] args)
         {
@@ -159,7 +159,7 @@ namespace Mapping
             var exception = exc.ResolveResult(null).ToValue<nint>();
             if (exception != IntPtr.Zero)
             {
-                var msg = f.Handle().Is64BitProcess(exception);
+                var msg = f.Handle().GetExceptionMessage(exception);
                 throw new BuildException(StringTable.GetString395() + base.Handle() + StringTable.GetString396() + msg);
             }
             return s;
@@ -172,12 +172,12 @@ namespace Mapping
             // then the whole batch is sent at once. Only that single exception slot is checked
             // afterwards.
             var calls = action.Select(args => InvokeRaw(f, args, exc)).ToArray();
-            var results = f.Handle().InvokeWithSetup<ObjectValue>(calls);
+            var results = f.Handle().ExecuteAll<ObjectValue>(calls);
             // Unlike Invoke, this path accepts a null result from the exception slot.
             var exception = exc.ResolveResult(null)?.ToValue<nint>();
             if (exception.HasValue && exception.Value != IntPtr.Zero)
             {
-                var msg = f.Handle().Is64BitProcess(exception.Value);
+                var msg = f.Handle().GetExceptionMessage(exception.Value);
                 throw new BuildException(StringTable.GetString395() + base.Handle() + StringTable.GetString396() + msg);
             }
             return results;
