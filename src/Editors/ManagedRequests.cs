@@ -2,7 +2,7 @@
  * Requests for functions a game's Mono runtime exports, built by MonoRuntime.GetRequests() and run by
  * NativeSession.Execute. StructRequest gives the function's return value as T; ManagedCall gives an
  * ObjectValue, read from its out slot (a field's value) or from the returned object (boxed when of a
- * value type); ObjectRequest has no result. ErrorOut is a slot in the game's memory that a call
+ * value type); ObjectRequest has no result. ValueSlot is a slot in the game's memory that a call
  * fills (a value read, an exception thrown) or that carries a value in; ArgumentHolder is the array
  * of arguments of a managed call.
  */
@@ -30,9 +30,9 @@ namespace Editors
 
     public class ManagedCall : StructRequest<ObjectValue>
     {
-        private readonly ErrorOut resultSlot;
+        private readonly ValueSlot resultSlot;
 
-        public ManagedCall(ErrorOut resultSlot, string function, params object[] arguments) : base(function, arguments)
+        public ManagedCall(ValueSlot resultSlot, string function, params object[] arguments) : base(function, arguments)
         {
             this.resultSlot = resultSlot;
         }
@@ -59,7 +59,7 @@ namespace Editors
     {
     }
 
-    public class ErrorOut
+    public class ValueSlot
     {
         private const int SlotSize = 64;
 
@@ -69,9 +69,9 @@ namespace Editors
         private IntPtr slot;
         private int generation;
 
-        public void Value(object f)
+        public void SetValue(object value)
         {
-            value = f;
+            this.value = value;
             hasValue = true;
         }
 

@@ -49,19 +49,19 @@ namespace Editors
 
         public StructRequest<IntPtr> mono_object_unbox(IntPtr obj) => new StructRequest<IntPtr>(nameof(mono_object_unbox), obj);
 
-        public ManagedCall mono_field_get_value(IntPtr obj, IntPtr field, ErrorOut value) => new ManagedCall(value, nameof(mono_field_get_value), obj, field, value);
+        public ManagedCall mono_field_get_value(IntPtr obj, IntPtr field, ValueSlot value) => new ManagedCall(value, nameof(mono_field_get_value), obj, field, value);
 
-        public ManagedCall mono_field_static_get_value(IntPtr vtable, IntPtr field, ErrorOut value) => new ManagedCall(value, nameof(mono_field_static_get_value), vtable, field, value);
+        public ManagedCall mono_field_static_get_value(IntPtr vtable, IntPtr field, ValueSlot value) => new ManagedCall(value, nameof(mono_field_static_get_value), vtable, field, value);
 
-        public ObjectRequest mono_field_set_value(IntPtr obj, IntPtr field, ErrorOut value) => new ObjectRequest(nameof(mono_field_set_value), obj, field, value);
+        public ObjectRequest mono_field_set_value(IntPtr obj, IntPtr field, ValueSlot value) => new ObjectRequest(nameof(mono_field_set_value), obj, field, value);
 
-        public ObjectRequest mono_field_static_set_value(IntPtr vtable, IntPtr field, ErrorOut value) => new ObjectRequest(nameof(mono_field_static_set_value), vtable, field, value);
+        public ObjectRequest mono_field_static_set_value(IntPtr vtable, IntPtr field, ValueSlot value) => new ObjectRequest(nameof(mono_field_static_set_value), vtable, field, value);
 
-        public ManagedCall mono_property_get_value(IntPtr prop, IntPtr obj, ArgumentHolder args, ErrorOut exc) => new ManagedCall(null, nameof(mono_property_get_value), prop, obj, args, exc);
+        public ManagedCall mono_property_get_value(IntPtr prop, IntPtr obj, ArgumentHolder args, ValueSlot exc) => new ManagedCall(null, nameof(mono_property_get_value), prop, obj, args, exc);
 
-        public ObjectRequest mono_property_set_value(IntPtr prop, IntPtr obj, ArgumentHolder args, ErrorOut exc) => new ObjectRequest(nameof(mono_property_set_value), prop, obj, args, exc);
+        public ObjectRequest mono_property_set_value(IntPtr prop, IntPtr obj, ArgumentHolder args, ValueSlot exc) => new ObjectRequest(nameof(mono_property_set_value), prop, obj, args, exc);
 
-        public ManagedCall mono_runtime_invoke(IntPtr method, IntPtr obj, ArgumentHolder args, ErrorOut exc) => new ManagedCall(null, nameof(mono_runtime_invoke), method, obj, args, exc);
+        public ManagedCall mono_runtime_invoke(IntPtr method, IntPtr obj, ArgumentHolder args, ValueSlot exc) => new ManagedCall(null, nameof(mono_runtime_invoke), method, obj, args, exc);
 
         public StructRequest<IntPtr> mono_domain_get() => new StructRequest<IntPtr>(nameof(mono_domain_get));
 

@@ -54,7 +54,7 @@ namespace Editors
                 case uint u: return (IntPtr)u;
                 case bool b: return (IntPtr)(b ? 1 : 0);
                 case string s: return Context.Write(Encoding.UTF8.GetBytes(s + "\0"));
-                case ErrorOut slot: return slot.Marshal(this);
+                case ValueSlot slot: return slot.Marshal(this);
                 case ArgumentHolder args: return args.Marshal(this);
                 default: throw new ArgumentException(value.GetType().Name);
             }

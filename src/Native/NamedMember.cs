@@ -4,7 +4,7 @@
  * NativeObject handle as its native member pointer, which every path checks before use. GetValue,
  * SetValue and InvokeRaw only build a request. ReadNullable, WriteValue and Invoke run that
  * request through the runtime and wrap the result. Method calls collect managed exceptions in an
- * ErrorOut and rethrow them as BuildException.
+ * ValueSlot and rethrow them as BuildException.
  */
 using System;
 using System.Collections.Generic;
@@ -47,23 +47,23 @@ namespace Mapping
             ValidateHandle();
             // Static fields go through the class handle taken from the descriptor, so the instance
             // pointer is checked only on the instance path.
-            if (Handle()) return f.Handle().GetRequests().mono_field_static_get_value(f.GetClassDescriptor().ValidateHandle(), ((Native.NativeObject)this).Handle(), new ErrorOut());
+            if (Handle()) return f.Handle().GetRequests().mono_field_static_get_value(f.GetClassDescriptor().ValidateHandle(), ((Native.NativeObject)this).Handle(), new ValueSlot());
             ((Native.NativeObject)f).ValidateHandle();
-            return f.Handle().GetRequests().mono_field_get_value(((Native.NativeObject)f).Handle(), ((Native.NativeObject)this).Handle(), new ErrorOut());
+            return f.Handle().GetRequests().mono_field_get_value(((Native.NativeObject)f).Handle(), ((Native.NativeObject)this).Handle(), new ValueSlot());
         }
         public virtual ObjectRequest SetValue(ManagedObject f, obj value)
         {
             ValidateHandle();
             if (Handle())
             {
-                // In both branches the value travels to the runtime inside an ErrorOut holder.
-                var staticOut = new ErrorOut();
-                staticOut.Value(value);
+                // In both branches the value travels to the runtime inside a ValueSlot holder.
+                var staticOut = new ValueSlot();
+                staticOut.SetValue(value);
                 return f.Handle().GetRequests().mono_field_static_set_value(f.GetClassDescriptor().ValidateHandle(), ((Native.NativeObject)this).Handle(), staticOut);
             }
             ((Native.NativeObject)f).ValidateHandle();
-            var instanceOut = new ErrorOut();
-            instanceOut.Value(value);
+            var instanceOut = new ValueSlot();
+            instanceOut.SetValue(value);
             return f.Handle().GetRequests().mono_field_set_value(((Native.NativeObject)f).Handle(), ((Native.NativeObject)this).Handle(), instanceOut);
         }
         /// <summary>
@@ -119,7 +119,7 @@ namespace Mapping
         public nint GetNativeHandle() => nativeHandle;
         public new void SetHandle(nint f) => nativeHandle = f;
         public BoundMethod Bind(ManagedObject f) => new(f, this);
-        public ManagedCall InvokeRaw(ManagedObject f, obj[] args, ErrorOut exc = null)
+        public ManagedCall InvokeRaw(ManagedObject f, obj[] args, ValueSlot exc = null)
         {
             // Checks the native method pointer through the base class, because ValidateHandle in
             // this class returns the compile flag.
@@ -150,7 +150,7 @@ namespace Mapping
         }
         public ObjectValue Invoke(ManagedObject f, params obj[] args)
         {
-            ErrorOut exc = new();
+            ValueSlot exc = new();
             var v = InvokeRaw(f, args, exc);
             var s = f.Handle().Execute<ObjectValue>(v);
             // The call runs first, then the exception slot is read. A nonzero pointer means the
@@ -167,8 +167,8 @@ namespace Mapping
         public ObjectValue InvokeNoArgs(ManagedObject f) => Invoke(f, (obj[])null);
         public ObjectValue[] InvokeAll(ManagedObject f, IEnumerable<obj[]> action)
         {
-            var exc = new ErrorOut();
-            // Every call is built before any of them runs, and all of them share one ErrorOut,
+            var exc = new ValueSlot();
+            // Every call is built before any of them runs, and all of them share one ValueSlot,
             // then the whole batch is sent at once. Only that single exception slot is checked
             // afterwards.
             var calls = action.Select(args => InvokeRaw(f, args, exc)).ToArray();
