@@ -12,9 +12,9 @@ namespace Editors {
         protected override void CreateControl() {
             this.SetContainer(CreateLayout());
 
-            var p = this.AddRow(null, LabelAlignment.Default);
+            var row = this.AddRow(null, LabelAlignment.Default);
 
-            p.AddContainer(GetContainer());
+            row.AddContainer(GetContainer());
         }
     }
 }

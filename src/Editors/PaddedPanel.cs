@@ -12,38 +12,38 @@ using System.Windows.Forms;
 
 namespace Editors {
     public class PaddedPanel : LayoutPanelBase {
-        public LayoutContainer CurrentHost() => container;
-        public void SetContainer(LayoutContainer g) => container = g;
-        private LayoutContainer container;
+        public LayoutContainer GetTargetContainer() => targetContainer;
+        public void SetTargetContainer(LayoutContainer container) => targetContainer = container;
+        private LayoutContainer targetContainer;
 
         /// <summary>
-        /// g is the caption, r the title and s the show-content flag; the footer and footer
-        /// stretching are always turned off.
+        /// caption is the caption, text the title and showContent the show-content flag; the footer
+        /// and footer stretching are always turned off.
         /// </summary>
-        public PaddedPanel(string? g = null, string? r = null, bool s = true) {
-            this.LayoutData(g);
-            this.DefaultText(r);
-            this.SetShowContent(s);
+        public PaddedPanel(string? caption = null, string? text = null, bool showContent = true) {
+            this.LayoutData(caption);
+            this.DefaultText(text);
+            this.SetShowContent(showContent);
             this.SetHasFooter(false);
             this.SetStretchFooter(false);
         }
 
         protected override void CreateControl() {
-            var g = new PageGroupBox(AppResources.Vertical, false) {
+            var box = new PageGroupBox(AppResources.Vertical, false) {
                 Text = DefaultText(),
             };
 
-            this.SetHostControl(g);
+            this.SetHostControl(box);
 
-            var t = CurrentHost() ?? ((ControlBase)this).GetParent()?.GetContainer();
+            var target = GetTargetContainer() ?? ((ControlBase)this).GetParent()?.GetContainer();
 
             // Unlike ScrollablePanel, a missing target does not end the method, so the layout is
             // still arranged inside the unplaced box.
-            if (t != null) {
-                t.AddControl(g, 0);
+            if (target != null) {
+                target.AddControl(box, 0);
             }
 
-            this.ArrangeLayout(g.GetPage());
+            this.ArrangeLayout(box.GetPage());
             // The non-null assertion relies on ArrangeLayout having set the container; the padding
             // is 10 on three sides and 40 on top.
             GetContainer()!.Padding = new Padding(10, 40, 10, 10);
@@ -52,9 +52,9 @@ namespace Editors {
             base.EndScope();
 
             // The cast makes the call resolve to DialogBase's GetHostControl.
-            if (((DialogBase)this).GetHostControl() is PageGroupBox g) {
+            if (((DialogBase)this).GetHostControl() is PageGroupBox box) {
 
-                g.MinimumSize = g.GetPage().Measure();
+                box.MinimumSize = box.GetPage().Measure();
             }
         }
     }

@@ -3,7 +3,7 @@
  * instance can be shown again. It can also add a button to a given container that opens the
  * dialog. The dialog is owned by the top-level form of the parent's host control, or by the most
  * recently opened form when there is no parent, or by none when no form is open. CreateControl
- * must run before IsCompact or GetIsCaching, which show the stored dialog modelessly or modally.
+ * must run before Show or ShowDialog, which show the stored dialog modelessly or modally.
  */
 #nullable enable
 using System;
@@ -17,8 +17,8 @@ using System.Windows.Forms;
 
 namespace Editors {
     public class PopupForm : LayoutPanelBase {
-        public LayoutContainer CurrentHost() => buttonContainer;
-        public void SetContainer(LayoutContainer g) => buttonContainer = g;
+        public LayoutContainer GetButtonContainer() => buttonContainer;
+        public void SetButtonContainer(LayoutContainer container) => buttonContainer = container;
         /// <summary>
         /// If this is set before CreateControl, a button titled with DefaultText() is inserted into
         /// it.
@@ -28,85 +28,85 @@ namespace Editors {
         /// <summary>
         /// Returns the host control as a BaseDialog, or null before CreateControl has set it.
         /// </summary>
-        public BaseDialog LayoutData() => ((DialogBase)this).GetHostControl() as BaseDialog;
+        public BaseDialog GetDialog() => ((DialogBase)this).GetHostControl() as BaseDialog;
 
-        public PopupForm(string? g = null, string? r = null) {
-            this.LayoutData(g);
-            this.DefaultText(r);
+        public PopupForm(string? caption = null, string? text = null) {
+            this.LayoutData(caption);
+            this.DefaultText(text);
         }
 
         protected override void CreateControl() {
-            if (CurrentHost() != null) {
-                var g = new Button { Text = DefaultText(), };
-                g.Click += OnShowClicked;
+            if (GetButtonContainer() != null) {
+                var button = new Button { Text = DefaultText(), };
+                button.Click += OnShowClicked;
 
-                this.CurrentHost().AddControl(g, 0);
+                this.GetButtonContainer().AddControl(button, 0);
             }
 
-            var h = ((ControlBase)this).GetParent();
+            var parent = ((ControlBase)this).GetParent();
 
-            var i = h != null ? h.GetHostControl().TopLevelControl : Application.OpenForms.Count > 0 ? Application.OpenForms[Application.OpenForms.Count - 1] : null;
+            var owner = parent != null ? parent.GetHostControl().TopLevelControl : Application.OpenForms.Count > 0 ? Application.OpenForms[Application.OpenForms.Count - 1] : null;
 
-            var j = new BaseDialog(null) {
+            var dialog = new BaseDialog(null) {
                 Text = DefaultText(),
             };
 
-            j.FormClosing += OnFormClosing;
+            dialog.FormClosing += OnFormClosing;
 
             // Owner is set only when the control found is a Form.
-            if (i is Form form) {
-                j.Owner = form;
+            if (owner is Form form) {
+                dialog.Owner = form;
             }
 
-            j.CenterOnScreen();
+            dialog.CenterOnScreen();
 
-            this.SetHostControl(j);
+            this.SetHostControl(dialog);
 
-            ArrangeLayout(j.Layout);
+            ArrangeLayout(dialog.Layout);
         }
 
-        private void OnFormClosing(object? sender, global::System.Windows.Forms.FormClosingEventArgs g) {
+        private void OnFormClosing(object? sender, global::System.Windows.Forms.FormClosingEventArgs e) {
             // Hide the form instead of closing it
-            if (g.CloseReason == CloseReason.UserClosing) {
+            if (e.CloseReason == CloseReason.UserClosing) {
                 // Only closes started by the user become hides; closes for any other reason go
                 // ahead.
-                g.Cancel = true;
-                this.LayoutData()?.Hide();
+                e.Cancel = true;
+                this.GetDialog()?.Hide();
             }
         }
-        private void OnShowClicked(object? sender, global::System.EventArgs g) {
-            this.IsCompact();
+        private void OnShowClicked(object? sender, global::System.EventArgs e) {
+            this.Show();
         }
 
         /// <summary>
         /// Shows the dialog without blocking the caller.
         /// </summary>
-        public void IsCompact() {
+        public void Show() {
             ((DialogBase)this).GetHostControl()?.Show();
         }
 
         /// <summary>
         /// Shows the dialog modally.
         /// </summary>
-        public void GetIsCaching() {
+        public void ShowDialog() {
             (((DialogBase)this).GetHostControl() as Form)?.ShowDialog();
         }
     }
 
     public class ContainerPanel : LayoutPanelBase {
-        public LayoutContainer CurrentHost() => hostContainer;
-        public void SetContainer(LayoutContainer g) => hostContainer = g;
+        public LayoutContainer GetHostContainer() => hostContainer;
+        public void SetHostContainer(LayoutContainer container) => hostContainer = container;
         private LayoutContainer hostContainer;
-        public LayoutContainer LayoutData() => secondaryPanel;
-        public void SecondaryPanel(LayoutContainer g) => secondaryPanel = g;
+        public LayoutContainer GetSecondaryPanel() => secondaryPanel;
+        public void SetSecondaryPanel(LayoutContainer panel) => secondaryPanel = panel;
         private LayoutContainer secondaryPanel;
 
         protected override void CreateControl() {
             // The new vertical flow shares hostContainer's Host, or has a null Host when none is
             // set, and becomes the target of ArrangeLayout.
-            this.SecondaryPanel(new FlowLayout(AppResources.Vertical) { Host = this.CurrentHost()?.Host });
+            this.SetSecondaryPanel(new FlowLayout(AppResources.Vertical) { Host = this.GetHostContainer()?.Host });
 
-            this.ArrangeLayout(LayoutData());
+            this.ArrangeLayout(GetSecondaryPanel());
         }
     }
 }

@@ -357,7 +357,7 @@ namespace Security.Tests
             Assert.IsType<PageGroupBox>(((DialogBase)box).GetHostControl());
             Assert.Equal("2", inRow.TextInput.Text);
             Assert.Equal("5", inPopup.TextInput.Text);
-            Assert.Same(popup.LayoutData(), inPopup.TextInput.FindForm());
+            Assert.Same(popup.GetDialog(), inPopup.TextInput.FindForm());
         }
     }
 }
@@ -378,7 +378,7 @@ namespace Security.Tests
             Assert.Empty(Application.OpenForms.Cast<Form>());
             var popup = new PopupForm("w", "Window");
             using (popup.Scope) { }
-            Assert.Null(popup.LayoutData().Owner);
+            Assert.Null(popup.GetDialog().Owner);
         }
 
         [Fact]
