@@ -21,9 +21,9 @@ namespace Editors
             Descriptor = BuildClassDescriptor(typeof(UnityObject));
         }
         [MethodBinding]
-        public UnityObject Create(ManagedObject f) => Descriptor?.FindMethod(StringTable.GetString445(), -1)?.Invoke(this, f)?.ToManagedObject<UnityObject>();
+        public UnityObject Create(ManagedObject argument) => Descriptor?.FindMethod(StringTable.GetString445(), -1)?.Invoke(this, argument)?.ToManagedObject<UnityObject>();
         [MethodBinding]
-        public ClassObject CreateObject(ManagedObject f) => Descriptor?.FindMethod(StringTable.GetString446(), -1)?.Invoke(this, f)?.ToManagedObject<ClassObject>();
+        public ClassObject CreateObject(ManagedObject argument) => Descriptor?.FindMethod(StringTable.GetString446(), -1)?.Invoke(this, argument)?.ToManagedObject<ClassObject>();
     }
     [ClassMapping(Namespace = "UnityEngine")]
     public class UnityComponent : ClassBinder
@@ -36,7 +36,7 @@ namespace Editors
             Descriptor = BuildClassDescriptor(typeof(UnityComponent));
         }
         [MethodBinding]
-        public ClassObject CreateComponent(ManagedObject f) => Descriptor?.FindMethod(StringTable.GetString125(), -1)?.Invoke(this, f)?.ToManagedObject<ClassObject>();
+        public ClassObject CreateComponent(ManagedObject argument) => Descriptor?.FindMethod(StringTable.GetString125(), -1)?.Invoke(this, argument)?.ToManagedObject<ClassObject>();
     }
     [ClassMapping(Namespace = "UnityEngine")]
     public class UnityBehaviour : ClassBinder
@@ -50,6 +50,6 @@ namespace Editors
         }
 
         [MethodBinding(Name = "ToString")]
-        public new ClassObject Handle() => Descriptor?.FindMethod(StringTable.GetString447(), -1)?.InvokeNoArgs(this)?.ToManagedObject<ClassObject>();
+        public ClassObject CallToString() => Descriptor?.FindMethod(StringTable.GetString447(), -1)?.InvokeNoArgs(this)?.ToManagedObject<ClassObject>();
     }
 }
