@@ -10,7 +10,7 @@ namespace Editors {
         public BaseDialog(LayoutContainer? layout) : base(layout ?? new FlowLayout(AppResources.Vertical)) {
         }
 
-        public LayoutContainer Layout => GetPage();
+        public LayoutContainer Page => GetPage();
 
         public void CenterOnScreen() {
             StartPosition = FormStartPosition.CenterScreen;

@@ -62,7 +62,7 @@ namespace Editors {
 
             this.SetHostControl(dialog);
 
-            ArrangeLayout(dialog.Layout);
+            ArrangeLayout(dialog.Page);
         }
 
         private void OnFormClosing(object? sender, global::System.Windows.Forms.FormClosingEventArgs e) {
