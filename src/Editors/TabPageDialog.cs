@@ -69,12 +69,11 @@ namespace Editors
         }
 
         /// <summary>
-        /// Unlike DialogBase's protected member of the same name, this sets a fixed getter through
-        /// WithValue rather than setting the cache.
+        /// Sets a fixed getter through DialogBase's WithValue; it does not set the cache.
         /// </summary>
-        public new TabPageDialog SetCachedValue(object value)
+        public new TabPageDialog WithValue(object value)
         {
-            WithValue(value);
+            base.WithValue(value);
             return this;
         }
 
