@@ -25,8 +25,8 @@ namespace Editors
         public string ReadManagedString(IntPtr text)
         {
             if (text == IntPtr.Zero) return null;
-            IntPtr length = text + 2 * GetPointerSize();
-            return Encoding.Unicode.GetString(ReadArray<byte>(length + 4, 2 * ReadAs<int>(length)));
+            IntPtr lengthAddress = text + 2 * GetPointerSize();
+            return Encoding.Unicode.GetString(ReadArray<byte>(lengthAddress + 4, 2 * ReadAs<int>(lengthAddress)));
         }
 
         /// <summary>The message of a managed exception.</summary>
