@@ -8,13 +8,13 @@ using Native;
 
 namespace Editors;
 
-public class ValueFilter<T0> : TypedField<bool>, IFilter, IResolver<bool>, IDataContainer, IFieldMarker
+public class ValueFilter<T> : TypedField<bool>, IFilter, IResolver<bool>, IDataContainer, IFieldMarker
 {
-	private readonly IResolver<T0> field;
+	private readonly IResolver<T> field;
 
-	private T0 value;
+	private T value;
 
-	private T0 disabledValue;
+	private T disabledValue;
 
 	/// <summary>
 	/// When true, the next enable first reads the current memory value into DisabledValue, so that
@@ -24,22 +24,22 @@ public class ValueFilter<T0> : TypedField<bool>, IFilter, IResolver<bool>, IData
 
 	private bool inverted;
 
-	public IResolver<T0> GetField()
+	public IResolver<T> GetField()
 	{
 		return field;
 	}
 
-	public T0 GetValue()
+	public T GetValue()
 	{
 		return value;
 	}
 
-	public void SetValue(T0 value)
+	public void SetValue(T value)
 	{
 		this.value = value;
 	}
 
-	public T0 DisabledValue
+	public T DisabledValue
 	{
 		get
 		{
@@ -71,7 +71,7 @@ public class ValueFilter<T0> : TypedField<bool>, IFilter, IResolver<bool>, IData
 		inverted = value;
 	}
 
-	public ValueFilter(IResolver<T0> field, T0 value, T0 disable, string label = null)
+	public ValueFilter(IResolver<T> field, T value, T disable, string label = null)
 	{
 		this.field = field;
 		SetValue(value);
@@ -99,7 +99,7 @@ public class ValueFilter<T0> : TypedField<bool>, IFilter, IResolver<bool>, IData
 			}
 			return false;
 		}
-		T0 target;
+		T target;
 		if (enable)
 		{
 			if (IsPending())

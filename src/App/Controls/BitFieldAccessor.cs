@@ -8,7 +8,7 @@ using Native;
 
 namespace App.Controls;
 
-public class BitFieldAccessor<T0> : ValueField<T0> where T0 : struct, IConvertible
+public class BitFieldAccessor<T> : ValueField<T> where T : struct, IConvertible
 {
 	private readonly int shift;
 
@@ -48,13 +48,13 @@ public class BitFieldAccessor<T0> : ValueField<T0> where T0 : struct, IConvertib
 		mask = (1UL << width) - 1;
 	}
 
-	public override T0 Resolve(NativeObject instance)
+	public override T Resolve(NativeObject instance)
 	{
 		// Example: a stored value of 0xA5 with shift 4 and width 3 gives (0xA5 >> 4) & 7 = 2.
-		return BitUtility.Cast<ulong, T0>((instance.MemoryReader.ReadULong(ResolveAddress(instance), GetByteCount()) >> GetShift()) & GetMask());
+		return BitUtility.Cast<ulong, T>((instance.MemoryReader.ReadULong(ResolveAddress(instance), GetByteCount()) >> GetShift()) & GetMask());
 	}
 
-	public override bool TryResolve(NativeObject instance, T0 value)
+	public override bool TryResolve(NativeObject instance, T value)
 	{
 		IntPtr address = ResolveAddress(instance);
 		// Clears the field's bits, then ORs in the new value masked to width. With shift 4 and

@@ -8,13 +8,13 @@ using Native;
 
 namespace App.Controls;
 
-public class DelegateAccessor<T0> : TypedField<T0>
+public class DelegateAccessor<T> : TypedField<T>
 {
-	private Func<NativeObject, T0> getter;
+	private Func<NativeObject, T> getter;
 
-	private Func<NativeObject, T0, bool> setter;
+	private Func<NativeObject, T, bool> setter;
 
-	public Func<NativeObject, T0> Getter
+	public Func<NativeObject, T> Getter
 	{
 		get
 		{
@@ -26,7 +26,7 @@ public class DelegateAccessor<T0> : TypedField<T0>
 		}
 	}
 
-	public Func<NativeObject, T0, bool> Setter
+	public Func<NativeObject, T, bool> Setter
 	{
 		get
 		{
@@ -38,12 +38,12 @@ public class DelegateAccessor<T0> : TypedField<T0>
 		}
 	}
 
-	public override T0 Resolve(NativeObject instance)
+	public override T Resolve(NativeObject instance)
 	{
 		return Getter(instance);
 	}
 
-	public override bool TryResolve(NativeObject instance, T0 value)
+	public override bool TryResolve(NativeObject instance, T value)
 	{
 		return Setter(instance, value);
 	}

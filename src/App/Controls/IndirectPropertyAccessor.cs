@@ -8,7 +8,7 @@ using Accessors;
 
 namespace App.Controls
 {
-	public class IndirectPropertyAccessor<T0> : IValueAccessor<T0>
+	public class IndirectPropertyAccessor<T> : IValueAccessor<T>
 	{
 		private Func<object> instanceGetter;
 		private string key;
@@ -44,14 +44,14 @@ namespace App.Controls
 			return GetInstanceGetter().Invoke() ?? throw new InvalidOperationException(ErrorMessages.NoInstance());
 		}
 
-		public T0 Read()
+		public T Read()
 		{
 			// The instance must implement IKeyValueStore, otherwise the cast throws
-			// InvalidCastException; the entry is then cast to T0.
-			return (T0)((IKeyValueStore)GetInstance()).GetValue(GetKey());
+			// InvalidCastException; the entry is then cast to T.
+			return (T)((IKeyValueStore)GetInstance()).GetValue(GetKey());
 		}
 
-		public void Write(T0 value)
+		public void Write(T value)
 		{
 			((IKeyValueStore)GetInstance()).SetValue(GetKey(), value);
 		}

@@ -39,7 +39,7 @@ namespace App.Controls
 
         public T Read() => GetterFunc();
 
-        public void Write(T v) => SetterAction(v);
+        public void Write(T value) => SetterAction(value);
     }
     
     public class ObjectDelegateAccessor : DelegateValueAccessor<object>
@@ -93,7 +93,7 @@ namespace App.Controls
 
         public T Read() => ValueGetterFunc(GetName());
 
-        public void Write(T v) => ValueSetterAction(GetName(), v);
+        public void Write(T value) => ValueSetterAction(GetName(), value);
     }
 
 

@@ -1,5 +1,5 @@
 /*
- * Reads and writes a named field of one fixed object through reflection, casting reads to T0;
+ * Reads and writes a named field of one fixed object through reflection, casting reads to T;
  * ObjectFieldAccessor is the untyped form.
  */
 using System;
@@ -8,7 +8,7 @@ using Resources;
 
 namespace App.Controls
 {
-	public class NamedFieldAccessor<T0> : IValueAccessor<T0>
+	public class NamedFieldAccessor<T> : IValueAccessor<T>
 	{
 		private readonly object instance;
 		private readonly string fieldName;
@@ -39,14 +39,14 @@ namespace App.Controls
 			this.field = field ?? throw new MissingMemberException(string.Format(StringTable.GetString200(), instance, fieldName));
 		}
 
-		public T0 Read()
+		public T Read()
 		{
-			// A value that is not a T0 throws InvalidCastException, and a null value throws when
-			// T0 is a non-nullable value type.
-			return (T0)GetField().GetValue(GetInstance());
+			// A value that is not a T throws InvalidCastException, and a null value throws when
+			// T is a non-nullable value type.
+			return (T)GetField().GetValue(GetInstance());
 		}
 
-		public void Write(T0 value)
+		public void Write(T value)
 		{
 			GetField().SetValue(GetInstance(), value);
 		}

@@ -10,7 +10,7 @@ using Utilities;
 
 namespace App.Controls
 {
-	public class NamedPropertyAccessor<T0> : IValueAccessor<T0>
+	public class NamedPropertyAccessor<T> : IValueAccessor<T>
 	{
 		private readonly object instance;
 		private readonly PropertyInfo property;
@@ -33,13 +33,13 @@ namespace App.Controls
 				propertyName));
 		}
 
-		public T0 Read()
+		public T Read()
 		{
-			// The result is cast to T0, so a mismatched value throws InvalidCastException.
-			return (T0)GetProperty().GetValue(GetInstance());
+			// The result is cast to T, so a mismatched value throws InvalidCastException.
+			return (T)GetProperty().GetValue(GetInstance());
 		}
 
-		public void Write(T0 value)
+		public void Write(T value)
 		{
 			GetProperty().SetValue(GetInstance(), value);
 		}

@@ -8,15 +8,15 @@ using Native;
 
 namespace App.Controls;
 
-public class ProjectionAccessor<T0> : TypedField<T0>
+public class ProjectionAccessor<T> : TypedField<T>
 {
-	private readonly IResolver<T0> source;
+	private readonly IResolver<T> source;
 
-	private readonly Func<T0, T0> projection;
+	private readonly Func<T, T> projection;
 
-	private readonly Func<T0, T0> inverse;
+	private readonly Func<T, T> inverse;
 
-	public Func<T0, T0> Inverse
+	public Func<T, T> Inverse
 	{
 		get
 		{
@@ -24,7 +24,7 @@ public class ProjectionAccessor<T0> : TypedField<T0>
 		}
 	}
 
-	public ProjectionAccessor(IResolver<T0> source, Func<T0, T0> projection, Func<T0, T0> inverse = null)
+	public ProjectionAccessor(IResolver<T> source, Func<T, T> projection, Func<T, T> inverse = null)
 	{
 		this.source = source;
 		this.projection = projection;
@@ -33,19 +33,19 @@ public class ProjectionAccessor<T0> : TypedField<T0>
 		SetName(source.GetName());
 	}
 
-	public IResolver<T0> GetSource()
+	public IResolver<T> GetSource()
 	{
 		return source;
 	}
 
-	public Func<T0, T0> GetProjection()
+	public Func<T, T> GetProjection()
 	{
 		return projection;
 	}
 
-	public override T0 Resolve(NativeObject instance)
+	public override T Resolve(NativeObject instance)
 	{
-		T0 value = GetSource().Resolve(instance);
+		T value = GetSource().Resolve(instance);
 		if (GetProjection() == null)
 		{
 			return value;
@@ -53,7 +53,7 @@ public class ProjectionAccessor<T0> : TypedField<T0>
 		return GetProjection()(value);
 	}
 
-	public override bool TryResolve(NativeObject instance, T0 value)
+	public override bool TryResolve(NativeObject instance, T value)
 	{
 		// Inverse runs before the write, so pairing it with the inverse of the projection makes a
 		// written value read back as written.

@@ -9,7 +9,7 @@ using Resources;
 
 namespace App.Controls;
 
-public class PropertyAccessor<T0> : TypedField<T0>
+public class PropertyAccessor<T> : TypedField<T>
 {
 	private string propertyName;
 
@@ -39,12 +39,12 @@ public class PropertyAccessor<T0> : TypedField<T0>
 		return property;
 	}
 
-	public override T0 Resolve(NativeObject instance)
+	public override T Resolve(NativeObject instance)
 	{
-		return (T0)ResolveProperty(instance).GetValue(instance);
+		return (T)ResolveProperty(instance).GetValue(instance);
 	}
 
-	public override bool TryResolve(NativeObject instance, T0 value)
+	public override bool TryResolve(NativeObject instance, T value)
 	{
 		// Always reports true; a value of the wrong type makes SetValue throw instead.
 		ResolveProperty(instance).SetValue(instance, value);

@@ -10,7 +10,7 @@ using Utilities;
 
 namespace App.Controls
 {
-	public class TypedPropertyAccessor<T0> : IValueAccessor<T0>
+	public class TypedPropertyAccessor<T> : IValueAccessor<T>
 	{
 		private readonly Func<object> resolver;
 		private readonly PropertyInfo property;
@@ -39,12 +39,12 @@ namespace App.Controls
 			return GetInstanceGetter().Invoke() ?? throw new InvalidOperationException(ErrorMessages.NoInstance());
 		}
 
-		public T0 Read()
+		public T Read()
 		{
-			return (T0)GetProperty().GetValue(GetInstance());
+			return (T)GetProperty().GetValue(GetInstance());
 		}
 
-		public void Write(T0 value)
+		public void Write(T value)
 		{
 			GetProperty().SetValue(GetInstance(), value);
 		}

@@ -12,14 +12,14 @@ namespace App.Controls
 {
 	public static class ViewExtensions
 	{
-		public static ValueBinding<T0> BindPointer<T0>(this ValueBinding<T0> self, Func<IntPtr> getter, int index = 0, int[] offsets = null) where T0 : struct
+		public static ValueBinding<T> BindPointer<T>(this ValueBinding<T> self, Func<IntPtr> getter, int index = 0, int[] offsets = null) where T : struct
 		{
-			self.Store = new TypedOffsetAccessor<T0>(((ControlBase)self).LayoutData(), getter, index, offsets);
+			self.Store = new TypedOffsetAccessor<T>(((ControlBase)self).LayoutData(), getter, index, offsets);
 			self.Reset();
 			return self;
 		}
 
-		public static ValueBinding<T0> BindPointer<T0>(this ValueBinding<T0> self, IntPtr address, int index = 0, int[] offsets = null) where T0 : struct
+		public static ValueBinding<T> BindPointer<T>(this ValueBinding<T> self, IntPtr address, int index = 0, int[] offsets = null) where T : struct
 		{
 			// The fixed address is wrapped in a lambda so that both overloads share one path.
 			return BindPointer(self, () => address, index, offsets);
