@@ -39,8 +39,8 @@ namespace Accessors
         /// Two steps: the runtime returns the address of the box's data, then the struct is read
         /// from that address.
         /// </summary>
-        public T Unbox<T>() where T : struct => GetDomain().ReadAs<T>(GetDomain().Execute<nint>(GetDomain().Is32Bit().mono_object_unbox(GetHandle())));
-        public object UnboxTo(Type type) => GetDomain().ReadObject(GetDomain().Execute<nint>(GetDomain().Is32Bit().mono_object_unbox(GetHandle())), type);
+        public T Unbox<T>() where T : struct => GetDomain().ReadAs<T>(GetDomain().Execute<nint>(GetDomain().GetRequests().mono_object_unbox(GetHandle())));
+        public object UnboxTo(Type type) => GetDomain().ReadObject(GetDomain().Execute<nint>(GetDomain().GetRequests().mono_object_unbox(GetHandle())), type);
         public T ToValue<T>() where T : struct
         {
             if (IsBoxed()) return Unbox<T>();
@@ -53,7 +53,7 @@ namespace Accessors
         /// When not boxed, the handle's own bits are taken as the type, as ToValue does.
         /// </summary>
         public object ConvertTo(Type type) => IsBoxed() ? UnboxTo(type) : typeof(ObjectValue).GetMethod(nameof(ToValue)).MakeGenericMethod(type).Invoke(this, null);
-        public string GetStringValue() => GetDomain().ReadMarshalled(GetHandle());
+        public string GetStringValue() => GetDomain().ReadManagedString(GetHandle());
         public ManagedObject AsObject(ClassDescriptor klass = null) => new ClassObject(GetDomain(), klass, GetHandle());
         public T ToManagedObject<T>() where T : ManagedObject, new()
         {

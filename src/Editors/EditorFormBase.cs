@@ -9,15 +9,15 @@ namespace Editors
         protected EditorFormBase()
         {
             SetTitle(StringTable.GetString461());
-            ((ItemManager)IsRunning).SetIsEnabled(false);
+            ((ItemManager)Runtime).SetIsEnabled(false);
         }
 
-        public new MonoRuntime IsRunning => Host as MonoRuntime;
+        public MonoRuntime Runtime => Host as MonoRuntime;
 
         protected override MemoryAccessor CreateHost()
         {
             MonoRuntime runtime = new MonoRuntime();
-            ((NativeSession)runtime).SetIsEnabled(true);
+            runtime.SetIsEnabled(true);
             return runtime;
         }
     }

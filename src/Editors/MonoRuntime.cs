@@ -1,8 +1,8 @@
 /*
- * The Mono runtime of a Unity game, reached through a native session: Is32Bit() builds the
+ * The Mono runtime of a Unity game, reached through a native session: GetRequests() builds the
  * requests for the mono_* functions it exports, and the results come back as ObjectValues. Text
- * goes in as runtime strings (SetWindowTitle) and comes out of them (ReadMarshalled); a managed
- * exception's message is read from its Message property (Is64BitProcess).
+ * goes in as runtime strings (NewString) and comes out of them (ReadManagedString); a managed
+ * exception's message is read from its Message property (GetExceptionMessage).
  */
 using System;
 using System.Text;
@@ -13,27 +13,27 @@ namespace Editors
     {
         private readonly MonoRequests requests = new MonoRequests();
 
-        public MonoRequests Is32Bit() => requests;
+        public MonoRequests GetRequests() => requests;
 
         /// <summary>A string made in the runtime from text, as the handle of its object.</summary>
-        public object SetWindowTitle(string text) => Run(requests.mono_string_new(Run(requests.mono_domain_get()), text));
+        public object NewString(string text) => Run(requests.mono_string_new(Run(requests.mono_domain_get()), text));
 
         /// <summary>Text goes to a managed call as a runtime string.</summary>
-        public override IntPtr MarshalValue(object value) => base.MarshalValue(value is string text ? SetWindowTitle(text) : value);
+        public override IntPtr MarshalValue(object value) => base.MarshalValue(value is string text ? NewString(text) : value);
 
         /// <summary>The text of a runtime string: its length after the object header, then its UTF-16 characters.</summary>
-        public string ReadMarshalled(IntPtr text)
+        public string ReadManagedString(IntPtr text)
         {
             if (text == IntPtr.Zero) return null;
-            IntPtr length = text + 2 * GetPointerSize();
-            return Encoding.Unicode.GetString(ReadArray<byte>(length + 4, 2 * ReadAs<int>(length)));
+            IntPtr lengthAddress = text + 2 * GetPointerSize();
+            return Encoding.Unicode.GetString(ReadArray<byte>(lengthAddress + 4, 2 * ReadAs<int>(lengthAddress)));
         }
 
         /// <summary>The message of a managed exception.</summary>
-        public string Is64BitProcess(IntPtr exception)
+        public string GetExceptionMessage(IntPtr exception)
         {
             IntPtr message = Run(requests.mono_class_get_property_from_name(Run(requests.mono_object_get_class(exception)), "Message"));
-            return ReadMarshalled(Run(requests.mono_property_get_value(message, exception, null, null)).GetHandle());
+            return ReadManagedString(Run(requests.mono_property_get_value(message, exception, null, null)).GetHandle());
         }
 
         /// <summary>Whether the object is a boxed value of a value type.</summary>
@@ -49,19 +49,19 @@ namespace Editors
 
         public StructRequest<IntPtr> mono_object_unbox(IntPtr obj) => new StructRequest<IntPtr>(nameof(mono_object_unbox), obj);
 
-        public ManagedCall mono_field_get_value(IntPtr obj, IntPtr field, ErrorOut value) => new ManagedCall(value, nameof(mono_field_get_value), obj, field, value);
+        public ManagedCall mono_field_get_value(IntPtr obj, IntPtr field, ValueSlot value) => new ManagedCall(value, nameof(mono_field_get_value), obj, field, value);
 
-        public ManagedCall mono_field_static_get_value(IntPtr vtable, IntPtr field, ErrorOut value) => new ManagedCall(value, nameof(mono_field_static_get_value), vtable, field, value);
+        public ManagedCall mono_field_static_get_value(IntPtr vtable, IntPtr field, ValueSlot value) => new ManagedCall(value, nameof(mono_field_static_get_value), vtable, field, value);
 
-        public ObjectRequest mono_field_set_value(IntPtr obj, IntPtr field, ErrorOut value) => new ObjectRequest(nameof(mono_field_set_value), obj, field, value);
+        public ObjectRequest mono_field_set_value(IntPtr obj, IntPtr field, ValueSlot value) => new ObjectRequest(nameof(mono_field_set_value), obj, field, value);
 
-        public ObjectRequest mono_field_static_set_value(IntPtr vtable, IntPtr field, ErrorOut value) => new ObjectRequest(nameof(mono_field_static_set_value), vtable, field, value);
+        public ObjectRequest mono_field_static_set_value(IntPtr vtable, IntPtr field, ValueSlot value) => new ObjectRequest(nameof(mono_field_static_set_value), vtable, field, value);
 
-        public ManagedCall mono_property_get_value(IntPtr prop, IntPtr obj, ArgumentHolder args, ErrorOut exc) => new ManagedCall(null, nameof(mono_property_get_value), prop, obj, args, exc);
+        public ManagedCall mono_property_get_value(IntPtr prop, IntPtr obj, ArgumentHolder args, ValueSlot exc) => new ManagedCall(null, nameof(mono_property_get_value), prop, obj, args, exc);
 
-        public ObjectRequest mono_property_set_value(IntPtr prop, IntPtr obj, ArgumentHolder args, ErrorOut exc) => new ObjectRequest(nameof(mono_property_set_value), prop, obj, args, exc);
+        public ObjectRequest mono_property_set_value(IntPtr prop, IntPtr obj, ArgumentHolder args, ValueSlot exc) => new ObjectRequest(nameof(mono_property_set_value), prop, obj, args, exc);
 
-        public ManagedCall mono_runtime_invoke(IntPtr method, IntPtr obj, ArgumentHolder args, ErrorOut exc) => new ManagedCall(null, nameof(mono_runtime_invoke), method, obj, args, exc);
+        public ManagedCall mono_runtime_invoke(IntPtr method, IntPtr obj, ArgumentHolder args, ValueSlot exc) => new ManagedCall(null, nameof(mono_runtime_invoke), method, obj, args, exc);
 
         public StructRequest<IntPtr> mono_domain_get() => new StructRequest<IntPtr>(nameof(mono_domain_get));
 

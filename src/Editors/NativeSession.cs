@@ -21,9 +21,9 @@ namespace Editors
 
         public MarshalBuffer Context { get; } = new MarshalBuffer(0x10000);
 
-        public new void SetIsEnabled(bool f) => isEnabled = f;
+        public new void SetIsEnabled(bool enabled) => isEnabled = enabled;
 
-        public override bool IsReadOnly() => isEnabled;
+        public override bool TryAttach() => isEnabled;
 
         /// <summary>Runs the request in the game and gives its result.</summary>
         public T Execute<T>(StructRequest<T> request)
@@ -33,7 +33,7 @@ namespace Editors
         }
 
         /// <summary>Runs the requests one after another in one go, all arguments marshalled into the buffer at once.</summary>
-        public T[] InvokeWithSetup<T>(StructRequest<T>[] requests)
+        public T[] ExecuteAll<T>(StructRequest<T>[] requests)
         {
             Context.Reset();
             return requests.Select(Run).ToArray();
@@ -54,7 +54,7 @@ namespace Editors
                 case uint u: return (IntPtr)u;
                 case bool b: return (IntPtr)(b ? 1 : 0);
                 case string s: return Context.Write(Encoding.UTF8.GetBytes(s + "\0"));
-                case ErrorOut slot: return slot.Marshal(this);
+                case ValueSlot slot: return slot.Marshal(this);
                 case ArgumentHolder args: return args.Marshal(this);
                 default: throw new ArgumentException(value.GetType().Name);
             }

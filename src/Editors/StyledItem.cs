@@ -10,30 +10,30 @@ using Resources;
 namespace Editors {
     public class StyledItem : TabPageDialog {
         /// <summary>
-        /// Forwards a string from StringTable as the first base argument and r as the second.
+        /// Forwards a string from StringTable as the first base argument and text as the second.
         /// </summary>
-        public StyledItem(string r, int s = 1, bool t = false, bool u = false, bool v = false, bool w = false, bool x = false) : this(StringTable.GetString12(), r, s, t, u, v, w, x) {
+        public StyledItem(string text, int columnCount = 1, bool autoScroll = false, bool hasHeader = false, bool hasFooter = false, bool hasSidebar = false, bool useGrid = false) : this(StringTable.GetString12(), text, columnCount, autoScroll, hasHeader, hasFooter, hasSidebar, useGrid) {
         }
-        public StyledItem(string r, string s, int t = 1, bool u = false, bool v = false, bool w = false, bool x = false, bool y = false) : base(r, s, t, u, v, w, x, y) {
-            // A row count above one turns the content on unless y is set. For t = 2 and y = false
-            // the content is shown; for t = 1 the base setting stays.
-            if (t > 1 && !y) {
+        public StyledItem(string key, string text, int columnCount = 1, bool autoScroll = false, bool hasHeader = false, bool hasFooter = false, bool hasSidebar = false, bool useGrid = false) : base(key, text, columnCount, autoScroll, hasHeader, hasFooter, hasSidebar, useGrid) {
+            // A column count above one turns the grid on unless useGrid is set. For columnCount = 2
+            // and useGrid = false the grid is used; for columnCount = 1 the base setting stays.
+            if (columnCount > 1 && !useGrid) {
                 this.SetUseGrid(true);
             }
         }
-        public StyledItem(string r, ItemKind s) {
-            this.DefaultText(r);
+        public StyledItem(string text, ItemKind kind) {
+            this.DefaultText(text);
 
-            // Both two-column kinds give two rows and a footer that exists but is hidden and not
+            // Both two-column kinds give two columns and a footer that exists but is hidden and not
             // stretched; other kinds set only the text.
-            if (s == ItemKind.TwoColumn || s == ItemKind.TwoColumnCompact) {
+            if (kind == ItemKind.TwoColumn || kind == ItemKind.TwoColumnCompact) {
                 this.SetColumnCount(2);
                 this.SetUseGrid(true);
                 this.SetHasFooter(true);
                 this.SetFileButtons(false);
                 this.SetValueButton(false);
 
-                if (s == ItemKind.TwoColumnCompact) {
+                if (kind == ItemKind.TwoColumnCompact) {
                     this.SetAutoScroll(true);
                 }
             }

@@ -424,7 +424,7 @@ namespace Mapping
 		{
 			// Both delegates are stored as given. BindSetter and BindNamedSetter below pass a null
 			// getter.
-			Store = new DelegateAccessor2<T>(getter, setter);
+			Store = new DelegateValueAccessor<T>(getter, setter);
 			Reset();
 			return this;
 		}

@@ -31,7 +31,7 @@ namespace Native
         public void SetDomain(MonoRuntime runtime) => domain = runtime;
         public num GetElementSize() => elementSize;
         public void SetElementSize(num size) => elementSize = size;
-        public StructRequest<num> GetLength() => GetDomain().Is32Bit().mono_array_length(base.Handle());
+        public StructRequest<num> GetLength() => GetDomain().GetRequests().mono_array_length(base.Handle());
         public StructRequest<nint> GetElementAddress(num index)
         {
             // Negative indices count from the end: with 5 elements, -1 becomes 4. This costs an
@@ -40,13 +40,13 @@ namespace Native
             // A stored size wins, for example 4 for an int array; with no size set, the runtime's
             // pointer size is used instead.
             var size = GetElementSize() != 0 ? GetElementSize() : GetDomain().GetPointerSize();
-            return GetDomain().Is32Bit().mono_array_addr_with_size(base.Handle(), size, (uint)index);
+            return GetDomain().GetRequests().mono_array_addr_with_size(base.Handle(), size, (uint)index);
         }
         public num Count() => GetDomain().Execute<num>(GetLength());
         public nint GetElementPointer(num index) => GetDomain().Execute<nint>(GetElementAddress(index));
         public T GetElement<T>(num index) where T : struct => GetDomain().ReadAs<T>(GetElementPointer(index));
         public bool SetElement<T>(num index, T element) where T : struct => GetDomain().WriteAs(GetElementPointer(index), element);
-        public bool SetElement(num index, nint element) => GetDomain().WriteAs(GetElementPointer(index), element);
+        public bool SetElement(num index, nint element) => GetDomain().WritePointer(GetElementPointer(index), element);
         /// <summary>
         /// Reads the pointer stored in the slot and wraps it; with no klass the wrapper has no
         /// descriptor, so calls by name on it yield null.

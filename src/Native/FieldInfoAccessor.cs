@@ -88,7 +88,7 @@ namespace Native
 
 			if (ret.GetAddress() != IntPtr.Zero) {
 				if (instance.MemoryReader is IMemoryAccessor memory) {
-					ret.SetBaseAddress(ChainExtensions.ResolveAddress(memory, ret.GetAddress()));
+					ret.SetBaseAddress(ChainExtensions.RelativeToModule(memory, ret.GetAddress()));
 				}
 			}
 

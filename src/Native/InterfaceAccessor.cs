@@ -64,7 +64,7 @@ namespace Native
 
 			if (pair.GetAddress() != IntPtr.Zero) {
 				if (instance.MemoryReader is IMemoryAccessor memory) {
-					pair.SetBaseAddress(ChainExtensions.ResolveAddress(memory, pair.GetAddress()));
+					pair.SetBaseAddress(ChainExtensions.RelativeToModule(memory, pair.GetAddress()));
 				}
 			}
 

@@ -4,7 +4,7 @@
  * NativeObject handle as its native member pointer, which every path checks before use. GetValue,
  * SetValue and InvokeRaw only build a request. ReadNullable, WriteValue and Invoke run that
  * request through the runtime and wrap the result. Method calls collect managed exceptions in an
- * ErrorOut and rethrow them as BuildException.
+ * ValueSlot and rethrow them as BuildException.
  */
 using System;
 using System.Collections.Generic;
@@ -45,24 +45,24 @@ namespace Mapping
             ValidateHandle();
             // Static fields go through the class handle taken from the descriptor, so the instance
             // pointer is checked only on the instance path.
-            if (IsStatic()) return instance.GetDomain().Is32Bit().mono_field_static_get_value(instance.GetClassDescriptor().GetVtable(), Handle(), new ErrorOut());
+            if (IsStatic()) return instance.GetDomain().GetRequests().mono_field_static_get_value(instance.GetClassDescriptor().GetVtable(), Handle(), new ValueSlot());
             instance.ValidateHandle();
-            return instance.GetDomain().Is32Bit().mono_field_get_value(instance.Handle(), Handle(), new ErrorOut());
+            return instance.GetDomain().GetRequests().mono_field_get_value(instance.Handle(), Handle(), new ValueSlot());
         }
         public virtual ObjectRequest SetValue(ManagedObject instance, obj value)
         {
             ValidateHandle();
             if (IsStatic())
             {
-                // In both branches the value travels to the runtime inside an ErrorOut holder.
-                var staticOut = new ErrorOut();
-                staticOut.Value(value);
-                return instance.GetDomain().Is32Bit().mono_field_static_set_value(instance.GetClassDescriptor().GetVtable(), Handle(), staticOut);
+                // In both branches the value travels to the runtime inside an ValueSlot holder.
+                var staticOut = new ValueSlot();
+                staticOut.SetValue(value);
+                return instance.GetDomain().GetRequests().mono_field_static_set_value(instance.GetClassDescriptor().GetVtable(), Handle(), staticOut);
             }
             instance.ValidateHandle();
-            var instanceOut = new ErrorOut();
-            instanceOut.Value(value);
-            return instance.GetDomain().Is32Bit().mono_field_set_value(instance.Handle(), Handle(), instanceOut);
+            var instanceOut = new ValueSlot();
+            instanceOut.SetValue(value);
+            return instance.GetDomain().GetRequests().mono_field_set_value(instance.Handle(), Handle(), instanceOut);
         }
         /// <summary>
         /// Runs the read request and returns the wrapped result, which may be null.
@@ -83,13 +83,13 @@ namespace Mapping
             ValidateHandle();
             // Only the property handle is checked here, while SetValue also checks the instance
             // pointer.
-            return instance.GetDomain().Is32Bit().mono_property_get_value(Handle(), instance.Handle(), default, default);
+            return instance.GetDomain().GetRequests().mono_property_get_value(Handle(), instance.Handle(), default, default);
         }
         public ObjectRequest SetValue(ManagedObject instance, obj value)
         {
             instance.ValidateHandle();
             ValidateHandle();
-            return instance.GetDomain().Is32Bit().mono_property_set_value(Handle(), instance.Handle(), new ArgumentHolder(new obj[] { value }), default);
+            return instance.GetDomain().GetRequests().mono_property_set_value(Handle(), instance.Handle(), new ArgumentHolder(new obj[] { value }), default);
         }
         public ObjectValue ReadNullable(ManagedObject instance) => instance.GetDomain().Execute<ObjectValue>(GetValue(instance));
         public Nullable<T> ReadNullable<T>(ManagedObject instance) where T : struct => ReadNullable(instance)?.ToValue<T>();
@@ -117,14 +117,14 @@ namespace Mapping
         public nint GetNativeHandle() => nativeHandle;
         public void SetNativeHandle(nint handle) => nativeHandle = handle;
         public BoundMethod Bind(ManagedObject instance) => new(instance, this);
-        public ManagedCall InvokeRaw(ManagedObject instance, obj[] args, ErrorOut exc = null)
+        public ManagedCall InvokeRaw(ManagedObject instance, obj[] args, ValueSlot exc = null)
         {
             // Checks the native method pointer.
             base.ValidateHandle();
             if (args != null)
             {
                 // Rewrites the caller's array in place. Wrapped objects become their native
-                // handles, strings are passed through the runtime's SetWindowTitle, and other
+                // handles, strings are passed through the runtime's NewString, and other
                 // values stay as they are. For example, {obj, "x", 5} becomes {obj's pointer, the
                 // converted "x", 5}.
                 for (num index = 0; index < args.Length; index++)
@@ -136,18 +136,18 @@ namespace Mapping
                             args[index] = nativeObject.Handle();
                             break;
                         case str text:
-                            args[index] = instance.GetDomain().SetWindowTitle(text);
+                            args[index] = instance.GetDomain().NewString(text);
                             break;
                     }
                 }
             }
             var arguments = new ArgumentHolder(args);
             // Only builds the call; nothing runs until the request is executed.
-            return instance.GetDomain().Is32Bit().mono_runtime_invoke(Handle(), instance.Handle(), arguments, exc);
+            return instance.GetDomain().GetRequests().mono_runtime_invoke(Handle(), instance.Handle(), arguments, exc);
         }
         public ObjectValue Invoke(ManagedObject instance, params obj[] args)
         {
-            ErrorOut exc = new();
+            ValueSlot exc = new();
             var call = InvokeRaw(instance, args, exc);
             var result = instance.GetDomain().Execute<ObjectValue>(call);
             // The call runs first, then the exception slot is read. A nonzero pointer means the
@@ -156,7 +156,7 @@ namespace Mapping
             var exception = exc.ResolveResult(null).ToValue<nint>();
             if (exception != IntPtr.Zero)
             {
-                var msg = instance.GetDomain().Is64BitProcess(exception);
+                var msg = instance.GetDomain().GetExceptionMessage(exception);
                 throw new BuildException(StringTable.GetString395() + base.GetName() + StringTable.GetString396() + msg);
             }
             return result;
@@ -164,17 +164,17 @@ namespace Mapping
         public ObjectValue InvokeNoArgs(ManagedObject instance) => Invoke(instance, (obj[])null);
         public ObjectValue[] InvokeAll(ManagedObject instance, IEnumerable<obj[]> action)
         {
-            var exc = new ErrorOut();
-            // Every call is built before any of them runs, and all of them share one ErrorOut,
+            var exc = new ValueSlot();
+            // Every call is built before any of them runs, and all of them share one ValueSlot,
             // then the whole batch is sent at once. Only that single exception slot is checked
             // afterwards.
             var calls = action.Select(args => InvokeRaw(instance, args, exc)).ToArray();
-            var results = instance.GetDomain().InvokeWithSetup<ObjectValue>(calls);
+            var results = instance.GetDomain().ExecuteAll<ObjectValue>(calls);
             // Unlike Invoke, this path accepts a null result from the exception slot.
             var exception = exc.ResolveResult(null)?.ToValue<nint>();
             if (exception.HasValue && exception.Value != IntPtr.Zero)
             {
-                var msg = instance.GetDomain().Is64BitProcess(exception.Value);
+                var msg = instance.GetDomain().GetExceptionMessage(exception.Value);
                 throw new BuildException(StringTable.GetString395() + base.GetName() + StringTable.GetString396() + msg);
             }
             return results;

@@ -42,7 +42,7 @@ namespace Native
         /// </summary>
         public T0[] ReadElements(NativeObject instance) => instance.MemoryReader.ReadArray<T0>(ResolveAddress(instance), GetCount());
 
-        public bool WriteElements(NativeObject instance, T0[] array) => instance.MemoryReader.WriteArrayReversed(ResolveAddress(instance), array, 0);
+        public bool WriteElements(NativeObject instance, T0[] array) => instance.MemoryReader.WriteArray(ResolveAddress(instance), array, 0);
         public bool Fill(NativeObject instance, T0 element)
         {
             // Builds an array of GetCount copies of one value and writes it in one call.

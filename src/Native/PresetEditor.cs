@@ -229,7 +229,7 @@ namespace Native
                 };
                 input.KeyDown += OnKeyDown;
                 grid.AddControl(input);  // 列1：数字
-                TryApply()[i] = input;
+                GetInputs()[i] = input;
             }
             // A fourth grid row pairs a label with the name box that add and update read.
             grid.AddControl(new Label { Text = ErrorMessages.V(), TextAlign = ContentAlignment.MiddleRight }, 0);
@@ -300,7 +300,7 @@ namespace Native
 
             base.GetHost().AddControl(GetItemList());
 
-            SetControl(TryApply()[0]);
+            SetControl(GetInputs()[0]);
         }
 
         #endregion

@@ -83,7 +83,7 @@ namespace Native
 			// instance's reader is an IMemoryAccessor.
 			if (ret.GetAddress() != IntPtr.Zero) {
 				if (instance.MemoryReader is IMemoryAccessor memory) {
-					ret.SetBaseAddress(ChainExtensions.ResolveAddress(memory, ret.GetAddress()));
+					ret.SetBaseAddress(ChainExtensions.RelativeToModule(memory, ret.GetAddress()));
 				}
 			}
 

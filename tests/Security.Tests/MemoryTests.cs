@@ -124,7 +124,7 @@ namespace Security.Tests
         {
             var at = (IntPtr)S;
             Assert.Equal(100, attacher.ReadAs<int>(at));
-            Assert.Equal(100L, attacher.WriteAs(at, 4));
+            Assert.Equal(100L, attacher.ReadLong(at, 4));
             Assert.True(attacher.WriteLong(at, 250, 2));
             Assert.Equal(250UL, attacher.ReadULong(at, 2));
             Assert.Equal((IntPtr)Second, attacher.ReadPointer(at + 0x18));
@@ -164,8 +164,8 @@ namespace Security.Tests
             IntPtr table = Marshal.AllocHGlobal(16), obj = Marshal.AllocHGlobal(8);
             try
             {
-                Assert.True(memory.WriteAs(obj, table));
-                Assert.True(memory.WriteAs(table + IntPtr.Size, Marshal.GetFunctionPointerForDelegate(twice)));
+                Assert.True(memory.WritePointer(obj, table));
+                Assert.True(memory.WritePointer(table + IntPtr.Size, Marshal.GetFunctionPointerForDelegate(twice)));
                 Assert.Equal(42, memory.ReadVirtualFunction<Twice>(obj, 1)(21));
             }
             finally
@@ -180,13 +180,13 @@ namespace Security.Tests
         public void BigEndianHostSwapsEachValue()
         {
             var dolphin = new DolphinHost();
-            Assert.True(dolphin.GetDocument().Attach(cls, title));
+            Assert.True(dolphin.GetProcess().Attach(cls, title));
             var at = (IntPtr)Second;
             Assert.True(dolphin.WriteAs<int>(at, 0x12345678));
             Assert.Equal(new byte[] { 0x12, 0x34, 0x56, 0x78 }, attacher.ReadByteArray(at, 4));
             Assert.Equal(0x12345678, dolphin.ReadAs<int>(at));
-            Assert.Equal(0x1234, dolphin.WriteAs(at, 2));
-            Assert.True(dolphin.WriteArrayReversed(at, new ushort[] { 0x0102, 0x0304 }));
+            Assert.Equal(0x1234, dolphin.ReadLong(at, 2));
+            Assert.True(dolphin.WriteArray(at, new ushort[] { 0x0102, 0x0304 }));
             Assert.Equal(new byte[] { 1, 2, 3, 4 }, attacher.ReadByteArray(at, 4));
             Assert.Equal(new ushort[] { 0x0102, 0x0304 }, dolphin.ReadArray<ushort>(at, 2));
             Assert.Equal(new byte[] { 1, 2, 3, 4 }, dolphin.ReadByteArray(at, 4));
@@ -232,12 +232,12 @@ namespace Security.Tests
         [Fact] // B7
         public void ProjectionsShowAndWriteBack()
         {
-            var plus = AccessorFactory.CreateWithReadPreset(Hero.Health, 10);
+            var plus = AccessorFactory.CreateOffset(Hero.Health, 10);
             Assert.Equal(110, plus.Resolve(hero));
             Assert.True(plus.TryResolve(hero, 50));
             Assert.Equal(40, Hero.Health.Resolve(hero));
-            Assert.Equal(80, AccessorFactory.CreateWithWritePreset(Hero.Health, 2).Resolve(hero));
-            var complement = AccessorFactory.CreateWithCopyPreset(Hero.Health, 100);
+            Assert.Equal(80, AccessorFactory.CreateScaled(Hero.Health, 2).Resolve(hero));
+            var complement = AccessorFactory.CreateComplement(Hero.Health, 100);
             Assert.Equal(60, complement.Resolve(hero));
             complement.TryResolve(hero, 75);
             Assert.Equal(25, Hero.Health.Resolve(hero));
@@ -247,11 +247,11 @@ namespace Security.Tests
         public void ForwardedProjectionsOverAnArrayFieldFollowItsOffsets()
         {
             var levels = new NativeArray<int>(0, new[] { 0x18 }, "levels", 2);
-            var plus = ForwardingFactory.CreateWithReadForward(levels, 10);
+            var plus = ForwardingFactory.CreateOffset(levels, 10);
             Assert.Equal(17, plus.Resolve(hero));
             Assert.True(plus.TryResolve(hero, 50));
             Assert.Equal(40, attacher.ReadAs<int>((IntPtr)Second));
-            var times = ForwardingFactory.CreateWithWriteForward(levels, 2);
+            var times = ForwardingFactory.CreateScaled(levels, 2);
             Assert.Equal(80, times.Resolve(hero));
             Assert.True(times.TryResolve(hero, 30));
             Assert.Equal(15, levels.GetElement(hero, 0));
@@ -319,7 +319,7 @@ namespace Security.Tests
             var keyed = new IndirectPropertyAccessor<int>(() => model, "k");
             keyed.Write(3);
             Assert.Equal(3, model.GetValue("k"));
-            var plain = ObjectDelegateAccessor.Create(new DelegateAccessor2<int>(() => keyed.Read() + 1, v => keyed.Write(v)));
+            var plain = ObjectDelegateAccessor.Create(new DelegateValueAccessor<int>(() => keyed.Read() + 1, v => keyed.Write(v)));
             Assert.Equal(4, plain.Read());
         }
 
@@ -361,7 +361,7 @@ namespace Security.Tests
             tools.SetPosition(new Vector3(4, 5, 6));
             tools.SwapWithRestorePoint();
             Assert.Equal(new Vector3(1, 2, 3), attacher.ReadMarshalled<Vector3>((IntPtr)(S + 8)));
-            tools.ApplyNextPosition();
+            tools.UndoSwap();
             Assert.Equal(new Vector3(4, 5, 6), tools.GetPosition());
             tools.StepUp();
             Assert.Equal(new Vector3(4, 5, 7), attacher.ReadMarshalled<Vector3>((IntPtr)(S + 8)));

@@ -10,7 +10,7 @@ using Utilities;
 
 namespace App.Controls
 {
-	public class NamedPropertyAccessor<T0> : IValueAccessor<T0>
+	public class NamedPropertyAccessor<T> : IValueAccessor<T>
 	{
 		private readonly object instance;
 		private readonly PropertyInfo property;
@@ -25,21 +25,21 @@ namespace App.Controls
 			return property;
 		}
 
-		public NamedPropertyAccessor(object @base, string propertyName)
+		public NamedPropertyAccessor(object instance, string propertyName)
 		{
-			var property = ReflectionExtensions.FindProperty(@base.GetType(), propertyName, null);
-			instance = @base;
-			this.property = property ?? throw new MissingMemberException(string.Format(StringTable.GetString195(), @base,
+			var property = ReflectionExtensions.FindProperty(instance.GetType(), propertyName, null);
+			this.instance = instance;
+			this.property = property ?? throw new MissingMemberException(string.Format(StringTable.GetString195(), instance,
 				propertyName));
 		}
 
-		public T0 Read()
+		public T Read()
 		{
-			// The result is cast to T0, so a mismatched value throws InvalidCastException.
-			return (T0)GetProperty().GetValue(GetInstance());
+			// The result is cast to T, so a mismatched value throws InvalidCastException.
+			return (T)GetProperty().GetValue(GetInstance());
 		}
 
-		public void Write(T0 value)
+		public void Write(T value)
 		{
 			GetProperty().SetValue(GetInstance(), value);
 		}
@@ -47,7 +47,7 @@ namespace App.Controls
 
 	public class ObjectPropertyAccessor : NamedPropertyAccessor<object>
 	{
-		public ObjectPropertyAccessor(object @base, string propertyName) : base(@base, propertyName)
+		public ObjectPropertyAccessor(object instance, string propertyName) : base(instance, propertyName)
 		{
 		}
 	}

@@ -70,8 +70,8 @@ namespace App.Controls2
             ProcessAttacher attacher = Attacher;
             if (attacher != null)
             {
-                attacher.AddAttached(new DocumentHandler(OnHostAttached));
-                attacher.AddDetaching(new DocumentHandler(OnHostDetaching));
+                attacher.AddAttached(new ProcessEventHandler(OnHostAttached));
+                attacher.AddDetaching(new ProcessEventHandler(OnHostDetaching));
             }
 
             base.HostForm().Shown += OnShown;
@@ -82,7 +82,7 @@ namespace App.Controls2
             get
             {
                 if (Host is ProcessAttacher attacher) return attacher;
-                if (Host is IDocumentSource source) return source.GetDocument();
+                if (Host is IProcessSource source) return source.GetProcess();
                 return null;
             }
         }
@@ -176,7 +176,7 @@ namespace App.Controls2
 
         protected virtual bool TryAttach()
         {
-            if(Host?.IsReadOnly() ?? false) return true;
+            if(Host?.TryAttach() ?? false) return true;
             return Attacher?.Attach(GetTitle(), GetSubtitle()) ?? false;
         }
 

@@ -23,12 +23,12 @@ namespace App.Controls
     /// Adapts a getter and setter delegate pair to IValueAccessor; neither delegate is checked for
     /// null, so a missing one fails only when Read or Write invokes it.
     /// </summary>
-    public class DelegateAccessor2<T> : IValueAccessor<T>
+    public class DelegateValueAccessor<T> : IValueAccessor<T>
     {
         private readonly Func<T> _getter;
         private readonly Action<T> _setter;
 
-        public DelegateAccessor2(Func<T> getter, Action<T> setter)
+        public DelegateValueAccessor(Func<T> getter, Action<T> setter)
         {
             _getter = getter;
             _setter = setter;
@@ -39,10 +39,10 @@ namespace App.Controls
 
         public T Read() => GetterFunc();
 
-        public void Write(T v) => SetterAction(v);
+        public void Write(T value) => SetterAction(value);
     }
     
-    public class ObjectDelegateAccessor : DelegateAccessor2<object>
+    public class ObjectDelegateAccessor : DelegateValueAccessor<object>
     {
         public ObjectDelegateAccessor(Func<object> getter, Action<object> setter) : base(getter, setter)
         {
@@ -76,9 +76,9 @@ namespace App.Controls
         private readonly Action<string, T> _setter;
         private string _name;
         
-        public NamedAccessor(string prop, Func<string, T> getter, Action<string, T> setter)
+        public NamedAccessor(string name, Func<string, T> getter, Action<string, T> setter)
         {
-            SetName(prop);
+            SetName(name);
             _getter = getter;
             _setter = setter;
         }
@@ -93,7 +93,7 @@ namespace App.Controls
 
         public T Read() => ValueGetterFunc(GetName());
 
-        public void Write(T v) => ValueSetterAction(GetName(), v);
+        public void Write(T value) => ValueSetterAction(GetName(), value);
     }
 
 
@@ -171,18 +171,17 @@ namespace App.Controls
             {
                 bytes = bytes.Slice(0, len * size);
             }
-            // f always equals i, so each slice is one element of size bytes reversed in place;
-            // e.g. two shorts stored as 01 02 03 04 become 02 01 04 03.
-            for (int i = 0, f = 0; i < bytes.Length; i += size)
+            // Each slice is one element of size bytes reversed in place; e.g. two shorts stored as
+            // 01 02 03 04 become 02 01 04 03.
+            for (int i = 0; i < bytes.Length; i += size)
             {
-                f = i;
-                bytes.Slice(f, i + size - f).Reverse();
+                bytes.Slice(i, size).Reverse();
             }
 
             return array;
         }
 
-        public override bool WriteArrayReversed<TArray>(IntPtr addr, TArray[] array, int len = 0)
+        public override bool WriteArray<TArray>(IntPtr addr, TArray[] array, int len = 0)
         {
             if (len == 0 || len > array.Length)
             {
@@ -195,19 +194,19 @@ namespace App.Controls
                 return false;
             }
 
-            var type = Unsafe.SizeOf<TArray>();
+            var size = Unsafe.SizeOf<TArray>();
             // Copies the first len elements into a separate byte buffer so swapping leaves the
             // caller's array untouched.
-            var bytes = new byte[type * len];
+            var bytes = new byte[size * len];
             Unsafe.CopyBlock(ref bytes[0], ref BitUtility.FirstElementByte<TArray>(array), (uint) bytes.Length);
 
-            for (var i = 0; i < bytes.Length; i += type)
+            for (var i = 0; i < bytes.Length; i += size)
             {
-                Array.Reverse(bytes, i, type);
+                Array.Reverse(bytes, i, size);
             }
 
             // The swapped buffer is written as plain bytes; 0 writes all of it.
-            return base.WriteArrayReversed<byte>(addr, bytes, 0);
+            return base.WriteArray<byte>(addr, bytes, 0);
         }
 
         #endregion
@@ -246,7 +245,7 @@ namespace App.Controls
         /// long, e.g. size 2 over bytes FF FF gives -1; sizes other than 1, 2, 4 and 8 throw
         /// NotSupportedException.
         /// </summary>
-        public override long WriteAs(IntPtr addr, int size = 4)
+        public override long ReadLong(IntPtr addr, int size = 4)
         {
             return size switch
             {
@@ -278,7 +277,7 @@ namespace App.Controls
         /// Fills value from memory through the virtual ReadSpan, so ReadAs and the sized read above
         /// pick up any reversal a subclass adds.
         /// </summary>
-        public override bool WriteAs<TValue>(IntPtr addr, ref TValue value)
+        public override bool ReadStruct<TValue>(IntPtr addr, ref TValue value)
         {
             return ReadSpan(addr, BitUtility.AsBytes<TValue>(ref value), 0);
         }
@@ -307,26 +306,26 @@ namespace App.Controls
         /// <summary>
         /// Read
         /// </summary>
-        public abstract bool ReadRaw(IntPtr p, ref byte bits, int offset);
+        public abstract bool ReadRaw(IntPtr address, ref byte buffer, int count);
 
         /// <summary>
         /// Write
         /// </summary>
-        public abstract bool WriteRaw(IntPtr p, ref byte bits, int offset);
+        public abstract bool WriteRaw(IntPtr address, ref byte buffer, int count);
 
         #endregion
 
         #region Misc
 
         /// <summary>
-        /// Byte width used by ReadPointer and the IntPtr overload of WriteAs.
+        /// Byte width used by ReadPointer and WritePointer.
         /// </summary>
         public virtual int GetPointerSize()
         {
             return IntPtr.Size;
         }
 
-        public virtual bool IsReadOnly()
+        public virtual bool TryAttach()
         {
             return false;
         }
@@ -342,7 +341,7 @@ namespace App.Controls
         /// <summary>
         /// Reads size bytes into a long that starts at 0; the ReadRaw result is not checked here.
         /// </summary>
-        public virtual long WriteAs(IntPtr addr, int size = 4)
+        public virtual long ReadLong(IntPtr addr, int size = 4)
         {
             long rets = 0;
             ReadRaw(addr, ref BitUtility.FirstByte(ref rets), size);
@@ -351,7 +350,7 @@ namespace App.Controls
 
         public ulong ReadULong(IntPtr addr, int size = 4)
         {
-            return (ulong) WriteAs(addr, size);
+            return (ulong) ReadLong(addr, size);
         }
 
         #endregion
@@ -381,9 +380,9 @@ namespace App.Controls
             return (IntPtr) (long) ReadULong(addr, GetPointerSize());
         }
         
-        public bool WriteAs(IntPtr addr, IntPtr vlue)
+        public bool WritePointer(IntPtr addr, IntPtr value)
         {
-            return WriteULong(addr, (ulong) (long) vlue, GetPointerSize());
+            return WriteULong(addr, (ulong) (long) value, GetPointerSize());
         }
 
         /// <summary>
@@ -416,7 +415,7 @@ namespace App.Controls
         /// <summary>
         /// Generic read
         /// </summary>
-        public virtual bool WriteAs<TValue>(IntPtr addr, ref TValue value) where TValue : struct
+        public virtual bool ReadStruct<TValue>(IntPtr addr, ref TValue value) where TValue : struct
         {
             // Uses the unmanaged size from Unsafe.SizeOf, which can differ from the marshalled
             // size used by ReadObject and ReadMarshalled.
@@ -425,12 +424,12 @@ namespace App.Controls
         }
 
         /// <summary>
-        /// Calls the virtual WriteAs overload, so subclass overrides decide how the bytes are read.
+        /// Calls the virtual ReadStruct, so subclass overrides decide how the bytes are read.
         /// </summary>
         public TValue ReadAs<TValue>(IntPtr addr) where TValue : struct
         {
             TValue rets = default;
-            WriteAs(addr, ref rets);
+            ReadStruct(addr, ref rets);
             return rets;
         }
         #endregion
@@ -439,8 +438,8 @@ namespace App.Controls
 
         public virtual bool WriteStruct<TValue>(IntPtr addr, ref TValue value) where TValue : struct
         {
-            int type = Unsafe.SizeOf<TValue>();
-            return WriteRaw(addr, ref BitUtility.FirstByte(ref value), type);
+            int size = Unsafe.SizeOf<TValue>();
+            return WriteRaw(addr, ref BitUtility.FirstByte(ref value), size);
         }
 
         public bool WriteAs<TValue>(IntPtr addr, TValue value) where TValue : struct
@@ -501,7 +500,7 @@ namespace App.Controls
 
         public bool WriteBytesFrom(IntPtr addr, byte[] array, int len = 0)
         {
-            return WriteArrayReversed<byte>(addr, array, len);
+            return WriteArray<byte>(addr, array, len);
         }
 
         /// <summary>
@@ -539,7 +538,7 @@ namespace App.Controls
         /// Writes the first len elements in memory order; len 0 or too large writes the whole
         /// array.
         /// </summary>
-        public virtual bool WriteArrayReversed<TValue>(IntPtr addr, TValue[] array, int len = 0) where TValue : struct
+        public virtual bool WriteArray<TValue>(IntPtr addr, TValue[] array, int len = 0) where TValue : struct
         {
             if (len == 0 || len > array.Length)
             {

@@ -1,6 +1,6 @@
 /*
  * Dropdown binding over an array of ObjectEntry values, with an optional SubtitleComboBox. Setting
- * DataItems binds the array and fills Items with each entry's GetLabel text for the search dialog.
+ * DataItems binds the array and fills Items with each entry's Description text for the search dialog.
  * Label arrays are cached per item array in a static BoundedHistory shared by every instance, so
  * building another field over the same array skips relabeling.
  */
@@ -79,7 +79,7 @@ namespace Editors
                 _dataItems = value;
                 ComboBox comboBox = base.ComboBox;
                 object dataSource;
-                if (!IsCompact())
+                if (!UsesBindingSource())
                 {
                     dataSource = value;
                 }
@@ -87,7 +87,7 @@ namespace Editors
                 {
                     dataSource = new BindingSource
                     {
-                        DataSource = (object)value
+                        DataSource = value
                     };
                 }
                 comboBox.DataSource = dataSource;
