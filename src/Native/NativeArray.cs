@@ -29,8 +29,8 @@ namespace Native
         public int Length() => stride;
         public void SetLength(int elementStride) => stride = elementStride;
         int[] IIndexedCollection<T0>.Offsets { get => Path; set => Path = value; }
-        public new static int SizeOfElement() => Unsafe.SizeOf<T0>();
-        public new void Reserve(int f) { }
+        public static int SizeOfElement() => Unsafe.SizeOf<T0>();
+        public void Reserve(int f) { }
         /// <summary>
         /// Element index lies at the base address plus stride times index; with stride 8, index 3 is 24
         /// bytes in.

@@ -21,7 +21,7 @@ public class LayoutPanel : WidgetPanel
     internal override void SetContext(WidgetPanel parent)
     {
         base.SetContext(parent);
-        WidgetPanel context = ((WidgetBase)this).GetContextTarget();
+        WidgetPanel context = GetContextTarget();
         if (context == null)
             throw new NullReferenceException(string.Format(StringTable.GetString361(), GetType()));
         SetLayout(new FlowLayout(LayoutDirection.Horizontal));
